@@ -1,0 +1,12 @@
+namespace game.ai.entity
+{
+	/// <summary>
+	/// Values are positional, starting at 0.
+	/// </summary>
+	public enum DropCheckMode
+	{
+		Default,
+		Auto,
+		SelfOnly
+	}
+}

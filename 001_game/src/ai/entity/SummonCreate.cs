@@ -1,0 +1,13 @@
+using XLua;
+
+namespace game.ai.entity
+{
+	/// <summary>
+	/// Values are positional, starting at 0.
+	/// </summary>
+	public enum SummonCreate
+	{
+		Create,
+		EnterScene
+	}
+}

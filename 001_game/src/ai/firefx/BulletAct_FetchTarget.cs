@@ -1,0 +1,26 @@
+using game.ai.entity;
+using pure.assetdb;
+using pure.behavior;
+using pure.config;
+using pure.database.tree;
+
+namespace game.ai.firefx
+{
+    [TreeAttribute("fbx:fetchTarget", ScriptUsage.NIL)]
+    public class BulletAct_FetchTarget : BulletAction
+    {
+        public TargetType targetType;
+
+        protected override void OnStart(BulletInput input, BulletOutput output)
+        {
+            var ctx = GetContext<DefaultContext>(input);
+            input.bullet.target = input.host.targets.Get( targetType );
+            ctx.status = CompStatus.END;
+        }
+
+        protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
+        {
+            return BehaviorStatus.END;
+        }
+    }
+}

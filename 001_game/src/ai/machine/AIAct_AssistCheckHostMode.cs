@@ -1,0 +1,56 @@
+using UnityEngine;
+using pure.behavior;
+using pure.stateMachine;
+using pure.stateMachine.machine;
+using game.ai.entity;
+using game.mono.data;
+
+namespace game.ai.machine
+{
+    /// <summary>
+    /// Fails as soon as the followed target is gone, disposed, hit, dead or under control.
+    /// Otherwise it keeps running.
+    /// </summary>
+    public class AIAct_AssistCheckHostMode : CpxAction
+    {
+        protected override void OnStart(CpxInput input, CpxOutput output)
+        {
+            IModelEntity model = input.GetEntity<IModelEntity>();
+            RpxZero ctx = (RpxZero)GetContext<RpxZero>(input);
+            ctx.status = check(model) ? CompStatus.Fail : CompStatus.Running;
+        }
+        protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
+        {
+            RpxZero ctx = (RpxZero)GetContext<RpxZero>(input);
+            if (ctx.status == CompStatus.Running)
+            {
+                if (check(input.GetEntity<IModelEntity>()))
+                {
+                    ctx.status = CompStatus.Fail;
+                }
+            }
+            return ctx.status.Get();
+        }
+
+        private static bool check(IModelEntity model)
+        {
+            // The target is read again on every check, so a change of follow target is seen at
+            // once.
+            var me = model.targets.Get(TargetType.Follow);
+            if (me == null || me.isDisposed)
+            {
+                return true;
+            }
+            switch (me.mode)
+            {
+                case ActionMode.BeAttack:
+                case ActionMode.Dead:
+                case ActionMode.Control:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,59 @@
+using game.ai.entity;
+using game.mono.mono;
+using pure.behavior;
+using pure.database.tree;
+using pure.utils.debug;
+using pure.utils.memory;
+using UnityEngine;
+
+namespace game.ai.scenetree
+{
+    /// <summary>
+    /// Plays a scene plot on the host.
+    /// </summary>
+    [TreeAttribute("scene:playPlot")]
+    public sealed class SceneAct_PlayPlot : SceneActBase
+    {
+        public int plot;
+
+        private class Context : BTContext
+        {
+            internal Plot_Dll plot;
+
+            protected override void Clean()
+            {
+                base.Clean();
+                plot = null;
+            }
+        }
+
+        protected override void OnStart(SceneInput input, SceneOutput output)
+        {
+            var ctx = GetContext<Context>(input);
+            var p = GameObjectUtils.InstanceIdToObject<Plot_Dll>(plot);
+            // A missing plot ends the action without error.
+            if (!p)
+            {
+                ctx.status = CompStatus.Done;
+                return;
+            }
+
+            ctx.status = CompStatus.Doing;
+            ctx.plot = p;
+            p.Play(input.host);
+        }
+
+        protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
+        {
+            var ctx = GetContext<Context>(input);
+            // As written, the action finishes when Done() returns false; a plot destroyed
+            // meanwhile keeps the action Doing.
+            if (ctx.status == CompStatus.Doing && ctx.plot && !ctx.plot.Done())
+            {
+                ctx.status = CompStatus.Done;
+            }
+
+            return ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Doing;
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using pure.utils.mathTools;
+using game.mono.mono;
+using pure.behavior;
+using pure.database.tree;
+using pure.assetdb;
+using game.ai.entity;
+using pure.physic;
+using UnityEngine.AI;
+using game.ai.runner;
+using game.debug.simulation;
+using pure.database;
+using game.ai.pathFinding;
+using game.debug;
+using pure.database.transform;
+using game.mono.mono.cubePath;
+using game.mono.range;
+using fang.collections;
+using game.level;
+using game.tool;
+using game.mediator;
+using pure.account.user;
+using pure.resources;
+using UnityEngine.SceneManagement;
+using game.mono.tool;
+using pure.utils.memory;
+using pure.utils.debug;
+using pure.utils.animation;
+using pure.utils.structure;
+using game.mono.mono.area;
+using game.mono.area;
+using game.music;
+using pure.utils.path;
+using game.ai.auxliliary;
+
+using game.billBoard;
+using game.mono.data;
+
+namespace game.ai.scenetree {
+	/// <summary>
+	/// Checks the host's current action mode against mode; with equal false the check is turned
+	/// round.
+	/// </summary>
+	[TreeAttribute("scene:isMode")]
+	public sealed class SceneNpc_IsMode : SceneActBase {
+		public ActionMode mode;
+		public bool equal;
+		
+		/// <summary>
+		/// Decided once at start; a mode change during the node's life does not change its result.
+		/// </summary>
+		protected override void OnStart(SceneInput input, SceneOutput output) {
+			var c = GetContext<DefaultContext>(input);
+			var flag = input.host.mode == mode;
+			c.status = flag == equal ? CompStatus.Complete : CompStatus.Fail;
+		}
+
+		/// <summary>
+		/// Fail is returned straight away, with no Running state in between.
+		/// </summary>
+		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
+			var c = GetContext<DefaultContext>(input);
+			return c.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Fail;
+		}
+	}
+
+}

@@ -1,0 +1,95 @@
+using System;
+using UnityEngine;
+using pure.utils.mathTools;
+using game.mono.mono;
+using pure.behavior;
+using pure.database.tree;
+using pure.assetdb;
+using game.ai.entity;
+using pure.physic;
+using UnityEngine.AI;
+using game.ai.runner;
+using game.debug.simulation;
+using pure.database;
+using game.ai.pathFinding;
+using game.debug;
+using pure.database.transform;
+using game.mono.mono.cubePath;
+using game.mono.range;
+using fang.collections;
+using game.level;
+using game.tool;
+using game.mediator;
+using pure.account.user;
+using pure.resources;
+using UnityEngine.SceneManagement;
+using game.mono.tool;
+using pure.utils.memory;
+using pure.utils.debug;
+using pure.utils.animation;
+using pure.utils.structure;
+using game.mono.mono.area;
+using game.mono.area;
+using game.music;
+using pure.utils.path;
+using game.ai.auxliliary;
+
+using game.billBoard;
+using game.lua;
+using game.mono.data;
+
+namespace game.ai.scenetree {
+	/// <summary>
+	/// Calls the show function of a Lua table named by panel. With waitClose, it runs until that
+	/// panel has been opened and then closed again.
+	/// </summary>
+	[TreeAttribute("scene:showNpcFuncPanel")]
+	public sealed class SceneNpc_OpenFuncPanel : SceneActBase {
+		class Context : BTContext {
+			public MediatorCore view;
+			public bool alreadyOpen;
+		}
+		public string panel;
+		public bool waitClose;
+		public bool closeOnStop;
+
+		protected override void OnStart(SceneInput input, SceneOutput output) {
+			var c = GetContext<Context>(input);
+			// The result of TryGet is not checked; an unknown panel name leaves tb unset.
+			LuaManager.TryGet(panel, out var tb);
+			var func = tb.Get<LuaFunction>("show");
+			if (waitClose) {
+				// With waitClose, show must return the panel name so that its mediator can be
+				// watched.
+				var panelName = func.Func<long, string>(input.host.id);
+				if (string.IsNullOrEmpty(panelName)) throw new Exception($"{panel}.show must return the panel name");
+				c.view = PanelManager.GetMediator(panelName);
+				// Records whether the panel is already showing, so a close can be noticed even if
+				// it happens before the first update.
+				c.alreadyOpen = c.view.active;
+				c.status = CompStatus.Process;
+			}
+			else {
+				func.Action(input.host.id);
+				c.status = CompStatus.Complete;
+			}
+		}
+
+		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
+			var c = GetContext<Context>(input);
+			if (c.status == CompStatus.Process && waitClose) {
+				if (c.view.active) {
+					c.alreadyOpen = true;
+				}
+
+				// Finishes only after the panel has been seen open and then seen closed.
+				if (c.alreadyOpen && !c.view.active) {
+					c.status = CompStatus.Complete;
+				}
+			}
+
+			return c.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Running;
+		}
+	}
+
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using pure.utils.mathTools;
+using game.mono.mono;
+using pure.behavior;
+using pure.database.tree;
+using pure.assetdb;
+using game.ai.entity;
+using pure.physic;
+using UnityEngine.AI;
+using game.ai.runner;
+using game.debug.simulation;
+using pure.database;
+using game.ai.pathFinding;
+using game.debug;
+using pure.database.transform;
+using game.mono.mono.cubePath;
+using game.mono.range;
+using fang.collections;
+using game.level;
+using game.tool;
+using game.mediator;
+using pure.account.user;
+using pure.resources;
+using UnityEngine.SceneManagement;
+using game.mono.tool;
+using pure.utils.memory;
+using pure.utils.debug;
+using pure.utils.animation;
+using pure.utils.structure;
+using game.mono.mono.area;
+using game.mono.area;
+using game.music;
+using pure.utils.path;
+using game.ai.auxliliary;
+
+using game.billBoard;
+using game.mono.data;
+
+namespace game.ai.scenetree {
+	/// <summary>
+	/// Sets the range of the host's nearby data: the mode, the radius and an optional event area.
+	/// </summary>
+	[TreeAttribute("scene:setNearByArea")]
+	public sealed class SceneNpc_SetNearByArea : SceneActBase {
+		public RangeMode mode;
+		public float radius;
+		public int area;
+
+		protected override void OnStart(SceneInput input, SceneOutput output) {
+			var nearByData = input.host.nearbyData;
+			// Hosts without nearby data are skipped, and the node still succeeds.
+			if (nearByData != null) {
+				nearByData.range.mode = mode;
+				nearByData.range.radius = radius;
+				// An area of -1 clears the area; an id that does not resolve also gives null.
+				nearByData.range.area = area == -1 ? null : GameObjectUtils.InstanceIdToObject<EventArea_Dll>(area);
+			}
+
+			GetContext<DefaultContext>(input).status = CompStatus.Complete;
+		}
+
+		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
+			return BehaviorStatus.Success;
+		}
+	}
+
+}

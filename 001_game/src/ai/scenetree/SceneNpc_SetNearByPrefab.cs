@@ -1,0 +1,63 @@
+using UnityEngine;
+using pure.utils.mathTools;
+using game.mono.mono;
+using pure.behavior;
+using pure.database.tree;
+using pure.assetdb;
+using game.ai.entity;
+using pure.physic;
+using UnityEngine.AI;
+using game.ai.runner;
+using game.debug.simulation;
+using pure.database;
+using game.ai.pathFinding;
+using game.debug;
+using pure.database.transform;
+using game.mono.mono.cubePath;
+using game.mono.range;
+using fang.collections;
+using game.level;
+using game.tool;
+using game.mediator;
+using pure.account.user;
+using pure.resources;
+using UnityEngine.SceneManagement;
+using game.mono.tool;
+using pure.utils.memory;
+using pure.utils.debug;
+using pure.utils.animation;
+using pure.utils.structure;
+using game.mono.mono.area;
+using game.mono.area;
+using game.music;
+using pure.utils.path;
+using game.ai.auxliliary;
+
+using game.billBoard;
+using game.mono.data;
+
+namespace game.ai.scenetree {
+	/// <summary>
+	/// Sets the prefab name in the host's nearby data.
+	/// </summary>
+	[TreeAttribute("scene:setNearByPrefab")]
+	public sealed class SceneNpc_SetNearByPrefab : SceneActBase {
+		public string prefab;
+
+		protected override void OnStart(SceneInput input, SceneOutput output) {
+			var nearByData = input.host.nearbyData;
+			// Hosts without nearby data are skipped, and the node still succeeds.
+			if (nearByData != null) {
+				nearByData.prefab = prefab;
+				
+			}
+
+			GetContext<DefaultContext>(input).status = CompStatus.Complete;
+		}
+
+		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
+			return BehaviorStatus.Success;
+		}
+	}
+
+}

@@ -1,0 +1,42 @@
+using pure.physic;
+using UnityEngine;
+using XLua;
+
+namespace game.physic {
+
+    /// <summary>
+    /// An object that moves through the area-of-interest and navigation systems. aoiblock records
+    /// the block the object is in.
+    /// </summary>
+    public interface IMovable {
+        Vector3 position { get; }
+        Vector3 localPosition { get; }
+        float radius { get; set; }
+        float height { get; set; }
+        float speed { get; set; }
+        IAoiBlock aoiblock { get; set; }
+
+        IAoi aoi { get; }
+        PhysicStatus physicStatus { get; set; }
+        Movement movement { get; set; }
+		
+		
+        Vector3 velocity { get; set; }
+        Vector3 preferVelocity { get; set; }
+        float maxSpeed { get; set; }
+
+        /// <summary>
+        /// triangle and navLayer locate the object on the navigation mesh of navScene.
+        /// </summary>
+        int triangle { get; set; }
+        short navLayer { get; set; }
+        IPhysicScene navScene { get; }
+
+        RvoData rvo { get; set; }
+
+
+        void MoveTo(Vector3 coords);
+        float DistanceTo(IMovable tgt);
+    }
+
+}

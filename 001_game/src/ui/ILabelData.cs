@@ -1,0 +1,10 @@
+namespace game.ui
+{
+	/// <summary>
+	/// Exposes display text for a data object.
+	/// </summary>
+	public interface ILabelData
+	{
+		string GetLabel();
+	}
+}

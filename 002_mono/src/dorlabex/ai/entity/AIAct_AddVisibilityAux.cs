@@ -1,0 +1,24 @@
+using game.ai.entity;
+using pure.behavior;
+using pure.database.tree;
+using pure.stateMachine.machine;
+using pure.utils.ext;
+
+namespace dorlabex.ai.entity {
+    public class AIAct_AddVisibilityAux : CpxAction {
+        public VisibleSetting setting;
+        protected override void OnStart(CpxInput input, CpxOutput output) {
+            var entity = input.GetEntity<IModelEntity>();
+
+            var context = GetContext<RpxZero>(input);
+            context.status = CompStatus.Success;
+
+            // Attaches a fresh instance every time; the setting field is not copied into it.
+            entity.Attach<Aux_Visibility>(new Aux_Visibility());
+        }
+
+        protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output) {
+            return BehaviorStatus.Done;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using game.ai.entity;
+using pure.behavior;
+using pure.database;
+using pure.database.tree;
+using pure.stateMachine;
+using pure.stateMachine.machine;
+
+namespace dorlabex.ai.entity
+{
+    public class ClientAct_AutoSpecific : CpxAction
+    {
+        
+        /// <summary>
+        /// Context that keeps the entity's special routine between ticks.
+        /// </summary>
+        class Context:RpxContext
+        {
+            internal IAuxSpecific spec;
+
+            protected override void Clean()
+            {
+                base.Clean();
+                spec = null;
+            }
+        }
+        
+        protected override void OnStart(CpxInput input, CpxOutput output)
+        {
+            
+            var cxt = GetContext<Context>(input);
+            var entity = input.GetEntity<IModelEntity>();
+            var spec = entity.GetAttach<IAuxSpecific>();
+            // A missing routine, or one that is not ready, fails so the tree can take another
+            // branch.
+            if (spec == null||!spec.Ready())
+            {
+                cxt.status = CompStatus.Failure;
+                cxt.spec = null;
+                return;
+            }
+            
+            
+            cxt.spec = spec;
+            cxt.status = CompStatus.Executing;
+        }
+
+        protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
+        {
+            var cxt = GetContext<Context>(input);
+
+            if (cxt.status == CompStatus.Executing)
+            {
+                if (cxt.spec != null)
+                {
+                    // The routine runs until MoveNext returns false, which ends the node with
+                    // Success.
+                    if (!cxt.spec.MoveNext(input.now))
+                    {
+                        cxt.status = CompStatus.Success;
+                    }           
+                }
+                else
+                {
+                    cxt.status = CompStatus.Success;
+                }
+            }
+            return cxt.status.Get();
+        }
+    }
+}

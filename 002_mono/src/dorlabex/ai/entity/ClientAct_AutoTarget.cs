@@ -1,0 +1,196 @@
+using System;
+using UnityEngine;
+using System.Collections.Generic;
+using game.ai.machine.vo;
+using game.ai.entity;
+using game.physic;
+using game.mono.range;
+using game.manager;
+using pure.database.tree;
+using pure.utils.mathTools;
+using pure.utils.memory;
+using pure.stateMachine.machine;
+using pure.database;
+using pure.behavior;
+using game.ai.attribute;
+using game.ai.bean;
+using game.ai.compment;
+using game.ai.config;
+using game.ai.interfaces;
+using game.ai.machine.action;
+using game.ai.machine.condition;
+using game.ai.machine.policy;
+using game.ai.runner;
+using game.cg;
+using game.database;
+using game.database.config;
+using game.lua;
+using game.mono.data;
+using pure.tweener;
+using pure.utils.animation;
+using game.ai.entity.behavior;
+using UnityEngine.EventSystems;
+using game.ai.entity.aux;
+
+using dorlabex.ai.entity;
+namespace dorlabex.ai.entity{
+    /// <summary>
+    /// Behaviour-tree action that picks the nearest valid target within the auto-fight range plus
+    /// the next skill's reach, stores it under targetType and aims the next skill at it. Succeeds
+    /// with a target, finishes without one.
+    /// </summary>
+    public class ClientAct_AutoTarget : CpxAction 
+    {
+        /// <summary>
+        /// AOI predicate: skips self, disposed or dying entities, shops, and entities whose type,
+        /// NPC subtype or relation do not match the action's masks, then tests the sight circle.
+        /// </summary>
+        private struct aoi_filter : IAOIPredicator<IModelEntity>
+        {
+            internal IModelEntity me;
+            internal ClientAct_AutoTarget cpx;
+            internal SightData sight;
+            internal SightAgent agent;
+            bool IAOIPredicator<IModelEntity>.Check(IModelEntity m)
+            {
+                if (m == me) return false;
+                if (m.isDisposed) return false;
+                ActionMode mode = m.mode;
+                if (mode == ActionMode.DIE || mode == ActionMode.DIEGL || mode == ActionMode.DIE_STATION) return false;
+                if ((m.entityType & cpx.type) == 0) return false;
+                // The NPC subtype mask is applied only to NPCs; other entity types pass this check
+                // whatever their npcType.
+                if ((m.entityType & EntityType.NPC) != 0 && (m.npcType & cpx.npcType) == 0) return false;
+                if ((m.entityType & EntityType.Shop) != 0) return false;
+                if ((me.GetRelationTo(m) & cpx.relation) == 0) return false;
+                return sight.InSight(ref agent, m, SightWork.ALL);
+            }
+        }
+	public TargetType targetType;
+
+	public EntityType type;
+
+	public Relation relation;
+
+	public NpcType npcType;
+
+
+	/// <summary>
+	/// Aims the skill at the target. SelfCircle skills are placed in front of the caster at
+	/// max(maxRange, 1), so a zero-range skill still lands 1 unit ahead. TargetCircle skills sit on
+	/// the target and fire from SELF.
+	/// </summary>
+	private static void adjust_vo_position(AttackVO vo, IModelEntity self, IModelEntity target)
+	{
+		if (vo == null)
+		{
+			return;
+		}
+		vo.type = FireLocation.MANUAL;
+		vo.target = target;
+		vo.MarkReady();
+		switch (vo.locateMode)
+		{
+		case SkillLocateMode.SelfCircle:
+			vo.position = self.position + ((Vector3)VectorMath.Rotate(Vector3.forward, self.orientation)) * Math.Max(vo.maxRange, 1f);
+			break;
+		case SkillLocateMode.TargetCircle:
+			vo.position = target.position;
+			vo.target = target;
+			vo.type = FireLocation.SELF;
+			break;
+		}
+	}
+
+	private IModelEntity find_target(IModelEntity self)
+	{
+		IAoi iAoi = SceneCenter.aoi;
+		if (iAoi == null)
+		{
+			return null;
+		}
+		Vector3 vector;
+		// Searches from the auto-fight centre when one is set, else from the entity's own
+		// position.
+		if (!BrigeAutoFight.GetAutoCener(self, out vector))
+		{
+			vector = self.position;
+		}
+		// Search radius is the auto-fight range plus the next skill's reach, e.g. 10 + 3 = 13.
+		float num = BrigeAutoFight.GetRange();
+		AttackVO next = self.attackCollection.next;
+		if (next != null)
+		{
+			num += next.maxRange;
+		}
+		IModelEntity modelEntity = self.targets.Get(targetType);
+		// A cached target is dropped once it is as far as or beyond the radius. Note the distance
+		// is measured from the entity, not from the search centre.
+		if (modelEntity != null && modelEntity.DistanceTo(self) >= num)
+		{
+			modelEntity = null;
+			self.targets.Set(targetType, null);
+		}
+		if (modelEntity != null)
+		{
+			return modelEntity;
+		}
+		using (RecycleListVO<IModelEntity> recycleListVO = default(RecycleListVO<IModelEntity>))
+		{
+			List<IModelEntity> list = recycleListVO.list;
+			Rect area = default(Rect);
+			// Broad-phase box half-width is 1.5 times the radius, e.g. radius 13 gives a 39 by 39
+			// box. The circular sight test then trims the results to the exact radius.
+			area.position = VectorMath.ToVec2(vector) - (Vector2.one * (num * 1.5f));
+			Vector2 vector2 = Vector2.one * (num * 1.5f) * 2f;
+			area.size = vector2;
+			aoi_filter func = default(aoi_filter);
+			func.agent.pos = vector;
+			func.me = self;
+			func.cpx = this;
+			func.sight = new SightData(SightShape.Circle, num);
+			iAoi.GetObjectInArea<IModelEntity, aoi_filter>(ref area, list, func);
+			IModelEntity modelEntity2 = null;
+			float num2 = float.PositiveInfinity;
+			foreach (IModelEntity item in list)
+			{
+				// Nearest is picked by squared distance on the ground plane, so height is ignored
+				// and no square root is needed.
+				float sqrMagnitude = ((Vector2)VectorMath.ToVec2(item.position - self.position)).sqrMagnitude;
+				if (sqrMagnitude < num2)
+				{
+					modelEntity2 = item;
+					num2 = sqrMagnitude;
+				}
+			}
+			if (modelEntity2 == null)
+			{
+				return null;
+			}
+			self.targets.Set(targetType, modelEntity2);
+			return modelEntity2;
+		}
+	}
+
+	protected override void OnStart(CpxInput input, CpxOutput output)
+	{
+		RpxZero context = GetContext<RpxZero>(input);
+		IModelEntity entity = input.GetEntity<IModelEntity>();
+		IModelEntity modelEntity = find_target(entity);
+		if (modelEntity != null)
+		{
+			adjust_vo_position(entity.attackCollection.next, entity, modelEntity);
+			context.status = CompStatus.Success;
+		}
+		else
+		{
+			context.status = CompStatus.Finish;
+		}
+	}
+
+	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
+	{
+		return GetContext<RpxZero>(input).status.Get();
+	}
+    }
+}

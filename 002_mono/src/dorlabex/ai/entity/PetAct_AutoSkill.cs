@@ -1,0 +1,59 @@
+using UnityEngine;
+using game.ai.machine.vo;
+using game.ai.entity;
+using game.physic;
+using pure.behavior;
+using pure.database.tree;
+using pure.utils.mathTools;
+using pure.utils.memory;
+using pure.stateMachine.machine;
+using game.lua;
+
+using dorlabex.ai.entity;
+namespace dorlabex.ai.entity{
+    /// <summary>
+    /// Gives the pet an automatic skill aimed at its focus target. Finishes in towns or when no
+    /// skill is available.
+    /// </summary>
+    public class PetAct_AutoSkill : CpxAction 
+    {
+	protected override void OnStart(CpxInput input, CpxOutput output)
+	{
+		RpxContext context = GetContext<RpxZero>(input);
+		IModelEntity entity = input.GetEntity<IModelEntity>();
+		if ((entity.terrain & TerrainType.TOWN) != 0)
+		{
+			context.status = CompStatus.Finish;
+			return;
+		}
+		AttackVOCollection attackCollection = entity.attackCollection;
+		// An already queued skill counts as success, so a pending attack is not replaced.
+		if (attackCollection.next != null)
+		{
+			context.status = CompStatus.Success;
+			return;
+		}
+		AttackVO vo;
+		if (BridgeSkillUtils.TryAutoSkill(entity.id, 1, 1, out vo))
+		{
+			vo.target = entity.targets.Get(TargetType.Focus);
+			attackCollection.Add(vo);
+			if (vo.target != null)
+			{
+				entity.LookAt(vo.target);
+			}
+			context.status = CompStatus.Success;
+		}
+		else
+		{
+			context.status = CompStatus.Finish;
+		}
+	}
+
+	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
+	{
+		BTContext context = GetContext<RpxZero>(input);
+		return context.status.Get();
+	}
+    }
+}

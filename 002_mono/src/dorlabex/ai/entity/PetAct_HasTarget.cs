@@ -1,0 +1,36 @@
+using game.ai.entity;
+using game.physic;
+using pure.database.tree;
+using pure.utils.memory;
+using pure.stateMachine.machine;
+using pure.behavior;
+
+using dorlabex.ai.entity;
+namespace dorlabex.ai.entity{
+    /// <summary>
+    /// Succeeds when the owner having an attack target matches value. Finishes if the pet has no
+    /// owner.
+    /// </summary>
+    public class PetAct_HasTarget : CpxAction 
+    {
+	public bool value;
+
+	protected override void OnStart(CpxInput input, CpxOutput output)
+	{
+		RpxContext context = GetContext<RpxZero>(input);
+		IModelEntity modelEntity = input.GetEntity<IModelEntity>().targets.Get(TargetType.Host);
+		if (modelEntity == null)
+		{
+			context.status = CompStatus.Finish;
+			return;
+		}
+		bool flag = modelEntity.targets.Get(TargetType.Attack) != null;
+		context.status = ((flag != value) ? CompStatus.Finish : CompStatus.Success);
+	}
+
+	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
+	{
+		return GetContext<RpxZero>(input).status.Get();
+	}
+    }
+}

@@ -1,0 +1,105 @@
+using pure.behavior.serialize;
+using pure.behavior.serialize.parser;
+using pure.stateMachine;
+using pure.coordinates;
+
+using dorlabex.entity;
+using dorlabex.weapon;
+using dorlabex.yahoo;
+using dorlabex.ai.machine;
+
+using dorlabex.lua.pk;
+using pure.lua;
+using pure.utils;
+
+namespace dorlabex.ai.lua {
+    public static  class BridgeLuaFieldManager {
+        /// <summary>
+        /// Removing before adding keeps a single subscription even if this constructor logic runs
+        /// again.
+        /// </summary>
+        static BridgeLuaFieldManager() {
+            LuaManager.onPreReload -= clear_lua;
+            LuaManager.onPreReload += clear_lua;
+        }
+        
+        /// <summary>
+        /// Dropping the table forces the next call to bind the functions again after a Lua reload.
+        /// </summary>
+        static void clear_lua() {
+            if (tb) {
+                tb.Dispose();
+                tb = null;
+            }
+        }
+        
+        private static XLua.LuaFunction enter_region;
+        private static XLua.LuaFunction exit_region;
+
+        private static XLua.LuaFunction enter_secure;
+        private static XLua.LuaFunction exit_secure;
+
+        private static XLua.LuaFunction enter_boss;
+        private static XLua.LuaFunction exit_boss;
+        
+        private static XLua.LuaFunction guild_siege_collect;
+        private static XLua.LuaFunction guild_siege_getstatus;
+
+        private static XLua.LuaTable tb;
+
+        private static void ensure_manager() {
+            if (tb) return;
+            // If field_center is missing, the bridges stay as they were, possibly null.
+            if (!LuaManager.TryGet("field_center", out tb)) {
+                return;
+            }
+            
+            LuaManager.GetBridge(tb, "enterRegion", ref enter_region);
+            LuaManager.GetBridge(tb, "exitRegion",  ref exit_region);
+            LuaManager.GetBridge(tb, "enterSecure", ref enter_secure);
+            LuaManager.GetBridge(tb, "exitSecure",  ref exit_secure);
+            LuaManager.GetBridge(tb, "enterBoss",  ref enter_boss);
+            LuaManager.GetBridge(tb, "exitBoss",   ref exit_boss);
+            LuaManager.GetBridge(tb, "guildSiegeCollect",   ref guild_siege_collect);
+            LuaManager.GetBridge(tb, "getGuildSiegeStatus",   ref guild_siege_getstatus);
+        }
+
+        public static void PlayerEnterRegion(long id) {
+            ensure_manager();
+            enter_region.Action(id);
+        }
+        public static void PlayerExitRegion(long id) {
+            ensure_manager();
+            exit_region.Action(id);
+        }
+        public static void EnterSecure() {
+            ensure_manager();
+            enter_secure.Action();
+        }
+        public static void ExitSecure() {
+            ensure_manager();
+            exit_secure.Action();
+        }
+        public static void EnterBoss(long bossId) {
+            ensure_manager();
+            enter_boss.Action(bossId);
+        }
+
+        public static void ExitBoss(long bossId) {
+            ensure_manager();
+            exit_boss.Action(bossId);
+        }
+        public static int GuildSiegeCollectFinish(long id, float time) {
+            if (guild_siege_collect != null) {
+                return guild_siege_collect.Func<long, float, int>(id, time);
+            }
+            // Returns 2 when no collect function is bound.
+            return 2;
+        }
+        
+        public static int GetGuildSigeStatus() {
+            // Unlike the other calls, this one does not bind the Lua table first.
+            return guild_siege_getstatus.Func<int>();
+        }
+    }
+}

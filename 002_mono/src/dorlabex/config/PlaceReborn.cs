@@ -1,0 +1,10 @@
+using UnityEngine;
+using pure;
+using dl.manager;
+namespace dorlabex.config{
+/// <summary>
+/// Empty marker component; it declares no fields or methods, only its type.
+/// </summary>
+public class PlaceReborn :MonoBehaviour{
+}
+}

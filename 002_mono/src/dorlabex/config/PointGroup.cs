@@ -1,0 +1,10 @@
+using UnityEngine;
+using game.entity.noui;
+using pure;
+namespace dorlabex.config{
+/// <summary>
+/// Empty marker component; it defines no points or fields itself.
+/// </summary>
+public class PointGroup  :MonoBehaviour{
+}
+}

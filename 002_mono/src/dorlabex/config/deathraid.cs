@@ -1,0 +1,13 @@
+using pure;
+using game.global;
+using UnityEngine;
+using game.lua;
+using dl.manager;
+using pure.stateMachine;
+namespace dorlabex.config{
+/// <summary>
+/// Empty marker component with no members; attaching it carries no data.
+/// </summary>
+public sealed class DeathRaid :MonoBehaviour{
+}
+}

@@ -1,0 +1,9 @@
+using game.ui;
+
+namespace dorlabex.mono.ui.grid
+{
+	// ============================================
+	public sealed class ItemFocusSwitcher : ItemFocusSwitcher_Dll
+	{
+	}
+}

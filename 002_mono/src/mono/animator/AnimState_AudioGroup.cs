@@ -1,0 +1,11 @@
+using game.mono.animator;
+
+namespace mono.animator
+{
+	/// <summary>
+	/// The class name has an underscore, but the base type is AnimStateAudioGroup_Dll.
+	/// </summary>
+	public sealed class AnimState_AudioGroup : AnimStateAudioGroup_Dll
+	{
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using pure;
+using pure.scene;
+using pure.lua;
+using pure.stateMachine;
+using game.ai.entity;
+using game.data;
+
+namespace mono.boss
+{
+	/// <summary>
+	/// An empty component with no members or behaviour.
+	/// </summary>
+	public class LocalBoss_Handler : MonoBehaviour
+	{
+
+	}
+}

@@ -1,0 +1,18 @@
+using game.data;
+using game.mono.animator;
+using UnityEngine;
+using pure.lua;
+using game.data.excel.mono_builtin;
+using game.mono.data.npc;
+
+namespace mono.data
+{
+	public sealed class NpcFuncAchievement : NpcFuncData
+	{
+
+		/// <summary>
+		/// Fixed function type id 500. All other behaviour comes from NpcFuncData.
+		/// </summary>
+		public override int funcType => 500;
+	}
+}

@@ -1,0 +1,15 @@
+using game.mono.animator;
+using game.mono.data.npc;
+using pure.lua;
+using UnityEngine;
+
+namespace mono.data
+{
+	public sealed class NpcFuncBBWanted : NpcFuncData
+	{
+		/// <summary>
+		/// Fixed function type id 3. All other behaviour comes from the base class.
+		/// </summary>
+		public override int funcType => 3;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using game.mono.data;
+using game.mono.mono;
+using game.physic;
+using game.world;
+using pure.utils.mathTools;
+using pure.utils.collection;
+
+namespace mono.scene {
+    /// <summary>
+    /// No members of its own; behaviour comes from CustomData_Dll.
+    /// </summary>
+    public sealed class CustomData : CustomData_Dll {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using game.manager;
+using game.physic;
+using TimeSpan = pure.TimeSpan;
+using UnityEngine;
+
+namespace mono.scene {
+    /// <summary>
+    /// No members of its own; behaviour comes from NavTile_Dll.
+    /// </summary>
+    public sealed class NavTile : NavTile_Dll {
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using pure;
+using pure.expend;
+using pure.logic.data;
+using pure.logic.database;
+using pure.utils.mathTools;
+using pure.utils.ticker;
+using UnityEngine;
+
+using game.mono.common;
+using game.mono.mono;
+using game.mono.terrain;
+
+using Color = UnityEngine.Color;
+using Mathf = UnityEngine.Mathf;
+using Vector3 = UnityEngine.Vector3;
+using Random = UnityEngine.Random;
+using Quaternion = UnityEngine.Quaternion;
+using Time = UnityEngine.Time;
+using Curve = pure.logic.database.result.Curve;
+using pure.utils.collection;
+using Physic = game.physic;
+using Resource = game.resource;
+
+namespace mono.scene {
+    /// <summary>
+    /// No members of its own; everything it does comes from TerrainPrefabOnePiece_Dll.
+    /// </summary>
+    public sealed class TerrainPrefabOnePiece : TerrainPrefabOnePiece_Dll {
+    }
+}

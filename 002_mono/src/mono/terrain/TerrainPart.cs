@@ -1,0 +1,33 @@
+using System;
+
+using UnityEngine;
+using pure;
+using pure.logic.data;
+using pure.logic.database;
+using pure.utils.mathTools;
+using pure.utils.ticker;
+using game.ai.config;
+using game.expend;
+using game.inter;
+using game.manager;
+using game.ui;
+
+using Color = UnityEngine.Color;
+using Mathf = UnityEngine.Mathf;
+using Vector3 = UnityEngine.Vector3;
+using Random = UnityEngine.Random;
+using Quaternion = UnityEngine.Quaternion;
+using Time = UnityEngine.Time;
+using Curve = pure.logic.database.result.Curve;
+using Physic = game.physic;
+using Resource = game.resource;
+
+namespace mono.terrain
+{
+    /// <summary>
+    /// Has no members, so it behaves as a plain MonoBehaviour.
+    /// </summary>
+    public class TerrainPart : MonoBehaviour {
+
+    }
+}

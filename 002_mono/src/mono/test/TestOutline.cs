@@ -1,0 +1,10 @@
+using game.fx;
+using UnityEngine;
+
+namespace mono.test {
+    /// <summary>
+    /// Empty test component; adds nothing beyond MonoBehaviour.
+    /// </summary>
+    public class TestOutline : MonoBehaviour {
+    }
+}

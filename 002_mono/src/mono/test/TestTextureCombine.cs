@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace mono.test {
+    /// <summary>
+    /// Empty test component; adds nothing beyond MonoBehaviour.
+    /// </summary>
+    public class TestTextureCombine : MonoBehaviour {
+    }
+}

@@ -1,0 +1,12 @@
+using pure;
+using pure.tcp;
+using pure.ticker;
+using UnityEngine;
+
+namespace mono.test.tcp {
+    /// <summary>
+    /// Empty test component; adds nothing beyond MonoBehaviour.
+    /// </summary>
+    public class TestTcp : MonoBehaviour {
+    }
+}

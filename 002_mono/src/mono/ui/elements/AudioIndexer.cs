@@ -1,0 +1,12 @@
+namespace mono.ui.elements
+{
+    using game.ui;
+    using UnityEngine;
+
+    /// <summary>
+    /// Adds no members; all behaviour comes from the base class.
+    /// </summary>
+    public sealed class AudioIndexer : game.ui.AudioIndexer_Dll
+    {
+    }
+}

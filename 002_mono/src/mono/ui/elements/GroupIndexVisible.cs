@@ -1,0 +1,9 @@
+using game.ui;
+
+namespace mono.ui.elements {
+    /// <summary>
+    /// Thin component wrapper over the shared behaviour.
+    /// </summary>
+    public sealed class GroupIndexVisible : GroupIndexVisible_Dll {
+    }
+}

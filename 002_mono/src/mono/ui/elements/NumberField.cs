@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+using pure.ui;
+using UnityEngine.EventSystems;
+
+using mono.ui.core;
+
+namespace mono.ui.elements
+{
+    /// <summary>
+    /// Placeable component over NumberField_Dll, listed in the UI add menu.
+    /// </summary>
+    [ExecuteInEditMode]
+    [AddComponentMenu("UI/NumberField", 33)]
+    public sealed class NumberField : pure.ui.NumberField_Dll
+    {
+    }
+}

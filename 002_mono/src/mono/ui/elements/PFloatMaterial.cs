@@ -1,0 +1,16 @@
+using UnityEngine;
+using pure.ui;
+using mono.ui.core;
+
+
+namespace mono.ui.elements
+{
+    /// <summary>
+    /// Placeable component over PFloatMaterial_Dll, listed in the UI add menu.
+    /// </summary>
+    [ExecuteInEditMode]
+    [AddComponentMenu("UI/Float Material", 100)]
+    public sealed class PFloatMaterial : pure.ui.PFloatMaterial_Dll
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using pure.ui;
+using pure.ui.graphics;
+
+namespace mono.ui.elements
+{
+    /// <summary>
+    /// Placeable component over PImage_Dll, listed in the UI add menu.
+    /// </summary>
+    [ExecuteInEditMode]
+    [AddComponentMenu("UI/Image", 35)]
+    public sealed class PImage : pure.ui.PImage_Dll
+    {
+    }
+}

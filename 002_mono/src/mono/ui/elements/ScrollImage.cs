@@ -1,0 +1,13 @@
+using UnityEngine;
+using game.common.ui;
+using game.ui;
+using game;
+namespace mono.ui.elements
+{
+    /// <summary>
+    /// Placeable component over ScrollImage_Dll; adds nothing to the base class.
+    /// </summary>
+    public sealed class ScrollImage : game.ui.ScrollImage_Dll
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using pure.ui;
+
+
+namespace mono.ui.elements
+{
+    public sealed class TextPrint : game.ui.TextPrint_Dll
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace mono.ui.hud
+{
+    using pure.ui;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// Adds no members; all behaviour comes from the base class.
+    /// </summary>
+    [ExecuteInEditMode]
+    internal class SceneCanvas : pure.ui.SceneCanvas_Dll
+    {
+    }
+}

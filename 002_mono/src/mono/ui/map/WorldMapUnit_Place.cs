@@ -1,0 +1,11 @@
+namespace mono.ui.map
+{
+    using game.ui;
+
+    /// <summary>
+    /// Adds no members; all behaviour comes from the base class.
+    /// </summary>
+    public sealed class WorldMapUnit_Place : game.ui.MapUnitDll_Place
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace mono.ui.utils
+{
+    using game.ui;
+
+    /// <summary>
+    /// Adds no members; all behaviour comes from the base class.
+    /// </summary>
+    public sealed class CanvasLimit : game.ui.CanvasLimit_Dll
+    {
+    }
+}

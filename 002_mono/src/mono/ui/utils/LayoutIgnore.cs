@@ -1,0 +1,13 @@
+namespace mono.ui.utils
+{
+    using game.ui;
+    using UnityEngine;
+
+    /// <summary>
+    /// Adds no members; all behaviour comes from the base class.
+    /// </summary>
+    [ExecuteInEditMode]
+    public sealed class LayoutIgnore : game.ui.LayoutIgore_Dll
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace pure.behavior
+{
+    public sealed class DefaultContext : BTContext
+    {
+    }
+}

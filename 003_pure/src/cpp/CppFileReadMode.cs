@@ -1,0 +1,12 @@
+using System;
+
+namespace pure.cpp {
+    /// <summary>
+    /// Bit flags; Decompress|Exor == 3 requests both at once.
+    /// </summary>
+    [Flags]
+    public enum CppFileReadMode {
+        Decompress = 0x1,
+        Exor = 0x2
+    }
+}

@@ -1,0 +1,10 @@
+namespace pure.net {
+    /// <summary>
+    /// How request form data is encoded.
+    /// </summary>
+    public enum FormType {
+        WWW,
+
+        Json
+    }
+}

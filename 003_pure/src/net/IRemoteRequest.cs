@@ -1,0 +1,8 @@
+namespace pure.net {
+    /// <summary>
+    /// Called once the memory loader has finished.
+    /// </summary>
+    public interface IRemoteRequest {
+        void OnComplete(IRemoteMemoryLoader loader);
+    }
+}

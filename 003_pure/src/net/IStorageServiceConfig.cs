@@ -1,0 +1,8 @@
+namespace pure.net {
+    /// <summary>
+    /// Supplies a configured storage service.
+    /// </summary>
+    public interface IStorageServiceConfig {
+        IStorageService GetService();
+    }
+}

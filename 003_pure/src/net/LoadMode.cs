@@ -1,0 +1,9 @@
+namespace pure.net {
+    /// <summary>
+    /// Whether content is fetched remotely or taken from cache.
+    /// </summary>
+    public enum LoadMode {
+        LoadRemote,
+        LoadCache
+    }
+}

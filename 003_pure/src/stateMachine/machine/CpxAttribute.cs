@@ -1,0 +1,8 @@
+using System;
+
+namespace pure.stateMachine.machine
+{
+    public class CpxAttribute : Attribute
+    {
+    }
+}

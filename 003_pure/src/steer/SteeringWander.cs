@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace pure.steer
+{
+    public struct SteeringWander
+    {
+        public ISteerEntity entity;
+        public float radius;
+        public float ahead;
+        public float jitter;
+
+        /// <summary>
+        /// wander persists between calls and is jittered, then projected back onto the circle of
+        /// radius.
+        /// </summary>
+        public Vector3 Calc(ref Vector3 wander)
+        {
+            Vector3 circlePos = new Vector3();
+
+            // randomly displacement
+            circlePos = new Vector3(
+                Random.value * jitter,
+                Random.value * jitter,
+                Random.value * jitter
+            );
+        
+            wander = wander + circlePos;
+            
+            wander = wander.normalized * radius;
+
+            return entity.velocity.normalized * ahead + wander;
+        }
+    }
+}

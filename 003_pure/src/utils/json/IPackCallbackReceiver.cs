@@ -1,0 +1,7 @@
+namespace pure.utils.json
+{
+    public interface IPackCallbackReceiver
+    {
+        void OnBeforePack();
+    }
+}

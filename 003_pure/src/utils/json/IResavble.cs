@@ -1,0 +1,7 @@
+namespace pure.utils.json
+{
+    public interface IResavble
+    {
+        void Resave();
+    }
+}

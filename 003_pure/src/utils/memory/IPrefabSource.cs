@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace pure.utils.memory
+{
+	public interface IPrefabSource
+	{
+		GameObject prefab { get; }
+	}
+}

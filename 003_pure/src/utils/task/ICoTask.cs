@@ -1,0 +1,10 @@
+namespace pure.utils.task
+{
+	public interface ICoTask
+	{
+		float progress { get; }
+		bool isDone { get; }
+		bool error { get; }
+		string errmsg { get; }
+	}
+}

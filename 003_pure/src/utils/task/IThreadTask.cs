@@ -1,0 +1,7 @@
+namespace pure.utils.task
+{
+	public interface IThreadTask
+	{
+		void Call();
+	}
+}

@@ -1,0 +1,6 @@
+namespace pure.utils.tween
+{
+	public interface IPoolableTween{
+		void Release();
+	}
+}

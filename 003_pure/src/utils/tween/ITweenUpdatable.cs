@@ -1,0 +1,9 @@
+namespace pure.utils.tween
+{
+	public interface ITweenUpdatable
+	{
+		TweenState state { get; }
+
+		void Update();
+	}
+}

@@ -1,0 +1,4 @@
+namespace pure.utils.tween
+{
+	public delegate float TweenEasingCallback( float time );
+}

@@ -1,0 +1,23 @@
+namespace pure.utils.tween.calc
+{
+    using UnityEngine;
+
+    public class ColorInterpolator : Interpolator<Color>
+    {
+        internal static readonly ColorInterpolator instance = new ColorInterpolator();
+
+        public override Color Add(Color lhs, Color rhs)
+        {
+            return lhs + rhs;
+        }
+
+        /// <summary>
+        /// Color.Lerp clamps time to 0..1, so overshooting eases stop at the end colours, unlike
+        /// the vector interpolators.
+        /// </summary>
+        public override Color Interpolate(Color startValue, Color endValue, float time)
+        {
+            return Color.Lerp(startValue, endValue, time);
+        }
+    }
+}
