@@ -45,6 +45,15 @@ namespace pure.assetdb
         VFX,
         Data_Asset,
         Icon,
+        Scene,
+        Tree,
+        Lang,
+        Hotfix,
+        Buffer,
+        Diagram,
+        RawVideo,
+        SpriteAtlas,
+        Animator,
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ namespace pure.cpp {
     /// </summary>
     [Flags]
     public enum CppFileReadMode {
+        None = 0,
         Decompress = 0x1,
         Exor = 0x2
     }

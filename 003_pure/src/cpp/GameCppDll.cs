@@ -2,11 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using AOT;
 
-using pure.collection.specialized;
 using pure.physic;
 using pure.utils.debug;
 using pure.utils.json;
-using pure.utils.sharefile;
 
 namespace pure.cpp
 {

@@ -36,7 +36,7 @@ namespace pure.native
             method = (string) _form["method"];
             _call = call;
             // With no callback the form is fire-and-forget.
-            formType = _call != null ? NativeFormType.OnReply : NativeFormType.Fire;
+            formType = _call != null ? NativeFormType.Get : NativeFormType.Call;
         }
 
         public override bool multi { get; }

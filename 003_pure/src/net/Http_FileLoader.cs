@@ -62,7 +62,7 @@ namespace pure.net {
 
         public void Load() {
             UnityEngine.Debug.Log("using http");
-            if (_policy == LoadThreadPolicy.kMain) {
+            if (_policy == LoadThreadPolicy.Pooling) {
                 ThreadSystem.Run(begin);
             } else {
                 ThreadSystem.RunClean(begin);

@@ -109,7 +109,7 @@ namespace pure.net {
 
         void post(WebRequest http) {
             // GET sends no body. Any other method is sent as POST.
-            if (_request.method == EHTTPMethod.GET) {
+            if (_request.method == HttpMethod.Get) {
                 http.Method = "GET";
                 return;
             }

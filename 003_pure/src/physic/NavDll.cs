@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using AOT;
-using pure.fsm;
 using pure.lua;
 using pure.utils.debug;
 using UnityEngine;

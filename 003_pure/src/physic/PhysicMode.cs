@@ -6,6 +6,7 @@ namespace pure.physic {
     /// </summary>
     [Flags]
     public enum PhysicMode {
+        None = 0,
         UseGravity = 0x1,
         UseGeometry = 0x2,
         UseCollide = 0x4,

@@ -1,5 +1,4 @@
 using System;
-using pure.utils.config;
 using pure.utils.events;
 using pure.utils.task;
 using UnityEngine;

@@ -77,7 +77,7 @@ namespace pure.ui
             var cur = transform.anchoredPosition;
             // In Current mode the tween runs from the current value to the configured one; in any
             // other mode it runs from the configured value back to the current one.
-            if (mode == TweenTargetMode.Current)
+            if (mode == TweenTargetMode.To)
             {
                 tween.SetStartValue(cur).SetEndValue(vector);
             }
@@ -112,7 +112,7 @@ namespace pure.ui
                 return null;
             var tween = TweenLite<Vector3>.Obtain();
             var cur = transform.localScale;
-            if (mode == TweenTargetMode.Current)
+            if (mode == TweenTargetMode.To)
             {
                 tween.SetStartValue(cur).SetEndValue(vector);
             }
@@ -143,7 +143,7 @@ namespace pure.ui
                 return null;
             var tween = TweenLite<Vector3>.Obtain();
             var cur = useLocal ? transform.localEulerAngles : transform.eulerAngles;
-            if (mode == TweenTargetMode.Current)
+            if (mode == TweenTargetMode.To)
             {
                 tween.SetStartValue(cur).SetEndValue(vector);
             }
@@ -179,7 +179,7 @@ namespace pure.ui
             if (!canvasGroup)
                 return null;
             var tween = TweenLite<float>.Obtain();
-            if (mode == TweenTargetMode.Current)
+            if (mode == TweenTargetMode.To)
             {
                 tween.SetStartValue(canvasGroup.alpha).SetEndValue(value);
             }
@@ -202,7 +202,7 @@ namespace pure.ui
             if (!colorGroup)
                 return null;
             var tween = TweenLite<Color>.Obtain();
-            if (mode == TweenTargetMode.Current)
+            if (mode == TweenTargetMode.To)
             {
                 tween.SetStartValue(colorGroup.color).SetEndValue(color);
             }

@@ -1,5 +1,4 @@
 using pure.utils.memory;
-using pure.utils.rect;
 using UnityEngine;
 
 namespace pure.ui

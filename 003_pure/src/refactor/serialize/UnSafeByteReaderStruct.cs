@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 
 namespace pure.refactor.serialize
 {

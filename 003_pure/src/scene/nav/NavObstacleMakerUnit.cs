@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using pure.scene.nav.edit;
-using pure.scene.nav.obstaclemap;
-using pure.scene.TestUnitParse;
 using pure.utils.mathTools;
 using pure.utils.memory;
 using UnityEngine;

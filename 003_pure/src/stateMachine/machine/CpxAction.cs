@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cysharp.Threading.Tasks;
 using pure.assetdb;
 using pure.behavior;
 using pure.database;

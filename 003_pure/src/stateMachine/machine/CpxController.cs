@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using cfg.editor;
-using Cysharp.Threading.Tasks;
 using pure.assetdb;
-using pure.assetsystem;
 using pure.database.kv;
 using pure.refactor.serialize;
 using pure.utils.debug;

@@ -6,6 +6,7 @@ namespace pure.stateMachine.machine {
         Bool,
         Float,
         Int,
-        Trigger
+        Trigger,
+        IntMove
     }
 }

@@ -25,9 +25,8 @@ public partial class JsonString : JsonNode {
     }
 
     public override bool Equals (object a) {
-        // The base check gets the field obj, not the argument a. Equality with a plain string
-        // compares the text.
-        if (base.Equals (obj)) return true;
+        // Equality with a plain string compares the text.
+        if (base.Equals (a)) return true;
         string s2 = a as string;
         if (s2 != null) return _data == s2;
         JsonString s3 = a as JsonString;

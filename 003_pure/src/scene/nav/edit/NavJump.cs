@@ -139,7 +139,7 @@ namespace pure.scene.nav.edit
                 to = new NavJumpFinder();
             }
             JumpPoint from, target;
-            if(dir == NavJumpDir.HeadToTail){
+            if(dir == NavJumpDir.Order){
                 from = head;
                 target = tail;
                 foreach(var p in _queue){

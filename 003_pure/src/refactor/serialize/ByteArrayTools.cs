@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using pure.cpp;
+using pure.database;
+
+namespace pure.refactor.serialize
+{
+    /// <summary>
+    /// Strings kept once in a shared table and written as their index in it; zip helpers.
+    /// </summary>
+    public static class ByteArrayTools
+    {
+        /// <summary>
+        /// Writes the string's index in the pool, adding it on first use; null is written as -1.
+        /// </summary>
+        public static void WriteString(ByteWriter ba, string value, ValuePool<string> pool)
+        {
+            ba.WriteInt(value == null ? -1 : pool.Add(value));
+        }
+
+        /// <summary>
+        /// Reads an index written by WriteString and gives that entry of the table (null for -1).
+        /// </summary>
+        public static string ReadString(IByteReader ba, IList<string> strings)
+        {
+            var index = ba.ReadInt();
+            return index < 0 ? null : strings[index];
+        }
+
+        public static byte[] UnZip(byte[] data)
+        {
+            return CppZipper.Unzip(data);
+        }
+
+        public static byte[] Zip(byte[] data, int level = 6)
+        {
+            return CppZipper.Zip(data, level);
+        }
+    }
+}
