@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine: the player loop. Stand-in-only entry points for a host program and tests:
+// Player.RunFrame runs one frame; Player.SetFolders sets the folders Application reports.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UnityEngine.StandIn
+{
+    public static class Player
+    {
+        private static readonly List<(Object obj, float due)> s_Destroys = new List<(Object, float)>();
+        private static readonly List<AsyncOperation> s_Watched = new List<AsyncOperation>();
+        private static float s_FixedAccumulator;
+
+        // Sets the folders Application.persistentDataPath, streamingAssetsPath, dataPath and temporaryCachePath report.
+        public static void SetFolders(string persistentDataPath, string streamingAssetsPath, string dataPath, string temporaryCachePath)
+        {
+            Application.s_PersistentDataPath = persistentDataPath;
+            Application.s_StreamingAssetsPath = streamingAssetsPath;
+            Application.s_DataPath = dataPath;
+            Application.s_TemporaryCachePath = temporaryCachePath;
+        }
+
+        // Runs one frame of deltaTime seconds: FixedUpdate, Start, Update, coroutines, LateUpdate, end of frame, Destroy.
+        public static void RunFrame(float deltaTime)
+        {
+            Time.Advance(deltaTime);
+            s_FixedAccumulator += Time.deltaTime;
+            for (int i = 0; i < 8 && s_FixedAccumulator >= Time.fixedDeltaTime; i++)
+            {
+                s_FixedAccumulator -= Time.fixedDeltaTime;
+                Time.fixedTime += Time.fixedDeltaTime;
+                Time.s_InFixed = true;
+                Lifecycle.RunStarts();
+                Lifecycle.RunUpdate("FixedUpdate");
+                Time.s_InFixed = false;
+                Coroutine.Tick(1);
+            }
+            Lifecycle.RunStarts();
+            Lifecycle.RunUpdate("Update");
+            Lifecycle.RunInvokes();
+            foreach (AsyncOperation op in s_Watched.ToArray()) if (op.TryFire()) s_Watched.Remove(op);
+            Coroutine.Tick(0);
+            Lifecycle.RunUpdate("LateUpdate");
+            Coroutine.Tick(2);
+            foreach ((Object obj, float due) d in s_Destroys.ToArray())
+            {
+                if (d.due > Time.time) continue;
+                s_Destroys.Remove(d);
+                Object.DestroyNow(d.obj);
+            }
+        }
+
+        internal static void ScheduleDestroy(Object obj, float delay) => s_Destroys.Add((obj, Time.time + delay));
+
+        internal static void Watch(AsyncOperation op) { if (!s_Watched.Contains(op)) s_Watched.Add(op); }
+    }
+}
