@@ -106,10 +106,8 @@ static int read_to(const char *path, const cpp_page_info *page, int mode, cpp_bu
     unsigned char *raw;
     size_t n;
     int err = gamecpp_read_path(path, page, &raw, &n);
-    if (err != 0) {
-        gamecpp_log(CPP_WARN, "gamecpp: read %s failed: %d", path ? path : "(null)", err);
+    if (err != 0)
         return err;
-    }
     if ((mode & CPP_READ_DECOMPRESS) == 0) {
         to->ptr = raw;
         to->size = (int32_t)n;
@@ -117,8 +115,6 @@ static int read_to(const char *path, const cpp_page_info *page, int mode, cpp_bu
     }
     err = gamecpp_output(raw, n, mode, to);
     free(raw);
-    if (err != 0)
-        gamecpp_log(CPP_WARN, "gamecpp: inflate %s failed: %d", path, err);
     return err;
 }
 
@@ -238,8 +234,6 @@ GAMECPP_API int cpp_copy_stream_persistent(const char *src, const char *dst, con
     if (fclose(f) != 0 && err == 0)
         err = errno ? errno : EIO;
 done:
-    if (err != 0)
-        gamecpp_log(CPP_WARN, "gamecpp: copy %s -> %s failed: %d", from ? from : "", to ? to : "", err);
     free(data);
     free(from);
     free(to);
