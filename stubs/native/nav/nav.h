@@ -78,6 +78,13 @@ typedef struct cpp_bullet {
     cpp_vector3 position;
 } cpp_bullet;
 
+/* the sizes the C# layouts have on 64-bit x86 and Arm */
+_Static_assert(sizeof(cpp_vector3) == 16, "cpp_vector3");
+_Static_assert(sizeof(cpp_pathfind_context) == 40, "cpp_pathfind_context");
+_Static_assert(sizeof(cpp_location_info) == 24, "cpp_location_info");
+_Static_assert(sizeof(cpp_agent) == 96, "cpp_agent");
+_Static_assert(sizeof(cpp_bullet) == 48, "cpp_bullet");
+
 /* pure.physic.PhysicMode flags */
 #define PHYSIC_GRAVITY  0x1
 #define PHYSIC_GEOMETRY 0x2
