@@ -88,7 +88,7 @@ namespace pure.assetdb
 
             var streamPath = FileTools.streamAssetAssetsPath;
             var persistentPath = FileTools.persistentCachePath;
-            if (storge != AssetStorge.Stream)
+            if (storge != AssetStorge.Local)
             {
                 _playuri = $"{persistentPath}/{file}.{hashCode}";
                 return _playuri;
