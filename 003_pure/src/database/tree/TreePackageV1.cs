@@ -236,7 +236,7 @@ namespace pure.database.tree
             
             // Package storage reads through the asset-block call with the bare pack name; other
             // storage reads a file named with its hash under the asset location.
-            if (_asset.storge == StorageType.Package)
+            if (_asset.storge == AssetStorge.Local)
             {
                 var sourceFile = stream_packed_path();
                 // ReadAssetBlock throws on error itself, so no errno check follows here.

@@ -112,7 +112,7 @@ namespace pure.utils.memory
             return _stack.Count > 0 ? _stack.Pop() : new T();
         }
 
-        public void Release(T o)
+        public void Back(T o)
         {
             if (o == null) return;
             (o as IRecycle)?.Reset();
