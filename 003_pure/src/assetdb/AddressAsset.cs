@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using pure.refactor.serialize;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using UnityEngine;
 
 namespace pure.assetdb

@@ -7,6 +7,7 @@ using pure.lang;
 using pure.refactor.serialize;
 using pure.utils.fileTools;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 
 namespace pure.assetdb
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using pure.utils.task;
 using UnityEngine;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using pure.utils.memory;
 
 namespace pure.assetdb {

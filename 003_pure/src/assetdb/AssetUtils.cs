@@ -1,5 +1,6 @@
 using System;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using UnityEngine;
 using pure.utils.json;
 using pure.utils.task;

@@ -11,6 +11,7 @@ using pure.utils.debug;
 using pure.utils.events;
 using pure.utils.fileTools;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using UnityEngine;
 
 namespace pure.assetdb

@@ -4,6 +4,7 @@ using pure.cpp;
 using pure.refactor.serialize;
 using pure.utils.fileTools;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 
 namespace pure.assetdb
 {

@@ -8,6 +8,7 @@ using pure.refactor.serialize;
 using pure.utils.debug;
 using pure.utils.fileTools;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using UnityEngine;
 
 namespace pure.assetdb {

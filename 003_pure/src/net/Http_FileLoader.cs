@@ -5,6 +5,7 @@ using System.Net;
 using System.Security.Cryptography;
 using pure.assetdb;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using pure.utils.task;
 using UnityEngine;
 using D_HW = pure.utils.debug.GlobalLogger;

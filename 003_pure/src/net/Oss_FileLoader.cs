@@ -7,6 +7,7 @@ using Aliyun.OSS;
 using pure.utils.task;
 using pure.utils.debug;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 
 namespace pure.net
 {

@@ -1,6 +1,7 @@
 using UnityEngine.Networking;
 using pure.utils.debug;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 using pure.assetdb;
 using System;
 using pure.utils.task;

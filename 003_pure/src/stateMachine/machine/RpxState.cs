@@ -2,6 +2,7 @@ using pure.stateMachine.core;
 using pure.utils.debug;
 using System;
 using pure.database.tree;
+using pure.behavior;
 using System.Collections.Generic;
 using System.Text;
 
