@@ -115,8 +115,8 @@ namespace game.entry
                 asset = null;
             }
 
-            GameObjectPool.ClearPool(LifeMode.Scene);
-            GameObjectPool.ClearPool(LifeMode.Global);
+            GameObjectPool.ClearPool(LifeMode.SceneLife);
+            GameObjectPool.ClearPool(LifeMode.LongLife);
         }
 
         /// <summary>
@@ -165,8 +165,8 @@ namespace game.entry
             AssetUtils.ResetAddressBook();
             PanelManager.Clear();
             LogManager.ClearPool();
-            GameObjectPool.ClearPool(LifeMode.Scene);
-            GameObjectPool.ClearPool(LifeMode.Global);
+            GameObjectPool.ClearPool(LifeMode.SceneLife);
+            GameObjectPool.ClearPool(LifeMode.LongLife);
             ShaderCollection.Clear();
             AssetDB.instance.DestoryAssets();
 

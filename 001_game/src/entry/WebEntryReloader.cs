@@ -137,8 +137,8 @@ namespace game.entry{
                 asset.Destroy(); asset = null;
             }
             // Pools for runtime objects and prefabs are cleared after the switch.
-            pure.utils.memory.GameObjectPool.ClearPool(pure.utils.memory.LifeMode.RUNTIME_C); 
-            pure.utils.memory.GameObjectPool.ClearPool(pure.utils.memory.LifeMode.PREFAB_A);
+            pure.utils.memory.GameObjectPool.ClearPool(pure.utils.memory.LifeMode.SceneLife); 
+            pure.utils.memory.GameObjectPool.ClearPool(pure.utils.memory.LifeMode.LongLife);
         }
         IEnumerator run_task(IEnumerable<GameTask> tasks){
             foreach(var t in tasks){

@@ -114,7 +114,7 @@ namespace game.lua
                 // A Die mode hides the entity before the mode is applied. No other mode changes
                 // visibility, so an entity reinitialised out of Die stays hidden until something
                 // else shows it.
-                if (mode == (int)ActionMode.Die)
+                if (mode == (int)ActionMode.Dead)
                 {
                     e.visible = false;
                 }

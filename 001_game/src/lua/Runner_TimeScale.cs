@@ -29,7 +29,7 @@ namespace game.lua
 		internal void Start()
 		{
 			// Global life lets the coroutine finish and release the lock across scene changes.
-			CoroutineTask.StartCoroutine(process(), LifeMode.Global);
+			CoroutineTask.StartCoroutine(process(), LifeMode.LongLife);
 		}
 
 		IEnumerator process()

@@ -32,11 +32,11 @@ namespace game.scene
             // Scene-life pool entries are cleared and game-life pools are purged. The scene
             // objects, runtime objects and scene coroutines are then torn down before the
             // levelLoaded Lua hook runs.
-            GameObjectPool.ClearPool(LifeMode.scene);
-            GameObjectPool.PurgePool(LifeMode.game);
+            GameObjectPool.ClearPool(LifeMode.SceneLife);
+            GameObjectPool.PurgePool(LifeMode.LongLife);
             GameObjectUtils.DestroySceneLifeObject();
             RuntimeObject.Destory();
-            CoroutineTask.StopCoroutine(LifeMode.scene);
+            CoroutineTask.StopCoroutine(LifeMode.SceneLife);
             AssetDB.SaveIfDirty();
             // The levelLoaded hook is optional and is skipped when it is null.
             LuaManager.levelLoaded?.Action();

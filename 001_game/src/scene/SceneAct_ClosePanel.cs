@@ -62,7 +62,7 @@ namespace game.scene
             // The action finishes on the first update where now is later than start plus delay.
             // When delay is zero, it finishes on the first update after the start time.
             ctx.duetime = input.now + delay;
-            ctx.status = CompStatus.Start;
+            ctx.status = CompStatus.RUNING;
 
             if (get_callback(out var self, out var call))
             {
@@ -76,7 +76,7 @@ namespace game.scene
             var ctx = GetContext<Context>(input);
             if (input.now > ctx.duetime)
             {
-                ctx.status = CompStatus.Finish;
+                ctx.status = CompStatus.COMPLETE;
             }
             return ctx.status.Get();
         }

@@ -27,20 +27,20 @@ namespace game.scene
             if (ctx.prev == null)
             {
                 fake_clear();
-                ctx.status = CompStatus.Finish;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
             // Disposal is asked for through a trigger on the previous scene's machine. Completion
             // is then polled through isDisposed.
             ctx.prev.runtimeController.GetParam().SetTrigger(SceneMachineType.TRIGGER_DISPOSE);
-            ctx.status = CompStatus.Start;
+            ctx.status = CompStatus.RUNING;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<Context>(input);
             if (ctx.prev != null && ctx.prev.isDisposed)
             {
-                ctx.status = CompStatus.Finish;
+                ctx.status = CompStatus.COMPLETE;
             }
             return ctx.status.Get();
         }

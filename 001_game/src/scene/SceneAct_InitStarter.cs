@@ -95,7 +95,7 @@ namespace game.scene
                     ++done;
                     if (pooling[i])
                     {
-                        GameObjectPool.PreInstantiate(pooling[i], LifeMode.scene, size);
+                        GameObjectPool.PreInstantiate(pooling[i], LifeMode.SceneLife, size);
                     }
                     else
                     {

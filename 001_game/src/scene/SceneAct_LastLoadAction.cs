@@ -26,16 +26,16 @@ namespace game.scene
             // never ends. In each later update where duration has passed, the upload settings are
             // applied again.
             ent.runing = true;
-            ctx.status = CompStatus.Finish;
+            ctx.status = CompStatus.COMPLETE;
 
 
             ctx.time = input.now;
-            ctx.status = CompStatus.Start;
+            ctx.status = CompStatus.RUNING;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if(ctx.status == CompStatus.Start && input.now - ctx.time >= duration)
+            if(ctx.status == CompStatus.RUNING && input.now - ctx.time >= duration)
             {
                 // Both upload settings wait until the action has run for duration, measured in
                 // input.now units.

@@ -23,7 +23,7 @@ namespace game.scene
             var ctx = GetContext<Context>(input);
             var ent = input.GetEntity<SceneEntity>();
             ent.Print("SceneAct_LoadScene OnStart");
-            ctx.status = CompStatus.Start;
+            ctx.status = CompStatus.RUNING;
             // get_loader throws if the main scene asset is missing. The extra scene is optional
             // and may be null.
             ctx.loader = get_loader(ent);
@@ -31,14 +31,14 @@ namespace game.scene
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if(ctx.status == CompStatus.Start)
+            if(ctx.status == CompStatus.RUNING)
             {
                 // The load data is updated on every update while loading, so its progress slots
                 // keep advancing.
                 input.GetEntity<SceneEntity>().loadData.Update();
                 if (ctx.loader.isDone)
                 {
-                    ctx.status = CompStatus.Finish;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
             return ctx.status.Get();

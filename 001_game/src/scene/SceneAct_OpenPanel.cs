@@ -75,17 +75,17 @@ namespace game.scene
             ent.Print("SceneAct_OpenPanel OnStart");
             var ctx = GetContext<Context>(input);
             ctx.process = open_panel(ent);
-            ctx.status = CompStatus.Start;
+            ctx.status = CompStatus.RUNING;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Start)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (ctx.process != null && !ctx.process.MoveNext())
                 {
                     ctx.process = null;
-                    ctx.status = CompStatus.Finish;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
             

@@ -37,7 +37,7 @@ namespace game.scene
             // and no transition panel recorded.
             if (ctx.panel == null)
             {
-                ctx.status = CompStatus.Finish;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -49,7 +49,7 @@ namespace game.scene
             }
 
             ld.transitionPanel = ctx.panel;
-            ctx.status = CompStatus.Start;
+            ctx.status = CompStatus.RUNING;
             // The coroutine waits until the panel is active and done fading. Only then does it
             // make the Lua progress bar, so the bar binds to a view that is on screen.
             ctx.process = process(ctx, input.GetEntity<SceneEntity>());
@@ -87,12 +87,12 @@ namespace game.scene
         {
 
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Start)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (ctx.process != null && !ctx.process.MoveNext())
                 {
                     ctx.process = null;
-                    ctx.status = CompStatus.Finish;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
             

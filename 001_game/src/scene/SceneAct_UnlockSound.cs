@@ -13,7 +13,7 @@ namespace game.scene
             input.GetEntity<SceneEntity>().Print("SceneAct_UnlockSound OnStart");
             var ctx = GetContext<RpxZero>(input);
             // This action does no work and succeeds at once.
-            ctx.status = CompStatus.Finish;
+            ctx.status = CompStatus.COMPLETE;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {

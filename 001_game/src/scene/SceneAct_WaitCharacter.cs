@@ -18,15 +18,15 @@ namespace game.scene
             var ctx = GetContext<RpxZero>(input);
             // If the target already exists at start, the action finishes at once without waiting a
             // frame.
-            ctx.status = finish ? CompStatus.Finish : CompStatus.Start;
+            ctx.status = finish ? CompStatus.COMPLETE : CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<RpxZero>(input);
-            if(ctx.status == CompStatus.Start)
+            if(ctx.status == CompStatus.RUNING)
             {
-                ctx.status = finish ? CompStatus.Finish : CompStatus.Start;
+                ctx.status = finish ? CompStatus.COMPLETE : CompStatus.RUNING;
             }
             return ctx.status.Get();
         }

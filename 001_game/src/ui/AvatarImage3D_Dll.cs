@@ -71,7 +71,7 @@ namespace game.ui
         {
             make_root();
             make_children();
-            if (null != _slots) _invalid.Add(InvalidateType.Slot2);
+            if (null != _slots) _invalid.Add(InvalidateType.Size);
             rotate = 0;
         }
 
@@ -227,7 +227,7 @@ namespace game.ui
         public void ChangeRenderer(RenderSlot[] slots)
         {
             _slots = slots;
-            _invalid.Add(InvalidateType.Slot2);
+            _invalid.Add(InvalidateType.Size);
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace game.ui
         /// </summary>
         private void draw_data()
         {
-            if (!_invalid.Contains(InvalidateType.Slot2)) return;
+            if (!_invalid.Contains(InvalidateType.Size)) return;
             _invalid.Clear();
             if (_slots == null || _slots.Length == 0) {
                 return;
@@ -420,7 +420,7 @@ namespace game.ui
             var yes    = instantLoad ? loader.Read(_main.prefab, AssetLife.Scene) : loader.Load(_main.prefab,AssetLife.Scene);
             while (yes.MoveNext()) yield return null;
             if (loader.prefab) {
-                _model = GameObjectPool.Get(loader.prefab, LifeMode.Dynamic);
+                _model = GameObjectPool.Get(loader.prefab, LifeMode.SceneLife);
                 _animator = _model.GetComponentInChildren<Animator>();
                 if (_animator) {
                     // AlwaysAnimate keeps the figure animating even when no camera sees it
@@ -517,7 +517,7 @@ namespace game.ui
             if (_main != val) {
                 _main      = val;
                 _prefab    = null;
-                _invalidate.Add(InvalidateType.Slot2);
+                _invalidate.Add(InvalidateType.Size);
             }
         }
 
@@ -528,7 +528,7 @@ namespace game.ui
             if (false == slot.Available()) {
                 if (_auxilary.TryGetValue(slot.bone, out var _)) {
                     _auxilary.Remove(slot.bone);
-                    _invalidate.Add(InvalidateType.Slot16);
+                    _invalidate.Add(InvalidateType.Select);
                 }
 
                 return;
@@ -545,7 +545,7 @@ namespace game.ui
                 val.slot    = slot;
                 val.prefab  = null;
                 val.avatar  = null;
-                _invalidate.Add(InvalidateType.Slot16);
+                _invalidate.Add(InvalidateType.Select);
             }
         }
 
@@ -600,7 +600,7 @@ namespace game.ui
 
             // Any pending change restarts the build. A build still in progress is dropped rather
             // than finished.
-            if (_invalidate.Contains(InvalidateType.Slot2) || _invalidate.Contains(InvalidateType.Slot16)) {
+            if (_invalidate.Contains(InvalidateType.Size) || _invalidate.Contains(InvalidateType.Select)) {
                 _process = buildprocess();
             }
             
@@ -630,7 +630,7 @@ namespace game.ui
             _invalidate.Clear();
             var loader = new PrefabLoader();
             IEnumerator e;
-            if (changes.Contains(InvalidateType.Slot2)) {
+            if (changes.Contains(InvalidateType.Size)) {
                 remove_model();
                 if (!_prefab) {
                     e = instantLoad ? loader.Read(_main.prefab, AssetLife.Scene) : loader.Load(_main.prefab, AssetLife.Scene);

@@ -69,7 +69,7 @@ namespace game.ui
             set {
                 if (_selection != null) {
                     _selection.SetSelectionIndex(dataProvider, value);
-                    Invalidate(InvalidateType.Slot4);
+                    Invalidate(InvalidateType.Data);
                 }
             }
         }
@@ -79,7 +79,7 @@ namespace game.ui
             set {
                 if (_selection != null && selectedData != value) {
                     _selection.selectedData = value;
-                    Invalidate(InvalidateType.Slot4);
+                    Invalidate(InvalidateType.Data);
                 }
             }
         }
@@ -162,7 +162,7 @@ namespace game.ui
         protected void SetDataList(IList<object> providers)
         {
             dataProvider.SetData(providers);
-            Invalidate(InvalidateType.Slot2);
+            Invalidate(InvalidateType.Size);
         }
 
         protected void UpdateSelection()

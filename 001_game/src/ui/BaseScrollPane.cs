@@ -28,7 +28,7 @@ namespace game.ui {
                 // Only a real change re-lays out, so assigning the same border costs nothing.
                 if (_border != value) {
                     _border = value;
-                    Invalidate(InvalidateType.Layout);
+                    Invalidate(InvalidateType.Size);
                 }
             }
         }

@@ -139,7 +139,7 @@ namespace game.ui
                 {
                     _selection.Clear();
                     if (comp != null)
-                        comp.Invalidate(pure.utils.task.InvalidateType.DATA_SELECTION);
+                        comp.Invalidate(pure.utils.task.InvalidateType.Select);
                 }
             }
             else if (!allowMultipleSelection && _selection.Count > 1)
@@ -147,7 +147,7 @@ namespace game.ui
                 // Leaving multi-select keeps only the first, oldest selection.
                 _selection.RemoveRange(1, _selection.Count - 1);
                 if (comp != null)
-                    comp.Invalidate(pure.utils.task.InvalidateType.DATA_SELECTION);
+                    comp.Invalidate(pure.utils.task.InvalidateType.Select);
             }
         }
 

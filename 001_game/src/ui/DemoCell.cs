@@ -33,7 +33,7 @@ namespace game.ui
 
         private void CreateTempRenderer(GameObject template)
         {
-            renderer = GameObjectPool.Get(template, LifeMode.Cached).GetComponent<RectTransform>();
+            renderer = GameObjectPool.Get(template, LifeMode.LongLife).GetComponent<RectTransform>();
             if (renderer != null)
             {
                 renderer.gameObject.SetActive(true);

@@ -161,7 +161,7 @@ namespace game.ui
                 yield break;
             }
             _ui.prefab = loader.prefab;
-            _ui.Invalidate(InvalidateType.ALL);
+            _ui.Invalidate(InvalidateType.All);
         }
 
         private static void error(IEntity en, string prefab)

@@ -302,7 +302,7 @@ namespace game.ui
                                 _loadError = true;
                                 yield break;
                             }
-                            unit.go = GameObjectPool.Get(unit.prefab, LifeMode.ClearWhenScene);
+                            unit.go = GameObjectPool.Get(unit.prefab, LifeMode.SceneLife);
                         }
                         if (unit.process != null)
                         {

@@ -89,7 +89,7 @@ namespace game.ui
 				if (_selection != null)
 				{
 					_selection.SetSelectionIndex(dataProvider, value);
-					Invalidate(InvalidateType.selection_change);
+					Invalidate(InvalidateType.Select);
 				}
 			}
 		}
@@ -104,7 +104,7 @@ namespace game.ui
 				if (_selection != null && _selection.selectedData != value)
 				{
 					_selection.selectedData = value;
-					Invalidate(InvalidateType.selection_change);
+					Invalidate(InvalidateType.Select);
 				}
 			}
 		}
@@ -205,7 +205,7 @@ namespace game.ui
 		protected void SetDataList(IList<object> providers)
 		{
 			dataProvider.SetData(providers);
-			Invalidate(InvalidateType.list_change);
+			Invalidate(InvalidateType.Data);
 		}
 
 		protected void UpdateSelection()

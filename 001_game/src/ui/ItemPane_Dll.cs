@@ -128,14 +128,14 @@ namespace game.ui
 			else
 			{
 				ClearSelection();
-				Invalidate(InvalidateType.selection_change);
+				Invalidate(InvalidateType.Select);
 				InvokeSelectionChangeEvent();
 			}
 
 			// Runs after the new data is set, because clear_item_list uses GetDataIndex to decide
 			// which cached items are stale.
 			clear_item_list();
-			Invalidate(InvalidateType.list_change);
+			Invalidate(InvalidateType.Data);
 		}
 
 		public void SetList(LuaTable value)
@@ -163,44 +163,44 @@ namespace game.ui
 			{
 				// A style change disposes every cached item, so layout, list and selection all
 				// have to be rebuilt.
-				if (IsInvalidate(InvalidateType.style_change))
+				if (IsInvalidate(InvalidateType.Style))
 				{
 					DrawStyle();
-					Invalidate(InvalidateType.layout_change, false);
-					Invalidate(InvalidateType.selection_change, false);
-					Invalidate(InvalidateType.list_change, false);
-					Invalidate(InvalidateType.need_render, false);
+					Invalidate(InvalidateType.Size, false);
+					Invalidate(InvalidateType.Select, false);
+					Invalidate(InvalidateType.Data, false);
+					Invalidate(InvalidateType.Render, false);
 				}
 
-				if (IsInvalidate(InvalidateType.layout_change))
+				if (IsInvalidate(InvalidateType.Size))
 				{
 					DrawLayout();
-					Invalidate(InvalidateType.render_state_change, false);
-					Invalidate(InvalidateType.list_change, false);
-					Invalidate(InvalidateType.need_render, false);
+					Invalidate(InvalidateType.State, false);
+					Invalidate(InvalidateType.Data, false);
+					Invalidate(InvalidateType.Render, false);
 				}
 
-				if (IsInvalidate(InvalidateType.list_change))
+				if (IsInvalidate(InvalidateType.Data))
 				{
 					_layout.SetDirty();
 					render_datas();
-					Invalidate(InvalidateType.render_state_change, false);
-					Invalidate(InvalidateType.need_render, false);
+					Invalidate(InvalidateType.State, false);
+					Invalidate(InvalidateType.Render, false);
 				}
 
-				if (IsInvalidate(InvalidateType.render_state_change))
+				if (IsInvalidate(InvalidateType.State))
 				{
 					update_render_status();
-					Invalidate(InvalidateType.need_render, false);
+					Invalidate(InvalidateType.Render, false);
 				}
 
-				if (IsInvalidate(InvalidateType.selection_change))
+				if (IsInvalidate(InvalidateType.Select))
 				{
 					UpdateSelection();
-					Invalidate(InvalidateType.need_render, false);
+					Invalidate(InvalidateType.Render, false);
 				}
 
-				if (IsInvalidate(InvalidateType.need_render))
+				if (IsInvalidate(InvalidateType.Render))
 				{
 					OnRender?.Invoke();
 				}
@@ -211,7 +211,7 @@ namespace game.ui
 		{
 			if (selection != null && selection.ResetSelection(dataProvider))
 			{
-				Invalidate(InvalidateType.selection_change);
+				Invalidate(InvalidateType.Select);
 				InvokeSelectionChangeEvent();
 			}
 		}
@@ -354,7 +354,7 @@ namespace game.ui
 			// data.
 			if (item.data != null && selection != null && selection.OnItemClick(item))
 			{
-				Invalidate(InvalidateType.selection_change);
+				Invalidate(InvalidateType.Select);
 				InvokeSelectionChangeEvent();
 			}
 
@@ -435,7 +435,7 @@ namespace game.ui
 			}
 
 			renderHash.Clear();
-			Invalidate(InvalidateType.list_change);
+			Invalidate(InvalidateType.Data);
 		}
 
 		void IDataPane.InvokeListEvent(ListEvent evt)

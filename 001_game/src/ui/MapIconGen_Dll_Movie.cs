@@ -31,7 +31,7 @@ namespace game.ui
             ) : base(en, con, rt, moduleId)
             {
                 this._style = st;
-                var vo = GameObjectPool.Get(st.prefab, LifeMode.Manual);
+                var vo = GameObjectPool.Get(st.prefab, LifeMode.LongLife);
                 transform = vo.GetComponent<RectTransform>();
                 // Any image not named "movie" becomes the base image; with several, the last one
                 // found is kept.

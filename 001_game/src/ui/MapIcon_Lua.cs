@@ -33,7 +33,7 @@ namespace game.ui
                 _lua.TryGet("onUpdate", out _on_update);
             }
 
-            var go = GameObjectPool.Get(st.prefab, LifeMode.Persistent);
+            var go = GameObjectPool.Get(st.prefab, LifeMode.LongLife);
             transform = go.GetComponent<RectTransform>();
 
             var trans = go.GetComponentInChildren<TextBase>();

@@ -17,7 +17,7 @@ namespace game.ui
         public MapIcon_Simple(string name, ISceneObject en, MapContainer_Dll con, MapStyle st, bool rt,int moduleId) : base(en, con, rt, moduleId)
         {
             _style = st;
-            var go = GameObjectPool.Get(st.prefab, LifeMode.Persistent);
+            var go = GameObjectPool.Get(st.prefab, LifeMode.LongLife);
             transform = go.GetComponent<RectTransform>();
             transform.SetParent(con.transform,false);
             var trans = transform.GetComponentInChildren<TextBase>();

@@ -81,7 +81,7 @@ namespace game.ui
         {
             if (_prefab)
             {
-                GameObject cell = GameObjectPool.Get(_prefab, LifeMode.MEMORY);
+                GameObject cell = GameObjectPool.Get(_prefab, LifeMode.LongLife);
                 if (cell)
                 {
                     _unit = cell.GetComponent<RectTransform>();

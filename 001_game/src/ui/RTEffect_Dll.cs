@@ -118,7 +118,7 @@ namespace game.ui {
 				this.clear_renderer();
 
 				var g = loader.prefab;
-				this._effect = GameObjectPool.Get(g, LifeMode.CleanUpWhenSceneSwitch);
+				this._effect = GameObjectPool.Get(g, LifeMode.SceneLife);
 				this._effect.transform.SetParent(this._image.space, false);
 				if (this.draggable)
 				{

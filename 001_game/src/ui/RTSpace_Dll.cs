@@ -144,7 +144,7 @@ namespace game.ui {
 			// The pooled instance is kept across enables until OnDisable returns it, so repeated
 			// activation reuses one environment.
 			if (!this._space) {
-				var go = GameObjectPool.Get(enviorment, LifeMode.CleanUpWhenSceneSwitch);
+				var go = GameObjectPool.Get(enviorment, LifeMode.SceneLife);
 				go.transform.SetParent(GameObjectUtils.longLiveObject.transform, false);
 				go.name = "__RT_SPACE__" + enviorment.name;
 				// Parked far from the origin, under a long-lived parent, so the scene stays out of

@@ -55,7 +55,7 @@ namespace game.ui
 				if( _rowCount != value)
 				{
 					_rowCount = value;
-					Invalidate(InvalidateType.Layout);
+					Invalidate(InvalidateType.Size);
 				}
 			}
 		}
@@ -84,11 +84,11 @@ namespace game.ui
                 DrawStyle();
                 // A style draw reruns layout, text style and data on the new trigger, so these
                 // flags are cleared to keep each from running twice.
-                Invalidate( InvalidateType.Layout , false );
+                Invalidate( InvalidateType.Size , false );
                 Invalidate( InvalidateType.TextStyle , false );
                 Invalidate( InvalidateType.Data, false );
             }
-            if( IsInvalidate( InvalidateType.Layout)) 
+            if( IsInvalidate( InvalidateType.Size)) 
             {
                 DrawLayout();
             }

@@ -129,14 +129,14 @@ namespace game.ui
                 // always clears and fires.
                 if(selection != null && selection.ResetSelection(dataProvider))
                 {
-                    Invalidate(InvalidateType.SELECTION);
+                    Invalidate(InvalidateType.Select);
                     InvokeSelectionChangeEvent();
                 }
             }
             else
             {
                 ClearSelection();
-                Invalidate(InvalidateType.SELECTION);
+                Invalidate(InvalidateType.Select);
                 InvokeSelectionChangeEvent();
             
             }
@@ -148,7 +148,7 @@ namespace game.ui
             //当数据改变时, 清空renderHash
             clear_item_list();
         
-            Invalidate(InvalidateType.DATA);
+            Invalidate(InvalidateType.Data);
         }
 
         /// <summary>
@@ -176,51 +176,51 @@ namespace game.ui
             // until then.
             if (!_layout || _factory==null) return;
             
-            if (IsInvalidate(InvalidateType.STYLE))
+            if (IsInvalidate(InvalidateType.Style))
             {
                 DrawStyle();
-                Invalidate(InvalidateType.LAYOUT, false);
-                Invalidate(InvalidateType.SELECTION, false);
-                Invalidate(InvalidateType.DATA, false);
-                Invalidate(InvalidateType.RENDER,false);
+                Invalidate(InvalidateType.Size, false);
+                Invalidate(InvalidateType.Select, false);
+                Invalidate(InvalidateType.Data, false);
+                Invalidate(InvalidateType.Render,false);
                 _layout.SetDirty();
             }
 
-            if (IsInvalidate(InvalidateType.LAYOUT))
+            if (IsInvalidate(InvalidateType.Size))
             {
                 DrawLayout();
-                Invalidate(InvalidateType.SCROLL,false);
-                Invalidate(InvalidateType.DATA, false);
-                Invalidate(InvalidateType.RENDER,false);
+                Invalidate(InvalidateType.Scroll,false);
+                Invalidate(InvalidateType.Data, false);
+                Invalidate(InvalidateType.Render,false);
             }
 
-            if (IsInvalidate(InvalidateType.DATA))
+            if (IsInvalidate(InvalidateType.Data))
             {
                 update_content_size();
                 render_data_list();
-                Invalidate(InvalidateType.SCROLL,false);
-                Invalidate(InvalidateType.RENDER,false);
+                Invalidate(InvalidateType.Scroll,false);
+                Invalidate(InvalidateType.Render,false);
             }
 
-            if (IsInvalidate(InvalidateType.SELECTION))
+            if (IsInvalidate(InvalidateType.Select))
             {
                 UpdateSelection();
             }
             
-            if (IsInvalidate(InvalidateType.SCROLL_PRESET))
+            if (IsInvalidate(InvalidateType.ScrollPreset))
             {
                 DrawScrollPreset();
-                Invalidate(InvalidateType.SCROLL, false);
-                Invalidate(InvalidateType.RENDER, false);
+                Invalidate(InvalidateType.Scroll, false);
+                Invalidate(InvalidateType.Render, false);
             }
 
-            if (IsInvalidate(InvalidateType.SCROLL))
+            if (IsInvalidate(InvalidateType.Scroll))
             {
                 draw_scroll();
-                Invalidate(InvalidateType.RENDER,false);
+                Invalidate(InvalidateType.Render,false);
             }
 
-            if (IsInvalidate(InvalidateType.RENDER))
+            if (IsInvalidate(InvalidateType.Render))
             {
                 OnRender?.Invoke();
             }
@@ -399,7 +399,7 @@ namespace game.ui
                 //如果被处理, 则同步数据到Pane， 重画， 触发事件
                 if(selection.OnItemClick(item))
                 {
-                    Invalidate(InvalidateType.SELECTION);
+                    Invalidate(InvalidateType.Select);
                     InvokeSelectionChangeEvent();
                 }
             }
@@ -478,7 +478,7 @@ namespace game.ui
             }
             renderHash.Clear();
 
-            Invalidate(InvalidateType.DATA);
+            Invalidate(InvalidateType.Data);
         }
 
         void IDataPane.InvokeListEvent(ListEvent evt)
@@ -650,7 +650,7 @@ namespace game.ui
                 }
 
                 base.OnScrollChanged(scrollPos);
-                Invalidate(InvalidateType.SCROLL_PRESET);
+                Invalidate(InvalidateType.ScrollPreset);
             }
         }
         

@@ -39,7 +39,7 @@ namespace game.ui
                 if(_text != value)
                 {
                     _text = value;
-                    Invalidate(InvalidateType.DATA);
+                    Invalidate(InvalidateType.Data);
                 }
             }
         }
@@ -73,18 +73,18 @@ namespace game.ui
         /// </summary>
         protected override void Draw()
         {
-            if (IsInvalidate(InvalidateType.STYLE))
+            if (IsInvalidate(InvalidateType.Style))
             {
                 DrawStyle();
-                Invalidate(InvalidateType.TEXT_STYLE, false);
+                Invalidate(InvalidateType.TextStyle, false);
             }
 
-            if (IsInvalidate(InvalidateType.TEXT_STYLE))
+            if (IsInvalidate(InvalidateType.TextStyle))
             {
                 DrawTextStyle();
             }
 
-            if (IsInvalidate(InvalidateType.DATA))
+            if (IsInvalidate(InvalidateType.Data))
             {
                 DrawText();
             }

@@ -30,7 +30,7 @@ namespace game.ui
                 if (_prefab3D != value)
                 {
                     _prefab3D = value;
-                    Invalidate(InvalidateType.RESOURCE_CHANGED);
+                    Invalidate(InvalidateType.Prefab);
                 }
             }
         }
@@ -48,7 +48,7 @@ namespace game.ui
                 if (_dragable != value)
                 {
                     _dragable = value;
-                    Invalidate(InvalidateType.DATA);
+                    Invalidate(InvalidateType.Data);
                 }
             }
         }
@@ -62,27 +62,27 @@ namespace game.ui
                 if (_clickable != value)
                 {
                     _clickable = value;
-                    Invalidate(InvalidateType.DATA);
+                    Invalidate(InvalidateType.Data);
                 }
             }
         }
 
         protected override void Draw()
         {
-            if (IsInvalidate(InvalidateType.STYLE))
+            if (IsInvalidate(InvalidateType.Style))
             {
                 DrawStyle();
                 // A STYLE change reapplies the raycast flag and reloads the prefab.
-                Invalidate(InvalidateType.RESOURCE_CHANGED,false);
-                Invalidate(InvalidateType.DATA,false);
+                Invalidate(InvalidateType.Prefab,false);
+                Invalidate(InvalidateType.Data,false);
             }
 
-            if (IsInvalidate(InvalidateType.DATA))
+            if (IsInvalidate(InvalidateType.Data))
             {
                DrawData(); 
             }
            
-            if (IsInvalidate(InvalidateType.RESOURCE_CHANGED))
+            if (IsInvalidate(InvalidateType.Prefab))
             {      
                 DrawPrefab();
             }

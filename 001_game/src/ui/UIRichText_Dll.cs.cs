@@ -27,7 +27,7 @@ namespace game.ui
                 if (this._text != value)
                 {
                     this._text = value;
-                    base.Invalidate(pure.utils.task.InvalidateType.TEXT);
+                    base.Invalidate(pure.utils.task.InvalidateType.Data);
                 }
             }
         }
@@ -50,19 +50,19 @@ namespace game.ui
         /// </summary>
         protected override void Draw()
         {
-            if (base.IsInvalidate(pure.utils.task.InvalidateType.SKELETON))
+            if (base.IsInvalidate(pure.utils.task.InvalidateType.Prefab))
             {
                 this.DrawStyle();
                 // The false argument marks the next stage dirty without starting a separate
                 // redraw, so it runs in this same pass.
-                base.Invalidate(pure.utils.task.InvalidateType.FORMAT, false);
+                base.Invalidate(pure.utils.task.InvalidateType.TextStyle, false);
             }
-            if (base.IsInvalidate(pure.utils.task.InvalidateType.FORMAT))
+            if (base.IsInvalidate(pure.utils.task.InvalidateType.TextStyle))
             {
                 this.DrawTextFormat();
-                base.Invalidate(pure.utils.task.InvalidateType.TEXT, false);
+                base.Invalidate(pure.utils.task.InvalidateType.Data, false);
             }
-            if (base.IsInvalidate(pure.utils.task.InvalidateType.TEXT))
+            if (base.IsInvalidate(pure.utils.task.InvalidateType.Data))
             {
                 this.DrawData();
             }

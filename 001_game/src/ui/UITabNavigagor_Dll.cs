@@ -96,7 +96,7 @@ namespace game.ui
                 if (_selected != value)
                 {
                     _selected = value;
-                    Invalidate(InvalidateType.SelectChange);
+                    Invalidate(InvalidateType.Select);
                 }
             }
         }
@@ -109,7 +109,7 @@ namespace game.ui
                 if (!_interval.Equals(value))
                 {
                     _interval = value;
-                    Invalidate(InvalidateType.BoundSizePosition);
+                    Invalidate(InvalidateType.Size);
                 }
             }
         }
@@ -122,7 +122,7 @@ namespace game.ui
                 if (_align != value)
                 {
                     _align = value;
-                    Invalidate(InvalidateType.BoundSizePosition);
+                    Invalidate(InvalidateType.Size);
                 }
             }
         }
@@ -135,7 +135,7 @@ namespace game.ui
                 if (_marginH != value)
                 {
                     _marginH = value;
-                    Invalidate(InvalidateType.BoundSizePosition);
+                    Invalidate(InvalidateType.Size);
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace game.ui
                 if (!_unselectMargin.Equals(value))
                 {
                     _unselectMargin = value;
-                    Invalidate(InvalidateType.BoundSizePosition);
+                    Invalidate(InvalidateType.Size);
                 }
             }
         }
@@ -246,7 +246,7 @@ namespace game.ui
                 if (_visibleMask != value)
                 {
                     _visibleMask = value;
-                    Invalidate(InvalidateType.StyleParam);
+                    Invalidate(InvalidateType.Style);
                 }
             }
         }
@@ -281,33 +281,33 @@ namespace game.ui
                 return;
             }
 
-            if (IsInvalidate(InvalidateType.StyleInstance))
+            if (IsInvalidate(InvalidateType.Prefab))
             {
-                Invalidate(InvalidateType.BoundSizePosition, false);
-                Invalidate(InvalidateType.StyleText, false);
-                Invalidate(InvalidateType.StyleParam, false);
-                Invalidate(InvalidateType.SelectChange, false);
+                Invalidate(InvalidateType.Size, false);
+                Invalidate(InvalidateType.TextStyle, false);
+                Invalidate(InvalidateType.Style, false);
+                Invalidate(InvalidateType.Select, false);
                 DrawStyle();
             }
 
-            if (IsInvalidate(InvalidateType.StyleText))
+            if (IsInvalidate(InvalidateType.TextStyle))
             {
                 draw_textstyle();
             }
 
-            if (IsInvalidate(InvalidateType.StyleParam))
+            if (IsInvalidate(InvalidateType.Style))
             {
                 draw_data();
-                Invalidate(InvalidateType.BoundSizePosition, false);
+                Invalidate(InvalidateType.Size, false);
             }
 
-            if (IsInvalidate(InvalidateType.SelectChange))
+            if (IsInvalidate(InvalidateType.Select))
             {
                 draw_selection();
-                Invalidate(InvalidateType.BoundSizePosition, false);
+                Invalidate(InvalidateType.Size, false);
             }
 
-            if (IsInvalidate(InvalidateType.BoundSizePosition))
+            if (IsInvalidate(InvalidateType.Size))
             {
                 draw_layout();
             }
@@ -370,7 +370,7 @@ namespace game.ui
             if (_selected != button.index)
             {
                 _selected = button.index;
-                Invalidate(InvalidateType.SelectChange);
+                Invalidate(InvalidateType.Select);
                 _changeListener.Invoke(name);
             }
         }
@@ -565,7 +565,7 @@ namespace game.ui
                 if (label.redpoint != vis)
                 {
                     label.redpoint = vis;
-                    Invalidate(InvalidateType.StyleParam);
+                    Invalidate(InvalidateType.Style);
                 }
             }
         }

@@ -61,7 +61,7 @@ namespace game.ui
                 if (this._text != value)
                 {
                     this._text = value;
-                    this.Invalidate(InvalidateType.DATA);
+                    this.Invalidate(InvalidateType.Data);
                 }
             }
         }
@@ -84,29 +84,29 @@ namespace game.ui
         {
             // First draw picks up the text child and then forces style, data and area passes, so
             // no setting is left unapplied.
-            if (this.IsInvalidate(InvalidateType.INIT))
+            if (this.IsInvalidate(InvalidateType.Setting))
             {
                 this.DrawStyle();
-                this.Invalidate(InvalidateType.DATA, false);
-                this.Invalidate(InvalidateType.TEXT_STYLE, false);
-                this.Invalidate(InvalidateType.DRAW_AREA, false);
+                this.Invalidate(InvalidateType.Data, false);
+                this.Invalidate(InvalidateType.TextStyle, false);
+                this.Invalidate(InvalidateType.Size, false);
             }
             // A style change can alter line wrapping, so the data pass is rerun to measure the
             // height again.
-            if (this.IsInvalidate(InvalidateType.TEXT_STYLE))
+            if (this.IsInvalidate(InvalidateType.TextStyle))
             {
                 this.draw_textstyle();
-                this.Invalidate(InvalidateType.DATA, false);
+                this.Invalidate(InvalidateType.Data, false);
             }
-            if (this.IsInvalidate(InvalidateType.DATA))
+            if (this.IsInvalidate(InvalidateType.Data))
             {
                 this.DrawData();
-                this.Invalidate(InvalidateType.DRAW_LAYOUT, false);
+                this.Invalidate(InvalidateType.Position, false);
             }
-            if (this.IsInvalidate(InvalidateType.DRAW_AREA))
+            if (this.IsInvalidate(InvalidateType.Size))
             {
                 this.DrawLayout();
-                this.Invalidate(InvalidateType.DRAW_LAYOUT, false);
+                this.Invalidate(InvalidateType.Position, false);
             }
         }
 

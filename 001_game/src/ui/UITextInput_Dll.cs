@@ -54,7 +54,7 @@ namespace game.ui
                 if (this._currentText != value)
                 {
                     this._currentText = value;
-                    this.Invalidate(InvalidateType.DATA);
+                    this.Invalidate(InvalidateType.Data);
                 }
             }
         }
@@ -97,12 +97,12 @@ namespace game.ui
 
         protected override void Draw()
         {
-            if (this.IsInvalidate(InvalidateType.INIT))
+            if (this.IsInvalidate(InvalidateType.Setting))
             {
                 this.DrawStyle();
-                this.Invalidate(InvalidateType.DATA, false);
+                this.Invalidate(InvalidateType.Data, false);
             }
-            if (this.IsInvalidate(InvalidateType.DATA))
+            if (this.IsInvalidate(InvalidateType.Data))
             {
                 draw_data();
             }
@@ -159,7 +159,7 @@ namespace game.ui
         {
             this._currentText = t;
             this._isFoucs = false;
-            this.Invalidate(InvalidateType.DATA);
+            this.Invalidate(InvalidateType.Data);
         }
         /// <summary>
         /// Called only after DrawStyle has found _text and _field. If either is missing, this call
@@ -191,7 +191,7 @@ namespace game.ui
             if (!_caretDirty)
             {
                 this._caretDirty = true;
-                this.Invalidate(InvalidateType.DATA);
+                this.Invalidate(InvalidateType.Data);
             }
         }
         protected override void OnDisable()
@@ -230,7 +230,7 @@ namespace game.ui
                     helpBuilder.Append(b);
                 }
                 _currentText = helpBuilder.ToString();
-                this.Invalidate(InvalidateType.DATA);
+                this.Invalidate(InvalidateType.Data);
                 helpBuilder.Length = 0;
             }
         }
@@ -240,7 +240,7 @@ namespace game.ui
         void IValueField<string>.SetValue(string val)
         {
             _currentText = val;
-            this.Invalidate(InvalidateType.DATA);
+            this.Invalidate(InvalidateType.Data);
         }
 
         string IValueField<string>.GetValue()

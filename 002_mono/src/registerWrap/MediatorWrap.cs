@@ -22,11 +22,11 @@ namespace registerWrap
 		{
             // Each MediatorType gets one controller class here; NONE falls back to the
             // BaseMediator type.
-            MediatorFactory.Add<BaseMediator>(MediatorType.NONE);
-            MediatorFactory.Add<FreeMediator>(MediatorType.FREE);
-            MediatorFactory.Add<CoverMediator>(MediatorType.COVER);
-            MediatorFactory.Add<ChildMediator>(MediatorType.CHILD);
-            MediatorFactory.Add<TempMediator>(MediatorType.TEMP);
+            MediatorFactory.Add<BaseMediator>(MediatorType.Base);
+            MediatorFactory.Add<FreeMediator>(MediatorType.Free);
+            MediatorFactory.Add<CoverMediator>(MediatorType.Cover);
+            MediatorFactory.Add<ChildMediator>(MediatorType.Child);
+            MediatorFactory.Add<TempMediator>(MediatorType.Temporary);
 		}
 	}
 }

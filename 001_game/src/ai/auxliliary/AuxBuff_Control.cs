@@ -25,9 +25,7 @@ namespace game.ai.auxliliary
             // Impact, fall and down animations always play at normal speed, even while frozen.
             switch (self.mode)
             {
-                case ActionMode.Impact:
-                case ActionMode.Fall:
-                case ActionMode.Down:
+                case ActionMode.Locked:
                     value = 1; return;
             }
 

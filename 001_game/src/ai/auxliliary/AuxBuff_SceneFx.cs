@@ -44,7 +44,7 @@ namespace game.ai.auxliliary
 			var prefab = loader.prefab;
 			if(prefab)
 			{
-				_go = GameObjectPool.Get(prefab, LifeMode.Level);
+				_go = GameObjectPool.Get(prefab, LifeMode.SceneLife);
 				GameObjectUtils.SetActive(_go, true);
 				var fx = _go.GetComponent<FxBulletPrefab_Dll>();
 				if(fx)

@@ -43,7 +43,7 @@ namespace game.ai.auxliliary
                 {
                     // Pooled objects get reused, so the marker is reactivated, restarted and
                     // reparented every time it is taken from the pool.
-                    GameObject gameObject = GameObjectPool.Get(this._prefab, LifeMode.ManualByHand);
+                    GameObject gameObject = GameObjectPool.Get(this._prefab, LifeMode.LongLife);
                     _self = gameObject.transform;
                     GameObjectUtils.SetActive(gameObject, true);
                     FxBulletPrefab_Dll component = gameObject.GetComponent<FxBulletPrefab_Dll>();
@@ -72,7 +72,7 @@ namespace game.ai.auxliliary
             }
             else if (_active && !_self)
             {
-                GameObject gameObject = GameObjectPool.Get(this._prefab, LifeMode.ManualByHand);
+                GameObject gameObject = GameObjectPool.Get(this._prefab, LifeMode.LongLife);
                 _self = gameObject.transform;
                 GameObjectUtils.SetActive(gameObject, true);
                 FxBulletPrefab_Dll component = gameObject.GetComponent<FxBulletPrefab_Dll>();

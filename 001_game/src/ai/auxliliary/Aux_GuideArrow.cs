@@ -135,7 +135,7 @@ namespace game.ai.auxliliary
             }
 
             GameObject prefab = loader.prefab;
-            this._obj = GameObjectPool.Get(prefab, LifeMode.ManualByHand);
+            this._obj = GameObjectPool.Get(prefab, LifeMode.LongLife);
             this._transform = _obj.transform;
             _obj.name = "__GUIDE_ARROW__";
             GameObject target;

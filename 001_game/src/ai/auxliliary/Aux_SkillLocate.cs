@@ -155,7 +155,7 @@ namespace game.ai.auxliliary
 				yield break;
 			}
 
-			var go = GameObjectPool.Get(prefab, LifeMode.Level);
+			var go = GameObjectPool.Get(prefab, LifeMode.SceneLife);
 			GameObjectUtils.SetActive(go, true);
 			var fx = go.GetComponent<FxBulletPrefab_Dll>();
 			if (fx)

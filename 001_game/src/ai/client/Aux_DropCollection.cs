@@ -30,7 +30,7 @@ namespace game.ai.client
 
 			// Entities in any mode from PickUp to Pick are already being picked, so this depends
 			// on the enum order of those modes.
-			if (m.mode >= ActionMode.PickUp && m.mode <= ActionMode.Pick)
+			if (m.mode >= ActionMode.InActivate && m.mode <= ActionMode.InActivate)
 			{
 				return false;
 			}

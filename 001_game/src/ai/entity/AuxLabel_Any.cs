@@ -48,7 +48,7 @@ namespace game.ai.entity {
                 transform = null;
             }
             if (_prefab) {
-                var go = GameObjectPool.Get(_prefab, LifeMode.Disable);
+                var go = GameObjectPool.Get(_prefab, LifeMode.SceneLife);
                 transform = go.GetComponent<RectTransform>();
                 go.name = "anybar_" + entity.name;
             }

@@ -30,7 +30,7 @@ namespace game.ai.entity {
                 GameObjectPool.Back(transform.gameObject);
             }
             if (_prefab) {
-                var go = GameObjectPool.Get(_prefab, LifeMode.Disable);
+                var go = GameObjectPool.Get(_prefab, LifeMode.SceneLife);
                 transform = go.GetComponent<RectTransform>();
                 go.SetActive(true);
                 go.name = "label_" + entity.name;

@@ -42,7 +42,7 @@ namespace game.ai.entity {
                 transform = null;
             }
             if (_prefab) {
-                var go = GameObjectPool.Get(_prefab, LifeMode.Disable);
+                var go = GameObjectPool.Get(_prefab, LifeMode.SceneLife);
                 transform = go.GetComponent<RectTransform>();
                 go.name = "hpbar_" + entity.name;
             }

@@ -34,7 +34,7 @@ namespace game.ai.entity {
                 GameObjectPool.Back(transform.gameObject);
             }
             if (_prefab) {
-                var go = GameObjectPool.Get(_prefab, LifeMode.Disable);
+                var go = GameObjectPool.Get(_prefab, LifeMode.SceneLife);
                 transform = go.GetComponent<RectTransform>();
                 GameObjectUtils.SetActive(go, true);
                 go.name = "label_" + entity.name;

@@ -130,7 +130,7 @@ namespace game.ai.entity
             float radius)
         {
             // Each summon is a pooled instance of the loaded prefab, scoped to the scene.
-            var go = GameObjectPool.Get(prefab, LifeMode.Scene);
+            var go = GameObjectPool.Get(prefab, LifeMode.SceneLife);
             var instance = go.GetComponentInChildren<NpcInstance_Dll>();
             //重生成的线，不要自动生成大地图把主线怪生成了
             instance.autoCreate = false;

@@ -52,7 +52,7 @@ namespace game.ai.entity
                     // A display value of 16 is set when a main model prefab is given directly.
                     _main.display = 16;
                 }
-                invalidate(InvalidateType.MODEL);
+                invalidate(InvalidateType.Mesh);
             }
         }
 
@@ -63,7 +63,7 @@ namespace game.ai.entity
                 _main = val;
                 // Clearing _prefab forces buildprocess to load the prefab named by the new slot.
                 _prefab = null;
-                invalidate(InvalidateType.MODEL);
+                invalidate(InvalidateType.Mesh);
                 return true;
             }
             return false;
@@ -79,7 +79,7 @@ namespace game.ai.entity
                 if (_auxilary.TryGetValue(aux, out part))
                 {
                     _auxilary.Remove(aux);
-                    invalidate(InvalidateType.AUXILARY);
+                    invalidate(InvalidateType.Prefab);
                     return true;
                 }
                 return false;
@@ -96,7 +96,7 @@ namespace game.ai.entity
                 // Clearing prefab and avatar makes buildprocess reload this part.
                 item.prefab = null;
                 item.avatar = null;
-                invalidate(InvalidateType.AUXILARY);
+                invalidate(InvalidateType.Prefab);
                 return true;
             }
             return false;
@@ -107,7 +107,7 @@ namespace game.ai.entity
             // Starts true and is set to false by buildprocess only when a load fails; when nothing
             // is invalid no build runs and it stays true.
             success = true;
-            if (is_invalidate(InvalidateType.MODEL) || is_invalidate(InvalidateType.AUXILARY))
+            if (is_invalidate(InvalidateType.Mesh) || is_invalidate(InvalidateType.Prefab))
             {
                 
                 var e = buildprocess();
@@ -120,7 +120,7 @@ namespace game.ai.entity
             var loader = new PrefabLoader();
             // A model rebuild destroys the old instance and clears the bone map before loading, so
             // a failed load leaves no model.
-            if (_invalidate.Contains(InvalidateType.MODEL))
+            if (_invalidate.Contains(InvalidateType.Mesh))
             {
                 remove_model();
                 if (!_prefab)
@@ -220,7 +220,7 @@ namespace game.ai.entity
         }
         internal void OnEnable()
         {
-            _invalidate.Add(InvalidateType.ALL);
+            _invalidate.Add(InvalidateType.All);
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace game.ai.entity
                 _combine.Dispose();
                 _combine = null;
             }
-            _invalidate.Add(InvalidateType.ALL);
+            _invalidate.Add(InvalidateType.All);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace game.ai.entity
                 if (_auxilary.ContainsKey(aux))
                 {
                     _auxilary.Remove(aux);
-                    Invalidate(InvalidateType.Auxiliary);
+                    Invalidate(InvalidateType.Prefab);
                     return true;
                 }
 
@@ -87,7 +87,7 @@ namespace game.ai.entity
             {
                 bonePart.prefab = null;
                 bonePart.file = value;
-                Invalidate(InvalidateType.Auxiliary);
+                Invalidate(InvalidateType.Prefab);
                 return true;
             }
 
@@ -100,7 +100,7 @@ namespace game.ai.entity
         public IEnumerator DrawModel()
         {
             success = true;
-            if (IsInvalidate(InvalidateType.Render) || IsInvalidate(InvalidateType.Auxiliary))
+            if (IsInvalidate(InvalidateType.Render) || IsInvalidate(InvalidateType.Prefab))
             {
                 var e = build_process();
                 while (e.MoveNext()) yield return null;

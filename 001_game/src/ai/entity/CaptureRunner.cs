@@ -68,7 +68,7 @@ namespace game.ai.entity
             {
                 var nodeChild = node.GetChildAt(i);
                 // 避免执行结束的中的节点
-                if (nodeChild.GetStatus(input) == CompStatus.Over)
+                if (nodeChild.GetStatus(input) == CompStatus.COMPLETE)
                 {
                     continue;
                 }
@@ -128,7 +128,7 @@ namespace game.ai.entity
             if (_node == null) return;
             _node.Foreach(o =>
             {
-                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.Running &&
+                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.RUNING &&
                     !to.ContainsKey(o.hierarchyId))
                     to.Add(o.hierarchyId, o);
             }, true);

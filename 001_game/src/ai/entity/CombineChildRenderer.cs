@@ -34,9 +34,9 @@ namespace game.ai.entity
 		{
 			check_renderparts();
 			// A new main model discards the old mesh, so every part must be recombined as well.
-			if (_invalid.Contains(InvalidateType.attachment))
+			if (_invalid.Contains(InvalidateType.Prefab))
 			{
-				_invalid.Add(InvalidateType.part_dirty);
+				_invalid.Add(InvalidateType.Mesh);
 			}
 
 			// Any pending invalidation restarts the build, dropping a half-finished one.
@@ -60,7 +60,7 @@ namespace game.ai.entity
 			if (_parts.TryGetValue(bone, out var p))
 			{
 				_parts.Remove(bone);
-				_invalid.Add(InvalidateType.part_dirty);
+				_invalid.Add(InvalidateType.Mesh);
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace game.ai.entity
 				p.slot = value;
 				p.prefab = null;
 				p.avatar = null;
-				_invalid.Add(InvalidateType.part_dirty);
+				_invalid.Add(InvalidateType.Mesh);
 			}
 		}
 
@@ -99,7 +99,7 @@ namespace game.ai.entity
 			if (_main != parts.main)
 			{
 				_main = parts.main;
-				_invalid.Add(InvalidateType.attachment);
+				_invalid.Add(InvalidateType.Prefab);
 			}
 
 			for (int index = 0; index < parts.Count; index++)
@@ -178,7 +178,7 @@ namespace game.ai.entity
 			// yields start a fresh build.
 			var i = _invalid;
 			_invalid.Clear();
-			var rebuildMain = i.Contains(InvalidateType.attachment);
+			var rebuildMain = i.Contains(InvalidateType.Prefab);
 			var r1 = _renderer;
 			var smr = r1 as SkinnedMeshRenderer;
 			prefab_source p1 = 0;

@@ -102,7 +102,7 @@ namespace game.ai.entity
 				yield return null;
 			}
 
-			var go = GameObjectPool.Get(_prefab, LifeMode.Default);
+			var go = GameObjectPool.Get(_prefab, LifeMode.LongLife);
 			if (!go) yield break;
 			// Kept inactive while components are set up, then activated once the entity is wired.
 			GameObjectUtils.SetActive(go, false);

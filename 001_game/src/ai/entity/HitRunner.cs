@@ -140,7 +140,7 @@ namespace game.ai.entity
             run_hitproof();
             BehaviorStatus status = update_tree(_node, _input, _output);
             // A tree that cannot run ends the runner at once and applies no hit.
-            if (status == BehaviorStatus.CannotRun)
+            if (status == BehaviorStatus.Failure)
             {
                 _entity.Detach(this);
                 Done = true;
@@ -317,22 +317,22 @@ namespace game.ai.entity
             for (int i = 0, iMax = node.numChildren; i < iMax; i++)
             {
                 BehaviorTree<FireFxInput, FireFxOutput> child = node.GetChildAt(i);
-                if (child.GetStatus(input) != CompStatus.Complete)
+                if (child.GetStatus(input) != CompStatus.COMPLETE)
                 {
                     BehaviorStatus status = child.Update(input, output);
                     switch (status)
                     {
-                        case BehaviorStatus.Skip:
+                        case BehaviorStatus.Success:
                             continue;
                         case BehaviorStatus.Running:
-                        case BehaviorStatus.CannotRun:
+                        case BehaviorStatus.Failure:
                             return status;
                         default:
                             throw new ArgumentOutOfRangeException();
                     }
                 }
             }
-            return BehaviorStatus.Skip;
+            return BehaviorStatus.Success;
         }
         void ITicker.Tick(double now)
         {
@@ -376,7 +376,7 @@ namespace game.ai.entity
             // Collects the nodes that are still running, keyed by hierarchyId, without duplicates.
             _node.Foreach(o =>
             {
-                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.Running)
+                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.RUNING)
                 {
                     if (!to.ContainsKey(o.hierarchyId))
                     {

@@ -274,7 +274,7 @@ public abstract class LabelBase : UIRendererBase, IHud, IAuxGlobalTick
 
         // Everything except the marked part is flagged for redraw, so the next show rebuilds the
         // view.
-        Invalidate(InvalidateType.Others);
+        Invalidate(InvalidateType.All);
         foreach (var deco in _decorates) deco.OnHide(this);
     }
 

@@ -98,7 +98,7 @@ namespace game.ai.entity
             if (!prefabLoader.prefab || !mountVisible)
                 yield break;
             prefab = prefabLoader.prefab;
-            var go = GameObjectPool.Get(prefab, LifeMode.single);
+            var go = GameObjectPool.Get(prefab, LifeMode.SceneLife);
             GameObjectUtils.SetActive(go, true);
             _mountData = prefab.GetComponent<MountData_Dll>();
             // With an OnMount sequence the model plays in world space on a temporary entity, and

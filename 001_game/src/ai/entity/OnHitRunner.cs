@@ -68,9 +68,9 @@ namespace game.ai.entity
             // The tree runs once at Enter, so a tree that finishes right away detaches without
             // waiting a tick.
             var status = update_tree(_node, _input, _output);
-            if (status != BehaviorStatus.Ongoing)
+            if (status != BehaviorStatus.Running)
             {
-                if (status == BehaviorStatus.Waiting)
+                if (status == BehaviorStatus.Failure)
                 {
                     _entity.Detach(this);
                     Done = true;
@@ -93,15 +93,15 @@ namespace game.ai.entity
             for (int i = 0, num = node.numChildren; i < num; i++)
             {
                 var child = node.GetChildAt(i);
-                if (child.GetStatus(input) != CompStatus.Finished)
+                if (child.GetStatus(input) != CompStatus.COMPLETE)
                 {
                     var status = child.Update(input, output);
                     switch (status)
                     {
-                        case BehaviorStatus.Ready:
+                        case BehaviorStatus.Success:
                             continue;
-                        case BehaviorStatus.Ongoing:
-                        case BehaviorStatus.Waiting:
+                        case BehaviorStatus.Running:
+                        case BehaviorStatus.Failure:
                             return status;
                         default:
                             throw new System.ArgumentOutOfRangeException();
@@ -109,7 +109,7 @@ namespace game.ai.entity
                 }
             }
 
-            return BehaviorStatus.Ready;
+            return BehaviorStatus.Success;
         }
 
         void ITicker.Tick(double now)
@@ -117,7 +117,7 @@ namespace game.ai.entity
             _input.now = now;
             var status = update_tree(_node, _input, _output);
             // Waiting counts as finished here, the same as Ready.
-            if (status != BehaviorStatus.Ongoing)
+            if (status != BehaviorStatus.Running)
             {
                 _entity.Detach(this);
                 Done = true;
@@ -145,7 +145,7 @@ namespace game.ai.entity
                 return;
             _node.Foreach(o =>
             {
-                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.Running && !to.ContainsKey(o.hierarchyId))
+                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.RUNING && !to.ContainsKey(o.hierarchyId))
                     to.Add(o.hierarchyId, o);
             }, true);
         }

@@ -208,7 +208,7 @@ namespace game.ai.firefx
             }
             else
             {
-                _status = CompStatus.Wait;
+                _status = CompStatus.WAIT;
                 _prevTime = host.time.time;
             }
             TreeFactory.StartWatch(this);
@@ -240,24 +240,24 @@ namespace game.ai.firefx
 
             switch (_status)
             {
-                case CompStatus.Over:
-                case CompStatus.Destroy:
+                case CompStatus.COMPLETE:
+                case CompStatus.FAILURE:
                     return;
-                case CompStatus.Wait:
+                case CompStatus.WAIT:
                     timeScale.CalcTime(now, delayScaleType, ref _prevTime, ref _passTime);
                     if (_passTime >= delay)
                     {
                         do_start();
                     }
                     break;
-                case CompStatus.Update:
+                case CompStatus.RUNING:
                     update_tree(now);
                     break;
             }
 
             // The tree may have finished and disposed the bullet above; auxiliaries must not run
             // after that.
-            if (_status == CompStatus.Over) return;
+            if (_status == CompStatus.COMPLETE) return;
 
             base.UpdateAuxiliary(now);
 
@@ -269,7 +269,7 @@ namespace game.ai.firefx
             {
                 // A move this frame sets MoveOut; the bullet is put back in the AOI only when
                 // displayed as an area.
-                if (_invalidate.Contains(InvalidateType.MoveOut))
+                if (_invalidate.Contains(InvalidateType.Position))
                 {
                     _invalidate.Clear();
                     if (aoi != null && enirorment.display == FireFxEnirorment.Display.Area)
@@ -302,7 +302,7 @@ namespace game.ai.firefx
         private void do_start()
         {
             _startTime = host.time.time;
-            _status = CompStatus.Update;
+            _status = CompStatus.RUNING;
         }
 
         private void update_tree(double now)
@@ -315,7 +315,7 @@ namespace game.ai.firefx
                 _input.newTargets.Clear();
                 if (bt_update(_node, _input, _output) != BehaviorStatus.Running)
                 {
-                    _status = CompStatus.Over;
+                    _status = CompStatus.COMPLETE;
                     Done = true;
                     Dispose();
                 }
@@ -331,7 +331,7 @@ namespace game.ai.firefx
             for (int i = 0; i < node.numChildren; i++)
             {
                 var child = node.GetChildAt(i);
-                if (child.enabled && child.GetStatus(input) != CompStatus.Over)
+                if (child.enabled && child.GetStatus(input) != CompStatus.COMPLETE)
                 {
                     var bs = child.Update(input, output);
                     switch (bs)
@@ -365,10 +365,10 @@ namespace game.ai.firefx
             if (position == coords) return;
             // Only the first move in a frame records the previous position, so prevPosition stays
             // the position from before this frame.
-            if (!_invalidate.Contains(InvalidateType.MoveOut))
+            if (!_invalidate.Contains(InvalidateType.Position))
             {
                 prevPosition = _position;
-                _invalidate.Add(InvalidateType.MoveOut);
+                _invalidate.Add(InvalidateType.Position);
             }
             _position = coords;
         }
@@ -420,7 +420,7 @@ namespace game.ai.firefx
             _output = null;
             _root = null;
             _node = null;
-            _status = CompStatus.Over;
+            _status = CompStatus.COMPLETE;
             if (aoiblock != null)
             {
                 aoiblock.Remove(this);
@@ -441,7 +441,7 @@ namespace game.ai.firefx
             {
                 // Only nodes still updating are collected; the first node seen for a hierarchy id
                 // is kept.
-                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.Update && !to.ContainsKey(o.hierarchyId))
+                if (_input.workData.GetStatus(o.hierarchyId) == CompStatus.RUNING && !to.ContainsKey(o.hierarchyId))
                 {
                     to.Add(o.hierarchyId, o);
                 }

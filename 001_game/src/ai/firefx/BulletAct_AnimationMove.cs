@@ -28,17 +28,17 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
             GameObject prefab;
-            if (!GameObjectPool.TryGetPrefab(FileTools.GetFileName(asset), LifeMode.Cache, out prefab))
+            if (!GameObjectPool.TryGetPrefab(FileTools.GetFileName(asset), LifeMode.LongLife, out prefab))
             {
                 prefab = AssetUtils.Read<GameObject>(asset).asset;
                 if (!prefab)
                 {
-                    ctx.status = CompStatus.True;
+                    ctx.status = CompStatus.COMPLETE;
                     return;
                 }
             }
             var bullet = input.bullet;
-            var go = GameObjectPool.Get(prefab, LifeMode.Cache);
+            var go = GameObjectPool.Get(prefab, LifeMode.LongLife);
             // setup fails when the instance has no Animation or no clip; the pooled instance is
             // then returned at once so it is not leaked.
             if (ctx.setup(go))
@@ -47,12 +47,12 @@ namespace game.ai.firefx
                 ctx.position = bullet.position;
                 bullet.orientMode = orientMode;
                 ctx.startTime = input.now;
-                ctx.status = CompStatus.Action;
+                ctx.status = CompStatus.RUNING;
             }
             else
             {
                 ctx.clear();
-                ctx.status = CompStatus.True;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -60,7 +60,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Action)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // Elapsed time since start drives the sample, so a clip of length 2 sampled at t =
                 // 0.5 places the bullet a quarter of the way along the path.
@@ -79,11 +79,11 @@ namespace game.ai.firefx
                 // frame is sampled at least once before finishing.
                 if (t > ctx.clip.length)
                 {
-                    ctx.status = CompStatus.True;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            return ctx.status != CompStatus.Action ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         class Context : BTContext

@@ -49,7 +49,7 @@ namespace game.ai.firefx
                 this.bone = !string.IsNullOrEmpty(def.boneName)? RoleBone.Hash(def.boneName) : 0;
                 prevTime = input.now;
                 passTime = 0;
-                status = CompStatus.Update;
+                status = CompStatus.RUNING;
             }
 
             protected override void Clean()
@@ -77,13 +77,13 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Update)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // Duration is checked before moving, so on the tick time runs out the bullet is
                 // not moved.
                 if (input.TimeUp(durationScaleType, duration, ref ctx.prevTime, ref ctx.passTime))
                 {
-                    ctx.status = CompStatus.Over;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else if(ctx.target != null)
                 {
@@ -103,7 +103,7 @@ namespace game.ai.firefx
                     }
                 }
             }
-            return ctx.status == CompStatus.Over? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace game.ai.firefx
             var be = input.emit as BulletEmitter_Bounce;
             be?.Bounce(input, output);
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Over;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)

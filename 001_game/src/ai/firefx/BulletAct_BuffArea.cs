@@ -73,7 +73,7 @@ namespace game.ai.firefx
             var ctx = GetContext<Context>(input);
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.Update;
+            ctx.status = CompStatus.RUNING;
         }
 
         private void search_target(Context ctx, BulletInput input)
@@ -108,14 +108,14 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Update)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // The search runs before the time check, so the area still updates on the tick
                 // that ends it.
                 search_target(ctx, input);
                 if (input.TimeUp(timeScale, duration, ref ctx.prevTime, ref ctx.passTime))
                 {
-                    ctx.status = CompStatus.Over;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
             return BehaviorStatusExtension.Get(ctx.status);

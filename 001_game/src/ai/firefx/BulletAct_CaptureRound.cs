@@ -30,29 +30,29 @@ namespace game.ai.firefx
             var context = GetContext<Context>(input);
             context.prevTime = input.now;
             context.passTime = 0;
-            context.status = CompStatus.READY;
+            context.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var context = GetContext<Context>(input);
 
-            if (context.status == CompStatus.READY)
+            if (context.status == CompStatus.RUNING)
             {
                 // The timer is checked before the search, so the tick on which time runs out does
                 // no search and no capture tick.
                 if (input.TimeUp(timeScaleType, duration, ref context.prevTime, ref context.passTime))
                 {
-                    context.status = CompStatus.END;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
 
-            if (context.status == CompStatus.READY)
+            if (context.status == CompStatus.RUNING)
             {
                 search(input, output);
             }
 
-            return context.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return context.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
 

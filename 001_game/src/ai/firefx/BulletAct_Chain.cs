@@ -37,11 +37,11 @@ namespace game.ai.firefx
                 ctx.position = ctx.target.position;
                 ctx.container = new GameObject("bulletChain").transform;
                 ctx.container.localPosition = ctx.position;
-                ctx.status = CompStatus.Action;
+                ctx.status = CompStatus.RUNING;
             }
             else
             {
-                ctx.status = CompStatus.Failed;
+                ctx.status = CompStatus.FAILURE;
             }
         }
 
@@ -49,9 +49,9 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Failed)
+            if (ctx.status == CompStatus.FAILURE)
             {
-                return BehaviorStatus.Failed;
+                return BehaviorStatus.Failure;
             }
 
             // While the load task is pending the action stays Running and builds nothing.
@@ -71,9 +71,9 @@ namespace game.ai.firefx
             if (ctx.target == null || ctx.target.isDisposed)
             {
                 build_go(0, ctx);
-                ctx.status = CompStatus.True;
+                ctx.status = CompStatus.COMPLETE;
             }
-            else if (ctx.status == CompStatus.Action)
+            else if (ctx.status == CompStatus.RUNING)
             {
                 var p = ctx.target.position;
                 var dir = p - ctx.position;
@@ -95,7 +95,7 @@ namespace game.ai.firefx
                 }
             }
 
-            return ctx.status != CompStatus.Action ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace game.ai.firefx
             {
                 while (ctx.children.Count < count)
                 {
-                    var go = GameObjectPool.Get(ctx.prefab, LifeMode.Cache);
+                    var go = GameObjectPool.Get(ctx.prefab, LifeMode.LongLife);
                     var tr = go.transform;
                     tr.localPosition = new Vector3(0, 0, size * ctx.children.Count);
                     tr.SetParent(ctx.container, false);
@@ -132,7 +132,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
             build_go(0, ctx);
-            ctx.status = CompStatus.False;
+            ctx.status = CompStatus.FAILURE;
         }
 
         class Context : BTContext

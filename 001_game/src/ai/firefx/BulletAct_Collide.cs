@@ -24,7 +24,7 @@ namespace game.ai.firefx
         protected override void OnStart(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.READY;
+            ctx.status = CompStatus.RUNING;
 
             var bullet = input.bullet;
             // The bullet radius is set to the collide radius so other code using bullet.radius
@@ -43,10 +43,10 @@ namespace game.ai.firefx
 
             if (bullet.stopped)
             {
-                ctx.status = CompStatus.END;
+                ctx.status = CompStatus.COMPLETE;
             }
 
-            if (ctx.status == CompStatus.READY)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var to = bullet.position;
                 var count = hit_test(input, ref ctx.position, to);
@@ -55,11 +55,11 @@ namespace game.ai.firefx
                 // hit.
                 if ( maxCount <= ctx.total)
                 {
-                    ctx.status = CompStatus.END;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            return ctx.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
         
         void fetch(FireFxInput input, Vector3 src , Vector3 to, List<IModelEntity> list)

@@ -44,7 +44,7 @@ namespace game.ai.firefx
             }
             // Status is set to True unconditionally, which lets the update step below report
             // Success on its first tick.
-            ctx.status = CompStatus.True;
+            ctx.status = CompStatus.COMPLETE;
         }
 
 		protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)

@@ -23,7 +23,7 @@ namespace game.ai.firefx
             var context = GetContext<Context>(input);
             // The status starts as END so the node ends at once if no skill could be got for
             // skillId; Start sets it to READY.
-            context.status = CompStatus.END;
+            context.status = CompStatus.COMPLETE;
 
             if (BridgeSkillUtils.GetOrCreateTempSkill(skillId, out var vo))
             {
@@ -40,12 +40,12 @@ namespace game.ai.firefx
         {
             var context = GetContext<Context>(input);
 
-            if (context.status == CompStatus.READY)
+            if (context.status == CompStatus.RUNING)
             {
                 context.Tick(input.now);
             }
 
-            return context.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return context.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         class Context : BTContext
@@ -64,7 +64,7 @@ namespace game.ai.firefx
                 // The trap skill is given the same potential targets as the bullet.
                 runner.potentionTargets = input.potentialTargets;
 
-                status = CompStatus.READY;
+                status = CompStatus.RUNING;
             }
 
             private void clear()
@@ -86,7 +86,7 @@ namespace game.ai.firefx
                         // The runner is disposed as soon as it is done, so Clean does not dispose
                         // it twice.
                         clear();
-                        status = CompStatus.END;
+                        status = CompStatus.COMPLETE;
                     }
                 }
             }

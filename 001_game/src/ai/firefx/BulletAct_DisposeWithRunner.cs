@@ -24,14 +24,14 @@ namespace game.ai.firefx
             var ctx = GetContext<Context>(input);
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.READY;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             Context context = GetContext<Context>(input);
             
-            if (context.status == CompStatus.READY)
+            if (context.status == CompStatus.RUNING)
             {
                 // This is checked on every tick before the timer, so the bullet is marked even on
                 // the tick when time runs out.
@@ -42,20 +42,20 @@ namespace game.ai.firefx
 
                 if (input.TimeUp(durationScaleType, duration, ref context.prevTime, ref context.passTime))
                 {
-                    context.status = CompStatus.END;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
 
-            if (context.status == CompStatus.READY)
+            if (context.status == CompStatus.RUNING)
             {
                 // This second timer check runs on the same tick as the first and advances the
                 // timer again.
                 if (input.TimeUp(durationScaleType, duration, ref context.prevTime, ref context.passTime))
                 {
-                    context.status = CompStatus.END;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
-            return context.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return context.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         class Context : BTContext

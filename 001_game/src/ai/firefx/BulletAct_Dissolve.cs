@@ -39,7 +39,7 @@ namespace game.ai.firefx
             // An existing dissolver is reused so running this twice does not attach a second one.
             var dissolver = bullet.GetAttach<BulletDissolver>() ?? bullet.Attach(new BulletDissolver());
             dissolver.Set(true, ctx.range.x);
-            ctx.status = CompStatus.READY;
+            ctx.status = CompStatus.RUNING;
             ctx.disolver = dissolver;
         }
 
@@ -53,7 +53,7 @@ namespace game.ai.firefx
             ctx.disolver.Set(true, value);
             // The node ends on the first tick after passTime goes past the duration; Lerp clamps
             // the value to the range end.
-            return ctx.passTime <= ctx.duration ? BehaviorStatus.RUNNING : BehaviorStatus.END;
+            return ctx.passTime <= ctx.duration ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
 
         class Context : BTContext

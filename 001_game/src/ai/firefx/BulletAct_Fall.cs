@@ -35,7 +35,7 @@ namespace game.ai.firefx
             bullet.MoveTo(ctx.position);
             UpdateRotate(ctx.dir, bullet);
 
-            ctx.status = CompStatus.READY;
+            ctx.status = CompStatus.RUNING;
             ctx.prevTime = input.now;
             ctx.passTime = 0; 
         }
@@ -44,7 +44,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.READY)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var bullet = input.bullet;
                 bullet.timeScale.CalcTime(input.now, speedScaleType, ref ctx.prevTime, ref ctx.passTime);
@@ -57,12 +57,12 @@ namespace game.ai.firefx
                 // The last move may go past the threshold because dist is not clamped.
                 if (ctx.threshhold < dist)
                 {
-                    ctx.status = CompStatus.END;
+                    ctx.status = CompStatus.COMPLETE;
                 }
 
             }
 
-            return ctx.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
 
         }
 

@@ -15,12 +15,12 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<DefaultContext>(input);
             input.bullet.target = input.host.targets.Get( targetType );
-            ctx.status = CompStatus.END;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
-            return BehaviorStatus.END;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -65,7 +65,7 @@ namespace game.ai.firefx
             // moves.
             ctx.duration = dist / speed;
             UpdateRotate(dir, bullet);
-            ctx.status = CompStatus.READY;
+            ctx.status = CompStatus.RUNING;
             ctx.prevTime = input.now;
             ctx.passTime = 0;
         }
@@ -77,10 +77,10 @@ namespace game.ai.firefx
 
             if (bullet.stopped)
             {
-                ctx.status = CompStatus.END;
+                ctx.status = CompStatus.COMPLETE;
             }
 
-            if (ctx.status == CompStatus.READY)
+            if (ctx.status == CompStatus.RUNING)
             {
                 bullet.timeScale.CalcTime(input.now, speedScaleType, ref ctx.prevTime, ref ctx.passTime);
                 var pct = (float) ctx.passTime / ctx.duration;
@@ -90,7 +90,7 @@ namespace game.ai.firefx
                 if (pct > 1f)
                 {
                     pct = 1f;
-                    ctx.status = CompStatus.END;
+                    ctx.status = CompStatus.COMPLETE;
                 }
 
                 var nextPos = Vector3.Lerp(ctx.start, ctx.end, pct);
@@ -118,7 +118,7 @@ namespace game.ai.firefx
 
             }
 
-            return ctx.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         class Context : BTContext

@@ -53,7 +53,7 @@ namespace game.ai.firefx
             ctx.duration = dist / speed;
             
             UpdateRotate(dir, bullet);
-            ctx.status = CompStatus.READY;
+            ctx.status = CompStatus.RUNING;
             ctx.prevTime = input.now;
             ctx.passTime = 0;
 
@@ -74,7 +74,7 @@ namespace game.ai.firefx
             if (pct > 1f)
             {
                 pct = 1f;
-                ctx.status = CompStatus.END;
+                ctx.status = CompStatus.COMPLETE;
             }
 
             var pos = Vector3.Lerp(ctx.start, ctx.end, pct);
@@ -111,10 +111,10 @@ namespace game.ai.firefx
                 
             if (bullet.stopped)
             {
-                ctx.status = CompStatus.END;
+                ctx.status = CompStatus.COMPLETE;
             }
 
-            return ctx.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
             
 
         }

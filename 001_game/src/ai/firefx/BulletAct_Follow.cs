@@ -28,14 +28,14 @@ namespace game.ai.firefx
 			
 			ctx.prevTime = input.now;
 			ctx.passTime = 0;
-			ctx.status = CompStatus.READY;
+			ctx.status = CompStatus.RUNING;
 
 		}
 
 		protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
 		{
 			var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.READY)
+            if (ctx.status == CompStatus.RUNING)
             {
 				var bullet = input.bullet;
 				var pos = ctx.startPos;
@@ -71,11 +71,11 @@ namespace game.ai.firefx
 				// for example after a shield hit.
 				if (bullet.stopped || ctx.passTime > duration)
 				{
-					ctx.status = CompStatus.END;
+					ctx.status = CompStatus.COMPLETE;
 				}
             }
 
-            return ctx.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 
 		class Context : BTContext

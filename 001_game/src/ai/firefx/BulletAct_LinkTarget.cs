@@ -26,11 +26,11 @@ namespace game.ai.firefx
         {
             Context ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.READY)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.TimeUp(durationScaleType, duration, ref ctx.prevTime, ref ctx.passTime))
                 {
-                    ctx.status = CompStatus.END;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else
                 {
@@ -41,7 +41,7 @@ namespace game.ai.firefx
                 }
             }
 
-            return ctx.status == CompStatus.END ? BehaviorStatus.END : BehaviorStatus.RUNNING;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         class Context : BTContext, IBulletRenderModifier
@@ -62,7 +62,7 @@ namespace game.ai.firefx
                 boneB = RoleBone.Hash(def.boneB);
                 prevTime = input.now;
                 passTime = 0;
-                status = CompStatus.READY;
+                status = CompStatus.RUNING;
                 // The target is fixed at start; later target changes do not move the link end.
                 _target = input.currentTarget;
                 // The context registers itself as a render modifier and is removed in Clean, so

@@ -48,7 +48,7 @@ namespace game.ai.firefx
             if (input.host != null)
                 ctx.hostPosition = input.host.position;
             input.bullet.orientMode = orientMode;
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
             ctx.prevTime = input.now;
             ctx.passTime = 0;
         }
@@ -57,7 +57,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.RUNNING)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var bullet = input.bullet;
                 // With no live target or no host, rotation is skipped but the timer still runs, so
@@ -75,10 +75,10 @@ namespace game.ai.firefx
                 // Strictly greater, so a zero duration still runs for at least one update in which
                 // some time has passed.
                 if (ctx.passTime > duration)
-                    ctx.status = CompStatus.SUCCESS;
+                    ctx.status = CompStatus.COMPLETE;
             }
 
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
 

@@ -68,14 +68,14 @@ namespace game.ai.firefx
             ctx.prevTime = input.now;
             ctx.passTime = 0;
 
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
         }
 
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.RUNNING)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var bullet = input.bullet;
                 bullet.timeScale.CalcTime(input.now, speedScaleType, ref ctx.prevTime, ref ctx.passTime);
@@ -97,7 +97,7 @@ namespace game.ai.firefx
                 if (pos.y <= 0)
                 {
                     pos.y = 0;
-                    ctx.status = CompStatus.SUCCESS;
+                    ctx.status = CompStatus.COMPLETE;
                 }
 
                 var blocked = false;
@@ -122,10 +122,10 @@ namespace game.ai.firefx
                 // maxDistance is measured from the start point; a zero maxDistance ends the run on
                 // the first frame with any travel.
                 if (bullet.stopped || l.sqrMagnitude > maxDistance.Sqr())
-                    ctx.status = CompStatus.SUCCESS;
+                    ctx.status = CompStatus.COMPLETE;
             }
 
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -78,30 +78,30 @@ namespace game.ai.firefx
             // A zero duration succeeds at once and never enters the timed wait.
             if (duration.Equals(0f))
             {
-                ctx.status = CompStatus.SUCCESS;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.RUNNING)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // When the runner is disposed and the bullet is still locked, the bullet is marked
                 // for disposal and the wait stays RUNNING.
                 if (disposeWithRunner && input.ctrl.isDisposed && !input.ctrl.bulletUnlocked)
                     input.bullet.MarkWillDispose();
                 else if (input.TimeUp(timeScaleType, duration, ref ctx.prevTime, ref ctx.passTime))
-                    ctx.status = CompStatus.SUCCESS;
+                    ctx.status = CompStatus.COMPLETE;
             }
 
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

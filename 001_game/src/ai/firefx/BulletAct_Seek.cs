@@ -100,7 +100,7 @@ namespace game.ai.firefx
             // maxDuration is in raw time, not scaled time, unlike the movement.
             ctx.dueTime = input.now + maxDuration;
             ctx.prevTime = input.now;
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
 
             if (markAsFlyBullet)
                 bullet.isFlyBullet = true;
@@ -111,7 +111,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.RUNNING)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // Movement is integrated each frame from the raw time since the last update,
                 // scaled inside seek.
@@ -144,12 +144,12 @@ namespace game.ai.firefx
 
                 // Arrival compares the integrated position, not the bullet, with the seek point.
                 if (bullet.stopped || input.now > ctx.dueTime || (ctx.position - ctx.GetPosition(seekTarget)).magnitude < arriveThreshhold)
-                    ctx.status = CompStatus.SUCCESS;
+                    ctx.status = CompStatus.COMPLETE;
 
                 ctx.prevTime = input.now;
             }
 
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
 

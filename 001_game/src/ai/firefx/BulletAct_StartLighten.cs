@@ -108,12 +108,12 @@ namespace game.ai.firefx
 
             input.bullet.Attach(new bullet_light_endposition()).position = input.bullet.position;
 
-            ctx.status = CompStatus.SUCCESS;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
-            return BehaviorStatus.SUCCESS;
+            return BehaviorStatus.Success;
         }
     }
 }

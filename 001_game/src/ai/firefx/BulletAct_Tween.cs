@@ -41,7 +41,7 @@ namespace game.ai.firefx
                 MoveTo(pos);
                 clear();
 
-                base.status = CompStatus.SUCCESS;
+                base.status = CompStatus.COMPLETE;
             }
 
             void clear()
@@ -76,7 +76,7 @@ namespace game.ai.firefx
             var end = bullet.destinty;
             UpdateRotate((end - origin).normalized, bullet);
 
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
             ctx.bullet = bullet;
             ctx.dst = end;
 
@@ -97,7 +97,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.RUNNING)
+            if (ctx.status == CompStatus.RUNING)
             {
                 ctx.MoveTo(ctx.tween.Update(input.now));
 
@@ -106,7 +106,7 @@ namespace game.ai.firefx
                     ctx.Stop(ctx.dst);
             }
 
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -82,7 +82,7 @@ namespace game.ai.firefx
 
             ctx.rotSpeed = Mathf.Lerp(rotateSpeed.x, rotateSpeed.y, host.nextRandom);
             ctx.moveSpeed = Mathf.Lerp(fowardSpeed.x, fowardSpeed.y, host.nextRandom);
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
         }
 
 
@@ -114,9 +114,9 @@ namespace game.ai.firefx
             bullet.MoveTo(pos);
 
             if (ctx.passTime >= ctx.duration)
-                ctx.status = CompStatus.SUCCESS;
+                ctx.status = CompStatus.COMPLETE;
 
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

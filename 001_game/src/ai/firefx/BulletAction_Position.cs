@@ -30,7 +30,7 @@ namespace game.ai.firefx {
             var ctx = GetContext<DefaultContext>(input);
             // With no camera the action fails, and OnUpdate then returns Error.
             if (!cam) {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
             var space = input.host.navScene;
@@ -55,11 +55,11 @@ namespace game.ai.firefx {
             if ((calcMode & BulletCalcMode.CalcEnd) != 0) {
                 bullet.destinty = hitPos;
             }
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output) {
-            return GetContext<DefaultContext>(input).status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Error;
+            return GetContext<DefaultContext>(input).status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
         #endregion
     }
@@ -83,7 +83,7 @@ namespace game.ai.firefx {
         protected override void OnStart(BulletInput input, BulletOutput output) {
             var ctx = GetContext<DefaultContext>(input);
             // Success is returned even when no target is found; the bullet is then left unchanged.
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
             var bullet = input.bullet;
             var target = search_target(input);
             if(target != null) {
@@ -211,11 +211,11 @@ namespace game.ai.firefx {
             if ((calcMode & BulletCalcMode.CalcEnd) != 0) {
                 bullet.destinty += off;
             }
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output) {
-            return GetContext<DefaultContext>(input).status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Error;
+            return GetContext<DefaultContext>(input).status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
         #endregion
     }
@@ -253,11 +253,11 @@ namespace game.ai.firefx {
             var off = bullet.destinty - bullet.position;
             BulletAction.Rotate(ref off, parentAngle);
             bullet.destinty = bullet.position + off;
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output) {
-            return GetContext<DefaultContext>(input).status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Error;
+            return GetContext<DefaultContext>(input).status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 
@@ -270,7 +270,7 @@ namespace game.ai.firefx {
         public BulletDestinyResetMethod method;
         public float distance;
         protected override void OnStart(BulletInput input, BulletOutput output) {
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
             var bullet = input.bullet;
             Vector3 position;
             switch (method) {
@@ -330,11 +330,11 @@ namespace game.ai.firefx {
             // the bullet 6 units back. A zero distance divides by zero.
             off = off * spaceOrDis * bullet.index / distance;
             bullet.MoveTo(cur + off);
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output) {
-            return GetContext<DefaultContext>(input).status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Error;
+            return GetContext<DefaultContext>(input).status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
         #endregion
     }

@@ -42,7 +42,7 @@ namespace game.ai.firefx
         protected override void OnStart(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
 
             var target = input.currentTarget;
 
@@ -71,7 +71,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace game.ai.firefx
         protected override void OnStart(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
 
             ctx.target = input.currentTarget;
             // The attached instance is kept so Clean can detach exactly this one and leave other
@@ -52,7 +52,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

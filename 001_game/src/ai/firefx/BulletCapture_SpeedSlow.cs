@@ -38,7 +38,7 @@ namespace game.ai.firefx
         protected override void OnStart(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.RUNNING;
+            ctx.status = CompStatus.RUNING;
 
             ctx.target = input.currentTarget;
             // The instance is kept so Clean removes only this slow.
@@ -51,7 +51,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            return ctx.status != CompStatus.RUNNING ? BehaviorStatus.SUCCESS : BehaviorStatus.RUNNING;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

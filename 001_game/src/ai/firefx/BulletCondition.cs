@@ -22,12 +22,12 @@ namespace game.ai.firefx
             var ctx = GetContext<DefaultContext>(input);
             // The lifetime test runs once at start; OnUpdate only reports the stored result, so
             // later changes in bulletLife are not seen.
-            ctx.status = input.bulletLife.Compare(length, compare) ? CompStatus.Success : CompStatus.Failure;
+            ctx.status = input.bulletLife.Compare(length, compare) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
-            return GetContext<DefaultContext>(input).status == CompStatus.Success
+            return GetContext<DefaultContext>(input).status == CompStatus.COMPLETE
                 ? BehaviorStatus.Success
                 : BehaviorStatus.Failure;
         }
@@ -46,7 +46,7 @@ namespace game.ai.firefx
             // This always reports success, even when no target is found and the bullet target is
             // set to null.
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
             var bullet = input.bullet;
             var target = search_target(input);
             bullet.target = target;
@@ -127,7 +127,7 @@ namespace game.ai.firefx
             // A prevTime of 0 makes the first OnUpdate search straight away, as long as now
             // exceeds interval.
             ctx.prevTime = 0;
-            ctx.status = CompStatus.Running_2;
+            ctx.status = CompStatus.WAIT;
         }
 
         private void check(BulletInput input, IBTContext ctx)
@@ -152,14 +152,14 @@ namespace game.ai.firefx
             input.DestroyBullet(sightData);
             // Running_2 means keep polling every interval; once mode never gets here with
             // Running_2.
-            ctx.status = input.newTargets.Count > 0 ? CompStatus.Success :
-                once ? CompStatus.Failure : CompStatus.Running_2;
+            ctx.status = input.newTargets.Count > 0 ? CompStatus.COMPLETE :
+                once ? CompStatus.FAILURE : CompStatus.WAIT;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running_2)
+            if (ctx.status == CompStatus.WAIT)
             {
                 if (input.now - ctx.prevTime > interval)
                 {
@@ -168,8 +168,8 @@ namespace game.ai.firefx
                 }
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success :
-                ctx.status == CompStatus.Running_2 ? BehaviorStatus.Running :
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success :
+                ctx.status == CompStatus.WAIT ? BehaviorStatus.Running :
                 BehaviorStatus.Failure;
         }
     }

@@ -43,42 +43,42 @@ namespace game.ai.firefx
             if (time.Equals(0))
             {
                 do_emit(input, output, true);
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 input.GetTimeScale().CalcTime(input.now, timeScaleType,
                     ref ctx.prevTime, ref ctx.passTime);
                 if (ctx.passTime > time)
                 {
                     do_emit(input, output, true);
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
             // Nothing in this emitter sets Running_2, so this branch only acts on a status set
             // from outside.
-            if (ctx.status == CompStatus.Running_2)
+            if (ctx.status == CompStatus.WAIT)
             {
                 input.GetTimeScale().CalcTime(input.now, durationScaleType,
                     ref ctx.prevTime, ref ctx.passTime);
                 if (ctx.passTime > time)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private Vector3 get_start(FireFxInput input, bool first)

@@ -45,19 +45,19 @@ namespace game.ai.firefx
             if (time.Equals(0))
             {
                 do_emit(ctx, input, output);
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 input.GetTimeScale().CalcTime(input.now, timeScaleType,
                     ref ctx.prevTime, ref ctx.passTime);
@@ -69,17 +69,17 @@ namespace game.ai.firefx
                 }
             }
 
-            if (ctx.status == CompStatus.Running_2)
+            if (ctx.status == CompStatus.WAIT)
             {
                 input.GetTimeScale().CalcTime(input.now, durationScaleType,
                     ref ctx.prevTime, ref ctx.passTime);
                 if (ctx.passTime > duration)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private void do_emit(Context ctx, FireFxInput input, FireFxOutput output)
@@ -118,7 +118,7 @@ namespace game.ai.firefx
             ctx.passTime = 0;
             ctx.prevTime = input.now;
             emit_bullet(ctx, input, output);
-            ctx.status = duration.Equals(0) ? CompStatus.Success : CompStatus.Running_2;
+            ctx.status = duration.Equals(0) ? CompStatus.COMPLETE : CompStatus.WAIT;
         }
 
         private void emit_bullet(Context ctx, FireFxInput input, FireFxOutput output)

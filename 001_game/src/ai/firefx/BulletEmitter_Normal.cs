@@ -39,19 +39,19 @@ namespace game.ai.firefx
             if (time.Equals(0))
             {
                 do_emit(ctx, input, output);
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 input.GetTimeScale().CalcTime(input.now, timeScaleType, ref ctx.prevTime,
                     ref ctx.passTime);
@@ -61,17 +61,17 @@ namespace game.ai.firefx
                 }
             }
 
-            if (ctx.status == CompStatus.Running_2)
+            if (ctx.status == CompStatus.WAIT)
             {
                 input.GetTimeScale().CalcTime(input.now, durationScaleType, ref ctx.prevTime,
                     ref ctx.passTime);
                 if (ctx.passTime > duration)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private static Vector3 get_position(FireFxInput input, BulletPositionMode mode)
@@ -114,7 +114,7 @@ namespace game.ai.firefx
             ctx.prevTime = -1;
             ctx.passTime = 0;
             emit_now(ctx, input, output);
-            ctx.status = duration.Equals(0) ? CompStatus.Success : CompStatus.Running_2;
+            ctx.status = duration.Equals(0) ? CompStatus.COMPLETE : CompStatus.WAIT;
         }
 
         private void emit_now(Context ctx, FireFxInput input, FireFxOutput output)

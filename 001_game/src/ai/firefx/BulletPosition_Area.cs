@@ -45,13 +45,13 @@ namespace game.ai.firefx
             if ((2 & (int)calcMode) != 0)
                 bullet.destinty += dlt;
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(BulletInput input, BulletOutput output)
         {
             DefaultContext ctx = GetContext<DefaultContext>(input);
-            return ctx.status != CompStatus.Success ? BehaviorStatus.Failure : BehaviorStatus.Success;
+            return ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 }

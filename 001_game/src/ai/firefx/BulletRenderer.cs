@@ -64,7 +64,7 @@ namespace game.ai.firefx {
         IEnumerator build() {
             // A prefab already held by the pool is used directly; otherwise it is loaded, and a
             // failed load leaves the renderer with no object.
-            if (!GameObjectPool.TryGetPrefab(FileTools.GetFileName(_asset), LifeMode.Keeping, out var go)) {
+            if (!GameObjectPool.TryGetPrefab(FileTools.GetFileName(_asset), LifeMode.LongLife, out var go)) {
                 var loader = _asset.Load<GameObject>(AssetLife.Prefab);
                 while (!loader.isDone) {
                     yield return null;
@@ -76,7 +76,7 @@ namespace game.ai.firefx {
                     yield break;
                 }
             }
-            var clone = GameObjectPool.Get(go, LifeMode.Keeping);
+            var clone = GameObjectPool.Get(go, LifeMode.LongLife);
             _bullet.name = go.name;
             _transform = clone.transform;
             _fx = clone.GetComponentInChildren<FxBulletPrefab_Dll>();

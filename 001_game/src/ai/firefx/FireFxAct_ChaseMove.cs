@@ -88,23 +88,23 @@ namespace game.ai.firefx
             ctx.targetPosition = ctx.target != null ? ctx.target.position : input.ctrl.targetPos;
             ctx.dueTime = input.now + maxDuration;
             ctx.prevTime = input.now;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 calc(input.now - ctx.prevTime, input, ctx);
                 ctx.prevTime = input.now;
 
                 // Arrival inside calc can end the run before the due time; this check only covers
                 // the time limit.
-                if (input.now > ctx.dueTime) ctx.status = CompStatus.Success;
+                if (input.now > ctx.dueTime) ctx.status = CompStatus.COMPLETE;
             }
 
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
                 return BehaviorStatus.Success;
             // Failure here means still running to the caller; Success is returned once finished.
             return BehaviorStatus.Failure;
@@ -118,7 +118,7 @@ namespace game.ai.firefx
             input.host.MoveTo(ctx.position);
             if ((ctx.position - ctx.GetPosition()).magnitude < arriveThreshhold)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 

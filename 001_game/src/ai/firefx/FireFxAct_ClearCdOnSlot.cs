@@ -18,7 +18,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<DefaultContext>(input);
             lua.BridgeSkillUtils.ClearSkillCdOnSlot(input.host.id, slot, (int)mode);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

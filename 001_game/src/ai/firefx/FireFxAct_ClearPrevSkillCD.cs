@@ -23,7 +23,7 @@ namespace game.ai.firefx
             {
                 lua.BridgeSkillUtils.ClearSkillCd(input.host.id, attackVO.source);
             }
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -71,7 +71,7 @@ namespace game.ai.firefx
             var ctx = GetContext<Context>(input);
             if (in_stop_mode(input.host))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -88,7 +88,7 @@ namespace game.ai.firefx
             }
 
             ctx.startTime = input.now;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         /// <summary>
@@ -108,18 +108,18 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // Release takes priority over the time limit; without stopOnRelease a released key
                 // pauses the runner rather than ending the run.
                 var found = input.host.operation.TryGet(OperationCode.Move, out _);
                 if (!found && stopOnRelease)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else if (input.now - ctx.startTime > duration)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else if (found)
                 {
@@ -131,7 +131,7 @@ namespace game.ai.firefx
                 }
             }
 
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
                 return BehaviorStatus.Success;
             return BehaviorStatus.Failure;
         }

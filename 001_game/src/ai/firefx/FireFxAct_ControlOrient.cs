@@ -30,18 +30,18 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
             ctx.startTime = input.now;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var host = input.host;
                 if (input.now - ctx.startTime > duration)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else
                 {
@@ -54,7 +54,7 @@ namespace game.ai.firefx
                 }
             }
 
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
                 return BehaviorStatus.Success;
             return BehaviorStatus.Failure;
         }

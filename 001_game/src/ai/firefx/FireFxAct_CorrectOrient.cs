@@ -31,7 +31,7 @@ namespace game.ai.firefx
                 input.ctrl.targetPos = target.position;
                 host.LookAt(target);
             }
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         /// <summary>

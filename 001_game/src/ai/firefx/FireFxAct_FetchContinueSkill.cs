@@ -70,7 +70,7 @@ namespace game.ai.firefx
                 host.attackCollection.Add(vo);
             }
 
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -17,20 +17,18 @@ namespace game.ai.firefx
             var ctx = GetContext<DefaultContext>(input);
             if (input.ctrl.skill == 0)
             {
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
             output.actionIndex = BridgeSkillUtils.GetAnimIndex(input.host.id, input.fxSource);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            if (ctx.status != CompStatus.Failure) return BehaviorStatus.Success;
-            // None is returned after failure, unlike the other actions, which return Success when
-            // done.
-            return BehaviorStatus.None;
+            if (ctx.status != CompStatus.FAILURE) return BehaviorStatus.Success;
+            return BehaviorStatus.Failure;
         }
     }
 }

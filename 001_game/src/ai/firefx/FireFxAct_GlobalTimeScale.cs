@@ -30,7 +30,7 @@ namespace game.ai.firefx
             // finishing.
             TimeScalar.Add(new TimeScalar { scalar = scale, duetime = input.now + duration });
             ctx.startTime = input.now;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
@@ -40,10 +40,10 @@ namespace game.ai.firefx
             // not stretch the wait.
             if (input.now - ctx.startTime > duration)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
 
-            if (ctx.status != CompStatus.Success)
+            if (ctx.status != CompStatus.COMPLETE)
                 return BehaviorStatus.Failure;
             return BehaviorStatus.Success;
         }

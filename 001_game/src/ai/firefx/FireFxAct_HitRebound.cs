@@ -66,37 +66,37 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<Context>(input);
             ctx.Start(input, output, this);
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.TimeUp(timeScaleType, duration, ref ctx.prevTime, ref ctx.totalPass))
                 {
                     // On timeout the result depends on whether any hit landed; the proof is then
                     // cleared, so the next count check reads zero.
-                    ctx.status = ctx.count > 0 ? CompStatus.Success : CompStatus.Failure;
+                    ctx.status = ctx.count > 0 ? CompStatus.COMPLETE : CompStatus.FAILURE;
                     ctx.Clear();
                 }
 
                 if (ctx.count > 0)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
             switch (ctx.status)
             {
-                case CompStatus.Running:
+                case CompStatus.RUNING:
                     // Failure here means still running; None signals a timeout with no hit.
                     return BehaviorStatus.Failure;
-                case CompStatus.Success:
+                case CompStatus.COMPLETE:
                     return BehaviorStatus.Success;
                 default:
-                    return BehaviorStatus.None;
+                    return BehaviorStatus.Running;
             }
         }
     }

@@ -32,14 +32,14 @@ namespace game.ai.firefx
             var ctx = GetContext<Context>(input);
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             input.host.attackCollection.Lock();
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 input.TimeUp(timeScaleType, duration, ref ctx.prevTime, ref ctx.passTime);
                 // A duration of zero or less means no time limit; only releasing the key ends the
@@ -55,11 +55,11 @@ namespace game.ai.firefx
 
                     // Unlock pairs with the Lock in OnStart; it runs only when the hold ends here.
                     input.host.attackCollection.Unlock();
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
                 return BehaviorStatus.Success;
             return BehaviorStatus.Failure;
         }

@@ -16,11 +16,11 @@ namespace game.ai.firefx
             var ctx = GetContext<DefaultContext>(input);
             if (running(input.host))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
             else
             {
-                ctx.status = CompStatus.Running;
+                ctx.status = CompStatus.RUNING;
             }
         }
 
@@ -34,15 +34,15 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (running(input.host))
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
                 return BehaviorStatus.Success;
             return BehaviorStatus.Failure;
         }

@@ -19,7 +19,7 @@ namespace game.ai.firefx
         protected override void OnStart(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
             // Zero means any angle is allowed and targetPos stays unchanged.
             if (supportAngle != 0)
             {

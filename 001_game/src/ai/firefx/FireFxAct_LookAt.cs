@@ -37,7 +37,7 @@ namespace game.ai.firefx
             }
 
             input.host.LookAt(dst);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -25,7 +25,7 @@ namespace game.ai.firefx
                 meEntity.LookAt(dstEntity);
             }
             
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         /// <summary>

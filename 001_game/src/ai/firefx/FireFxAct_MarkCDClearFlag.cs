@@ -17,7 +17,7 @@ namespace game.ai.firefx
         {
             var ctx = GetContext<DefaultContext>(input);
             input.ctrl.vo.cdClearFlag = clearable;
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -74,26 +74,26 @@ namespace game.ai.firefx
             if (context.runner.isDone)
             {
                 context.runner.Exit();
-                context.status = CompStatus.Success;
+                context.status = CompStatus.COMPLETE;
             }
             else
-                context.status = CompStatus.Running;
+                context.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<Context>(input);
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 context.runner.Tick(input.now, input.GetTimeScale());
 
                 if (context.runner.isDone)
                 {
                     context.runner.Exit();
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
-            return context.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return context.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

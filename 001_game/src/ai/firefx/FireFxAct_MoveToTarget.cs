@@ -52,14 +52,14 @@ namespace game.ai.firefx
         protected override void OnStart(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             IModelEntity me = input.host;
             // A preset target from the controller wins over the host's current target; with
             // neither there is nothing to approach, so the node succeeds.
             var target = input.ctrl.presetTarget ?? me.targets.Get(TargetType.Current);
             if (target == null)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -74,7 +74,7 @@ namespace game.ai.firefx
             // Already within threshold of the goal, so no pathfinding is started.
             if ((dst - me.position).magnitude <= threshold)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -145,7 +145,7 @@ namespace game.ai.firefx
                 // Exit the runner before succeeding so the host stops following the rest of the
                 // path once it is near enough.
                 ctx.Clear();
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
             finally
             {
@@ -162,10 +162,10 @@ namespace game.ai.firefx
             // returned as it is.
             if (context.process != null && !context.process.MoveNext())
             {
-                context.status = CompStatus.Success;
+                context.status = CompStatus.COMPLETE;
             }
 
-            return context.status != CompStatus.Success ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return context.status != CompStatus.COMPLETE ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

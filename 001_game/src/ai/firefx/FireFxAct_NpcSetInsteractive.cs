@@ -18,7 +18,7 @@ namespace game.ai.firefx
         {
             input.host.interactive = interactive;
             input.host.visible = visible;
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -23,7 +23,7 @@ namespace game.ai.firefx
             var ownEvent = new HitProof_Tree(input.ctrl, sight, this, input, output);
 
             input.host.hitProofCollection.Add(ownEvent);
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -25,21 +25,21 @@ namespace game.ai.firefx
             var ctx = GetContext<Context>(input);
             ctx.prevTime = input.now;
             ctx.passTime = 0;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 input.TimeUp(timeScaleType, duration, ref ctx.prevTime, ref ctx.passTime);
                 // Ends when the key in the slot is held, or on timeout; a duration of zero or less
                 // means wait only for the key.
                 if (duration > 0 && ctx.passTime > duration || machine.vo.KeyHold.IsHold(input.host, slot))
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
             }
-            return ctx.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return ctx.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

@@ -68,25 +68,25 @@ namespace game.ai.firefx
                         {
                             context.blur.enabled = false;
                         }
-                        context.status = CompStatus.Success;
+                        context.status = CompStatus.COMPLETE;
                     }
                     else
-                        context.status = CompStatus.Running;
+                        context.status = CompStatus.RUNING;
                     return;
                 }
             }
 
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<Context>(input);
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 if (input.TimeUp(timeScaleType, duration, ref context.prevtime, ref context.pass))
                 {
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                     if (context.blur && blur.Equals(0))
                     {
                         context.blur.enabled = false;
@@ -102,7 +102,7 @@ namespace game.ai.firefx
                     context.blur.lerpFactor = t;
                 }
             }
-            return context.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return context.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

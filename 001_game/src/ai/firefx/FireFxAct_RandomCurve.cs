@@ -37,7 +37,7 @@ namespace game.ai.firefx
         protected override void OnStart(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<Context>(input);
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
             context.startTime = input.now;
 
             IModelEntity entity = input.host;
@@ -85,7 +85,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<Context>(input);
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 // Uses unscaled elapsed time from input.now, so time scale does not slow the
                 // curve.
@@ -95,14 +95,14 @@ namespace game.ai.firefx
                 if (lerp > 1)
                 {
                     lerp = 1;
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                 }
 
                 var pos = context.interpolate.Interpolate(lerp);
 
                 input.host.MoveTo(pos);
             }
-            return context.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return context.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

@@ -18,14 +18,14 @@ namespace game.ai.firefx
 
             // If the combo cannot be set the status becomes Chance, which OnUpdate reports as
             // failure.
-            context.status = BridgeSkillUtils.SetCombo(input.host.id, slot, combos) ? CompStatus.Success : CompStatus.Chance;
+            context.status = BridgeSkillUtils.SetCombo(input.host.id, slot, combos) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<DefaultContext>(input);
 
-            return context.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Failure;
+            return context.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace game.ai.firefx
             {
                 SetMode(input.presetTarget);
             }
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         /// <summary>

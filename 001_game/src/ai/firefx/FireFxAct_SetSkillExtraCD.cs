@@ -16,7 +16,7 @@ namespace game.ai.firefx
         {
             // Succeeds even when the controller has no vo; the extra cooldown is then simply not
             // set.
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
             var vo = input.ctrl.vo;
             if (vo != null)
             {

@@ -30,7 +30,7 @@ namespace game.ai.firefx
                 final += (int)input.fxSource.getBuffProperty(BuffPropertyType.TargetLimit);
             }
             input.maxHit = final;
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

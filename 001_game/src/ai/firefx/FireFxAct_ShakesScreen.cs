@@ -51,10 +51,10 @@ namespace game.ai.firefx
             // With no camera controller there is nothing to shake, so the node succeeds at once.
             if (ctrl == null)
             {
-                context.status = CompStatus.Success;
+                context.status = CompStatus.COMPLETE;
                 return;
             }
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
 
             context.prevtime = input.now;
             context.pass = 0;
@@ -65,12 +65,12 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<Context>(input);
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 if (input.TimeUp(timeScaleType, duration, ref context.prevtime, ref context.pass))
                 {
                     context.Clear();
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                 }
                 else if (input.host.isRendering)
                 {
@@ -91,7 +91,7 @@ namespace game.ai.firefx
                     context.ceoff.size = (0.5f-input.host.nextRandom) * orthSizeOffset + context.ctrl.rawOrthsize;
                 }
             }
-            return context.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return context.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

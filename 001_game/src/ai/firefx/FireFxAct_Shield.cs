@@ -49,7 +49,7 @@ namespace game.ai.firefx
         {
             var context = GetContext<Context>(input);
             context.Start(input, this);
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
@@ -57,12 +57,12 @@ namespace game.ai.firefx
             var context = GetContext<Context>(input);
             // A duration of zero or less keeps the shield up until the node is cleaned, because
             // the time check is skipped.
-            if (context.status == CompStatus.Running && duration > 0 && input.TimeUp(timeScaleType, duration, ref context.prevTime, ref context.totalPass))
+            if (context.status == CompStatus.RUNING && duration > 0 && input.TimeUp(timeScaleType, duration, ref context.prevTime, ref context.totalPass))
             {
                 context.Clear();
-                context.status = CompStatus.Success;
+                context.status = CompStatus.COMPLETE;
             }
-            return context.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return context.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

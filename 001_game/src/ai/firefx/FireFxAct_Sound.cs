@@ -23,7 +23,7 @@ namespace game.ai.firefx
 		protected override void OnStart(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<DefaultContext>(input);
-			ctx.status = CompStatus.Success;
+			ctx.status = CompStatus.COMPLETE;
 			var aux = new PlaySoundJob();
 			
 			aux.Call(input.host, soundPart, asset);

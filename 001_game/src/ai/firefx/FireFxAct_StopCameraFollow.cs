@@ -21,7 +21,7 @@ namespace game.ai.firefx
 			// Status is set to Success only in real-time mode; in other modes it keeps its
 			// previous value.
 			if(input.mode == ProcessMode.RealTime)
-				ctx.status = CompStatus.Success;
+				ctx.status = CompStatus.COMPLETE;
 			input.host.attackCollection.stopCameraLock = stopped;
 		}
 		

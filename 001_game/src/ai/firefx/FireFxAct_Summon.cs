@@ -25,7 +25,7 @@ namespace game.ai.firefx
 		{
 			input.host.Attach(new Aux_SummonNpc(input.host, this, input.root));
 			var ctx = GetContext<DefaultContext>(input);
-			ctx.status = CompStatus.Success;
+			ctx.status = CompStatus.COMPLETE;
 		}
 
 		/// <inheritdoc />

@@ -20,7 +20,7 @@ namespace game.ai.firefx
 		protected override void OnStart(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<DefaultContext>(input);
-			ctx.status = CompStatus.Success;
+			ctx.status = CompStatus.COMPLETE;
 			// A lost target or one without data is logged and still reports Success, so the tree
 			// is never blocked.
 			if(!target.TryGet<IModelEntity>(input.host, out var entity) || entity.data == null)

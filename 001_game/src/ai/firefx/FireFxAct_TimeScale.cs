@@ -37,12 +37,12 @@ namespace game.ai.firefx
 					};
 					input.AddTimeScale(ts);
 				}
-				ctx.status = CompStatus.Success;
+				ctx.status = CompStatus.COMPLETE;
 			}
 			else
 			{
 				// No host means nothing to scale; OnUpdate then reports Failure.
-				ctx.status = CompStatus.Failed;
+				ctx.status = CompStatus.FAILURE;
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace game.ai.firefx
 		protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<DefaultContext>(input);
-			return ctx.status != CompStatus.Success ? BehaviorStatus.Failure : BehaviorStatus.Success;
+			return ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Failure : BehaviorStatus.Success;
 		}
 	}
 }

@@ -52,7 +52,7 @@ namespace game.ai.firefx
 			if(duration <= 0.0001f)
 			{
 				host.orientation += v;
-				ctx.status = CompStatus.Success;
+				ctx.status = CompStatus.COMPLETE;
 				return;
 			}
 
@@ -61,14 +61,14 @@ namespace game.ai.firefx
 
 			ctx.passTime = 0;
 			ctx.prevTime = input.now;
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 		}
 
 		/// <inheritdoc />
 		protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<Context>(input);
-			if(ctx.status == CompStatus.Running)
+			if(ctx.status == CompStatus.RUNING)
 			{
 				// Elapsed time is scaled by durationScaleType, so slowed time also slows the turn.
 				input.GetTimeScale().CalcTime(input.now, durationScaleType, ref ctx.prevTime, ref ctx.passTime, out float dt);
@@ -78,7 +78,7 @@ namespace game.ai.firefx
 				{
 					input.host.orientation = ctx.tween.endValue;
 					ctx.Clear();
-					ctx.status = CompStatus.Success;
+					ctx.status = CompStatus.COMPLETE;
 				}
 				else
 				{
@@ -86,11 +86,11 @@ namespace game.ai.firefx
 					if(ctx.tween.state == TweenState.Completed)
 					{
 						ctx.Clear();
-						ctx.status = CompStatus.Success;
+						ctx.status = CompStatus.COMPLETE;
 					}
 				}
 			}
-			return ctx.status != CompStatus.Running ? BehaviorStatus.Success : BehaviorStatus.None;
+			return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 	}
 }

@@ -58,7 +58,7 @@ namespace game.ai.firefx
 			var ctx = GetContext<Context>(input);
 			ctx.prevtime = input.now;
 			ctx.pass = 0;
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 			// Loading is an enumerator advanced once per OnUpdate, so the node stays Running while
 			// the asset loads.
 			ctx.runner = load_process(input, ctx);
@@ -105,18 +105,18 @@ namespace game.ai.firefx
 		protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<Context>(input);
-			if(ctx.status == CompStatus.Running)
+			if(ctx.status == CompStatus.RUNING)
 			{
 				if(ctx.runner != null && !ctx.runner.MoveNext()) ctx.runner = null;
 				// Time is checked only after the loader has finished.
 				if(ctx.runner == null && input.TimeUp(timeScaleType, duration, ref ctx.prevtime, ref ctx.pass))
 				{
 					ctx.Clear();
-					ctx.status = CompStatus.Success;
+					ctx.status = CompStatus.COMPLETE;
 				}
 			}
 
-			return ctx.status != CompStatus.Running ? BehaviorStatus.Success : BehaviorStatus.None;
+			return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 	}
 }

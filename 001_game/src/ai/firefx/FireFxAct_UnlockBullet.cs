@@ -15,7 +15,7 @@ namespace game.ai.firefx
 		{
 			var ctx = GetContext<DefaultContext>(input);
 			input.ctrl.bulletUnlocked = true;
-			ctx.status = CompStatus.Success;
+			ctx.status = CompStatus.COMPLETE;
 		}
 		
 		protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -39,11 +39,11 @@ namespace game.ai.firefx
 			// No entity to watch counts as done, so the node succeeds at once.
 			if(e == null)
 			{
-				ctx.status = CompStatus.Success;
+				ctx.status = CompStatus.COMPLETE;
 				return;
 			}
 
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 			ctx.entity = e;
 		}
 
@@ -51,12 +51,12 @@ namespace game.ai.firefx
 		protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<Context>(input);
-			if(ctx.status == CompStatus.Running && ctx.entity.hitCollection.running == false)
+			if(ctx.status == CompStatus.RUNING && ctx.entity.hitCollection.running == false)
 			{
-				ctx.status = CompStatus.Success;
+				ctx.status = CompStatus.COMPLETE;
 			}
 			// This node never returns Failure; it only waits or succeeds.
-			return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.None;
+			return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace game.ai.firefx
 		protected override void OnStart(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<DefaultContext>(input);
-			ctx.status = output.actionIndex == index ? CompStatus.Success : CompStatus.Failed;
+			ctx.status = output.actionIndex == index ? CompStatus.COMPLETE : CompStatus.FAILURE;
 		}
 
 		/// <inheritdoc />

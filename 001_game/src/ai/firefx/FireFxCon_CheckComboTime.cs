@@ -25,13 +25,13 @@ namespace game.ai.firefx
 			if(!ctr.TryGetComboTime(key, out var lastTime) || now - lastTime > duration)
 			{
 				ctr.SetComboTime(key, now);
-				ctx.status = CompStatus.Success;
+				ctx.status = CompStatus.COMPLETE;
 			}
 			else
 			{
 				// A failed check leaves the stored time untouched, so the window counts from the
 				// last success.
-				ctx.status = CompStatus.Failed;
+				ctx.status = CompStatus.FAILURE;
 			}
 		}
 

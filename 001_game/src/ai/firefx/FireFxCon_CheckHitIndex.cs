@@ -18,7 +18,7 @@ namespace game.ai.firefx
 		protected override void OnStart(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<DefaultContext>(input);
-			ctx.status = input.hitIndex.Compare(value, compare) ? CompStatus.Success : CompStatus.Failed;
+			ctx.status = input.hitIndex.Compare(value, compare) ? CompStatus.COMPLETE : CompStatus.FAILURE;
 		}
 
 		/// <inheritdoc />

@@ -21,7 +21,7 @@ namespace game.ai.firefx
 			var ctx = GetContext<DefaultContext>(input);
 			var calc = output.damageCalc;
 			var n = mode == HitCountMode.Total ? calc.totalHitQty : calc.hitQty;
-			ctx.status = n.Compare(value, compare) ? CompStatus.Success : CompStatus.Failed;
+			ctx.status = n.Compare(value, compare) ? CompStatus.COMPLETE : CompStatus.FAILURE;
 		}
 
 		/// <inheritdoc />

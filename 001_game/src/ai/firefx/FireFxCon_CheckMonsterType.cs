@@ -31,7 +31,7 @@ namespace game.ai.firefx
 			};
 			// Defaults to Failed, so a missing entity, a non-NPC or one without Aux_Npc data never
 			// passes.
-			ctx.status = CompStatus.Failed;
+			ctx.status = CompStatus.FAILURE;
 			
 			if(e != null && (e.entityType & EntityType.Npc) != 0)
 			{
@@ -40,7 +40,7 @@ namespace game.ai.firefx
 				{
 					var t = (int) a.monsterType;
 					var n = (int)monterType;
-					ctx.status = t.Compare(n, compare) ? CompStatus.Success : CompStatus.Failed;
+					ctx.status = t.Compare(n, compare) ? CompStatus.COMPLETE : CompStatus.FAILURE;
 				}
 			}
 		}

@@ -43,7 +43,7 @@ namespace game.ai.firefx
 
 				var r = n.Compare(value, compare);
 				var ctx = GetContext<DefaultContext>(input);
-				ctx.status = r ? CompStatus.Success : CompStatus.Failed;
+				ctx.status = r ? CompStatus.COMPLETE : CompStatus.FAILURE;
 			}
 		}
 

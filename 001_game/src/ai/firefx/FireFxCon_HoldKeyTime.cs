@@ -23,7 +23,7 @@ namespace game.ai.firefx
 			var n = input.keyholds.TryGet(slot, out var t) ? t : 0;
 			var r =  n.Compare(duration, compare);
 			
-			ctx.status = r ? CompStatus.Success : CompStatus.Failed;
+			ctx.status = r ? CompStatus.COMPLETE : CompStatus.FAILURE;
 		}
 
 		/// <inheritdoc />

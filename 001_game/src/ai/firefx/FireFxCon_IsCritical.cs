@@ -19,8 +19,8 @@ namespace game.ai.firefx
 			var ctx = GetContext<DefaultContext>(input);
 			ctx.status
 				= output.result.isCritical == compare
-					? CompStatus.Success
-					: CompStatus.Failed;
+					? CompStatus.COMPLETE
+					: CompStatus.FAILURE;
 		}
 
 		/// <inheritdoc />

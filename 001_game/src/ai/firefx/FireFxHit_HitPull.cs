@@ -76,7 +76,7 @@ namespace game.ai.firefx
         protected override void OnStart(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<DefaultContext>(input);
-            context.status = CompStatus.Error; // 做了掉落了才设为成功吧
+            context.status = CompStatus.FAILURE; // 做了掉落了才设为成功吧
             // Power adds up the configured power (Self), the source's Mezisukang buff value (Buff)
             // and any hitPowerAdded already on the output.
             float power = 0;
@@ -116,7 +116,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<DefaultContext>(input);
-            if (context.status != CompStatus.Error) return BehaviorStatus.Fail;
+            if (context.status != CompStatus.FAILURE) return BehaviorStatus.Failure;
             return BehaviorStatus.Success;
         }
     }

@@ -128,7 +128,7 @@ namespace game.ai.firefx
             // EndFight runs on the target before it is checked, so it runs even when no punch
             // follows.
             output.EndFight(input, en);
-            context.status = CompStatus.Error; // 做了掉落了才设为成功吧
+            context.status = CompStatus.FAILURE; // 做了掉落了才设为成功吧
 
 
             // 计算打破抗性后，需要的冲量（能量）
@@ -184,7 +184,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input , FireFxOutput output)
         {
             var context = GetContext<DefaultContext>(input);
-            if (context.status != CompStatus.Error) return BehaviorStatus.Fail;
+            if (context.status != CompStatus.FAILURE) return BehaviorStatus.Failure;
             return BehaviorStatus.Success;
         }
     }

@@ -75,7 +75,7 @@ namespace game.ai.firefx
             var context = GetContext<DefaultContext>(input);
             // Status is set to Error first, so OnUpdate reports Success whether or not a push
             // happens.
-            context.status = CompStatus.Error; // 做了掉落了才设为成功吧
+            context.status = CompStatus.FAILURE; // 做了掉落了才设为成功吧
             float power = 0;
             if ((powerSource & BuffPropertySource.Self) != 0) power += this.power;
             if ((powerSource & BuffPropertySource.Buff) != 0) power += input.fxSource.getBuffProperty(BuffProperty.Mezisukang);
@@ -113,7 +113,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<DefaultContext>(input);
-            if (context.status != CompStatus.Error) return BehaviorStatus.Fail;
+            if (context.status != CompStatus.FAILURE) return BehaviorStatus.Failure;
             return BehaviorStatus.Success;
         }
     }

@@ -28,7 +28,7 @@ namespace game.ai.firefx
             var context = GetContext<DefaultContext>(input);
             // Doing makes OnUpdate run the hits. Mode.Once changes it to Error after the first
             // pass.
-            context.status = CompStatus.Doing; // 做了掉落了才设为成功吧
+            context.status = CompStatus.RUNING; // 做了掉落了才设为成功吧
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
@@ -37,7 +37,7 @@ namespace game.ai.firefx
 
             // Keep mode stays in Doing and runs every newTargets entry again on each update,
             // returning Fail.
-            if (context.status == CompStatus.Doing)
+            if (context.status == CompStatus.RUNING)
             {
                 using var _x = new RecycleListVO<HitRunner>();
                 var con = _x.list;
@@ -66,11 +66,11 @@ namespace game.ai.firefx
 
                 if (mode == Mode.Once)
                 {
-                    context.status = CompStatus.Error;
+                    context.status = CompStatus.FAILURE;
                 }
             }
 
-            if (context.status != CompStatus.Error) return BehaviorStatus.Fail;
+            if (context.status != CompStatus.FAILURE) return BehaviorStatus.Failure;
             return BehaviorStatus.Success;
         }
 

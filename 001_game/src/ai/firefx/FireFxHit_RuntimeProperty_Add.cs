@@ -45,7 +45,7 @@ namespace game.ai.firefx
 
             var context = GetContext<DefaultContext>(input);
             // Error marks this node as done. OnUpdate always reports Success.
-            context.status = CompStatus.Error; // 做了掉落了才设为成功吧
+            context.status = CompStatus.FAILURE; // 做了掉落了才设为成功吧
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

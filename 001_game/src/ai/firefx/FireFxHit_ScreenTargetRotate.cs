@@ -33,7 +33,7 @@ namespace game.ai.firefx
             // Keeps duration above zero for the speed division. This changes the configured field
             // itself.
             if (duration < 0.01f) duration = 0.01f;
-            context.status = CompStatus.Doing;
+            context.status = CompStatus.RUNING;
             context.angle = start;
 
             context.prevTime = input.now;
@@ -52,7 +52,7 @@ namespace game.ai.firefx
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<Context>(input);
-            if (context.status == CompStatus.Doing)
+            if (context.status == CompStatus.RUNING)
             {
                 float delta;
                 // Moves prevTime and totalPass forward under the chosen time scale and gives back
@@ -68,11 +68,11 @@ namespace game.ai.firefx
                 search_target(input, offset, in sight);
                 // newTargets holds earlier hits too, so with stopAsHit the sweep stops on the
                 // first update after any target was added.
-                if (input.newTargets.Count > 0 && stopAsHit) context.status = CompStatus.Error;
-                if (context.totalPass > duration) context.status = CompStatus.Error;
+                if (input.newTargets.Count > 0 && stopAsHit) context.status = CompStatus.FAILURE;
+                if (context.totalPass > duration) context.status = CompStatus.FAILURE;
             }
 
-            if (GetContext<Context>(input).status != CompStatus.Error) return BehaviorStatus.Doing;
+            if (GetContext<Context>(input).status != CompStatus.FAILURE) return BehaviorStatus.Running;
             return BehaviorStatus.Success;
         }
 

@@ -16,7 +16,7 @@ namespace game.ai.firefx
         protected override void OnStart(FireFxInput input, FireFxOutput output)
         {
             var context = GetContext<DefaultContext>(input);
-            context.status = CompStatus.Error; // 做了掉落了才设为成功吧
+            context.status = CompStatus.FAILURE; // 做了掉落了才设为成功吧
             // Later hit handling on the same output reads the phase set here.
             output.hitPhase = phase;
         }

@@ -33,7 +33,7 @@ namespace game.ai.firefx
             output.hitInput.Set("skillCeoffModifier", v);
 
             // Error marks this node as done. OnUpdate always reports Success.
-            context.status = CompStatus.Error; // 做了掉落了才设为成功吧
+            context.status = CompStatus.FAILURE; // 做了掉落了才设为成功吧
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)

@@ -21,7 +21,7 @@ namespace game.ai.firefx
 			if (e != null && e.data is Aux_Npc)
 				BridgeCallLua.Collect(e.id);
 			// Success is set whether or not anything was reported.
-			GetContext<DefaultContext>(input).status = CompStatus.Success;
+			GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
 		}
 
 		/// <summary>

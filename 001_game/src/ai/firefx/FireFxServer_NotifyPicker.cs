@@ -16,7 +16,7 @@ namespace game.ai.firefx
 			if (e != null)
 				BridgeCallLua.PickDrop(e.id, input.host.id);
 			// Succeeds even with no target, so a missing drop never stalls the tree.
-			GetContext<DefaultContext>(input).status = CompStatus.Success;
+			GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
 		}
 
 		protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) { return BehaviorStatus.Failure; }

@@ -47,7 +47,7 @@ namespace game.ai.firefx
 		protected override void OnStart(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<Context>(input);
-			ctx.status = CompStatus.Success;
+			ctx.status = CompStatus.COMPLETE;
 			var vo = new HitProof_Protect(input.ctrl, sight);
 			input.host.hitProofCollection.Add(vo);
 			// StopOnFinished leaves the protection in the host collection without tracking it, so
@@ -55,7 +55,7 @@ namespace game.ai.firefx
 			if(mode != SkillProtectMode.StopOnFinished)
 			{
 				ctx.vo = vo;
-				ctx.status = CompStatus.Running;
+				ctx.status = CompStatus.RUNING;
 				ctx.prevTime = input.now;
 				ctx.passTime = 0;
 			}
@@ -72,18 +72,18 @@ namespace game.ai.firefx
 		protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output)
 		{
 			var ctx = GetContext<Context>(input);
-			if(ctx.status == CompStatus.Running && done(input, ctx))
+			if(ctx.status == CompStatus.RUNING && done(input, ctx))
 			{
 				var vo = ctx.vo;
 				ctx.vo = null;
 				vo.Exit();
 				// Timing out with no absorbed hit reports Failure, so a tree can branch on whether
 				// the protection was used.
-				ctx.status = vo.hitCount > 0 ? CompStatus.Success : CompStatus.Failed;
+				ctx.status = vo.hitCount > 0 ? CompStatus.COMPLETE : CompStatus.FAILURE;
 			}
-			if(ctx.status != CompStatus.Running)
-				return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Failure;
-			return BehaviorStatus.None;
+			if(ctx.status != CompStatus.RUNING)
+				return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
+			return BehaviorStatus.Running;
 		}
 	}
 }

@@ -35,16 +35,16 @@ namespace game.ai.firefx {
             // The assignment inside the condition stores the selected bone in the context, so Pick
             // can check it later; an empty bone name or no matching bone fails at once.
             if (string.IsNullOrEmpty(bone) || !(ctx.container = input.host.boneCollection.Select(bone))) {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
             if (string.IsNullOrEmpty(prefab) || !AssetUtils.Contains<GameObject>(prefab)) {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
 
             // The coroutine is created here but only advanced from OnUpdate, one step per tick.
             ctx.itor = Pick(ctx);
-            ctx.status = CompStatus.Runing;
+            ctx.status = CompStatus.RUNING;
         }
 
         /// <summary>
@@ -59,14 +59,14 @@ namespace game.ai.firefx {
 
             var go = loader.asset;
             if (!go) {
-                ctx.status = CompStatus.Fail; yield break;
+                ctx.status = CompStatus.FAILURE; yield break;
             }
             if ((!ctx.container) || (!ctx.container.isActiveAndEnabled)) {
-                ctx.status = CompStatus.Fail; yield break;
+                ctx.status = CompStatus.FAILURE; yield break;
             }
 
             ctx.container.prefab = go;
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
 
@@ -76,14 +76,14 @@ namespace game.ai.firefx {
         /// </summary>
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Fail) return BehaviorStatus.Error;
+            if (ctx.status == CompStatus.FAILURE) return BehaviorStatus.Failure;
             // While MoveNext returns true the load is still pending; once it ends, Success is
             // returned unless Pick has already set Fail.
             if (ctx.itor != null && ctx.itor.MoveNext()) {
-                return BehaviorStatus.Behaving;
+                return BehaviorStatus.Running;
             }
             ctx.itor = null;
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
             return BehaviorStatus.Success;
         }
         #endregion
@@ -132,7 +132,7 @@ namespace game.ai.firefx {
             // the action with Success and no animation.
             var target = animTarget==AnimatorTarget.Host?input.host: animTarget == AnimatorTarget.Preset ? input.presetTarget : animTarget == AnimatorTarget.Current? input.currentTarget:null;
             if (target == null) {
-                ctx.status = CompStatus.Success; return;
+                ctx.status = CompStatus.COMPLETE; return;
             }
 
             if (animPart == AnimatorPart.Whole) {
@@ -155,16 +155,16 @@ namespace game.ai.firefx {
             var scale = input.GetTimeScale().GetScale(timeScaleType);
             new AnimatorSpeedJob().Call(target, scale);
             // Any duration under 0.001 counts as zero, so the action finishes on its first update.
-            ctx.status = duration < 0.001f ? CompStatus.Success : CompStatus.Runing;
+            ctx.status = duration < 0.001f ? CompStatus.COMPLETE : CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
             var ctx = GetContext<Context>(input);
             // TimeUp is only asked while Running; it advances startTime and passTime by reference.
-            if (ctx.status == CompStatus.Runing && input.TimeUp(timeScaleType, duration, ref ctx.startTime, ref ctx.passTime)) {
-                ctx.status = CompStatus.Success;
+            if (ctx.status == CompStatus.RUNING && input.TimeUp(timeScaleType, duration, ref ctx.startTime, ref ctx.passTime)) {
+                ctx.status = CompStatus.COMPLETE;
             }
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Behaving;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private class Context : BTContext {
@@ -193,7 +193,7 @@ namespace game.ai.firefx {
             var ctx = GetContext<DefaultContext>(input);
             // A skill id of 0 means there is no skill to index, so the action fails.
             if (input.ctrl.skill == 0) {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -202,12 +202,12 @@ namespace game.ai.firefx {
             if (maxActions <= 0) maxActions = 1;
             if (interval < 0.5f) interval = 0.5f;
             output.actionIndex = BridgeSkillUtils.CalcAnimIndex(input.host.id, input.fxSource, interval, maxActions);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status == CompStatus.Fail ? BehaviorStatus.Error : BehaviorStatus.Success;
+            return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -226,7 +226,7 @@ namespace game.ai.firefx {
             var ctx = GetContext<Context>(input);
             // In SkipAnimation mode the wait finishes at once and the breakable flag is not set.
             if (input.mode == ProcessMode.SkipAnimation) {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
             input.ctrl.breakale = true;
@@ -236,11 +236,11 @@ namespace game.ai.firefx {
             // Only an exact zero is skipped here; a negative total still runs and ends on the
             // first update, because passTime is then greater than due.
             if(ctx.due.Equals(0)) {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
-            ctx.status = CompStatus.Runing;
+            ctx.status = CompStatus.RUNING;
             ctx.startTime = input.now;
             ctx.passTime = 0;
         }
@@ -250,8 +250,8 @@ namespace game.ai.firefx {
             // passTime grows by scaled time, so slowing the time scale makes the wait last longer
             // in real time.
             input.GetTimeScale().CalcTime(input.now, durationScaleType,ref ctx.startTime, ref ctx.passTime);
-            if (ctx.passTime > ctx.due) ctx.status = CompStatus.Success;
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Behaving;
+            if (ctx.passTime > ctx.due) ctx.status = CompStatus.COMPLETE;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private class Context : BTContext {

@@ -302,7 +302,7 @@ namespace game.ai.firefx
             {
                 switch (_input.workData.GetStatus(o.hierarchyId))
                 {
-                    case CompStatus.Busy:
+                    case CompStatus.WAIT:
                         {
                             if (!to.ContainsKey(o.hierarchyId))
                             {
@@ -310,7 +310,7 @@ namespace game.ai.firefx
                             }
                             return;
                         }
-                    case CompStatus.Action:
+                    case CompStatus.RUNING:
                         to.Add(o.hierarchyId, o);
                         return;
                 }

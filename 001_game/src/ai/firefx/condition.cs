@@ -25,11 +25,11 @@ namespace game.ai.firefx {
         /// same result even if host state changes while the node runs.
         /// </summary>
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
-            GetContext<DefaultContext>(input).status = (input.host.isHost == compare) ? CompStatus.success : CompStatus.fail;
+            GetContext<DefaultContext>(input).status = (input.host.isHost == compare) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -42,11 +42,11 @@ namespace game.ai.firefx {
             // Elapsed time since the previous fire, compared against value using the configured
             // comparison; e.g. now 12.5 and prevFireTime 12.0 give 0.5.
             double duration = (input.now - input.prevFireTime);
-            GetContext<DefaultContext>(input).status = (duration.Compare(value, method)) ? CompStatus.success : CompStatus.fail;
+            GetContext<DefaultContext>(input).status = (duration.Compare(value, method)) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
     
@@ -67,7 +67,7 @@ namespace game.ai.firefx {
             search(input, filter, mode, isExecute);
             // Success only if at least one target ended up in newTargets; an empty search makes
             // the node fail.
-            GetContext<DefaultContext>(input).status = (input.newTargets.Count > 0) ? CompStatus.success : CompStatus.fail;
+            GetContext<DefaultContext>(input).status = (input.newTargets.Count > 0) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace game.ai.firefx {
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -138,11 +138,11 @@ namespace game.ai.firefx {
                 }
                 input.AddToTargets(list.list);
             }
-            GetContext<DefaultContext>(input).status = (input.newTargets.Count > 0) ? CompStatus.success : CompStatus.fail;
+            GetContext<DefaultContext>(input).status = (input.newTargets.Count > 0) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -166,11 +166,11 @@ namespace game.ai.firefx {
             // Removes targets for which the filter returns true, i.e. those matching the relation
             // mode and still in sight; the node then fails if nothing is left.
             input.newTargets.RemoveOn(filter);
-            GetContext<DefaultContext>(input).status = (input.newTargets.Count > 0) ? CompStatus.success : CompStatus.fail;
+            GetContext<DefaultContext>(input).status = (input.newTargets.Count > 0) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
 
         /// <summary>
@@ -199,11 +199,11 @@ namespace game.ai.firefx {
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
             // Reads the result of the hit already resolved into output, so this must run after
             // damage is computed.
-            GetContext<DefaultContext>(input).status = output.result.isTargetDead == compare ? CompStatus.success : CompStatus.fail;
+            GetContext<DefaultContext>(input).status = output.result.isTargetDead == compare ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
     
@@ -212,11 +212,11 @@ namespace game.ai.firefx {
         public bool compare;
 
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
-            GetContext<DefaultContext>(input).status = output.result.isDoubleHit == compare ? CompStatus.success : CompStatus.fail;
+            GetContext<DefaultContext>(input).status = output.result.isDoubleHit == compare ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 }

@@ -35,11 +35,11 @@ namespace game.ai.firefx {
             if ((target & attack) != 0) {
                 BridgeSkillUtils.AddTempBuff(input.currentTarget.id, buff);
             }
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
     
@@ -79,11 +79,11 @@ namespace game.ai.firefx {
                     });
                 }
             }
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -130,11 +130,11 @@ namespace game.ai.firefx {
             // back before this call.
             attack.hitProofCollection.OnHit(HitPhase.OnDamage, ref ctx);
             BridgeSkillUtils.AddTempBuff(host.id, buff);
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -168,7 +168,7 @@ namespace game.ai.firefx {
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
             // Status is set before the hittable check, so the node succeeds even when no knockback
             // is applied.
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
             var attack = input.currentTarget;
             var power = 0f;
             if ((powerSource & BuffPropertySource.Self) != 0) {
@@ -205,7 +205,7 @@ namespace game.ai.firefx {
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return GetContext<DefaultContext>(input).status == CompStatus.success ? BehaviorStatus.success : default(BehaviorStatus);
+            return GetContext<DefaultContext>(input).status == CompStatus.COMPLETE ? BehaviorStatus.Success : default(BehaviorStatus);
         }
     }
 
@@ -258,7 +258,7 @@ namespace game.ai.firefx {
         }
 
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
             var attack = input.currentTarget;
 
             // Power and powerLength are always computed from the ground setting, even when the
@@ -311,7 +311,7 @@ namespace game.ai.firefx {
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return GetContext<DefaultContext>(input).status == CompStatus.success ? BehaviorStatus.success : default(BehaviorStatus);
+            return GetContext<DefaultContext>(input).status == CompStatus.COMPLETE ? BehaviorStatus.Success : default(BehaviorStatus);
         }
     }
 
@@ -323,11 +323,11 @@ namespace game.ai.firefx {
             // -1 is passed as the target id when there is no current target.
             long i = input.currentTarget != null ? input.currentTarget.id : -1L;
             BridgeSkillUtils.CallBuff(input.host.id, i, phase, input.fxSource);
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -338,11 +338,11 @@ namespace game.ai.firefx {
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
             long i = input.currentTarget != null ? input.currentTarget.id : -1L;
             BridgeSkillUtils.CallFightEvent(input.host.id, i, phase, input.fxSource);
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -351,14 +351,14 @@ namespace game.ai.firefx {
         public int power;
 
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
             // Accumulates into the output, so it raises the power of hit nodes that run later in
             // the same tree.
             output.hitPowerAdded += power;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -376,11 +376,11 @@ namespace game.ai.firefx {
                 duetime = duration + input.now,
             };
             input.AddTimeScale(arg);
-            context.status = CompStatus.success;
+            context.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -395,11 +395,11 @@ namespace game.ai.firefx {
             var en = input.currentTarget;
             // With no target the node fails no matter what check is set to.
             if (en == null) {
-                context.status = CompStatus.fail;
+                context.status = CompStatus.FAILURE;
                 return;
             }
             var flag = check_target(en);
-            context.status = (flag == check) ? CompStatus.success : CompStatus.fail;
+            context.status = (flag == check) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         private bool check_target(IModelEntity en) {
@@ -415,7 +415,7 @@ namespace game.ai.firefx {
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return (GetContext<DefaultContext>(input).status != CompStatus.success) ? BehaviorStatus.fail : BehaviorStatus.success;
+            return (GetContext<DefaultContext>(input).status != CompStatus.COMPLETE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -423,11 +423,11 @@ namespace game.ai.firefx {
     public sealed class FireFxHit_End : FirefxAction {
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
             output.EndFight(input, input.currentTarget);
-            GetContext<DefaultContext>(input).status = CompStatus.success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(FireFxInput input, FireFxOutput output) {
-            return BehaviorStatus.success;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             Context ctx = GetContext<Context>(input);
-            ctx.status = (CompStatus.Running);
+            ctx.status = (CompStatus.RUNING);
             // A lifetime of double.MaxValue makes the renderer last until it is detached.
             ctx.renderer = new AuxRenderer(prefab, body, bone, double.MaxValue);
             ctx.renderer.offset = offset;

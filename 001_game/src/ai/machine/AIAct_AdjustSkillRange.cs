@@ -41,13 +41,13 @@ namespace game.ai.machine
                 var vo = _model.attackCollection.next;
                 if (vo == null)
                 {
-                    this.status = CompStatus.Fail;
+                    this.status = CompStatus.FAILURE;
                     return;
                 }
                 this._target = _model.targets.Get(TargetType.Current);
                 if (this._target == null)
                 {
-                    this.status = CompStatus.Fail;
+                    this.status = CompStatus.FAILURE;
                     return;
                 }
                 this._min = vo.minRange;
@@ -55,12 +55,12 @@ namespace game.ai.machine
                 // lets the state machine move on.
                 if (_model.DistanceTo(_target) >= _min)
                 {
-                    this.status = CompStatus.Fail;
+                    this.status = CompStatus.FAILURE;
                     return;
                 }
                 if (!tryget_position(out _newPos))
                 {
-                    this.status = CompStatus.Fail;
+                    this.status = CompStatus.FAILURE;
                     return;
                 }
                 this._runner = ChaseRunner.Get()
@@ -70,22 +70,22 @@ namespace game.ai.machine
                     .Set(0, 0, false);
 
                 _runner.Enter();
-                this.status = CompStatus.Running;
+                this.status = CompStatus.RUNING;
             }
             internal void Tick(double now)
             {
-                if (this.status == CompStatus.Running)
+                if (this.status == CompStatus.RUNING)
                 {
                     _runner.Tick(now);
                     if (_runner.Done)
                     {
                         // The runner finishing and reaching min range both end in Fail. This node
                         // never reports success.
-                        this.status = CompStatus.Fail;
+                        this.status = CompStatus.FAILURE;
                     }
                     if (_model.DistanceTo(_target) >= _min)
                     {
-                        this.status = CompStatus.Fail;
+                        this.status = CompStatus.FAILURE;
                     }
                 }
             }
@@ -130,7 +130,7 @@ namespace game.ai.machine
                 // runner has a value.
                 if (retry == ChaseRetry.BlockOut)
                 {
-                    this.status = CompStatus.Fail;
+                    this.status = CompStatus.FAILURE;
                     return this._newPos;
                 }
                 return this._newPos; ;

@@ -37,7 +37,7 @@ namespace game.ai.machine
             context.ceoff = -1;
             context.timeToMovenext = 0;
             context.target = t;
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {

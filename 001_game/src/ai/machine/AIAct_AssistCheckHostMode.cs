@@ -17,16 +17,16 @@ namespace game.ai.machine
         {
             IModelEntity model = input.GetEntity<IModelEntity>();
             RpxZero ctx = (RpxZero)GetContext<RpxZero>(input);
-            ctx.status = check(model) ? CompStatus.Fail : CompStatus.Running;
+            ctx.status = check(model) ? CompStatus.FAILURE : CompStatus.RUNING;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             RpxZero ctx = (RpxZero)GetContext<RpxZero>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (check(input.GetEntity<IModelEntity>()))
                 {
-                    ctx.status = CompStatus.Fail;
+                    ctx.status = CompStatus.FAILURE;
                 }
             }
             return ctx.status.Get();
@@ -43,9 +43,8 @@ namespace game.ai.machine
             }
             switch (me.mode)
             {
-                case ActionMode.BeAttack:
+                case ActionMode.Locked:
                 case ActionMode.Dead:
-                case ActionMode.Control:
                     return true;
                 default:
                     return false;

@@ -36,13 +36,13 @@ namespace game.ai.machine
             context.ceoff = -1;
             context.timeToMovenext = 0;
             context.target = t;
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<Context>(input);
             check_dead(ctx, input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 tick(ctx, input);
             }
@@ -75,7 +75,7 @@ namespace game.ai.machine
                     input.control.GetParam().SetInt(AIMachineParameter.ASSIST_CEOFF, 0);    
                 }
                 // The action fails once the wait is over, whether or not it teleported.
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
         }
         private static void tick(Context ctx, CpxInput input)

@@ -24,7 +24,7 @@ namespace game.ai.machine
             {
                 if (ctx.count > 0)
                 {
-                    ctx.status = CompStatus.Fail;
+                    ctx.status = CompStatus.FAILURE;
                     return;
                 }
             }
@@ -36,20 +36,20 @@ namespace game.ai.machine
             // Only FireX shoot mode is handled. Any other mode fails the action.
             if (!vo.TryGet(out var v) || v.smode != game.ai.machine.vo.ShootMode.FireX)
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
             // The break frame is saved, so a later increase can be spotted as an interruption.
             ctx.frame = vo.breakFrame;
             ctx.runner = new AttackRunner();
             ctx.runner.SetEntity(model).SetVO(v).Enter();
-            ctx.status = (CompStatus.Running);
+            ctx.status = (CompStatus.RUNING);
         }
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             IModelEntity model = input.GetEntity<IModelEntity>();
             Context ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             AnimatorSetJob job = default(AnimatorSetJob);
             // Running is cleared so the attack animation does not blend with locomotion.
             job.SetBool(model, AnimatorType.IsRunning, false);
@@ -68,7 +68,7 @@ namespace game.ai.machine
         }
         private void move_next(Context ctx, IModelEntity model, double now)
         {
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return;
             }
@@ -81,7 +81,7 @@ namespace game.ai.machine
             }
             if (ctx.runner == null)
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
             ctx.runner.Tick(now);

@@ -58,7 +58,7 @@ namespace game.ai.machine
             // returning via the tree.
             if (!action.TryGet(mode, ActionPhase.Normal, out var cfg) || (cfg.backMode & BackMode.BackTree) == 0)
             {
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
             var runner = action.GetCachedRunner(cfg);
@@ -67,12 +67,12 @@ namespace game.ai.machine
             if (runner != null && (runner.position - model.position).ToVec2().sqrMagnitude >= 0.01f)
             {
                 model.physic.TryGetSpeed(ActionMode.Back, out ctx.speedData); //find path
-                ctx.status = CompStatus.Running;
+                ctx.status = CompStatus.RUNING;
                 ctx.finding = find_path(model, ctx, runner.position);
             }
             else
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -120,7 +120,7 @@ namespace game.ai.machine
                 ctx.runner.Tick(now);
                 if (ctx.runner.Done)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
         }

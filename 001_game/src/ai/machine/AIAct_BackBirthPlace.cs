@@ -55,7 +55,7 @@ namespace game.ai.machine
             {
                 // A failed search ends the node as Success, so a character that cannot path home
                 // does not block the tree.
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 hd.Log();
             }
             else
@@ -77,7 +77,7 @@ namespace game.ai.machine
             var ctx = GetContext<Context>(input);
             // Success by default: non-NPCs, nodes that must not return and entities already home
             // finish on the first tick.
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
 
             var model = input.GetEntity<IModelEntity>();
             model.targets.Back();
@@ -96,7 +96,7 @@ namespace game.ai.machine
                     ctx.speed.entity = model;
                     ctx.speed.origin = ctx.speedData.speed;
 
-                    ctx.status = CompStatus.Running; //for update
+                    ctx.status = CompStatus.RUNING; //for update
                     ctx.process = find_path(ctx, model);
                 }
             }
@@ -127,7 +127,7 @@ namespace game.ai.machine
         static void tick(Context ctx, CpxInput input)
         {
             // Nothing to do once finished, including when the search failed and set Success.
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
                 return;
 
             if (ctx.process != null)
@@ -145,7 +145,7 @@ namespace game.ai.machine
                     // soon as it arrives.
                     ctx.runner.Exit();
                     ctx.runner = null;
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
 
             // Checked at start too, so the node succeeds on the first tick when the mode is
             // already clear.
@@ -30,7 +30,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 internal_update(context);
             }
@@ -42,7 +42,7 @@ namespace game.ai.machine
         {
             if ((SceneManager.specialMode & mode) == 0)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
     }

@@ -19,7 +19,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
 
             internal_update(context, input.GetEntity<IModelEntity>());
         }
@@ -28,7 +28,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 internal_update(context, input.GetEntity<IModelEntity>());
             }
@@ -40,7 +40,7 @@ namespace game.ai.machine
         {
             if (has_buff(model) == check)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 

@@ -20,7 +20,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
 
             internal_update(context, input.GetEntity<IModelEntity>());
         }
@@ -29,7 +29,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 internal_update(context, input.GetEntity<IModelEntity>());
             }
@@ -41,7 +41,7 @@ namespace game.ai.machine
         {
             if (is_moving(model) == check)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 

@@ -21,7 +21,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            context.status = CompStatus.Running;
+            context.status = CompStatus.RUNING;
 
             internal_update(context, input.GetEntity<IModelEntity>());
         }
@@ -30,7 +30,7 @@ namespace game.ai.machine
         {
             IBTContext context = GetContext<RpxZero>(input);
 
-            if (context.status == CompStatus.Running)
+            if (context.status == CompStatus.RUNING)
             {
                 internal_update(context, input.GetEntity<IModelEntity>());
             }
@@ -43,7 +43,7 @@ namespace game.ai.machine
             // Read as (model.mode == mode) == check.
             if (model.mode == mode == check)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
     }

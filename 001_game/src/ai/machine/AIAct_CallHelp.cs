@@ -55,14 +55,14 @@ namespace game.ai.machine
                 ctx.runner.completeEvent.AddListener(_ =>
                 {
                     remove_tree(ctx);
-                    ctx.status = call_help(ctx, model) ? CompStatus.Runing : CompStatus.End;
+                    ctx.status = call_help(ctx, model) ? CompStatus.RUNING : CompStatus.COMPLETE;
                 });
                 ctx.runner.Enter();
-                ctx.status = CompStatus.Runing;
+                ctx.status = CompStatus.RUNING;
             }
             else if (call_help(ctx, model))
             {
-                ctx.status = CompStatus.Runing;
+                ctx.status = CompStatus.RUNING;
             }
             else
             {
@@ -91,7 +91,7 @@ namespace game.ai.machine
 
         private static void movenext(Context ctx, IModelEntity model, double now)
         {
-            if (ctx.status != CompStatus.Runing)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return;
             }
@@ -174,7 +174,7 @@ namespace game.ai.machine
             NpcTask_Investigate task = ctx.task.source;
             ctx.npc.nextTask = task;
             model.mode = task.type;
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         /// <summary>

@@ -83,11 +83,11 @@ namespace game.ai.machine
                 {
                     _agentIndex = 0;
                     move_to_next();
-                    status = CompStatus.Runing;
+                    status = CompStatus.RUNING;
                 }
                 else
                 {
-                    status = CompStatus.End;
+                    status = CompStatus.COMPLETE;
                 }
             }
 
@@ -118,7 +118,7 @@ namespace game.ai.machine
                     // whichever comes first.
                     if (_agentIndex >= _agents.Count || _agentIndex >= _task.count)
                     {
-                        status = CompStatus.End;
+                        status = CompStatus.COMPLETE;
                         return;
                     }
                     _current = _agents[_agentIndex];
@@ -149,7 +149,7 @@ namespace game.ai.machine
 
             internal void Tick(double now)
             {
-                if (status != CompStatus.Runing)
+                if (status != CompStatus.RUNING)
                 {
                     return;
                 }
@@ -194,7 +194,7 @@ namespace game.ai.machine
                             case MessageEvent.Status.Idle:
                                 break;
                             case MessageEvent.Status.Accept:
-                                status = CompStatus.End;
+                                status = CompStatus.COMPLETE;
                                 break;
                             case MessageEvent.Status.Deny:
                                 _agentIndex++;

@@ -57,7 +57,7 @@ namespace game.ai.machine
                 _target = _model.targets.Get(def.target);
                 if (_target == null)
                 {
-                    status = CompStatus.End;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
                 // Uses the queued attack's max range, or 2 when no attack is queued, to skip
@@ -65,7 +65,7 @@ namespace game.ai.machine
                 float range = _model.attackCollection.next?.maxRange ?? 2f;
                 if (_model.DistanceTo(_target) <= range)
                 {
-                    status = CompStatus.End;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
                 _tryCount = 0;
@@ -76,19 +76,19 @@ namespace game.ai.machine
                 _runner = ChaseRunner.Get().Set(_model, _target).SetDestinyCalculator(this).SetReachCheck(this)
                     .Set(def.interval, def.threshold, true);
                 _runner.Enter();
-                status = CompStatus.Runing;
+                status = CompStatus.RUNING;
             }
 
             internal void OnUpdate(double now)
             {
-                if (status != CompStatus.Runing)
+                if (status != CompStatus.RUNING)
                 {
                     return;
                 }
                 _runner.Tick(now);
                 if (_runner.Done)
                 {
-                    status = CompStatus.End;
+                    status = CompStatus.COMPLETE;
                 }
             }
 

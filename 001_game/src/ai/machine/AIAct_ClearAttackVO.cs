@@ -12,7 +12,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             // Ends at once; all the work is clearing queued attacks in OnStart.
-            GetContext<RpxZero>(input).status = CompStatus.End;
+            GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
             IModelEntity model = input.GetEntity<IModelEntity>();
             model.attackCollection.Clear();
         }

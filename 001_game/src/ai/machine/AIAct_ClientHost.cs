@@ -24,7 +24,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             // One-shot setup: finishes at once and only adds components that are still missing.
-            GetContext<RpxZero>(input).status = CompStatus.End;
+            GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
             IModelEntity model = input.GetEntity<IModelEntity>();
             SceneIO.Init(model, ioType);
             if (model.GetAttach<IAux_Data>() == null)

@@ -21,7 +21,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             // One-shot setup for the local host's pet; it always becomes a client-led Pet NPC.
-            GetContext<RpxZero>(input).status = CompStatus.End;
+            GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
             IModelEntity model = input.GetEntity<IModelEntity>();
             if (model.GetAttach<IAux_Data>() == null)
             {

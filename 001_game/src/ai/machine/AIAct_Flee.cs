@@ -31,7 +31,7 @@ namespace game.ai.machine
             // action ends at once.
             if (!(model.data is Aux_Npc npc) || flee(model, input.now))
             {
-                ctx.status = CompStatus.End;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
             if (!(npc.nextTask is NpcTask_Flee task))
@@ -46,12 +46,12 @@ namespace game.ai.machine
                 ctx.runner = GotoPositionRunner_RVO.Get();
                 ctx.runner.Set(model, target);
                 ctx.runner.Enter();
-                ctx.status = CompStatus.Runing;
+                ctx.status = CompStatus.RUNING;
             }
             else
             {
                 model.mode = ActionMode.Back;
-                ctx.status = CompStatus.End;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -67,7 +67,7 @@ namespace game.ai.machine
 
         private static void tick(Context ctx, CpxInput input)
         {
-            if (ctx.status == CompStatus.Runing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 ctx.runner.Tick(input.now);
                 // The runner is released as soon as it arrives, so Clean finds nothing to exit.
@@ -75,7 +75,7 @@ namespace game.ai.machine
                 {
                     ctx.runner.Exit();
                     ctx.runner = null;
-                    ctx.status = CompStatus.End;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
         }

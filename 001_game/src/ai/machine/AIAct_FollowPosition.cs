@@ -16,7 +16,7 @@ namespace game.ai.machine
         /// </summary>
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            _ctx(input).status = CompStatus.Success;
+            _ctx(input).status = CompStatus.COMPLETE;
             IModelEntity e = input.GetEntity<IModelEntity>();
             e.Attach(new Aux_ServerInfoReceiver());
             e.Attach(new Aux_ServerData());
@@ -30,7 +30,7 @@ namespace game.ai.machine
         /// </summary>
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return pure.behavior.BehaviorStatus.Fail;
+            return pure.behavior.BehaviorStatus.Failure;
         }
     }
 }

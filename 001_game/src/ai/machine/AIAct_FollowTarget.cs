@@ -58,16 +58,16 @@ namespace game.ai.machine
                 _offset = _assist.CalcPosition(_self, _target) - _target.position;
                 // The node runs until the runner is done, then stops movement and succeeds.
                 _runner.Enter();
-                status = CompStatus.Running;
+                status = CompStatus.RUNING;
             }
             internal void OnUpdate(double now)
             {
-                if (status == CompStatus.Running)
+                if (status == CompStatus.RUNING)
                 {
                     _runner.Tick(now);
                     if (_runner.Done) {
                         clear_runner();
-                        status = CompStatus.Success;
+                        status = CompStatus.COMPLETE;
                     }
                 }
             }

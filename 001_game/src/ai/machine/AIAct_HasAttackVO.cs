@@ -18,7 +18,7 @@ namespace game.ai.machine
             // A missing next attack counts as not ready.
             bool ready = e.attackCollection.next?.ready ?? false;
             // The compare field sets the polarity: the node succeeds when readiness equals it.
-            ctx.status = ready==compare ? CompStatus.Success : CompStatus.Failure;
+            ctx.status = ready==compare ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {

@@ -16,12 +16,12 @@ namespace game.ai.machine
             // The camera follows the entity running this node; a later run on another entity
             // replaces it.
             SceneCenter.followTarget = input.GetEntity<IModelEntity>();
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return BehaviorStatus.Fail;
+            return BehaviorStatus.Failure;
         }
     }
 }

@@ -50,7 +50,7 @@ namespace game.ai.machine
 
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return pure.behavior.BehaviorStatus.Fail;
+            return pure.behavior.BehaviorStatus.Failure;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace game.ai.machine
         {
             // Succeeds at once and attaches a fog explorer with the given radius.
             var ctx = _ctx(input);
-            ctx.status = pure.database.tree.CompStatus.Success;
+            ctx.status = pure.database.tree.CompStatus.COMPLETE;
             var model = input.GetEntity<IModelEntity>();
             // Each run attaches another explorer.
             model.Attach(new Aux_FogExplorer(radius));
@@ -21,7 +21,7 @@ namespace game.ai.machine
 
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return pure.behavior.BehaviorStatus.Fail;
+            return pure.behavior.BehaviorStatus.Failure;
         }
     }
 }

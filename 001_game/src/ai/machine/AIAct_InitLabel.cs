@@ -16,7 +16,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var ctx = _ctx(input);
-            ctx.status = pure.database.tree.CompStatus.Success;
+            ctx.status = pure.database.tree.CompStatus.COMPLETE;
 
             var e = input.GetEntity<IModelEntity>();
             // The label is skipped silently unless Lua is ready, a script name is set and the
@@ -29,7 +29,7 @@ namespace game.ai.machine
 
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return pure.behavior.BehaviorStatus.Fail;
+            return pure.behavior.BehaviorStatus.Failure;
         }
 
         /// <summary>

@@ -21,11 +21,11 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var ctx = _ctx(input);
-            ctx.status = pure.database.tree.CompStatus.Success;
+            ctx.status = pure.database.tree.CompStatus.COMPLETE;
         }
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return pure.behavior.BehaviorStatus.Fail;
+            return pure.behavior.BehaviorStatus.Failure;
         }
     }
 }

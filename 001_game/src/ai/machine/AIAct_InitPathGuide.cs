@@ -19,7 +19,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var c = _ctx(input);
-            c.status = CompStatus.Success;
+            c.status = CompStatus.COMPLETE;
 
             if (!AssetUtils.Contains<UnityEngine.GameObject>(prefab)) {
                 pure.utils.debug.GlobalLogger.Error("Guide Prefab " + prefab + " lost");
@@ -30,7 +30,7 @@ namespace game.ai.machine
         }
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return BehaviorStatus.Fail;
+            return BehaviorStatus.Failure;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var c = _ctx(input);
-            c.status = pure.database.tree.CompStatus.Success;
+            c.status = pure.database.tree.CompStatus.COMPLETE;
 
             IModelEntity e = input.GetEntity<IModelEntity>();
             // The new renderer takes the entity's current visibility.
@@ -80,7 +80,7 @@ namespace game.ai.machine
 
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return pure.behavior.BehaviorStatus.Fail;
+            return pure.behavior.BehaviorStatus.Failure;
         }
     }
 }

@@ -55,14 +55,14 @@ namespace game.ai.machine
                     throw new System.Exception(model.name + " No investigate range setting found");
                 }
 
-                status = CompStatus.Running;
+                status = CompStatus.RUNING;
                 // May succeed at once when the task count is zero.
                 move_next();
             }
 
             internal void Tick(double now)
             {
-                if (status != CompStatus.Running) return;
+                if (status != CompStatus.RUNING) return;
                 if (_runner!=null) {
                     _runner.Tick(now);
                     if (_runner.Done) {
@@ -76,7 +76,7 @@ namespace game.ai.machine
                 if (_npc.sight.InSight(_model, _task.wanted, SightWork.CanSee)) {
                     _npc.nextTask = new NpcTask_Attack{target = _task.wanted};
                     _model.mode = _task.type;
-                    status = CompStatus.Success;
+                    status = CompStatus.COMPLETE;
                 }
             }
 
@@ -94,7 +94,7 @@ namespace game.ai.machine
                 // For example, with a count of 3 the first point is the task location and the next
                 // two are random points around the current position.
                 if (_count >= _task.count) {
-                    status = CompStatus.Success;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
 

@@ -41,25 +41,25 @@ namespace game.ai.machine
                 ctx.runner = TweenJumpRunner.Get();
                 ctx.runner.Set(model, point);
                 ctx.runner.Enter();
-                ctx.status = CompStatus.Running;
+                ctx.status = CompStatus.RUNING;
             }
             else
             {
                 // With no path the node succeeds without jumping.
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running) {
+            if (ctx.status == CompStatus.RUNING) {
                 ctx.runner.Tick(input.now);
                 if (ctx.runner.Done) {
                     // The runner is released on completion; Clean releases it on interruption.
                     ctx.runner.Exit();
                     ctx.runner = null;
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 

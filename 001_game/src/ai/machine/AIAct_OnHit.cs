@@ -26,10 +26,10 @@ namespace game.ai.machine
             // Ends at once when no hit is running or the hit is deadly.
             if (!hit.running || hit.deadly)
             {
-                c.status = CompStatus.Success;
+                c.status = CompStatus.COMPLETE;
                 return;
             }
-            c.status = CompStatus.Running;
+            c.status = CompStatus.RUNING;
         }
 
         private static bool try_unlock(IBTContext ctx, IModelEntity model, HitCollection hit)
@@ -43,7 +43,7 @@ namespace game.ai.machine
             // passes and 98 does not.
             if (model.time.frame - frame <= 1)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 // Resets the Block animator value on unlock.
                 new AnimatorSetJob().SetInt(model, AnimatorType.Block, 0);
                 return true;
@@ -53,12 +53,12 @@ namespace game.ai.machine
 
         private static void move_next(IBTContext ctx, IModelEntity model)
         {
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var hit = model.hitCollection;
                 if (!hit.running)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                     return;
                 }
 

@@ -29,8 +29,8 @@ namespace game.ai.machine
             // Update mode keeps running until the node is stopped; Exit mode succeeds at once.
             switch (runMode)
             {
-                case RunMode.Update: ctx.status = CompStatus.Running;break;
-                case RunMode.Exit: ctx.status = CompStatus.Success;break;
+                case RunMode.Update: ctx.status = CompStatus.RUNING;break;
+                case RunMode.Exit: ctx.status = CompStatus.COMPLETE;break;
                 default: throw new System.ArgumentOutOfRangeException();
             }
         }

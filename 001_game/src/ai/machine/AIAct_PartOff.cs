@@ -24,12 +24,12 @@ namespace game.ai.machine
 			if (renderer != null && BridgeCallLua.PartOff(en.id, part))
 			{
 				ctx.renderer = renderer;
-				ctx.status = CompStatus.Running;
+				ctx.status = CompStatus.RUNING;
 			}
 			else
 			{
 				ctx.renderer = null;
-				ctx.status = CompStatus.Successful;
+				ctx.status = CompStatus.COMPLETE;
 			}
 		}
 
@@ -39,7 +39,7 @@ namespace game.ai.machine
 			// A null renderer means start already settled on success, so nothing is polled.
 			if (ctx.renderer != null && ctx.renderer.isOff)
 			{
-				ctx.status = CompStatus.Successful;
+				ctx.status = CompStatus.COMPLETE;
 			}
 
 			return ctx.status.Get();

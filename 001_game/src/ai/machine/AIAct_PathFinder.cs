@@ -31,7 +31,7 @@ namespace game.ai.machine
 			{
 				GlobalLogger.Error("not path vo found");
 				input.control.blackboard.Remove(AIMachineParameter.BB_PATH_INFO);
-				ctx.status = CompStatus.Successful;
+				ctx.status = CompStatus.COMPLETE;
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace game.ai.machine
 			}
 			finally
 			{
-				ctx.status = CompStatus.Successful;
+				ctx.status = CompStatus.COMPLETE;
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace game.ai.machine
 	{
 		protected override void OnStart(CpxInput input, CpxOutput output)
 		{
-			GetContext<RpxZero>(input).status = CompStatus.Successful;
+			GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
 			// If no destination is on the blackboard, the default zero vector is used.
 			input.blackboard.TryGet(AIMachineParameter.BB_DESTINY, out Vector3 destiny);
 			var data = new PathSourceData() { start = input.GetEntity<IModelEntity>().position, destiny = destiny };

@@ -56,7 +56,7 @@ namespace game.ai.machine
 			{
 				var en = _model = input.GetEntity<IModelEntity>();
 				_cpx = cpx;
-				status = CompStatus.Running;
+				status = CompStatus.RUNING;
 				var ac = en.actionCollection;
 				ac.TryGet(cpx.action, ActionPhase.Normal, out _prev);
 				ac.TryGet(cpx.action, ActionPhase.Accept, out _yes);
@@ -92,7 +92,7 @@ namespace game.ai.machine
 
 			internal void Tick(double now)
 			{
-				if (status == CompStatus.Running && _runner != null)
+				if (status == CompStatus.RUNING && _runner != null)
 				{
 					_runner.Tick(now);
 					// A finished runner moves from the first tree to thinking, or from the
@@ -120,11 +120,11 @@ namespace game.ai.machine
 				// A null task means the reject tree plays; otherwise the accept tree plays.
 				if (_nextTask == null)
 				{
-					status = create_runner(_no) ? CompStatus.Running : CompStatus.Successful;
+					status = create_runner(_no) ? CompStatus.RUNING : CompStatus.COMPLETE;
 				}
 				else
 				{
-					status = create_runner(_yes) ? CompStatus.Running : CompStatus.Successful;
+					status = create_runner(_yes) ? CompStatus.RUNING : CompStatus.COMPLETE;
 				}
 
 				// The task or idle only applies once no follow-up tree is running; otherwise it
@@ -134,7 +134,7 @@ namespace game.ai.machine
 
 			private void run_task()
 			{
-				if (status == CompStatus.Successful)
+				if (status == CompStatus.COMPLETE)
 				{
 					if (_nextTask != null)
 					{
@@ -156,7 +156,7 @@ namespace game.ai.machine
 				}
 				else
 				{
-					status = CompStatus.Successful;
+					status = CompStatus.COMPLETE;
 				}
 			}
 

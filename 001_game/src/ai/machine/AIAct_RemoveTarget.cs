@@ -17,7 +17,7 @@ namespace game.ai.machine
 		{
 			var ent = input.GetEntity<IModelEntity>();
 			var ctx = GetContext<RpxZero>(input);
-			ctx.status = CompStatus.Successful;
+			ctx.status = CompStatus.COMPLETE;
 			ent.targets.Set(targetType, null);
 		}
 

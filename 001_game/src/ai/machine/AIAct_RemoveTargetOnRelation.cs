@@ -40,7 +40,7 @@ namespace game.ai.machine
 				ctx.relation = en.GetRelationTo(ctx.target);
 			}
 
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 		}
 
 		private void check(Context ctx, IModelEntity model)

@@ -43,13 +43,13 @@ namespace game.ai.machine
 						throw new Exception(
 							$"{en.name} Act Tree {mode} lost");
 					case IgnoreMode.FailureAsNone:
-						ctx.status = CompStatus.Failure;
+						ctx.status = CompStatus.FAILURE;
 						break;
 					case IgnoreMode.SuccessAsNone:
-						ctx.status = CompStatus.Successful;
+						ctx.status = CompStatus.COMPLETE;
 						break;
 					case IgnoreMode.RunningAsNone:
-						ctx.status = CompStatus.Running;
+						ctx.status = CompStatus.RUNING;
 						break;
 					default:
 						throw new ArgumentOutOfRangeException();
@@ -58,7 +58,7 @@ namespace game.ai.machine
 				return;
 			}
 
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 
 			var record = ac.GetCachedRunner(ctx.source);
 			if (record != null)
@@ -93,7 +93,7 @@ namespace game.ai.machine
 
 		private static void move_next(Context ctx, double now)
 		{
-			if (ctx.status == CompStatus.Running && ctx.runner != null)
+			if (ctx.status == CompStatus.RUNING && ctx.runner != null)
 			{
 				ctx.runner.Tick(now);
 				// The runner is checked again because Tick can clear it through a re-entrant stop.
@@ -101,7 +101,7 @@ namespace game.ai.machine
 				{
 					ctx.runner.Exit();
 					ctx.runner = null;
-					ctx.status = CompStatus.Successful;
+					ctx.status = CompStatus.COMPLETE;
 				}
 			}
 		}

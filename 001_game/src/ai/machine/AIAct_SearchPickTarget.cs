@@ -45,7 +45,7 @@ namespace game.ai.machine
 				ctx.sight = new SightData(SightShape.Round, 10, 60, 1, default);
 			}
 
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 		}
 		private struct aoi_filter : IAOIPredicator<IModelEntity>
 		{
@@ -65,8 +65,7 @@ namespace game.ai.machine
 				switch (m.mode)
 				{
 					case ActionMode.Dead:
-					case ActionMode.Hide:
-					case ActionMode.Loading:
+					case ActionMode.InActivate:
 						return false;
 				}
 
@@ -87,7 +86,7 @@ namespace game.ai.machine
 
 		private static void search(Context ctx, IModelEntity model)
 		{
-			if (ctx.status != CompStatus.Running) return;
+			if (ctx.status != CompStatus.RUNING) return;
 			var aoi = SceneCenter.aoi;
 			if (aoi == null) return;
 			using var _ = new RecycleListVO<IModelEntity>();

@@ -55,7 +55,7 @@ namespace game.ai.machine
 			var ctx = GetContext<Context>(input);
 			ctx.sight = get_sight(md);
 			ctx.range = ctx.sight.radius * 1.5f;
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 		}
 
 		private struct aoi_filter : IAOIPredicator<IModelEntity>
@@ -78,8 +78,7 @@ namespace game.ai.machine
 				switch (m.mode)
 				{
 					case ActionMode.Dead:
-					case ActionMode.Hide:
-					case ActionMode.Loading:
+					case ActionMode.InActivate:
 						return false;
 				}
 
@@ -114,7 +113,7 @@ namespace game.ai.machine
 
 		private void move_next(Context ctx, IModelEntity model)
 		{
-			if (ctx.status != CompStatus.Running) return;
+			if (ctx.status != CompStatus.RUNING) return;
 			var aoi = SceneCenter.aoi;
 			if (aoi == null) return;
 			using var _ = new RecycleListVO<IModelEntity>();

@@ -80,7 +80,7 @@ namespace game.ai.machine
         {
             var model = input.GetEntity<IModelEntity>();
 
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return;
             }
@@ -88,7 +88,7 @@ namespace game.ai.machine
             //检测动作树中的攻击到能
             if (tryget_skill(ctx, model))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -129,20 +129,20 @@ namespace game.ai.machine
             {
                 // Without a target of the configured type the step fails and never reaches the
                 // skill lookup.
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
             ctx.target = en;
             if (tryget_skill(ctx, model))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             // No skill is ready yet, so the step keeps running and move_next keeps polling.
             tryget_tree(model, out ctx.runner);
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

@@ -28,7 +28,7 @@ namespace game.ai.machine
             var model = input.GetEntity<IModelEntity>();
             var ctx = GetContext<RpxZero>(input);
 
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
 
             AnimatorSetJob job = default;
             job.Call(model, anim, type, value);

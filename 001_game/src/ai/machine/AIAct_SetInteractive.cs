@@ -23,7 +23,7 @@ namespace game.ai.machine
             model.interactive = interactive;
             
             var ctx = GetContext<RpxZero>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         /// <summary>

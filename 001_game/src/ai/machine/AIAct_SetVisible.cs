@@ -24,7 +24,7 @@ namespace game.ai.machine
             model.visible = visible;
             
             var ctx = GetContext<RpxZero>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

@@ -27,7 +27,7 @@ namespace game.ai.machine
             col.Reset();
 
 
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             switch (method)
             {
                 // Ends at once when no think tree exists for this phase; otherwise it keeps
@@ -35,7 +35,7 @@ namespace game.ai.machine
                 case ThinkMethod.StopIfNoTree:
                     if (!col.Contains(phase))
                     {
-                        ctx.status = CompStatus.Success;
+                        ctx.status = CompStatus.COMPLETE;
                     }
 
                     break;
@@ -46,7 +46,7 @@ namespace game.ai.machine
                     // Thinks a single time and ends. The chosen result, if there is one, runs
                     // immediately.
                     think(model, input.now);
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -61,7 +61,7 @@ namespace game.ai.machine
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<RpxZero>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var model = input.GetEntity<IModelEntity>();
                 think(model, input.now);

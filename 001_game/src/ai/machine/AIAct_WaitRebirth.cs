@@ -28,7 +28,7 @@ namespace game.ai.machine
             // Entities that are not NPCs have no rebirth timing and finish at once.
             if (model.data is not Aux_Npc npc)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -48,7 +48,7 @@ namespace game.ai.machine
             }
 
             ctx.dueTime = deadStart + delay;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
@@ -57,7 +57,7 @@ namespace game.ai.machine
 
             if (input.now >= ctx.dueTime)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
 
             return ctx.status.Get();

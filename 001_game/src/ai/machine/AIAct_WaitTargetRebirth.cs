@@ -42,11 +42,11 @@ namespace game.ai.machine
             if (ctx.target == null)
             {
                 GlobalLogger.Error("target is null");
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace game.ai.machine
         /// </summary>
         private static void check(Context ctx, IModelEntity model)
         {
-            if (ctx.status != CompStatus.Running)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return;
             }
@@ -67,19 +67,19 @@ namespace game.ai.machine
 
             if (ReferenceEquals(model.targets.Get(TargetType.Current), ctx.target) == false)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             if (ctx.target.isDisposed)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             if (npc.InRange(ctx.target, NpcRangeUsage.Chase, false) == false)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 

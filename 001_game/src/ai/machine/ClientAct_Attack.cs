@@ -67,24 +67,24 @@ namespace game.ai.machine
                     // When the fire notice is rejected, the attack is dropped and cleared. The
                     // status is then overwritten with Running, so the next tick sees no current
                     // attack and ends with Success.
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                     col.Remove(vo.uuid);
                     ctx.Clear();
                 }
 
-                ctx.status = CompStatus.Running;
+                ctx.status = CompStatus.RUNING;
 
                 return;
             }
 
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var model = input.GetEntity<IModelEntity>();
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             // The timeout is counted from the start of the step.
             ctx.due = input.now + BAD_VO_LIFE;
 
@@ -108,11 +108,11 @@ namespace game.ai.machine
         }
         private static void move_next(Context ctx, IModelEntity model, CpxInput input)
         {
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (ctx.current == null)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                     return;
                 }
 
@@ -123,7 +123,7 @@ namespace game.ai.machine
                     model.hitProofCollection.ClearTemp();
                     model.attackCollection.Unlock();
                     ctx.Clear();
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
         }

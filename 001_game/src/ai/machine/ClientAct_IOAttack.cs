@@ -44,7 +44,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             ctx.time = 0;
         }
 
@@ -52,7 +52,7 @@ namespace game.ai.machine
         {
             var ctx = GetContext<Context>(input);
             var model = input.GetEntity<IModelEntity>();
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 pick(ctx, model, input.now);
             }
@@ -195,7 +195,7 @@ namespace game.ai.machine
             // Manual mode ends after one queued attack. Other modes keep taking input.
             if (mode == IOAttackMode.Manual)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
         #endregion

@@ -15,7 +15,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var ctx = GetContext<RpxZero>(input);
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             
             var model = input.GetEntity<IModelEntity>();
             model.operation.StartManual();

@@ -19,7 +19,7 @@ namespace game.ai.machine
             // starts.
             var ok = (model.terrain & mode) != 0;
             var ctx = GetContext<RpxZero>(input);
-            ctx.status = ok == value ? CompStatus.Success : CompStatus.Failure;
+            ctx.status = ok == value ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

@@ -13,7 +13,7 @@ namespace game.ai.machine {
 	[CpxAction("hdead")]
 	public class HostAct_Dead : CpxAction {
 		protected override void OnStart(CpxInput input, CpxOutput output) {
-			GetContext<RpxZero>(input).status = CompStatus.Success;
+			GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
 			var model = input.GetEntity<IModelEntity>();
 			model.attackCollection.Clear();
 			BuffCollection.Remove(model);

@@ -78,7 +78,7 @@ namespace game.ai.machine {
 			if (aoi == null) return null;
 			switch (model.mode) {
 				// Dead, reviving or executing hosts never pick a focus.
-				case ActionMode.Dead: case ActionMode.DeadImmediate: case ActionMode.Revive:
+				case ActionMode.Dead: case ActionMode.FakeDead:
 				case ActionMode.ExecuteSelected:
 					return null;
 			}
@@ -135,7 +135,7 @@ namespace game.ai.machine {
 				// npcType only narrows NPCs; other entity types skip this test.
 				if ((e.entityType & EntityType.Npc) != 0 && (e.npcType & _cpx.npcType) == 0) return false;
 				switch (e.mode) {
-					case ActionMode.Dead: case ActionMode.DeadImmediate: case ActionMode.Plot:
+					case ActionMode.Dead: case ActionMode.Plot:
 						return false;
 				}
 				if ((_me.GetRelationTo(e) & _cpx.relation) == 0) return false;
@@ -156,16 +156,16 @@ namespace game.ai.machine {
 			var ctx = GetContext<Context>(input);
 			if (once) {
 				do_search(input.now, ctx, model);
-				ctx.status = CompStatus.Success;
+				ctx.status = CompStatus.COMPLETE;
 				return;
 			}
 
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 		}
 
 		protected override BehaviorStatus OnUpdate (CpxInput input, CpxOutput output) {
 			var ctx = GetContext<Context>(input);
-			if (ctx.status == CompStatus.Running) {
+			if (ctx.status == CompStatus.RUNING) {
 				var model = input.GetEntity<IModelEntity>();
 				do_search(input.now, ctx, model);
 			}

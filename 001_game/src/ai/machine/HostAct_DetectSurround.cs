@@ -49,7 +49,7 @@ namespace game.ai.machine {
 			var aoi = model.aoi;
 			if (aoi == null) return null;
 			switch (((IModelEntity)model).mode) {
-				case ActionMode.Dead: case ActionMode.DeadImmediate: case ActionMode.Revive:
+				case ActionMode.Dead: case ActionMode.FakeDead:
 				case ActionMode.ExecuteSelected:
 					return null;
 			}
@@ -102,7 +102,7 @@ namespace game.ai.machine {
 
 		protected override void OnStart (CpxInput input, CpxOutput output) {
 			var ctx = GetContext<Context>(input);
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 		}
 
 		protected override BehaviorStatus OnUpdate (CpxInput input, CpxOutput output) {

@@ -20,7 +20,7 @@ namespace game.ai.machine {
 		public float distance;
 
 		protected override void OnStart (CpxInput input, CpxOutput output) {
-			GetContext<RpxZero>(input).status = CompStatus.Running;
+			GetContext<RpxZero>(input).status = CompStatus.RUNING;
 		}
 
 		static void clear_target (IModelEntity model, TargetType t) {

@@ -17,7 +17,7 @@ namespace game.ai.machine {
 			var model = input.GetEntity<IModelEntity>();
 			var host = model.data as Aux_Host;
 			var executed = host != null && host.executed;
-			GetContext<RpxZero>(input).status = executed == value ? CompStatus.Success : CompStatus.Failure;
+			GetContext<RpxZero>(input).status = executed == value ? CompStatus.COMPLETE : CompStatus.FAILURE;
 		}
 
 		protected override BehaviorStatus OnUpdate (CpxInput input, CpxOutput output) {

@@ -24,14 +24,14 @@ namespace game.ai.machine {
 
 		protected override void OnStart (CpxInput input, CpxOutput output) {
 			var ctx = GetContext<Context>(input);
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 			ctx.time = 0;
 		}
 
 		protected override BehaviorStatus OnUpdate (CpxInput input, CpxOutput output) {
 			var ctx = GetContext<Context>(input);
 			var model = input.GetEntity<IModelEntity>();
-			if (ctx.status == CompStatus.Running) {
+			if (ctx.status == CompStatus.RUNING) {
 				pick(ctx, model, input.now);
 			}
 			return ctx.status.Get();
@@ -124,7 +124,7 @@ namespace game.ai.machine {
 					model.attackCollection.Add(vo);
 					model.data.EnterAttack();
 					if (mode == IOAttackMode.Once)
-						ctx.status = CompStatus.Success;
+						ctx.status = CompStatus.COMPLETE;
 					break;
 
 				default: throw new ArgumentOutOfRangeException();

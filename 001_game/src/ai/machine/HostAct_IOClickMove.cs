@@ -118,7 +118,7 @@ namespace game.ai.machine {
 		protected override void OnStart (CpxInput input, CpxOutput output) {
 			var ctx = GetContext<Context>(input);
 			ctx.moving = false;
-			ctx.status = CompStatus.Running;
+			ctx.status = CompStatus.RUNING;
 			// The operation source is read once at start, so UI and scene handling cannot switch
 			// while the action runs.
 			if (((IModelEntity)input.entity).operation.TryGet(OperationCode.Move, out var op))

@@ -28,7 +28,7 @@ namespace game.ai.machine
 		{
 			var ctx=GetContext<Context>(input);
 			ctx.moving=false;
-			ctx.status=CompStatus.Running;
+			ctx.status=CompStatus.RUNING;
 		}
 
 		public entity.EntityType clickTargetType;

@@ -21,13 +21,13 @@ namespace game.ai.machine
 			if(model.operation.TryGet(OperationCode.Fire,out var vo))
 			{
 				model.LookAt(vo.world);
-				ctx.status=CompStatus.Complete;
+				ctx.status=CompStatus.COMPLETE;
 				return;
 			}
 			if(model.operation.TryGet(OperationCode.Move,out vo))
 				model.LookAt(vo.world);
 		
-			ctx.status=CompStatus.Complete;
+			ctx.status=CompStatus.COMPLETE;
 		}
 		protected override BehaviorStatus OnUpdate(CpxInput input,CpxOutput output)
 		{

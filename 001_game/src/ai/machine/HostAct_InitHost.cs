@@ -20,7 +20,7 @@ namespace game.ai.machine {
 			model.entityType = EntityType.Host;
 			model.shaderCollection.main.occlusion = false;
 			model.name = "HostPlayer";
-			GetContext<RpxZero>(input).status = CompStatus.Success;
+			GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
 			model.attackCollection.Clear();
 		}
 

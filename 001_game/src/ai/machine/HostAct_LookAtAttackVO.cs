@@ -19,7 +19,7 @@ namespace game.ai.machine
 		{
 			var ctx=GetContext<RpxZero>(input);
 			var entity=input.GetEntity<entity.IModelEntity>();
-			ctx.status=CompStatus.Complete;
+			ctx.status=CompStatus.COMPLETE;
 			// A zero position is treated as "no aim point", so a skill aimed exactly at the world
 			// origin is not faced.
 			var attack=entity.attackCollection.next;

@@ -21,7 +21,7 @@ namespace game.ai.machine
             // Stamps the last operation time once on start and then stays Running until the
             // machine leaves this state.
             var ctx=GetContext<RpxZero>(input);
-			ctx.status=CompStatus.Running;
+			ctx.status=CompStatus.RUNING;
 			var model=input.GetEntity<IModelEntity>();
 			model.operation.lastOptTime=model.time;
 		}

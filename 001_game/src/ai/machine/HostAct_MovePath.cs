@@ -56,7 +56,7 @@ namespace game.ai.machine
 				var prefabGo=loader.prefab as GameObject;
 				if(prefabGo)
 				{
-					_go=GameObjectPool.Get(prefabGo,LifeMode.LifeTimer);
+					_go=GameObjectPool.Get(prefabGo,LifeMode.SceneLife);
 					_go.transform.SetParent(SceneCenter.rootTransform);
 					var scene=_entity.navScene;
 					// The effect is snapped to the nav surface at dst and, when a fitter exists,
@@ -201,7 +201,7 @@ namespace game.ai.machine
 				}
 				else
 				{
-					status=CompStatus.Complete;
+					status=CompStatus.COMPLETE;
 					// Clearing MOVE_MODE on arrival lets the machine leave the move state.
 					entity.runtimeController.GetParam().Reset(AIMachineParameter.MOVE_MODE);
 				}
@@ -215,7 +215,7 @@ namespace game.ai.machine
 				// after the next stall.
 				if(_retryCount>10)
 				{
-					status=CompStatus.Complete;
+					status=CompStatus.COMPLETE;
 					return;
 				}
 				if(FindPath(now))
@@ -276,23 +276,23 @@ namespace game.ai.machine
 			
 			if(!input.blackboard.TryGet<Vector3>(AIMachineParameter.BB_DESTINY,out var dst))
 			{
-				ctx.status=CompStatus.Complete;
+				ctx.status=CompStatus.COMPLETE;
 				return;
 			}
 			ctx.entity=entity;
 			ctx.dst=dst;
 			if(!ctx.FetchTask())
 			{
-				ctx.status=CompStatus.Complete;
+				ctx.status=CompStatus.COMPLETE;
 				return;
 			}
 			if(!ctx.FindPath(input.now))
 			{
-				ctx.status=CompStatus.Complete;
+				ctx.status=CompStatus.COMPLETE;
 				return;
 			}
 			ctx.Start(input.now);
-			ctx.status=CompStatus.Running;
+			ctx.status=CompStatus.RUNING;
 			make_effect(ctx,entity,dst);
 		}
 		
@@ -325,7 +325,7 @@ namespace game.ai.machine
 		protected override BehaviorStatus OnUpdate(CpxInput input,CpxOutput output)
 		{
 			var ctx=GetContext<Context>(input);
-			if(ctx.status==CompStatus.Running)
+			if(ctx.status==CompStatus.RUNING)
 				ctx.Tick(input);
 			return ctx.status.Get();
 		}

@@ -57,7 +57,7 @@ namespace game.ai.machine
 		{
 			var entity=input.GetEntity<IModelEntity>();
 			var ctx=GetContext<Context>(input);
-			ctx.status=CompStatus.Running;
+			ctx.status=CompStatus.RUNING;
 			// The runner is reused per context, so Enter must follow the setters on each start.
 			ctx.runner
 				.SetEntity(entity,entity.speed)

@@ -33,7 +33,7 @@ namespace game.ai.machine
 				_source.origin=_model.speed;
 				_source.entity=_model;
 				_prevtime=input.now;
-				status=CompStatus.Running;
+				status=CompStatus.RUNING;
 				// Without a destination the action completes at once and clears MOVE_MODE.
 				if(input.blackboard.TryGet<Vector3>(AIMachineParameter.BB_DESTINY,out _destiny))
 				{
@@ -47,7 +47,7 @@ namespace game.ai.machine
 			
 			internal void OnUpdate(CpxInput input)
 			{
-				if(status!=CompStatus.Running)
+				if(status!=CompStatus.RUNING)
 					return;
 				
 				if(!advance(input.now))
@@ -57,7 +57,7 @@ namespace game.ai.machine
 			void on_complete(CpxInput input)
 			{
 				input.GetParam().Reset(AIMachineParameter.MOVE_MODE);
-				status=CompStatus.Complete;
+				status=CompStatus.COMPLETE;
 			}
 			
 			bool advance(double now)
@@ -104,7 +104,7 @@ namespace game.ai.machine
 			protected override void Clean()
 			{
 				clear_runner();
-				status=CompStatus.Complete;
+				status=CompStatus.COMPLETE;
 				_source.Reset();
 				_model=null;
 			}		

@@ -36,14 +36,14 @@ namespace game.ai.machine
 				if(is_arrive())
 				{
 					model.LookAt(_target);
-					status=CompStatus.Complete;
+					status=CompStatus.COMPLETE;
 					return;
 				}
 				new AnimatorSetJob().SetInt(model,AnimatorType.Block,0);
 				new AnimatorSetJob().SetBool(model,AnimatorType.IsRunning,true);
 				_source.origin=model.speed;
 				_source.entity=model;
-				status=CompStatus.Running;
+				status=CompStatus.RUNING;
 				find_path(now);
 			}
 			
@@ -61,7 +61,7 @@ namespace game.ai.machine
 				var flag=_model.navScene.FindPath(ctx,out os);
 				if((flag&PathFindResult.Success)==0 || os.Length==0)
 				{
-					status=CompStatus.Complete;
+					status=CompStatus.COMPLETE;
 					return;
 				}
 				set_path(os);
@@ -93,12 +93,12 @@ namespace game.ai.machine
 			
 			internal void Tick(double now)
 			{
-				if(status!=CompStatus.Running)
+				if(status!=CompStatus.RUNING)
 					return;
 				// Switching targets mid-run completes the action instead of re-pathing.
 				if(_model.targets.Get(TargetType.Current)!=_target)
 				{
-					status=CompStatus.Complete;
+					status=CompStatus.COMPLETE;
 					return;
 				}
 				if(_runner!=null)
@@ -145,7 +145,7 @@ namespace game.ai.machine
 			
 			void on_arrive()
 			{
-				status=CompStatus.Complete;
+				status=CompStatus.COMPLETE;
 			}
 			
 			void clear_runner()
@@ -189,7 +189,7 @@ namespace game.ai.machine
 		protected override BehaviorStatus OnUpdate(CpxInput input,CpxOutput output)
 		{
 			var ctx=GetContext<Context>(input);
-			if(ctx.status==CompStatus.Running)	
+			if(ctx.status==CompStatus.RUNING)	
 				ctx.Tick(input.now);
 			return ctx.status.Get();
 		}

@@ -24,7 +24,7 @@ namespace game.ai.machine
 				pick_drop(model,target);
 			
 			var ctx=GetContext<RpxZero>(input);
-			ctx.status=CompStatus.Complete;
+			ctx.status=CompStatus.COMPLETE;
 		}
 		
 		static void pick_drop(IModelEntity model,IModelEntity en)

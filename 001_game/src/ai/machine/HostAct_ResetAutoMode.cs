@@ -15,7 +15,7 @@ namespace game.ai.machine
 		protected override void OnStart(CpxInput input,CpxOutput output)
 		{
 			var ctx=GetContext<RpxZero>(input);
-			ctx.status=CompStatus.Complete;
+			ctx.status=CompStatus.COMPLETE;
 			// Does nothing here except complete at once and log an error.
 			Debug.LogError("is server function");
 		}

@@ -27,7 +27,7 @@ namespace game.ai.machine
 				this.select_npc( target );
 			}
 			var ctx = this.GetContext<RpxZero>( input );
-			ctx.status = CompStatus.Succeed;
+			ctx.status = CompStatus.COMPLETE;
 		}
 
 		/// <summary>
@@ -61,7 +61,7 @@ namespace game.ai.machine
 		}
 		protected override BehaviorStatus OnUpdate( CpxInput input, CpxOutput output )
 		{
-			return BehaviorStatus.Break;
+			return BehaviorStatus.Success;
 		}
 	}
 }

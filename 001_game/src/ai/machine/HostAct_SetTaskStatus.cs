@@ -15,11 +15,11 @@ namespace game.ai.machine
 		protected override void OnStart( CpxInput input, CpxOutput output )
 		{
 			var ctx = this.GetContext<RpxZero>( input );
-			ctx.status = CompStatus.Succeed;
+			ctx.status = CompStatus.COMPLETE;
 		}
 		protected override BehaviorStatus OnUpdate( CpxInput input, CpxOutput output )
 		{
-			return BehaviorStatus.Break;
+			return BehaviorStatus.Success;
 		}
 	}
 }

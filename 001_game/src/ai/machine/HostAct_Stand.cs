@@ -37,7 +37,7 @@ namespace game.ai.machine
 		{
 			var me = input.GetEntity<IModelEntity>();
 			var ctx = this.GetContext<HostAct_Stand.Context>( input );
-			ctx.status = CompStatus.Execute;
+			ctx.status = CompStatus.RUNING;
 			
 			// Every start stops the run animation and resets the idle variant to 0.
 			new AnimatorSetJob().SetBool( me, AnimatorType.IsRunning, false );

@@ -17,11 +17,11 @@ namespace game.ai.machine
 			// id, then succeeds at once.
 			BridgeCallLua.TalkNpc( me.targets.Get( TargetType.Current ).id );
 			var ctx = this.GetContext<RpxZero>( input );
-			ctx.status = CompStatus.Succeed;
+			ctx.status = CompStatus.COMPLETE;
 		}
 		protected override BehaviorStatus OnUpdate( CpxInput input, CpxOutput output )
 		{
-			return BehaviorStatus.Break;
+			return BehaviorStatus.Success;
 		}
 	}
 }

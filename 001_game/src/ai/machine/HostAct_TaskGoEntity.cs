@@ -40,7 +40,7 @@ namespace game.ai.machine
 			if (null == task) {
 				return false;
 			}
-			if (task.GetStatus() == CompStatus.Failure||task.GetStatus()== CompStatus.Succeed) {
+			if (task.GetStatus() == CompStatus.FAILURE||task.GetStatus()== CompStatus.COMPLETE) {
 				HostTaskManager.Remove( task );
 				return false;
 			}
@@ -59,7 +59,7 @@ namespace game.ai.machine
 
 			var model = input.GetEntity<IModelEntity>();
 			if ( !tryget_task( out ctx.task, out ctx.target ) ) {
-				ctx.status = CompStatus.Succeed;
+				ctx.status = CompStatus.COMPLETE;
 				return;
 			}
 			// Current is set before the arrival check. While walking, tick aborts the task if
@@ -72,11 +72,11 @@ namespace game.ai.machine
 				HostTaskManager.Remove( ctx.task );
 				model.LookAt( ctx.target as IMovable );
 				select_npc(ctx.target);
-				ctx.status = CompStatus.Succeed;
+				ctx.status = CompStatus.COMPLETE;
 			} else {
 				ctx.frame = 0;
 				this.CallLuaEnter( ctx.task );
-				ctx.status = CompStatus.Execute;
+				ctx.status = CompStatus.RUNING;
 			}
 		}
 
@@ -120,19 +120,19 @@ namespace game.ai.machine
 			return ctx.frame >= 3;
 		}
 		private static void tick(  Context ctx, CpxInput input, IModelEntity model ) {
-			if (ctx.status != CompStatus.Execute) {
+			if (ctx.status != CompStatus.RUNING) {
 				return;
 			}
-			if (ctx.task.GetStatus() == CompStatus.Failure) {
+			if (ctx.task.GetStatus() == CompStatus.FAILURE) {
 				input.GetParam().SetInt( AIMachineParameter.MOVE_MODE, 0 );
-				ctx.status = CompStatus.Succeed;
-			} else if( ctx.status == CompStatus.Execute ){
+				ctx.status = CompStatus.COMPLETE;
+			} else if( ctx.status == CompStatus.RUNING ){
 				if (update_frame(ctx, input)) {
 					if ( is_arrive( model, ctx.target ) ) {
 						input.GetParam().SetInt( AIMachineParameter.MOVE_MODE, 0 );
 						ctx.task.Accomplish();
 						HostTaskManager.Remove( ctx.task );
-						ctx.status = CompStatus.Succeed;
+						ctx.status = CompStatus.COMPLETE;
 						return;
 					}
 				}
@@ -141,9 +141,9 @@ namespace game.ai.machine
 				if (model.targets.Get(TargetType.Current)!=ctx.target) {
 					ctx.task.Abort();
 				}
-				if (ctx.task.GetStatus()!=CompStatus.Execute) {
+				if (ctx.task.GetStatus()!=CompStatus.RUNING) {
 					HostTaskManager.Remove( ctx.task );
-					ctx.status = CompStatus.Succeed;
+					ctx.status = CompStatus.COMPLETE;
 				}
 			}
 		}

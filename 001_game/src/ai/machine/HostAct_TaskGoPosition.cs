@@ -64,7 +64,7 @@ namespace game.ai.machine
 					return false;
 				}
 			}
-			if (task.GetStatus() == CompStatus.Succeed||task.GetStatus() == CompStatus.Failure) {
+			if (task.GetStatus() == CompStatus.COMPLETE||task.GetStatus() == CompStatus.FAILURE) {
 				return false;
 			}
 			// Within 0.1 units in 3D counts as arrived: the task is accomplished without any
@@ -81,12 +81,12 @@ namespace game.ai.machine
 		#endregion
 
 		private static void move_next( Context ctx, CpxInput input, IMovable model ) {
-			if (ctx.status != CompStatus.Execute) {
+			if (ctx.status != CompStatus.RUNING) {
 				return;
 			}
-			if (ctx.task.GetStatus() == CompStatus.Failure) {
+			if (ctx.task.GetStatus() == CompStatus.FAILURE) {
 				input.GetParam().SetInt( AIMachineParameter.MOVE_MODE, 0 );
-				ctx.status = CompStatus.Succeed;
+				ctx.status = CompStatus.COMPLETE;
 				return;
 
 			} else if (update_frame( ctx, input )) {
@@ -95,13 +95,13 @@ namespace game.ai.machine
 					input.GetParam().SetInt( AIMachineParameter.MOVE_MODE, 0 );
 					ctx.task.Accomplish();
 					HostTaskManager.Remove( ctx.task );
-					ctx.status = CompStatus.Succeed;
+					ctx.status = CompStatus.COMPLETE;
 					return;
 				}
 			}
-			if (ctx.task.GetStatus() != CompStatus.Execute) {
+			if (ctx.task.GetStatus() != CompStatus.RUNING) {
 				HostTaskManager.Remove( ctx.task );
-				ctx.status = CompStatus.Succeed;
+				ctx.status = CompStatus.COMPLETE;
 			}
 		}
 
@@ -110,11 +110,11 @@ namespace game.ai.machine
 		{
 			var ctx = this.GetContext<Context>( input );
 			if (!tryget_task(input.GetEntity<IModelEntity>(), out ctx.task, out ctx.position)) {
-				ctx.status = CompStatus.Succeed;
+				ctx.status = CompStatus.COMPLETE;
 			} else {
 				ctx.frame = 0;
 				this.CallLuaEnter( ctx.task );
-				ctx.status = CompStatus.Execute;
+				ctx.status = CompStatus.RUNING;
 			}
 		}
 		protected override BehaviorStatus OnUpdate( CpxInput input, CpxOutput output )

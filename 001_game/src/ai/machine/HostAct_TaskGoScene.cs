@@ -108,12 +108,12 @@ namespace game.ai.machine
 
 			var model = input.GetEntity<IModelEntity>();
 			if ( !tryget_task( model, out ctx.task, out ctx.target ) ) {
-				ctx.status = CompStatus.Succeed;
+				ctx.status = CompStatus.COMPLETE;
 				return;
 			}
 			ctx.frame = 0;
 			this.CallLuaEnter( ctx.task );
-			ctx.status = CompStatus.Execute;
+			ctx.status = CompStatus.RUNING;
 		}
 
 		#endregion
@@ -135,19 +135,19 @@ namespace game.ai.machine
 			return (tel.transform.position - entity.position).magnitude < (tel.range.radius - 0.3);
 		}
 		private static void move_next( Context ctx, CpxInput input, IModelEntity model ) {
-			if (ctx.status!=CompStatus.Execute) {
+			if (ctx.status!=CompStatus.RUNING) {
 				return;
 			}
-			if (ctx.task.GetStatus() == CompStatus.Failure) {
+			if (ctx.task.GetStatus() == CompStatus.FAILURE) {
 				input.GetParam().SetInt( AIMachineParameter.MOVE_MODE, 0 );
-				ctx.status = CompStatus.Succeed;
-			} else if((ctx.status==CompStatus.Execute)) {
+				ctx.status = CompStatus.COMPLETE;
+			} else if((ctx.status==CompStatus.RUNING)) {
 				if (update_frame(ctx, input)) {
 					if (in_range( model, ctx.target )) {
 						input.GetParam().SetInt( AIMachineParameter.MOVE_MODE, 0 );
 						// Succeeds once the teleport area is reached. The task is neither
 						// accomplished nor removed here.
-						ctx.status = CompStatus.Succeed;
+						ctx.status = CompStatus.COMPLETE;
 					}
 				}
 			}

@@ -25,11 +25,11 @@ namespace game.ai.machine
 			SceneManager.Teleport( tel.id );
 			var ctx = this.GetContext<RpxZero>( input );
 			// Status is Execute, but the next update returns Succeed.
-			ctx.status = CompStatus.Execute;
+			ctx.status = CompStatus.RUNING;
 		}
 		protected override BehaviorStatus OnUpdate( CpxInput input, CpxOutput output )
 		{
-			return BehaviorStatus.Succeed;
+			return BehaviorStatus.Success;
 		}
 	}
 }

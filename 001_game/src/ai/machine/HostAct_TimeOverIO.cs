@@ -24,7 +24,7 @@ namespace game.ai.machine
 		protected override void OnStart( CpxInput input, CpxOutput output )
 		{
 			var ctx = this.GetContext<RpxZero>( input );
-			ctx.status = CompStatus.Execute;
+			ctx.status = CompStatus.RUNING;
 		}
 		protected override BehaviorStatus OnUpdate( CpxInput input, CpxOutput output )
 		{
@@ -32,8 +32,8 @@ namespace game.ai.machine
 			var me = (input.entity as IModelEntity);
 			// An entity that is not a model ends the action.
 			if (null == me) {
-				ctx.status = CompStatus.Succeed;
-				return BehaviorStatus.Break;
+				ctx.status = CompStatus.COMPLETE;
+				return BehaviorStatus.Failure;
 			}
 			var timeUsed = input.now - me.operation.lastOptTime.time;
 			double timeThresold = this.duration;
@@ -46,9 +46,9 @@ namespace game.ai.machine
 				}
 			}
 			if (timeUsed.Compare( timeThresold, compare )) {
-				return BehaviorStatus.Break;
+				return BehaviorStatus.Failure;
 			}
-			return BehaviorStatus.Succeed;
+			return BehaviorStatus.Success;
 		}
 	}
 }

@@ -24,8 +24,8 @@ namespace game.ai.machine
 			// While self is in any of these modes, no focus is chosen.
 			switch(self.mode) {
 				case ActionMode.Dead:
-				case ActionMode.Ride:
-				case ActionMode.PlotSelected:
+				case ActionMode.InActivate:
+				case ActionMode.Plot:
 				case ActionMode.ExecuteSelected:
 					return null;
 			}
@@ -108,7 +108,7 @@ namespace game.ai.machine
 				}
 				switch(e.mode) {
 				case ActionMode.Dead:
-					case ActionMode.Ride:
+					case ActionMode.InActivate:
 					case ActionMode.Plot:
 						return false;
 				}

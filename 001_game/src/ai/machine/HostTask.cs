@@ -34,7 +34,7 @@ namespace game.ai.machine
         /// Subclasses may override this to judge completion by world state instead of by the stored
         /// status.
         /// </summary>
-        public virtual bool done => _status == CompStatus.Success;
+        public virtual bool done => _status == CompStatus.COMPLETE;
 
         public CompStatus GetStatus()
         {
@@ -66,15 +66,15 @@ namespace game.ai.machine
         /// </summary>
         public void Accomplish()
         {
-            if (_status == CompStatus.Success || _status == CompStatus.Failed) return;
-            _status = CompStatus.Success;
+            if (_status == CompStatus.COMPLETE || _status == CompStatus.FAILURE) return;
+            _status = CompStatus.COMPLETE;
             _callback?.Invoke(true);
         }
 
         public void Abort()
         {
-            if (_status == CompStatus.Success || _status == CompStatus.Failed) return;
-            _status = CompStatus.Failed;
+            if (_status == CompStatus.COMPLETE || _status == CompStatus.FAILURE) return;
+            _status = CompStatus.FAILURE;
             _callback?.Invoke(false);
         }
 
@@ -84,7 +84,7 @@ namespace game.ai.machine
         /// </summary>
         public void Start()
         {
-            _status = CompStatus.Running;
+            _status = CompStatus.RUNING;
         }
     }
 

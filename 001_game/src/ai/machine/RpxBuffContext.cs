@@ -33,14 +33,14 @@ namespace game.ai.machine
 
             if (!hasBuff)
             {
-                status = CompStatus.Success;
+                status = CompStatus.COMPLETE;
                 return;
             }
             // If the collection has no source for this mode, the default behaviour alone runs
             // while the mode bit is set.
             var has = model.buffCollection.TryGet(buffMode, out _source);
 
-            status = CompStatus.Running;
+            status = CompStatus.RUNING;
             if (has)
             {
                 _runner = new SceneActRunner_Normal(_source.root);
@@ -58,7 +58,7 @@ namespace game.ai.machine
         {
             if (!hasBuff)
             {
-                status = CompStatus.Success;
+                status = CompStatus.COMPLETE;
                 return;
             }
 

@@ -46,7 +46,7 @@ namespace game.ai.runner
 
         private double _next_random_speed_time = -1.0d;
 
-        public bool Done => _status == CompStatus.Success;
+        public bool Done => _status == CompStatus.COMPLETE;
 
         public static ChaseRunner Get()
         {
@@ -92,12 +92,12 @@ namespace game.ai.runner
             // The first search is timed with the entity's own clock. Later searches use the tick
             // time.
             _finding = find_path(_entity.time.time, ChaseRetry.Start);
-            _status = CompStatus.Running;
+            _status = CompStatus.RUNING;
         }
 
         public void Tick(double now)
         {
-            if (_status != CompStatus.Running)
+            if (_status != CompStatus.RUNING)
             {
                 return;
             }
@@ -112,7 +112,7 @@ namespace game.ai.runner
             // even if the target has just moved.
             if (_arriveDeterminat.IsArrive())
             {
-                _status = CompStatus.Success;
+                _status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -136,7 +136,7 @@ namespace game.ai.runner
                 else
                 {
                     remove_runner();
-                    _status = CompStatus.Success;
+                    _status = CompStatus.COMPLETE;
                 }
 
                 return;
@@ -247,7 +247,7 @@ namespace game.ai.runner
                 handler.Log();
                 // A failed search ends the chase as a success, so callers cannot tell it from
                 // arriving.
-                _status = CompStatus.Success;
+                _status = CompStatus.COMPLETE;
                 yield break;
             }
 

@@ -24,7 +24,7 @@ namespace game.ai.runner
         private SpeedSource _source = new SpeedSource();
         private IEnumerator _enum;
 
-        public bool Done => _status == CompStatus.Success;
+        public bool Done => _status == CompStatus.COMPLETE;
 
         public static GotoPositionRunner_RVO Get()
         {
@@ -40,12 +40,12 @@ namespace game.ai.runner
         public void Enter()
         {
             _enum = goto_destiny(_destiny);
-            _status = CompStatus.Running;
+            _status = CompStatus.RUNING;
         }
 
         public void Tick(double now)
         {
-            if (_status != CompStatus.Running)
+            if (_status != CompStatus.RUNING)
             {
                 return;
             }
@@ -64,7 +64,7 @@ namespace game.ai.runner
                 if (_runner.Done)
                 {
                     remove_runner();
-                    _status = CompStatus.Success;
+                    _status = CompStatus.COMPLETE;
                 }
             }
         }
@@ -85,7 +85,7 @@ namespace game.ai.runner
             {
                 handler.Log();
                 // A failed search ends the move as a success with no movement.
-                _status = CompStatus.Success;
+                _status = CompStatus.COMPLETE;
                 yield break;
             }
             

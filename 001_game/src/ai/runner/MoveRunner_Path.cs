@@ -38,7 +38,7 @@ namespace game.ai.runner
         /// path must be set before this is read; a null path throws.
         /// </summary>
         protected bool reachEnd => currIndex >= path.Length;
-        public bool Done => status == CompStatus.Success;
+        public bool Done => status == CompStatus.COMPLETE;
 
         public void Set(IMovable val)
         {
@@ -65,7 +65,7 @@ namespace game.ai.runner
         public virtual void Enter()
         {
             _pause = false;
-            status = CompStatus.Running;
+            status = CompStatus.RUNING;
 
             _status = entity.physicStatus;
             var tmp = _status;
@@ -85,7 +85,7 @@ namespace game.ai.runner
                 TurnPoint();
             }
 
-            SetRunAnimation(status != CompStatus.Success);
+            SetRunAnimation(status != CompStatus.COMPLETE);
         }
 
         public void Tick(double now)
@@ -100,7 +100,7 @@ namespace game.ai.runner
                 return;
             }
 
-            if (status != CompStatus.Running)
+            if (status != CompStatus.RUNING)
             {
                 return;
             }
@@ -162,7 +162,7 @@ namespace game.ai.runner
             }
 
             SetRunAnimation(false);
-            status = CompStatus.Success;
+            status = CompStatus.COMPLETE;
         }
 
         protected void SetRunAnimation(bool val)
@@ -189,7 +189,7 @@ namespace game.ai.runner
             entity = null;
             path = null;
             currIndex = 0;
-            status = CompStatus.Success;
+            status = CompStatus.COMPLETE;
         }
     }
 }

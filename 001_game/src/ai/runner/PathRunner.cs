@@ -22,7 +22,7 @@ public abstract class PathRunner<T>: IRunner where T:MoveRunner_Path, new() {
     private int                  _currentIndex;
     private NavCppPath[]         _path;
     
-    public bool Done => _status == CompStatus.dead;
+    public bool Done => _status == CompStatus.COMPLETE;
 
     public PathRunner<T> Set(IMovable entity, ISpeedSource source, NavCppPath[] path) {
         _entity = entity;
@@ -32,17 +32,17 @@ public abstract class PathRunner<T>: IRunner where T:MoveRunner_Path, new() {
     }
     public void Enter() {
         if (_path is null || _path.Length == 0 || _entity is null) {
-            _status = CompStatus.dead;
+            _status = CompStatus.COMPLETE;
             return;
         }
-        _status = CompStatus.alive;
+        _status = CompStatus.RUNING;
         // -1 marks the call that comes from Enter rather than from a tick. The same value is
         // passed to Preset and to the first Tick.
         process_next(-1d);
     }
 
     public void Tick(double now) {
-        if (_status == CompStatus.alive) {
+        if (_status == CompStatus.RUNING) {
             _runner.Tick(now);
             // When a child finishes, the next element starts in the same tick, so there is no idle
             // frame between segments.
@@ -78,7 +78,7 @@ public abstract class PathRunner<T>: IRunner where T:MoveRunner_Path, new() {
             // The new child is ticked right away so it moves on the tick it was created.
             _runner?.Tick(now);
         } else {
-            _status = CompStatus.dead;
+            _status = CompStatus.COMPLETE;
         }
     }
 
@@ -97,7 +97,7 @@ public abstract class PathRunner<T>: IRunner where T:MoveRunner_Path, new() {
         // _currentIndex.
         _currentIndex = 0;
         _path = null;
-        _status = CompStatus.dead;
+        _status = CompStatus.COMPLETE;
     }
 
     public void Pause() {

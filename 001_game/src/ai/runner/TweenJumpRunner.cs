@@ -36,7 +36,7 @@ namespace game.ai.runner
         private int                  _groupIndex;
         private PhysicStatus         _cache;
 
-        public bool Done => _status == CompStatus.Finished;
+        public bool Done => _status == CompStatus.COMPLETE;
 
         public static TweenJumpRunner Get()
         {
@@ -89,15 +89,15 @@ namespace game.ai.runner
         {
             switch (_status)
             {
-                case CompStatus.Finished: 
+                case CompStatus.COMPLETE: 
                     break;
                 // A start animation has finished, so the tween for the current group begins.
-                case CompStatus.Suspended when now >= _duetime:
+                case CompStatus.WAIT when now >= _duetime:
                     start_tween(now);
-                    _status = CompStatus.Running;
+                    _status = CompStatus.RUNING;
                     break;
                 // An end animation is playing; once its time passes, the next group starts.
-                case CompStatus.Ready:
+                case CompStatus.IDLE:
                 {
                     if (now >= _duetime)
                     {
@@ -116,7 +116,7 @@ namespace game.ai.runner
             // Once all groups are used up, the run is finished.
             if (_groupIndex >= _pathGroup.Count)
             {
-                _status = CompStatus.Finished;
+                _status = CompStatus.COMPLETE;
                 return;
             }
             // 当前一组
@@ -132,7 +132,7 @@ namespace game.ai.runner
             // 如果是最后一个节点，直接跳出
             if (_groupIndex == _pathGroup.Count)
             {
-                _status = CompStatus.Finished;
+                _status = CompStatus.COMPLETE;
                 return;
             }
             // 面对目标
@@ -140,13 +140,13 @@ namespace game.ai.runner
             // 如果起始段为行进状态，或持续时间小于或等于0时，跳到正式跳跃
             if (front.begin.move || front.begin.duration <= 0)
             {
-                _status = CompStatus.Running;
+                _status = CompStatus.RUNING;
                 start_tween(now);
                 return;
             }
             // 否则挂起
             _duetime = now + front.begin.duration;
-            _status = CompStatus.Suspended;
+            _status = CompStatus.WAIT;
         }
 
         private void start_tween(double now)
@@ -207,7 +207,7 @@ namespace game.ai.runner
                     set_animation(p.end);
                     _duetime = now + p.end.duration;
                     _entity.navLayer = _data.dstLayer;
-                    _status = CompStatus.Ready;
+                    _status = CompStatus.IDLE;
                 }
                 else
                 {
@@ -294,7 +294,7 @@ namespace game.ai.runner
             _entity.movement = Movement.MovementFlag;
             _current = null;
             _entity = null;
-            _status = CompStatus.Finished;
+            _status = CompStatus.COMPLETE;
             RunnerPool<TweenJumpRunner>.Release(this);
         }
     }

@@ -19,12 +19,12 @@ namespace game.ai.scenetree
             BridgeCallLua.ActivateMission(missionId);
             // Setting Fail in this tree means the act is done immediately, not that it had an
             // error.
-            GetContext<Context>(input).status = CompStatus.Fail;
+            GetContext<Context>(input).status = CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Fail;
+            return BehaviorStatus.Failure;
         }
 
         private class Context : BTContext

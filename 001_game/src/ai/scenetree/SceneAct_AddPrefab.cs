@@ -30,14 +30,14 @@ namespace game.ai.scenetree
             // Instant mode adds nothing, so skipped scenes leave no props behind.
             if (input.mode == ProcessMode.Instant)
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
             else
             {
                 var renderer = new AuxRenderer(prefab, body, bone) { offset = offset };
                 input.host.Attach(renderer);
                 ctx.renderer = renderer;
-                ctx.status = CompStatus.Doing;
+                ctx.status = CompStatus.RUNING;
             }
         }
 
@@ -46,10 +46,10 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             if (input.mode == ProcessMode.Instant)
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
 
-            return ctx.status == CompStatus.Fail ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
 
         private class Context : BTContext

@@ -38,10 +38,10 @@ namespace game.ai.scenetree
             // immediately. This lets skipped scenes keep the final pose.
             if (duration.Equals(0) || input.mode == ProcessMode.Instant)
             {
-                ctx.status = (CompStatus.Fail);
+                ctx.status = (CompStatus.FAILURE);
                 return;
             }
-            ctx.status = (CompStatus.Doing);
+            ctx.status = (CompStatus.RUNING);
             ctx.duetime = input.now + duration;
         }
 
@@ -70,7 +70,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             // On resume, a finished act re-applies its state so the pose is restored after an
             // interruption.
-            if (ctx.status == (CompStatus.Fail))
+            if (ctx.status == (CompStatus.FAILURE))
             {
                 set_anim(input);
             }
@@ -79,17 +79,17 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == (CompStatus.Doing) && input.now > ctx.duetime)
+            if (ctx.status == (CompStatus.RUNING) && input.now > ctx.duetime)
             {
-                ctx.status = (CompStatus.Fail);
+                ctx.status = (CompStatus.FAILURE);
             }
 
             if (input.mode == ProcessMode.Instant)
             {
-                ctx.status = (CompStatus.Fail);
+                ctx.status = (CompStatus.FAILURE);
             }
 
-            return ctx.status == (CompStatus.Fail) ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status == (CompStatus.FAILURE) ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
 
         private class Context : BTContext

@@ -38,7 +38,7 @@ namespace game.ai.scenetree
 
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
-            GetContext<DefaultContext>(input).status = (CompStatus.Doing);
+            GetContext<DefaultContext>(input).status = (CompStatus.RUNING);
         }
         
         protected override pure.behavior.BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

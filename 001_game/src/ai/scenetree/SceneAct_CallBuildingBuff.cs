@@ -16,12 +16,12 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             BridgeSkillUtils.CallBuildBuff(input.host.id, phase);
-            GetContext<DefaultContext>(input).status = CompStatus.Fail;
+            GetContext<DefaultContext>(input).status = CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Fail;
+            return BehaviorStatus.Failure;
         }
     }
 }

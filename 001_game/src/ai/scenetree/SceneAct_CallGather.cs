@@ -14,12 +14,12 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
              BridgeCallLua.Collect(input.host.id);
-             GetContext<DefaultContext>(input).status = CompStatus.Fail;
+             GetContext<DefaultContext>(input).status = CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Fail;
+            return BehaviorStatus.Failure;
         }
     }
 }

@@ -18,12 +18,12 @@ namespace game.ai.scenetree
             {
                 SceneCenter.camCtrl.elaticity = elaticity;
             }
-            GetContext<DefaultContext>(input).status = CompStatus.Fail;
+            GetContext<DefaultContext>(input).status = CompStatus.FAILURE;
         }
         
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Fail;
+            return BehaviorStatus.Failure;
         }
     }
 }

@@ -26,12 +26,12 @@ namespace game.ai.scenetree
                     SceneCenter.camCtrl.RemoveFollower(input.host);
                 }
             }
-            GetContext<DefaultContext>(input).status = CompStatus.Fail;
+            GetContext<DefaultContext>(input).status = CompStatus.FAILURE;
         }
         
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Fail;
+            return BehaviorStatus.Failure;
         }
     }
 }

@@ -51,7 +51,7 @@ namespace game.ai.scenetree
                 // If the size is already within 0.0001, the act finishes without writing anything.
                 if ( System.Math.Abs( ctx.camera.orthographicSize - size) < 0.0001f)
                 {
-                    ctx.status = CompStatus.Fail;
+                    ctx.status = CompStatus.FAILURE;
                 }else if (System.Math.Abs(duration) < 0.0001f)
                 {
                     // A zero duration sets the size at once but leaves the status unset. OnUpdate
@@ -61,14 +61,14 @@ namespace game.ai.scenetree
                 else
                 {
                     ctx.startSize = ctx.camera.orthographicSize;
-                    ctx.status = CompStatus.Doing;
+                    ctx.status = CompStatus.RUNING;
                 }
             }
 
             protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
             {
                 var ctx = GetContext<Context>(input);
-                if (ctx.status == CompStatus.Doing)
+                if (ctx.status == CompStatus.RUNING)
                 {
                     // The fraction of duration elapsed drives a linear tween. For example, going
                     // from 5 to 8 over 2s, 1s in gives 6.5, and reaching 1 snaps exactly to size.
@@ -76,7 +76,7 @@ namespace game.ai.scenetree
                     if (escape >= 1.0f)
                     {
                         ctx.size = size;
-                        ctx.status = CompStatus.Fail;
+                        ctx.status = CompStatus.FAILURE;
                     }
                     else
                     {
@@ -84,7 +84,7 @@ namespace game.ai.scenetree
                     }
                 }
 
-                return ctx.status == CompStatus.Doing ? BehaviorStatus.Success : BehaviorStatus.Fail;
+                return ctx.status == CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Failure;
             }
         }
 }

@@ -21,12 +21,12 @@ namespace game.ai.scenetree
             input.cameraTarget = null;
             if (c != null)
                 c.Dispose ();
-            ctx.status = CompStatus.Complete;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace game.ai.scenetree
             {
                 MoveTo (v);
                 clear ();
-                status = CompStatus.Complete;
+                status = CompStatus.COMPLETE;
             }
 
             void clear ()
@@ -60,7 +60,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context> (input);
             // Marked Complete first so every early return below leaves the action finished rather
             // than stuck running.
-            ctx.status = CompStatus.Complete;
+            ctx.status = CompStatus.COMPLETE;
             if (input.mode == ProcessMode.Preview)
             {
                 return;
@@ -101,7 +101,7 @@ namespace game.ai.scenetree
             camera.MoveTo (begin);
             ctx.camera = camera;
             ctx.dst = dst;
-            ctx.status = CompStatus.Enter;
+            ctx.status = CompStatus.RUNING;
             // A near-zero duration jumps straight to the destination instead of starting a tween.
             if (duration <= 0.0001f || input.mode == ProcessMode.Preview)
             {
@@ -121,7 +121,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context> (input);
             // Only the Enter state drives the tween; Stop sets Complete so later ticks just return
             // Done.
-            if (ctx.status == CompStatus.Enter)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.Preview)
                 {
@@ -136,7 +136,7 @@ namespace game.ai.scenetree
                     }
                 }
             }
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Done : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace game.ai.scenetree
         protected override void OnStart (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext> (input);
-            ctx.status = CompStatus.Complete;
+            ctx.status = CompStatus.COMPLETE;
             CpxController res;
             // An unknown machine name leaves the current source unchanged and still completes.
             if (MachineFileUtils.TryGet (machine, out res))
@@ -29,7 +29,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext> (input);
-            return ctx.status == CompStatus.Enter ? BehaviorStatus.Running : BehaviorStatus.Done;
+            return ctx.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace game.ai.scenetree
         protected override void OnStart (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext> (input);
-            ctx.status = CompStatus.Complete;
+            ctx.status = CompStatus.COMPLETE;
             var host  = input.host;
             var hostEn = get_host (host);
             // The target list is cleared before the Follow target is set, so a null host leaves no
@@ -65,7 +65,7 @@ namespace game.ai.scenetree
 
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

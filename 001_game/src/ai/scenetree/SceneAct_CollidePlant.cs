@@ -44,7 +44,7 @@ namespace game.ai.scenetree
         protected override void OnStart (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context> (input);
-            ctx.status = CompStatus.Enter;
+            ctx.status = CompStatus.RUNING;
             ctx.plant = plant.InstanceIdToObject<PlantGroup_Dll> ();
             // A missing plant leaves the status at Enter, so the action keeps running until the
             // host turns inactive.
@@ -62,9 +62,9 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context> (input);
             if (!input.host.active)
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
             }
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Done : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -51,12 +51,12 @@ namespace game.ai.scenetree
                 }
             }
             var ctx = GetContext<DefaultContext> (input);
-            ctx.status = CompStatus.Complete;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace game.ai.scenetree
 
         protected override void OnStart (SceneInput input, SceneOutput output)
         {
-            GetContext<Context> (input).status = CompStatus.Enter;
+            GetContext<Context> (input).status = CompStatus.RUNING;
         }
 
         /// <summary>
@@ -58,19 +58,19 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context> (input);
-            if (ctx.status == CompStatus.Enter)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (is_success (input.host))
                 {
-                    ctx.status = CompStatus.Complete;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else if (!untilSuccess)
                 {
-                    ctx.status = CompStatus.Fail;
+                    ctx.status = CompStatus.FAILURE;
                 }
             }
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Done :
-                    ctx.status == CompStatus.Fail ? BehaviorStatus.Fail : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success :
+                    ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Running;
         }
 
         private bool is_success (IModelEntity en)

@@ -84,14 +84,14 @@ namespace game.ai.scenetree
             if (!ctx.curve)
             {
                 GlobalLogger.Error ("no curve found at: " + curve);
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
             Vector3 trans;
             object anchor;
             if (!new DestinyLocation (target).FindPosition(input, out trans, out anchor))
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
             var host  = input.host;
@@ -135,13 +135,13 @@ namespace game.ai.scenetree
             host.physicStatus = PhysicStatus.Physic;
 
             ctx.start = input.now;
-            ctx.status = CompStatus.Enter;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context> (input);
-            if (ctx.status == CompStatus.Enter)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // Clamping to 0.001 avoids dividing by zero; the clamp is written back to the
                 // field.
@@ -152,10 +152,10 @@ namespace game.ai.scenetree
                 var perc = (float)(input.now - ctx.start) / duration;
                 if (ctx.Update (perc))
                 {
-                    ctx.status = CompStatus.Complete;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Done : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

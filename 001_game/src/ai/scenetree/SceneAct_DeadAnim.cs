@@ -32,7 +32,7 @@ namespace game.ai.scenetree
             get_hit_vo (input.host);
             ctx.duetime = input.now + duration;
             // In preview the hit is still queued but the action finishes at once.
-            ctx.status = input.mode == ProcessMode.Preview ? CompStatus.Complete : CompStatus.Enter;
+            ctx.status = input.mode == ProcessMode.Preview ? CompStatus.COMPLETE : CompStatus.RUNING;
         }
 
         private static void get_hit_vo (IModelEntity en)
@@ -50,15 +50,15 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context> (input);
             if (input.mode == ProcessMode.Preview)
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
             }
-            if (ctx.status != CompStatus.Enter)
-                return BehaviorStatus.Done;
+            if (ctx.status != CompStatus.RUNING)
+                return BehaviorStatus.Success;
             if (input.now > ctx.duetime)
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
             }
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Done : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

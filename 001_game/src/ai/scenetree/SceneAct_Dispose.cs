@@ -12,13 +12,13 @@ namespace game.ai.scenetree
         protected override void OnStart (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext> (input);
-            ctx.status = CompStatus.Complete;
+            ctx.status = CompStatus.COMPLETE;
             input.host.MarkWillDispose ();
         }
 
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -56,7 +56,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context> (input);
             if (input.mode == ProcessMode.Preview)
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
             ctx.show = show;
@@ -68,23 +68,23 @@ namespace game.ai.scenetree
             fn.Call (input.host, ShaderProperty.KDissolveOn, true);
             // A non-positive duration becomes 0.1 s and the change is written back to the field.
             if (duration <= 0) duration = 0.1f;
-            ctx.status = CompStatus.Enter;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context> (input);
-            if (ctx.status == CompStatus.Enter)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var perc = (float)(input.now - ctx.startTime) / duration;
                 // The last frame skips setting the threshold and goes to Clear, which resets it to
                 // 0.
                 if (perc > 1 || input.mode == ProcessMode.Preview)
                 {
-                    ctx.status = CompStatus.Complete;
+                    ctx.status = CompStatus.COMPLETE;
                     perc = 1f;
                 }
-                if (ctx.status != CompStatus.Complete)
+                if (ctx.status != CompStatus.COMPLETE)
                 {
                     var fn2 = new SetShaderPropertyFloatJob ();
                     fn2.Call (input.host, ShaderProperty.DissolveThreshold, UnityEngine.Mathf.Lerp (ctx.range.x, ctx.range.y, perc));
@@ -92,7 +92,7 @@ namespace game.ai.scenetree
                 else
                     ctx.Clear ();
             }
-            return ctx.status == CompStatus.Enter ? BehaviorStatus.Running : BehaviorStatus.Done;
+            return ctx.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace game.ai.scenetree
             if (re)
             {
                 BridgeCallLua.EnterRegion (re.id, re.flyIcon);
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
 
                 var task = machine.HostTaskManager.Peek<machine.HostTask_GoRegion> ();
                 // Only the task at the head is checked; a matching task further back is not
@@ -36,14 +36,14 @@ namespace game.ai.scenetree
             else
             {
                 // A missing region makes the node fail.
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
         }
 
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext> (input);
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Done : BehaviorStatus.Fail;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

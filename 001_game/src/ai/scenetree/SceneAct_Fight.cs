@@ -32,7 +32,7 @@ namespace game.ai.scenetree
                 runner.SetEntity (host)
                     .SetVO (vo)
                     .Enter ();
-                status = CompStatus.Enter;
+                status = CompStatus.RUNING;
             }
 
             internal void Clear ()
@@ -81,12 +81,12 @@ namespace game.ai.scenetree
                 ctx.fireTime = input.now + interval;
                 ctx.orient = input.host.orientation;
                 ctx.vo.type = machine.vo.FireLocation.AssignPosition;
-                ctx.status = CompStatus.None;
+                ctx.status = CompStatus.WAIT;
             }
             else
             {
                 GlobalLogger.Error (string.Format ("skillId= {0} is not a Skill ", skillId));
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -94,12 +94,12 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context> (input);
 
-            if (ctx.status == CompStatus.None && input.now > ctx.fireTime)
+            if (ctx.status == CompStatus.WAIT && input.now > ctx.fireTime)
             {
                 play (input, ctx);
             }
 
-            if (ctx.status == CompStatus.Enter)
+            if (ctx.status == CompStatus.RUNING)
             {
                 ctx.runner.Tick (input.now);
                 // A finished runner ends the loop; on_complete clears it and schedules the next
@@ -110,7 +110,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Done : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private void play (SceneInput input, Context ctx)
@@ -141,10 +141,10 @@ namespace game.ai.scenetree
             if (++ctx.currentLoop < loops || loops == -1)
             {
                 ctx.fireTime = now + interval;
-                ctx.status = CompStatus.None;
+                ctx.status = CompStatus.WAIT;
             }
             else
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace game.ai.scenetree
             // Having no target position counts as success, so the scene is not held up.
             if (!loc.FindPosition(input, out dst, out ctx.dst))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -68,7 +68,7 @@ namespace game.ai.scenetree
             if (input.mode == ProcessMode.Fast)
             {
                 host.MoveTo(dst);
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -113,12 +113,12 @@ namespace game.ai.scenetree
                 //进入路径信道
                 ctx.runner.Set(input.host, ctx.speed, paths);
                 ctx.runner.Enter();
-                ctx.status = CompStatus.Processing;
+                ctx.status = CompStatus.RUNING;
             }
             else
             {
                 // If no path is found, the step succeeds at once and the host does not move.
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -188,7 +188,7 @@ namespace game.ai.scenetree
 
         static void on_complete(Context ctx)
         {
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
             ctx.Clear();
         }
 
@@ -197,13 +197,13 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 // Switching to fast mode partway through snaps the host to the stored destination.
                 if (input.mode == ProcessMode.Fast)
                 {
                     input.host.MoveTo(ctx.destiny);
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else
                 {
@@ -211,7 +211,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status != CompStatus.Processing ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         #region 参数

@@ -37,7 +37,7 @@ namespace game.ai.scenetree
             {
                 SetColor(color);
                 clear();
-                status = CompStatus.Success;
+                status = CompStatus.COMPLETE;
             }
 
             private void clear()
@@ -62,12 +62,12 @@ namespace game.ai.scenetree
             // If the layer cannot be found, the step succeeds without doing anything.
             if (!layer)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             ctx.layer = layer;
-            ctx.status = CompStatus.Processing;
+            ctx.status = CompStatus.RUNING;
             // Durations near zero are applied at once, which avoids a tween with a zero length.
             if (duration < 0.0001f || input.mode == ProcessMode.Fast)
             {
@@ -88,7 +88,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.Fast)
                 {
@@ -106,7 +106,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status != CompStatus.Processing ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         protected override void OnPause(SceneInput input, SceneOutput output)

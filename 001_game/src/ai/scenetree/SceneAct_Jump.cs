@@ -38,7 +38,7 @@ namespace game.ai.scenetree
             // held up.
             if (!nav || nav.navScene == null || !nav.navScene.GetJumpPathById(this.path, dir, out path))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -46,7 +46,7 @@ namespace game.ai.scenetree
             runner.Set(input.host, path);
             runner.Enter();
             ctx.runner = runner;
-            ctx.status = CompStatus.Processing;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
@@ -59,11 +59,11 @@ namespace game.ai.scenetree
                 {
                     ctx.runner.Exit();
                     ctx.runner = null;
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
             // An Error status is never set here, so only Success ends the step.
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         #region 参数

@@ -49,7 +49,7 @@ namespace game.ai.scenetree
             if (!runner.TryGet(input.host, out ctx.runner))
             {
                 GlobalLogger.Error("no host found");
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -64,7 +64,7 @@ namespace game.ai.scenetree
             if (!try_get(dst, input.host, dstOffset, out ctx.destiny, out person))
             {
                 GlobalLogger.Error("no destiny found");
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -79,19 +79,19 @@ namespace game.ai.scenetree
             else
                 ctx.speed = speed;
 
-            ctx.status = CompStatus.Processing;
+            ctx.status = CompStatus.RUNING;
         }
 
         private static void Quick(Context ctx)
         {
             ctx.Clear();
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.Fast)
                     quick_ctx(ctx);
@@ -101,12 +101,12 @@ namespace game.ai.scenetree
 
             // Catches any Processing status left over after a fast-mode pass and finishes the
             // step.
-            if (ctx.status == CompStatus.Processing && input.mode == ProcessMode.Fast)
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Fast)
             {
                 Quick(ctx);
             }
 
-            return ctx.status != CompStatus.Processing ? BehaviorStatus.Success : BehaviorStatus.Running;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private void quick_ctx(Context ctx)
@@ -122,13 +122,13 @@ namespace game.ai.scenetree
                 // the target's facing.
                 if (!tryget_position(ctx.destiny, ctx.offset, out dst))
                 {
-                    ctx.status = CompStatus.Error;
+                    ctx.status = CompStatus.FAILURE;
                     return;
                 }
             }
 
             move_to(ctx.runner, dst);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         private void update_ctx(Context ctx, SceneInput input)
@@ -142,7 +142,7 @@ namespace game.ai.scenetree
             {
                 if (!tryget_position(ctx.destiny, ctx.offset, out dst))
                 {
-                    ctx.status = CompStatus.Error;
+                    ctx.status = CompStatus.FAILURE;
                     return;
                 }
             }
@@ -150,7 +150,7 @@ namespace game.ai.scenetree
             Vector3 person;
             if (!tryget_position(ctx.runner, out person))
             {
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -172,7 +172,7 @@ namespace game.ai.scenetree
             person += vector;
             if (!move_to(ctx.runner, person))
             {
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -187,7 +187,7 @@ namespace game.ai.scenetree
             //是否到达
             if (sqr <= ctx.thresholdSqr)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 

@@ -60,18 +60,18 @@ namespace game.ai.scenetree
 
             if (input.mode == ProcessMode.Fast)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
             else
             {
-                ctx.status = runMode == RunMode.Async ? CompStatus.Processing : CompStatus.Success;
+                ctx.status = runMode == RunMode.Async ? CompStatus.RUNING : CompStatus.COMPLETE;
             }
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 var position = ctx.Get();
                 // LookAt is called again only when the target has moved since the last tick.
@@ -83,11 +83,11 @@ namespace game.ai.scenetree
 
                 if (input.mode == ProcessMode.Fast)
                 {
-                    ctx.status = CompStatus.Success;//快进模式下马上停止等等逻辑
+                    ctx.status = CompStatus.COMPLETE;//快进模式下马上停止等等逻辑
                 }
             }
 
-            return ctx.status != CompStatus.Success ? BehaviorStatus.Running : BehaviorStatus.Success;
+            return ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
 
         #region 参数

@@ -15,7 +15,7 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Processing;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
@@ -32,27 +32,27 @@ namespace game.ai.scenetree
                 // must be off that layer.
                 if (b == isOn)
                 {
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else
                 {
                     if (untilSuccess)
                     {
-                        ctx.status = CompStatus.Processing;
+                        ctx.status = CompStatus.RUNING;
                     }
                     else
                     {
-                        ctx.status = CompStatus.Error;
+                        ctx.status = CompStatus.FAILURE;
                     }
                 }
             }
             else
             {
-                ctx.status = CompStatus.Processing;
+                ctx.status = CompStatus.RUNING;
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Success :
-                ctx.status == CompStatus.Error ? BehaviorStatus.Failure : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success :
+                ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Running;
         }
 
         #region 参数

@@ -106,7 +106,7 @@ namespace game.ai.scenetree
             if (!ctx.path)
             {
                 GlobalLogger.Error($"InstanceId {path} is not a gameObject");
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -114,7 +114,7 @@ namespace game.ai.scenetree
             if (ctx.path.paths.Count < 2)
             {
                 GlobalLogger.Error($"Path {path} has only one waypoint");
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -128,7 +128,7 @@ namespace game.ai.scenetree
             ctx.player = forHost ? SceneCenter.followTarget as IModelEntity : input.host;
             if (ctx.player == null)
             {
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -136,7 +136,7 @@ namespace game.ai.scenetree
             if (input.mode == ProcessMode.Gizmos)
             {
                 ctx.player.MoveTo(ctx.dst);
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -188,13 +188,13 @@ namespace game.ai.scenetree
 
             ctx.runner.Preset(points, ctx.player.time.time, 0);
             ctx.runner.Enter();
-            ctx.status = CompStatus.Doing;
+            ctx.status = CompStatus.RUNING;
         }
 
         private static void quick_stop(Context ctx)
         {
             ctx.player.MoveTo(ctx.dst);
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
@@ -207,12 +207,12 @@ namespace game.ai.scenetree
 
             // Waiting is only set between legs, so this starts the next leg once its delay has
             // passed.
-            if (ctx.status == CompStatus.Waiting && input.now > ctx.moveTime)
+            if (ctx.status == CompStatus.WAIT && input.now > ctx.moveTime)
             {
                 prepare_go(ctx.head2Tail, ctx);
             }
 
-            if (ctx.status == CompStatus.Doing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 switch (ctx.pauseMode)
                 {
@@ -235,8 +235,8 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status == CompStatus.Doing ? BehaviorStatus.Doing :
-                ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Failure;
+            return ctx.status == CompStatus.RUNING ? BehaviorStatus.Running :
+                ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace game.ai.scenetree
                     }
 
                     ctx.moveTime = now + interval;
-                    ctx.status = CompStatus.Waiting;
+                    ctx.status = CompStatus.WAIT;
                 }
                 else
                 {
@@ -276,7 +276,7 @@ namespace game.ai.scenetree
 
         private static void on_all_complete(IBTContext ctx)
         {
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override void OnPause(SceneInput input, SceneOutput output)

@@ -50,11 +50,11 @@ namespace game.ai.scenetree
             // Instant mode cannot wait for timed shots, so the act fails at once and never fires.
             if (input.mode == ProcessMode.Instant)
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
             else
             {
-                ctx.status = CompStatus.Doing;
+                ctx.status = CompStatus.RUNING;
             }
         }
 
@@ -63,18 +63,18 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             // A switch to Instant while running ends the act. In this case play_fx is not called
             // on that tick.
-            if (ctx.status == CompStatus.Doing && input.mode == ProcessMode.Instant)
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Instant)
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
-            else if (ctx.status == CompStatus.Doing && input.now > ctx.dueTime)
+            else if (ctx.status == CompStatus.RUNING && input.now > ctx.dueTime)
             {
                 play_fx(input, ctx);
             }
 
             // In this tree, Fail means the act is finished and Success means it is still running.
             // The same convention is used by every act in these files.
-            return ctx.status == CompStatus.Fail ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
 
         private void play_fx(SceneInput input, Context ctx)
@@ -98,12 +98,12 @@ namespace game.ai.scenetree
                     ctx.dueTime = input.now + interval;
 
                     new Runner(prefab, host.position, host.orientation, duration).SetSourceKey(input.root.treeSourceKey).Start();
-                    ctx.status = CompStatus.Doing;
+                    ctx.status = CompStatus.RUNING;
                 }
             }
             else
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
             }
         }
 

@@ -66,7 +66,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             if (input.mode == ProcessMode.Gizmos)
             {
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -77,12 +77,12 @@ namespace game.ai.scenetree
                 // Orientation is taken once, so offsets are not compounded as play_fx turns the
                 // host.
                 ctx.orient = input.host.orientation;
-                ctx.status = CompStatus.Waiting;
+                ctx.status = CompStatus.WAIT;
             }
             else
             {
                 GlobalLogger.Error($"fx {fx} is not a FxTree ");
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -90,23 +90,23 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context>(input);
             // In gizmo preview a running effect is dropped and the action ends.
-            if (ctx.status == CompStatus.Doing && input.mode == ProcessMode.Gizmos)
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Gizmos)
             {
                 ctx.Clear();
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
             }
             else
             {
                 switch (ctx.status)
                 {
-                    case CompStatus.Waiting:
+                    case CompStatus.WAIT:
                         if (input.now > ctx.fireTime)
                         {
                             play_fx(input, output, ctx);
                         }
 
                         break;
-                    case CompStatus.Doing:
+                    case CompStatus.RUNING:
                         ctx.runner.Tick(input.now);
                         if (ctx.runner.Done)
                         {
@@ -118,7 +118,7 @@ namespace game.ai.scenetree
             }
 
             // Waiting and Doing both report Doing; a missing asset already ended as Done.
-            return ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Doing;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         private void play_fx(SceneInput input, SceneOutput output, Context ctx)
@@ -150,7 +150,7 @@ namespace game.ai.scenetree
             }
 
             ctx.runner = runner;
-            ctx.status = CompStatus.Doing;
+            ctx.status = CompStatus.RUNING;
         }
 
         private void move_next(Context ctx, double now)
@@ -161,11 +161,11 @@ namespace game.ai.scenetree
             if (++ctx.currentLoop < loops || loops == -1)
             {
                 ctx.fireTime = now + interval;
-                ctx.status = CompStatus.Waiting;
+                ctx.status = CompStatus.WAIT;
             }
             else
             {
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 

@@ -34,11 +34,11 @@ namespace game.ai.scenetree
             // A missing plot ends the action without error.
             if (!p)
             {
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
-            ctx.status = CompStatus.Doing;
+            ctx.status = CompStatus.RUNING;
             ctx.plot = p;
             p.Play(input.host);
         }
@@ -48,12 +48,12 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             // As written, the action finishes when Done() returns false; a plot destroyed
             // meanwhile keeps the action Doing.
-            if (ctx.status == CompStatus.Doing && ctx.plot && !ctx.plot.Done())
+            if (ctx.status == CompStatus.RUNING && ctx.plot && !ctx.plot.Done())
             {
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
             }
 
-            return ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Doing;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace game.ai.scenetree
             if (!locOBj)
             {
                 GlobalLogger.Error($"InstanceId {location} is not a gameObject");
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -37,14 +37,14 @@ namespace game.ai.scenetree
                 game.manager.SceneCenter.camCtrl.MoveTo(pos);
             }
 
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
             // Any status other than Done, including a missing location, reports Failure.
-            return ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Failure;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

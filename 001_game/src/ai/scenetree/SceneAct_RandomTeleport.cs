@@ -17,13 +17,13 @@ namespace game.ai.scenetree
             var ctx = GetContext<DefaultContext>(input);
             // The call is made once; the action completes immediately without waiting for Lua.
             BridgeCallLua.RandomTeleport(input.host.id, moduleId);
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Failure;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace game.ai.scenetree
             }
 
             // An unknown childName still completes as Done.
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

@@ -63,7 +63,7 @@ namespace game.ai.scenetree
 
             if (!loader.prefab)
             {
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
                 yield break;
             }
 
@@ -77,7 +77,7 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.Doing;
+            ctx.status = CompStatus.RUNING;
             ctx.loading = tryload(input.host, ctx);
         }
 
@@ -92,17 +92,17 @@ namespace game.ai.scenetree
 
             if (ctx.loading != null)
             {
-                return BehaviorStatus.Doing;
+                return BehaviorStatus.Running;
             }
 
             // The effect is kept until the host goes inactive, then released.
-            if (ctx.status == CompStatus.Doing && !input.host.active)
+            if (ctx.status == CompStatus.RUNING && !input.host.active)
             {
                 ctx.Clear();
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
             }
 
-            return ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Doing;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -61,7 +61,7 @@ namespace game.ai.scenetree
 
             if (!loader.prefab)
             {
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
                 yield break;
             }
 
@@ -69,14 +69,14 @@ namespace game.ai.scenetree
             var render = host.GetAttach<Aux_FootPrintRender>() ?? host.Attach(new Aux_FootPrintRender());
             ctx.counter = render.Add(loader.prefab);
             ctx.counter.Use();
-            ctx.status = CompStatus.Doing;
+            ctx.status = CompStatus.RUNING;
         }
 
 
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.Doing;
+            ctx.status = CompStatus.RUNING;
             ctx.loading = tryload(input.host, ctx);
         }
 
@@ -90,17 +90,17 @@ namespace game.ai.scenetree
 
             if (ctx.loading != null)
             {
-                return BehaviorStatus.Doing;
+                return BehaviorStatus.Running;
             }
 
             // Footprints stay until the host turns inactive, then the reference is released.
-            if (ctx.status == CompStatus.Doing && !input.host.active)
+            if (ctx.status == CompStatus.RUNING && !input.host.active)
             {
                 ctx.Clear();
-                ctx.status = CompStatus.Done;
+                ctx.status = CompStatus.COMPLETE;
             }
 
-            return ctx.status == CompStatus.Done ? BehaviorStatus.Success : BehaviorStatus.Doing;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace game.ai.scenetree
             // Stored on shared output, so it stays for later actions in the same run.
             output.fxTarget = model;
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

@@ -20,7 +20,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<DefaultContext>(input);
             // Set first so a missing object still completes.
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
             var obj = GameObjectUtils.InstanceIdToObject<GameObject>(target);
             if (!obj)
             {

@@ -18,7 +18,7 @@ namespace game.ai.scenetree
             // Cast to short; values outside the short range wrap around.
             input.host.navLayer = (short)layer;
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

@@ -16,7 +16,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<DefaultContext>(input);
             // Only the main shader is changed; other shaders keep their setting.
             input.host.shaderCollection.main.occlusion = value;
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

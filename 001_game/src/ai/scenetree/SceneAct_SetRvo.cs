@@ -46,7 +46,7 @@ namespace game.ai.scenetree
 
             // Written back so the host receives the changed copy.
             input.host.physicStatus = old;
-            ctx.status = CompStatus.Done;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

@@ -36,7 +36,7 @@ namespace game.ai.scenetree
       // A missing prefab marks the context Failure, which OnUpdate then reports as Success.
       if (loader.prefab == null)
       {
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
         yield break;
       }
       // Reuses the host's existing scratch renderer so repeated acts share one attachment.
@@ -51,7 +51,7 @@ namespace game.ai.scenetree
     {
       var ctx = GetContext<Context>(input);
       ctx.loading = add_scratch(input.host, ctx);
-      ctx.status = CompStatus.Continue;
+      ctx.status = CompStatus.RUNING;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
@@ -62,14 +62,14 @@ namespace game.ai.scenetree
       if (ctx.loading != null) return BehaviorStatus.Success;
 
       // If the host goes inactive while attached, the reference is released early.
-      if (ctx.status == CompStatus.Continue && !input.host.active)
+      if (ctx.status == CompStatus.RUNING && !input.host.active)
       {
         ctx.Clear();
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
       }
 
       // Failure here means the act is done; Continue keeps the prefab attached.
-      if (ctx.status != CompStatus.Failure) return BehaviorStatus.Continue;
+      if (ctx.status != CompStatus.FAILURE) return BehaviorStatus.Running;
 
       return BehaviorStatus.Success;
     }

@@ -24,13 +24,13 @@ namespace game.ai.scenetree
       // The chosen value is stored so Clean can invert it even if the field changes later.
       ctx.val = value;
       new SetShadowCastJob().Call(input.host, value ? ShadowCastingMode.On : ShadowCastingMode.Off);
-      ctx.status = CompStatus.Continue;
+      ctx.status = CompStatus.RUNING;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
       // Never finishes by itself, so the shadow change lasts until the tree cleans this context.
-      return BehaviorStatus.Continue;
+      return BehaviorStatus.Running;
     }
 
     private class Context : BTContext

@@ -33,12 +33,12 @@ namespace game.ai.scenetree
       }
 
       // Failure is used as the finished flag; OnUpdate maps it to Success.
-      ctx.status = CompStatus.Failure;
+      ctx.status = CompStatus.FAILURE;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
-      return GetContext<DefaultContext>(input).status != CompStatus.Failure ? BehaviorStatus.Failure : BehaviorStatus.Success;
+      return GetContext<DefaultContext>(input).status != CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Success;
     }
   }
 }

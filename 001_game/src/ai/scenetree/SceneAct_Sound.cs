@@ -33,7 +33,7 @@ namespace game.ai.scenetree
       }
 
       // Always marks the act finished, even when no source was found.
-      ctx.status = CompStatus.Failure;
+      ctx.status = CompStatus.FAILURE;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

@@ -22,7 +22,7 @@ namespace game.ai.scenetree
       var ctx = GetContext<DefaultContext>(input);
       new PlaySoundJob().Call(input.host, soundPart, this.asset);
       // Marks the act finished straight away; it does not wait for the sound to end.
-      ctx.status = CompStatus.Failure;
+      ctx.status = CompStatus.FAILURE;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

@@ -31,11 +31,11 @@ namespace game.ai.scenetree
       // With no source the act ends at once, leaving any volume unchanged.
       if (!src)
       {
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
         return;
       }
 
-      ctx.status = CompStatus.Continue;
+      ctx.status = CompStatus.RUNING;
       ctx.source = src;
       // Durations up to 0.0001 seconds, and jump mode, set the target volume at once instead of
       // tweening.
@@ -54,7 +54,7 @@ namespace game.ai.scenetree
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
       var ctx = GetContext<Context>(input);
-      if (ctx.status == CompStatus.Continue)
+      if (ctx.status == CompStatus.RUNING)
       {
         // Jumping mid-fade snaps the volume to its target so skipped scenes end in the same state.
         if (input.mode == ProcessMode.Jump) ctx.Stop(volumn);
@@ -67,7 +67,7 @@ namespace game.ai.scenetree
         }
       }
 
-      return ctx.status != CompStatus.Continue ? BehaviorStatus.Success : BehaviorStatus.Continue;
+      return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
     }
 
     protected override void OnPause(SceneInput input, SceneOutput output)
@@ -101,7 +101,7 @@ namespace game.ai.scenetree
       {
         SetVolumn(val);
         clear();
-        status = CompStatus.Failure;
+        status = CompStatus.FAILURE;
       }
 
       private void clear()

@@ -32,7 +32,7 @@ namespace game.ai.scenetree
       // Jump mode skips all speech and ends the act at once.
       if (input.mode == ProcessMode.Jump)
       {
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
         return;
       }
 
@@ -49,7 +49,7 @@ namespace game.ai.scenetree
       // With no matching bubble the act ends at once and nothing is shown.
       if (ctx.contents.Count == 0)
       {
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
         ctx.duetime = 0;
         return;
       }
@@ -58,7 +58,7 @@ namespace game.ai.scenetree
       // A due time of now makes the first bubble appear on the first update.
       ctx.duetime = input.now;
       ctx.index = 0;
-      ctx.status = CompStatus.Continue;
+      ctx.status = CompStatus.RUNING;
       // Lets the runner advance to the next bubble early; the listener is removed when the list
       // runs out or the act stops.
       input.runner.processNext.AddListener(process_next);
@@ -67,18 +67,18 @@ namespace game.ai.scenetree
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
       var ctx = GetContext<Context>(input);
-      if (ctx.status == CompStatus.Continue)
+      if (ctx.status == CompStatus.RUNING)
       {
         if (input.mode == ProcessMode.Jump)
-          ctx.status = CompStatus.Failure;
+          ctx.status = CompStatus.FAILURE;
 
-        if (ctx.status == CompStatus.Continue && input.now >= ctx.duetime)
+        if (ctx.status == CompStatus.RUNING && input.now >= ctx.duetime)
         {
           speak(input, ctx);
         }
       }
 
-      return ctx.status != CompStatus.Continue ? BehaviorStatus.Success : BehaviorStatus.Continue;
+      return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
     }
 
     void process_next(SceneInput input, SceneOutput output)
@@ -95,7 +95,7 @@ namespace game.ai.scenetree
       if (ctx.index >= ctx.contents.Count)
       {
         input.runner.processNext.RemoveListener(process_next);
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
         return;
       }
 

@@ -23,20 +23,20 @@ namespace game.ai.scenetree
       {
         // Records whether the panel was active on open; if it was not, OnUpdate waits forever.
         ctx.opened = ctx.med.active;
-        ctx.status = CompStatus.Continue;
+        ctx.status = CompStatus.RUNING;
       }
       else
       {
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
       }
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
       var ctx = GetContext<Context>(input);
-      if (!ctx.opened) return BehaviorStatus.Continue;
+      if (!ctx.opened) return BehaviorStatus.Running;
       // Finishes once the mediator reports the panel is no longer active.
-      if (ctx.med != null && ctx.med.active) return BehaviorStatus.Continue;
+      if (ctx.med != null && ctx.med.active) return BehaviorStatus.Running;
       ctx.med = null;
       ctx.opened = false;
       return BehaviorStatus.Success;

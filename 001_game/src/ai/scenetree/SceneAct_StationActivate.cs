@@ -23,7 +23,7 @@ namespace game.ai.scenetree
     {
       var ctx = GetContext<DefaultContext>(input);
       BridgeCallLua.ActivateStation(get_station_id(input.host));
-      ctx.status = CompStatus.Failure;
+      ctx.status = CompStatus.FAILURE;
     }
 
     private int get_station_id(IModelEntity host)
@@ -46,8 +46,8 @@ namespace game.ai.scenetree
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
-      return GetContext<DefaultContext>(input).status != CompStatus.Failure
-        ? BehaviorStatus.Continue
+      return GetContext<DefaultContext>(input).status != CompStatus.FAILURE
+        ? BehaviorStatus.Running
         : BehaviorStatus.Success;
     }
   }

@@ -25,7 +25,7 @@ namespace game.ai.scenetree
       // The result of TryGet is ignored; a missing panel table makes the next line throw.
       LuaManager.TryGet(panel, out var lt);
       lt.Get<XLua.LuaFunction>("show").Action(get_station_id(input.host));
-      ctx.status = CompStatus.Failure;
+      ctx.status = CompStatus.FAILURE;
     }
 
     private int get_station_id(IModelEntity host)
@@ -47,8 +47,8 @@ namespace game.ai.scenetree
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
-      return GetContext<DefaultContext>(input).status != CompStatus.Failure
-        ? BehaviorStatus.Continue
+      return GetContext<DefaultContext>(input).status != CompStatus.FAILURE
+        ? BehaviorStatus.Running
         : BehaviorStatus.Success;
     }
   }

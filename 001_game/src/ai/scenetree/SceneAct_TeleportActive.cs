@@ -26,13 +26,13 @@ namespace game.ai.scenetree
       // An unknown id is skipped and the act still finishes.
       if (target) target.activeValue = active;
 
-      ctx.status = CompStatus.Failure;
+      ctx.status = CompStatus.FAILURE;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
-      return GetContext<DefaultContext>(input).status != CompStatus.Failure
-        ? BehaviorStatus.Continue
+      return GetContext<DefaultContext>(input).status != CompStatus.FAILURE
+        ? BehaviorStatus.Running
         : BehaviorStatus.Success;
     }
   }

@@ -30,7 +30,7 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            ctx.status = CompStatus.Doing;
+            ctx.status = CompStatus.RUNING;
             ctx.entity = input.host;
             // If no panel is named, the effect is shown on "EmptyPanel_Main".
             var reference = string.IsNullOrEmpty(panel) ? "EmptyPanel_Main" : panel;
@@ -43,7 +43,7 @@ namespace game.ai.scenetree
             string uri;
             if (!AssetUtils.AddressToPath<GameObject>(prefab, out uri))
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 yield break;
             }
 
@@ -53,7 +53,7 @@ namespace game.ai.scenetree
                 yield return null;
             if (!loader.prefab)
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 yield break;
             }
 
@@ -79,25 +79,25 @@ namespace game.ai.scenetree
             var now = ctx.entity.time.time;
             while (ctx.entity.time.time - now <duration)
                 yield return null;
-            ctx.status = CompStatus.Fail;
+            ctx.status = CompStatus.FAILURE;
         }
 
        
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Doing && ctx.process != null)
+            if (ctx.status == CompStatus.RUNING && ctx.process != null)
             {
                 // Each OnUpdate advances the loader coroutine one step. When it is exhausted or
                 // fails, the act reports Fail, and cleanup is left to Clean.
                 if (!ctx.process.MoveNext())
                 {
                     ctx.process = null;
-                    ctx.status = CompStatus.Fail;
+                    ctx.status = CompStatus.FAILURE;
                 }
             }
 
-            return ctx.status == CompStatus.Fail ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
 
         private static bool try_play_fx(GameObject o)

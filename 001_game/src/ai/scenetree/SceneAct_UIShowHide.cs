@@ -20,7 +20,7 @@ namespace game.ai.scenetree
     {
       var ctx = GetContext<DefaultContext>(input);
       // Finished is set before the call, so the act completes on its next update.
-      ctx.status = CompStatus.Failure;
+      ctx.status = CompStatus.FAILURE;
       game.mediator.MediatorGroup.SetVisible(show);
     }
 

@@ -28,13 +28,13 @@ namespace game.ai.scenetree
       // The context's callback is what ends the wait; if Lua never calls it, the act never
       // finishes.
       fl.Action(prefab, ctx.CallBack);
-      ctx.status = CompStatus.Continue;
+      ctx.status = CompStatus.RUNING;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
       var ctx = GetContext<Context>(input);
-      return ctx.status == CompStatus.Failure ? BehaviorStatus.Success : BehaviorStatus.Continue;
+      return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Success : BehaviorStatus.Running;
     }
 
     private class Context : BTContext
@@ -42,7 +42,7 @@ namespace game.ai.scenetree
       internal void CallBack()
       {
         // Failure is the finished flag here as well, and OnUpdate maps it to Success.
-        status = CompStatus.Failure;
+        status = CompStatus.FAILURE;
       }
     }
   }

@@ -20,7 +20,7 @@ namespace game.ai.scenetree
       // A host without NPC data finishes at once.
       if (aux == null)
       {
-        ctx.status = CompStatus.Failure;
+        ctx.status = CompStatus.FAILURE;
         return;
       }
 
@@ -32,14 +32,14 @@ namespace game.ai.scenetree
       if (dead <= 0) dead = input.now;
       // For example, a death at 10 with a duration of 5 ends the wait once now is past 15.
       ctx.duetime = dead + dur;
-      ctx.status = CompStatus.Continue;
+      ctx.status = CompStatus.RUNING;
     }
 
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
       var ctx = GetContext<Context>(input);
-      if (ctx.status == CompStatus.Continue && input.now > ctx.duetime) ctx.status = CompStatus.Failure;
-      return ctx.status == CompStatus.Failure ? BehaviorStatus.Success : BehaviorStatus.Continue;
+      if (ctx.status == CompStatus.RUNING && input.now > ctx.duetime) ctx.status = CompStatus.FAILURE;
+      return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Success : BehaviorStatus.Running;
     }
 
     private class Context : BTContext

@@ -45,7 +45,7 @@ namespace game.ai.scenetree
             ctx.host = input.host;
             ctx.multiplier = new SpeedMuliplier() {ceoff = this.ceoff};
             input.host.Attach(ctx.multiplier);
-            ctx.status = CompStatus.Processing;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)

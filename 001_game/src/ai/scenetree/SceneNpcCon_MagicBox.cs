@@ -25,7 +25,7 @@ namespace game.ai.scenetree
         {
             Context context = base.GetContext<Context>(input);
             // Status is running even without box data. Update then does nothing.
-            context.status = CompStatus.开始运行;
+            context.status = CompStatus.RUNING;
             Aux_Npc data = input.host.data as Aux_Npc;
             if (data != null)
             {
@@ -41,7 +41,7 @@ namespace game.ai.scenetree
         {
             base.GetContext<Context>(input).Update(input.now);
             // This node never finishes and keeps the branch alive.
-            return BehaviorStatus.运行中;
+            return BehaviorStatus.Running;
         }
 
         private class Context : BTContext

@@ -28,7 +28,7 @@ public sealed class SceneNpc_ClearActionCache : SceneActBase {
     /// </summary>
     protected override void OnStart(SceneInput input, SceneOutput output) {
         input.host.actionCollection.RemoveCacheAt(mode, phase);
-        GetContext<DefaultContext>(input).status=CompStatus.Complete;
+        GetContext<DefaultContext>(input).status=CompStatus.COMPLETE;
     }
 
     /// <summary>

@@ -104,7 +104,7 @@ namespace game.ai.scenetree {
 				useRvo = true
 			};
 			c.entity = entity;
-			c.status = CompStatus.Process;
+			c.status = CompStatus.RUNING;
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
@@ -113,11 +113,11 @@ namespace game.ai.scenetree {
 			// The time check runs before movement, so the frame that runs out sets no new
 			// velocity.
 			if (input.now - c.startTime > c.duration) {
-				c.status = CompStatus.Complete;
+				c.status = CompStatus.COMPLETE;
 			}
 
 			var entity = input.host;
-			if (c.status == CompStatus.Process) {
+			if (c.status == CompStatus.RUNING) {
 				var foe = entity.targets.Get(TargetType.Current);
 				if (foe != null) {
 					entity.LookAt(foe);
@@ -163,7 +163,7 @@ namespace game.ai.scenetree {
 				entity.maxSpeed = c.speedSource.Calculate();
 			}
 
-			return c.status != CompStatus.Process ? BehaviorStatus.Success : BehaviorStatus.Running;
+			return c.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 	}
 

@@ -52,7 +52,7 @@ namespace game.ai.scenetree {
 		protected override void OnStart(SceneInput input, SceneOutput output) {
 			var c = GetContext<DefaultContext>(input);
 			var flag = input.host.mode == mode;
-			c.status = flag == equal ? CompStatus.Complete : CompStatus.Fail;
+			c.status = flag == equal ? CompStatus.COMPLETE : CompStatus.FAILURE;
 		}
 
 		/// <summary>
@@ -60,7 +60,7 @@ namespace game.ai.scenetree {
 		/// </summary>
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<DefaultContext>(input);
-			return c.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Fail;
+			return c.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
 		}
 	}
 

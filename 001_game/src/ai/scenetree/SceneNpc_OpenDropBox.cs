@@ -47,16 +47,16 @@ namespace game.ai.scenetree {
 		
 		protected override void OnStart(SceneInput input, SceneOutput output) {
 			var c = GetContext<DefaultContext>(input);
-			c.status = CompStatus.Process;
+			c.status = CompStatus.RUNING;
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<DefaultContext>(input);
 			// Waits while runtimeController is null, so the box never opens before the controller
 			// exists.
-			if (c.status == CompStatus.Process && input.host.runtimeController != null) {
+			if (c.status == CompStatus.RUNING && input.host.runtimeController != null) {
 				BridgeCallLua.OpenDropBox(input.host);
-				c.status = CompStatus.Complete;
+				c.status = CompStatus.COMPLETE;
 			}
 			return c.status.Get();
 		}

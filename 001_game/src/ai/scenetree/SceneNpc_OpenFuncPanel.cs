@@ -67,28 +67,28 @@ namespace game.ai.scenetree {
 				// Records whether the panel is already showing, so a close can be noticed even if
 				// it happens before the first update.
 				c.alreadyOpen = c.view.active;
-				c.status = CompStatus.Process;
+				c.status = CompStatus.RUNING;
 			}
 			else {
 				func.Action(input.host.id);
-				c.status = CompStatus.Complete;
+				c.status = CompStatus.COMPLETE;
 			}
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<Context>(input);
-			if (c.status == CompStatus.Process && waitClose) {
+			if (c.status == CompStatus.RUNING && waitClose) {
 				if (c.view.active) {
 					c.alreadyOpen = true;
 				}
 
 				// Finishes only after the panel has been seen open and then seen closed.
 				if (c.alreadyOpen && !c.view.active) {
-					c.status = CompStatus.Complete;
+					c.status = CompStatus.COMPLETE;
 				}
 			}
 
-			return c.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Running;
+			return c.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 	}
 

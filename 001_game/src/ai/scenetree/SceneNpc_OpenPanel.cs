@@ -77,23 +77,23 @@ namespace game.ai.scenetree {
 			// A panel that cannot be found is logged and treated as done, so the tree does not get
 			// stuck.
 			if (c.view == null) {
-				c.status = CompStatus.Complete;
+				c.status = CompStatus.COMPLETE;
 				GlobalLogger.Error($"panel {panel} lost");
 				return;
 			}
 
 			if (waitClose) {
 				c.alreadyOpen = c.view.active;
-				c.status = CompStatus.Process;
+				c.status = CompStatus.RUNING;
 			}
 			else {
-				c.status = CompStatus.Complete;
+				c.status = CompStatus.COMPLETE;
 			}
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<Context>(input);
-			if (c.status == CompStatus.Process && waitClose) {
+			if (c.status == CompStatus.RUNING && waitClose) {
 				if (c.view.active) {
 					c.alreadyOpen = true;
 				}
@@ -101,11 +101,11 @@ namespace game.ai.scenetree {
 				// Done only once the panel has been seen open and then closed; a panel that never
 				// opens keeps the node running.
 				if (c.alreadyOpen && !c.view.active) {
-					c.status = CompStatus.Complete;
+					c.status = CompStatus.COMPLETE;
 				}
 			}
 
-			return c.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Running;
+			return c.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 	}
 

@@ -80,7 +80,7 @@ namespace game.ai.scenetree {
 			// Unity's overloaded bool check also catches objects that have been destroyed.
 			if(!target){
 				GlobalLogger.Error($"{input.host.name}.{this} area {area} lost");
-				c.status = CompStatus.Fail;
+				c.status = CompStatus.FAILURE;
 				return;
 			}
 			
@@ -95,7 +95,7 @@ namespace game.ai.scenetree {
 			c.runner.Set(input.host, c.speed).Preset(target).SetExclude(c.excludes);
 			c.runner.isOnce = true;
 			c.runner.Enter();
-			c.status = CompStatus.Process;
+			c.status = CompStatus.RUNING;
 		}
 
 		/// <summary>
@@ -114,19 +114,19 @@ namespace game.ai.scenetree {
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<Context>(input);
-			if (c.status == CompStatus.Process) {
+			if (c.status == CompStatus.RUNING) {
 				fetch_speed(input.host, c);
 				c.runner.Tick(input.now);
 				if (c.runner.Done) {
 					// Clear exits the runner and drops the reference, so a later Clean does not
 					// exit it a second time.
 					c.Clear();
-					c.status = CompStatus.Complete;
+					c.status = CompStatus.COMPLETE;
 				}
 			}
 
-			return c.status == CompStatus.Fail ? BehaviorStatus.Fail :
-				c.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Running;
+			return c.status == CompStatus.FAILURE ? BehaviorStatus.Failure :
+				c.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 
 		/// <summary>

@@ -74,7 +74,7 @@ namespace game.ai.scenetree {
 			c.waypoints = GameObjectUtils.InstanceIdToObject<PathWayPoint_Dll>(path);
 			if(!c.waypoints){
 				GlobalLogger.Error($"{input.host.name}.{this} area {path} lost");
-				c.status = CompStatus.Fail;
+				c.status = CompStatus.FAILURE;
 				return;
 			}
 			var entity = input.host;
@@ -94,22 +94,22 @@ namespace game.ai.scenetree {
 			c.runner.isOnce = true;
 
 			c.runner.Enter();
-			c.status = CompStatus.Process;
+			c.status = CompStatus.RUNING;
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<Context>(input);
-			if (c.status == CompStatus.Process) {
+			if (c.status == CompStatus.RUNING) {
 				c.runner.Tick(input.now);
 				if (c.runner.Done) {
 					// Clear exits the runner once it is done, so Clean has nothing left to exit.
 					c.Clear();
-					c.status = CompStatus.Complete;
+					c.status = CompStatus.COMPLETE;
 				}
 			}
 
-			return c.status == CompStatus.Fail ? BehaviorStatus.Fail :
-				c.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Running;
+			return c.status == CompStatus.FAILURE ? BehaviorStatus.Failure :
+				c.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 
 		protected override void OnPause(SceneInput input, SceneOutput output) {

@@ -80,7 +80,7 @@ namespace game.ai.scenetree {
 			c.runner.Preset(radius, point);
 			c.runner.isOnce = true;
 			c.runner.Enter();
-			c.status = CompStatus.Process;
+			c.status = CompStatus.RUNING;
 		}
 
 		/// <summary>
@@ -99,17 +99,17 @@ namespace game.ai.scenetree {
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<Context>(input);
-			if (c.status == CompStatus.Process) {
+			if (c.status == CompStatus.RUNING) {
 				fetch_speed(input.host, c);
 				c.runner.Tick(input.now);
 				if (c.runner.Done) {
 					c.Clear();
-					c.status = CompStatus.Complete;
+					c.status = CompStatus.COMPLETE;
 				}
 			}
 
 			// Unlike the path and area patrols, this one never returns Fail.
-			return c.status != CompStatus.Process ? BehaviorStatus.Success : BehaviorStatus.Running;
+			return c.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
 		}
 
 		protected override void OnPause(SceneInput input, SceneOutput output) {

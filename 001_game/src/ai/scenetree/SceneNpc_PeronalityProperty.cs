@@ -86,7 +86,7 @@ namespace game.ai.scenetree {
 			BridgeCallLua.SetBatchProperties(input.host.id, tb);
 			// Disposed right after the batch call, so Lua must not keep a reference to this table.
 			tb.Dispose();
-			GetContext<DefaultContext>(input).status = CompStatus.Complete;
+			GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
 		}
 
 		protected override pure.behavior.BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {

@@ -51,12 +51,12 @@ namespace game.ai.scenetree {
 				data.SetBirthPoint(input.host.position);
 			}
 
-			c.status = CompStatus.Complete;
+			c.status = CompStatus.COMPLETE;
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
 			var c = GetContext<DefaultContext>(input);
-			return c.status != CompStatus.Complete ? BehaviorStatus.Running : BehaviorStatus.Success;
+			return c.status != CompStatus.COMPLETE ? BehaviorStatus.Running : BehaviorStatus.Success;
 		}
 	}
 

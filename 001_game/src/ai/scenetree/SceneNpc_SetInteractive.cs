@@ -69,7 +69,7 @@ namespace game.ai.scenetree {
 				input.host.visible = visible;
 			}
 
-			GetContext<DefaultContext>(input).status = CompStatus.Complete;
+			GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {

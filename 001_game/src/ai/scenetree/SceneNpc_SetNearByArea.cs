@@ -56,7 +56,7 @@ namespace game.ai.scenetree {
 				nearByData.range.area = area == -1 ? null : GameObjectUtils.InstanceIdToObject<EventArea_Dll>(area);
 			}
 
-			GetContext<DefaultContext>(input).status = CompStatus.Complete;
+			GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {

@@ -52,7 +52,7 @@ namespace game.ai.scenetree {
 				
 			}
 
-			GetContext<DefaultContext>(input).status = CompStatus.Complete;
+			GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
 		}
 
 		protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {

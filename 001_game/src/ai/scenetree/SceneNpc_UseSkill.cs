@@ -23,7 +23,7 @@ namespace game.ai.scenetree
             // tick.
             if (input.mode == ProcessMode.快速播放)
             {
-                context.status = CompStatus.已完成;
+                context.status = CompStatus.COMPLETE;
             }
             else
             {
@@ -31,12 +31,12 @@ namespace game.ai.scenetree
                 // An unknown skill id leaves the node failed, and OnUpdate then returns failure.
                 if (game.lua.BridgeSkillUtils.GetOrCreateTempSkill(this.skill, out vo))
                 {
-                    context.status = CompStatus.开始运行;
+                    context.status = CompStatus.RUNING;
                     context.Start(input.host, vo);
                 }
                 else
                 {
-                    context.status = CompStatus.失败;
+                    context.status = CompStatus.FAILURE;
                 }
             }
         }
@@ -44,30 +44,30 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             Context context = base.GetContext<Context>(input);
-            if (context.status == CompStatus.开始运行)
+            if (context.status == CompStatus.RUNING)
             {
                 // Switching to quick playback mid-cast disposes the runner rather than letting the
                 // skill finish.
                 if (input.mode == ProcessMode.快速播放)
                 {
                     context.Clear();
-                    context.status = CompStatus.已完成;
+                    context.status = CompStatus.COMPLETE;
                 }
                 else if (!context.MoveNext(input.now))
                 {
-                    context.status = CompStatus.已完成;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
             // Only 已完成 maps to success; any other non-running status is reported as failure.
-            if (context.status != CompStatus.开始运行)
+            if (context.status != CompStatus.RUNING)
             {
-                if (context.status != CompStatus.已完成)
+                if (context.status != CompStatus.COMPLETE)
                 {
-                    return BehaviorStatus.失败;
+                    return BehaviorStatus.Failure;
                 }
-                return BehaviorStatus.成功;
+                return BehaviorStatus.Success;
             }
-            return BehaviorStatus.运行中;
+            return BehaviorStatus.Running;
         }
 
         /// <summary>

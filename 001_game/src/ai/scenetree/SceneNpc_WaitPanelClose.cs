@@ -22,21 +22,21 @@ namespace game.ai.scenetree
             // A missing panel is logged and treated as already done, so the scene does not stall.
             if (context.view == null)
             {
-                context.status = CompStatus.已完成;
+                context.status = CompStatus.COMPLETE;
                 GlobalLogger.Error("panel " + this.panel + " lost");
             }
             else
             {
                 // A panel that is already open at start only needs to close.
                 context.alreadyOpen = context.view.active;
-                context.status = CompStatus.开始运行;
+                context.status = CompStatus.RUNING;
             }
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             Context context = base.GetContext<Context>(input);
-            if (context.status == CompStatus.开始运行)
+            if (context.status == CompStatus.RUNING)
             {
                 if (context.view.active)
                 {
@@ -51,15 +51,15 @@ namespace game.ai.scenetree
                 }
                 if (context.alreadyOpen && !context.view.active)
                 {
-                    context.status = CompStatus.已完成;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
             // This node never fails; it either runs or succeeds.
-            if (context.status != CompStatus.已完成)
+            if (context.status != CompStatus.COMPLETE)
             {
-                return BehaviorStatus.运行中;
+                return BehaviorStatus.Running;
             }
-            return BehaviorStatus.成功;
+            return BehaviorStatus.Success;
         }
 
         private class Context : BTContext

@@ -40,7 +40,7 @@ namespace game.ai.scenetree
                 // success because it only checks for "not running".
                 if (!_dll)
                 {
-                    context.status = CompStatus.失败;
+                    context.status = CompStatus.FAILURE;
                     GlobalLogger.Error(string.Format("GameObject :instanceId ={0} not found", this.actor));
                     return;
                 }
@@ -56,7 +56,7 @@ namespace game.ai.scenetree
             // SetPlot.
             context.runner = data.Attach<SceneActRunner_Actor>(component);
             context.runner.SetPlot(input.plot);
-            context.status = CompStatus.开始运行;
+            context.status = CompStatus.RUNING;
             // Scene-wide "next" events are forwarded to the runner until on_complete removes this
             // listener.
             input.runner.processNext.AddListener(new Action<SceneInput, SceneOutput>(this.process_next));
@@ -74,7 +74,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             Context context = base.GetContext<Context>(input);
-            if (context.status == CompStatus.开始运行)
+            if (context.status == CompStatus.RUNING)
             {
                 SceneActRunnerBase runner = context.runner;
                 if (runner != null)
@@ -92,15 +92,15 @@ namespace game.ai.scenetree
                 }
                 else
                 {
-                    context.status = CompStatus.已完成;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
             // Failure also maps to success here, so a missing actor does not stop the sequence.
-            if (context.status != CompStatus.开始运行)
+            if (context.status != CompStatus.RUNING)
             {
-                return BehaviorStatus.成功;
+                return BehaviorStatus.Success;
             }
-            return BehaviorStatus.运行中;
+            return BehaviorStatus.Running;
         }
 
         protected override void OnPause(SceneInput input, SceneOutput output)
@@ -122,7 +122,7 @@ namespace game.ai.scenetree
             {
                 input.runner.processNext.RemoveListener(new Action<SceneInput, SceneOutput>(this.process_next));
             }
-            ctx.status = CompStatus.已完成;
+            ctx.status = CompStatus.COMPLETE;
             ctx.runner = null;
         }
 

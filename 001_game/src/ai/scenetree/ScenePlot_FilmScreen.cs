@@ -43,12 +43,12 @@ namespace game.ai.scenetree
             {
                 panel.hide();
             }
-            base.GetContext<DefaultContext>(input).status = CompStatus.已完成;
+            base.GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.成功;
+            return BehaviorStatus.Success;
         }
     }
 }

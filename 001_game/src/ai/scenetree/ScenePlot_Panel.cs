@@ -27,7 +27,7 @@ namespace game.ai.scenetree
             // Skipped playback finishes at once, and the panel is never shown.
             if (input.mode == ProcessMode.快速播放)
             {
-                context.status = CompStatus.已完成;
+                context.status = CompStatus.COMPLETE;
             }
             else
             {
@@ -49,7 +49,7 @@ namespace game.ai.scenetree
                 context.panel.show(_dll.plotId, _dll.canQuick, _dll.canProcess);
                 // A "next" request from the scene runner moves to the next line.
                 input.runner.processNext.AddListener(new Action<SceneInput, SceneOutput>(this.process_next));
-                context.status = CompStatus.开始运行;
+                context.status = CompStatus.RUNING;
             }
         }
 
@@ -109,7 +109,7 @@ namespace game.ai.scenetree
         /// </summary>
         private void quick_finish(Context ctx, SceneInput input)
         {
-            ctx.status = CompStatus.已完成;
+            ctx.status = CompStatus.COMPLETE;
             input.runner.processNext.RemoveListener(new Action<SceneInput, SceneOutput>(this.process_next));
             ctx.panel.hide();
         }
@@ -117,7 +117,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             Context context = base.GetContext<Context>(input);
-            if (context.status == CompStatus.开始运行)
+            if (context.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.快速播放)
                 {
@@ -128,11 +128,11 @@ namespace game.ai.scenetree
                     this.process_next(input, output);
                 }
             }
-            if (context.status != CompStatus.已完成)
+            if (context.status != CompStatus.COMPLETE)
             {
-                return BehaviorStatus.运行中;
+                return BehaviorStatus.Running;
             }
-            return BehaviorStatus.成功;
+            return BehaviorStatus.Success;
         }
 
         protected override void OnStop(SceneInput input, SceneOutput output)

@@ -25,18 +25,18 @@ namespace game.ai.scenetree
 
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
-            base.GetContext<DefaultContext>(input).status = CompStatus.开始运行;
+            base.GetContext<DefaultContext>(input).status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             // The status is set to running at start and not changed here, so it succeeds only if
             // something else changes it.
-            if (base.GetContext<DefaultContext>(input).status != CompStatus.开始运行)
+            if (base.GetContext<DefaultContext>(input).status != CompStatus.RUNING)
             {
-                return BehaviorStatus.成功;
+                return BehaviorStatus.Success;
             }
-            return BehaviorStatus.运行中;
+            return BehaviorStatus.Running;
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace game.ai.scenetree
             // still reports success.
             if (!this.target.TryGet(input.host, out o) || !(o is IModelEntity))
             {
-                context.status = CompStatus.失败;
+                context.status = CompStatus.FAILURE;
                 GlobalLogger.Error(string.Format("No Target find at {0} {1}", this.target.mode, this.target.id));
             }
             else
@@ -35,7 +35,7 @@ namespace game.ai.scenetree
                 SceneActRunner_Actor component = new SceneActRunner_Actor(input.root, this, l);
                 context.runner = entity.Attach<SceneActRunner_Actor>(component);
                 context.runner.SetPlot(input.plot);
-                context.status = CompStatus.开始运行;
+                context.status = CompStatus.RUNING;
                 // The listener forwards "next" events to the runner until on_complete removes it.
                 input.runner.processNext.AddListener(new Action<SceneInput, SceneOutput>(this.process_next));
             }
@@ -53,7 +53,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             Context context = base.GetContext<Context>(input);
-            if (context.status == CompStatus.开始运行)
+            if (context.status == CompStatus.RUNING)
             {
                 SceneActRunnerBase runner = context.runner;
                 if (runner != null)
@@ -71,14 +71,14 @@ namespace game.ai.scenetree
                 }
                 else
                 {
-                    context.status = CompStatus.已完成;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
-            if (context.status != CompStatus.开始运行)
+            if (context.status != CompStatus.RUNING)
             {
-                return BehaviorStatus.成功;
+                return BehaviorStatus.Success;
             }
-            return BehaviorStatus.运行中;
+            return BehaviorStatus.Running;
         }
 
         protected override void OnPause(SceneInput input, SceneOutput output)
@@ -99,7 +99,7 @@ namespace game.ai.scenetree
             {
                 input.runner.processNext.RemoveListener(new Action<SceneInput, SceneOutput>(this.process_next));
             }
-            ctx.status = CompStatus.已完成;
+            ctx.status = CompStatus.COMPLETE;
             ctx.runner = null;
         }
 

@@ -29,7 +29,7 @@ namespace game.ai.scenetree
                 // runners.
                 if (!this.targets[i].TryGet(input.host, out o) || !(o is IModelEntity))
                 {
-                    context.status = CompStatus.失败;
+                    context.status = CompStatus.FAILURE;
                     string name = game.scene.SceneManager.current.name;
                     GlobalLogger.Error(string.Format("No Target find at {0} {1} {2}", name, this.targets[i].mode, this.targets[i].id));
                 }
@@ -46,12 +46,12 @@ namespace game.ai.scenetree
             // the node completes at once.
             if (context.runner.Count > 0)
             {
-                context.status = CompStatus.开始运行;
+                context.status = CompStatus.RUNING;
                 input.runner.processNext.AddListener(new Action<SceneInput, SceneOutput>(this.process_next));
             }
             else
             {
-                context.status = CompStatus.已完成;
+                context.status = CompStatus.COMPLETE;
             }
         }
 
@@ -67,7 +67,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             Context context = base.GetContext<Context>(input);
-            if (context.status == CompStatus.开始运行)
+            if (context.status == CompStatus.RUNING)
             {
                 // flag stays false when every runner is done, or in quick playback, where every
                 // runner is forced to finish.
@@ -90,11 +90,11 @@ namespace game.ai.scenetree
                     this.on_complete(input, context);
                 }
             }
-            if (context.status != CompStatus.开始运行)
+            if (context.status != CompStatus.RUNING)
             {
-                return BehaviorStatus.成功;
+                return BehaviorStatus.Success;
             }
-            return BehaviorStatus.运行中;
+            return BehaviorStatus.Running;
         }
 
         protected override void OnPause(SceneInput input, SceneOutput output)
@@ -128,7 +128,7 @@ namespace game.ai.scenetree
             {
                 input.runner.processNext.RemoveListener(new Action<SceneInput, SceneOutput>(this.process_next));
             }
-            ctx.status = CompStatus.已完成;
+            ctx.status = CompStatus.COMPLETE;
             ctx.runner.Clear();
         }
 

@@ -40,13 +40,13 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = lua.BridgeCallEntity.heroId == heroId ? CompStatus.Success : CompStatus.Failure;
+            ctx.status = lua.BridgeCallEntity.heroId == heroId ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Succeeded : BehaviorStatus.Failed;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
 
         public int heroId;
@@ -60,13 +60,13 @@ namespace game.ai.scenetree
             var ctx = GetContext<DefaultContext>(input);
             if (is_yes(input))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
             else
             {
                 // With untilSuccess the node stays Running and re-checks every update instead of
                 // failing at once.
-                ctx.status = untilSuccess ? CompStatus.Running : CompStatus.Failure;
+                ctx.status = untilSuccess ? CompStatus.RUNING : CompStatus.FAILURE;
             }
         }
 
@@ -80,9 +80,9 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            if (ctx.status == CompStatus.Running && is_yes(input))
+            if (ctx.status == CompStatus.RUNING && is_yes(input))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
             return ctx.status.Get();
         }
@@ -120,7 +120,7 @@ namespace game.ai.scenetree
             // exists.
             if (entity == null)
             {
-                ctx.status = CompStatus.Running;
+                ctx.status = CompStatus.RUNING;
                 return;
             }
 
@@ -148,19 +148,19 @@ namespace game.ai.scenetree
             }
 
             // Success only when the nearest entry sits at the configured index in list.
-            ctx.status = i == index ? CompStatus.Success : CompStatus.Failure;
+            ctx.status = i == index ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 do_check(input, ctx);
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Succeeded :
-                ctx.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Failed;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success :
+                ctx.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Failure;
         }
     }
 
@@ -176,11 +176,11 @@ namespace game.ai.scenetree
             // Hosts whose data is not Aux_Npc always fail this condition.
             if (input.host.data is Aux_Npc np)
             {
-                ctx.status = (np.enterIdleCount).Compare(count, compare) ? CompStatus.Success : CompStatus.Failure;
+                ctx.status = (np.enterIdleCount).Compare(count, compare) ? CompStatus.COMPLETE : CompStatus.FAILURE;
             }
             else
             {
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
             }
         }
 
@@ -227,18 +227,18 @@ namespace game.ai.scenetree
             }
             // A missing target fails now; otherwise the comparison is deferred to the first update
             // so property values are read then.
-            ctx.status = ctx.target != null ? CompStatus.Running : CompStatus.Failure;
+            ctx.status = ctx.target != null ? CompStatus.RUNING : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
-                return check(ctx) ? BehaviorStatus.Succeeded : BehaviorStatus.Failed;
+                return check(ctx) ? BehaviorStatus.Success : BehaviorStatus.Failure;
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Succeeded : BehaviorStatus.Failed;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
 
         private bool check(Context ctx)
@@ -318,8 +318,8 @@ namespace game.ai.scenetree
             // Skip mode ends the wait at once so skipped sequences do not stall on timers.
             if (input.mode == ProcessMode.SkipNow)
             {
-                SetStatus(input, CompStatus.Success);
-                return BehaviorStatus.Succeeded;
+                SetStatus(input, CompStatus.COMPLETE);
+                return BehaviorStatus.Success;
             }
 
             return base.OnUpdate(input, output);
@@ -354,7 +354,7 @@ namespace game.ai.scenetree
             {
                 SetColor(matrix);
                 clear();
-                status = CompStatus.Success;
+                status = CompStatus.COMPLETE;
             }
 
             private void clear()
@@ -388,7 +388,7 @@ namespace game.ai.scenetree
             if (!ctx.fx)
             {
                 GlobalLogger.Error($"{camera} is not a PostFx_Color");
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -397,7 +397,7 @@ namespace game.ai.scenetree
             // The effect stays enabled after the node ends only when the target matrix is
             // non-zero, so fading to an all-zero matrix switches the post effect off at the end.
             ctx.endActive = (Vector4) color != Vector4.zero;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
 
             // A duration at or below the 0.0001 epsilon, or skip mode, jumps straight to the
             // target matrix instead of starting a tween; this also avoids a zero-length tween.
@@ -418,7 +418,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Contex>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.SkipNow)
                 {
@@ -434,7 +434,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status != CompStatus.Running ? BehaviorStatus.Succeeded : BehaviorStatus.Running;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 
@@ -465,7 +465,7 @@ namespace game.ai.scenetree
             {
                 SetRatio(end);
                 clear();
-                status = CompStatus.Success;
+                status = CompStatus.COMPLETE;
             }
 
             private void clear()
@@ -497,13 +497,13 @@ namespace game.ai.scenetree
             if (!ctx.fx)
             {
                 GlobalLogger.Error($"{layer} is not a IsoDisper");
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             GameObjectUtils.SetActive(ctx.fx.gameObject, true);
             ctx.endActive = activeAtEnd;
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
 
             if (duration <= 0.0001f || input.mode == ProcessMode.SkipNow)
             {
@@ -523,7 +523,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Contex>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.SkipNow)
                 {
@@ -539,7 +539,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status != CompStatus.Running ? BehaviorStatus.Succeeded : BehaviorStatus.Running;
+            return ctx.status != CompStatus.RUNING ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
     }
 
@@ -652,12 +652,12 @@ namespace game.ai.scenetree
             }
 
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Succeeded;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -671,13 +671,13 @@ namespace game.ai.scenetree
             var ctx = GetContext<DefaultContext>(input);
             // Status is set before the Lua call and the drop is not waited on, so the node always
             // succeeds.
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
             BridgeCallLua.MakeInteractiveDrop(input.host, lootId);
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Succeeded;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -688,7 +688,7 @@ namespace game.ai.scenetree
         {
             internal void callback(bool suc)
             {
-                status = suc ? CompStatus.Success : CompStatus.Failure;
+                status = suc ? CompStatus.COMPLETE : CompStatus.FAILURE;
             }
         }
 
@@ -697,15 +697,15 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             // Stays Running until the Lua side invokes the callback; any result other than success
             // counts as failure.
-            ctx.status = CompStatus.Running;
+            ctx.status = CompStatus.RUNING;
             BridgeCallLua.CallNpcFunc(input.host, ctx.callback);
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            return ctx.status == CompStatus.Running ? BehaviorStatus.Running :
-                ctx.status != CompStatus.Success ? BehaviorStatus.Failed : BehaviorStatus.Succeeded;
+            return ctx.status == CompStatus.RUNING ? BehaviorStatus.Running :
+                ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -747,7 +747,7 @@ namespace game.ai.scenetree
             if (!target.TryGet(host, out val))
             {
                 GlobalLogger.Error($"No target found at {target.mode} {target.id}");
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -761,7 +761,7 @@ namespace game.ai.scenetree
             if (input.mode == ProcessMode.SkipNow)
             {
                 input.host.MoveTo(destiny);
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -803,11 +803,11 @@ namespace game.ai.scenetree
 
                 ctx.runner.Set(input.host, ctx.speed, paths);
                 ctx.runner.Enter();
-                ctx.status = CompStatus.Running;
+                ctx.status = CompStatus.RUNING;
             }
             else
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -845,21 +845,21 @@ namespace game.ai.scenetree
 
         private static void on_complete(Context ctx)
         {
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
             ctx.Clear();
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Running)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.SkipNow)
                 {
                     // Skipping mid-walk snaps to the destination; the runner is left for Clean to
                     // release.
                     input.host.MoveTo(ctx.destiny);
-                    ctx.status = CompStatus.Success;
+                    ctx.status = CompStatus.COMPLETE;
                 }
                 else
                 {
@@ -867,7 +867,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status == CompStatus.Running ? BehaviorStatus.Running : BehaviorStatus.Succeeded;
+            return ctx.status == CompStatus.RUNING ? BehaviorStatus.Running : BehaviorStatus.Success;
         }
     }
 
@@ -889,12 +889,12 @@ namespace game.ai.scenetree
             }
 
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Succeeded;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -907,12 +907,12 @@ namespace game.ai.scenetree
         {
             input.host.mode = mode;
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Succeeded;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -925,12 +925,12 @@ namespace game.ai.scenetree
         {
             input.host.relation = relation;
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Succeeded;
+            return BehaviorStatus.Success;
         }
     }
 
@@ -945,7 +945,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<DefaultContext>(input);
             // Success is set first, so an unknown think tree id is logged yet does not fail the
             // sequence.
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
 
             var source = think.InstanceIdToObject<game.mono.ai.TreeSource<PersonalityRoot>>();
             if (!source)
@@ -959,7 +959,7 @@ namespace game.ai.scenetree
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
-            return BehaviorStatus.Succeeded;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -33,14 +33,14 @@ namespace game.ai.scenetree
             // no tween is ever started.
             if (!target.TryGet(input.host, out var t))
             {
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 GlobalLogger.Error($"No Target find at {target.mode} {target.id}");
                 return;
             }
 
             ctx.target = t;
             
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
 
             // Any duration at or under 0.0001 seconds skips tweening and writes the end colour
             // directly, which also avoids a zero-length tween.
@@ -64,7 +64,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -84,7 +84,7 @@ namespace game.ai.scenetree
 
             // Any status other than Runnable, whether Stop or Error, reports Failure to the
             // behaviour tree, so finishing and failing look alike to the caller.
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -123,7 +123,7 @@ namespace game.ai.scenetree
             {
                 SetColor(color);
                 this.clear();
-                this.status = CompStatus.Stop;
+                this.status = CompStatus.COMPLETE;
             }
 
             private void clear()

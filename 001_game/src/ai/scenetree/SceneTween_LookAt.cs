@@ -35,7 +35,7 @@ namespace game.ai.scenetree
                 throw new System.Exception($"{target} target is null");
             }
 
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
 
             // Facing is worked out on the flattened direction to the target, so a height
             // difference does not change the angle.
@@ -86,7 +86,7 @@ namespace game.ai.scenetree
         {
             var ctx = this.GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -102,7 +102,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -207,7 +207,7 @@ namespace game.ai.scenetree
             {
                 this.SetProgress(1f);
                 this.clear();
-                this.status = CompStatus.Stop;
+                this.status = CompStatus.COMPLETE;
             }
 
             protected override void Clean()

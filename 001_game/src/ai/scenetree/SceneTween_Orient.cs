@@ -36,7 +36,7 @@ namespace game.ai.scenetree
 
             ctx.Cache(entity, orient, instant);
 
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
 
             if (duration <= 0.0001f || input.mode == ProcessMode.instant)
             {
@@ -58,7 +58,7 @@ namespace game.ai.scenetree
         {
             var ctx = this.GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -74,7 +74,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -179,7 +179,7 @@ namespace game.ai.scenetree
                 }
 
                 this.clear();
-                this.status = CompStatus.Stop;
+                this.status = CompStatus.COMPLETE;
             }
 
             protected override void Clean()

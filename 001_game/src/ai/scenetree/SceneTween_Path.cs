@@ -48,7 +48,7 @@ namespace game.ai.scenetree
             entity.physicStatus = PhysicStatus.Default;
             ctx.entity = entity;
             ctx.direction = direction;
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
             
             // The endpoint is known before the waypoints are read, so skipping straight to the end
             // never needs the path array.
@@ -81,7 +81,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -97,7 +97,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -180,7 +180,7 @@ namespace game.ai.scenetree
             {
                 this.MoveTo(pos);
                 this.clear();
-                this.status = CompStatus.Stop;
+                this.status = CompStatus.COMPLETE;
             }
 
             private void clear()

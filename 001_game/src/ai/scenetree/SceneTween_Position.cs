@@ -34,7 +34,7 @@ namespace game.ai.scenetree
 
             ctx.entity = entity;
             ctx.dst = dst;
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
 
             // Skipping moves the entity straight to dst, and the tween is never configured.
             if (duration <= 0.0001f || input.mode == ProcessMode.instant)
@@ -59,7 +59,7 @@ namespace game.ai.scenetree
         {
             var ctx = this.GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -75,7 +75,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -117,7 +117,7 @@ namespace game.ai.scenetree
             {
                 this.MoveTo(pos);
                 this.clear();
-                this.status = CompStatus.Stop;
+                this.status = CompStatus.COMPLETE;
             }
 
             private void clear()

@@ -27,7 +27,7 @@ namespace game.ai.scenetree
             var entity = forHost ? SceneCenter.followTarget : input.host;
 
             ctx.entity = entity;
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
 
             // In instant mode, or with a near-zero duration, the end scale is applied directly and
             // no tween runs.
@@ -53,7 +53,7 @@ namespace game.ai.scenetree
         {
             var ctx = this.GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -69,7 +69,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -110,7 +110,7 @@ namespace game.ai.scenetree
             {
                 this.SetScale(val);
                 this.clear();
-                this.status = CompStatus.Stop;
+                this.status = CompStatus.COMPLETE;
             }
 
             private void clear()

@@ -45,7 +45,7 @@ namespace game.ai.scenetree
 
             if(!this.srcObj.TryGet(input.host, out ctx.runner))
             {
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 pure.utils.debug.GlobalLogger.Error("no target found");
                 return;
             }
@@ -53,7 +53,7 @@ namespace game.ai.scenetree
             // A missing destination is marked Error without logging, unlike a missing source.
             if (!dstObj.TryGet(input.host, out var dstTriple))
             {
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -76,14 +76,14 @@ namespace game.ai.scenetree
                 .Play(input.now);
             // Runnable is set only after the tween plays; an instant skip leaves the status Stop
             // from inside Stop.
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
             
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -99,7 +99,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -144,7 +144,7 @@ namespace game.ai.scenetree
             {
                 this.MoveTo(pos);
                 this.clear();
-                this.status = CompStatus.Stop;
+                this.status = CompStatus.COMPLETE;
             }
 
             private void clear()

@@ -29,7 +29,7 @@ namespace game.ai.scenetree
             if (childRenderer == null)
             {
                 GlobalLogger.Error($"{entity.name} modelRenderer lost");
-                ctx.status = CompStatus.Error;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -61,14 +61,14 @@ namespace game.ai.scenetree
 
             // Runnable is set after Play, so an instant skip ends with the Stop status that Stop
             // sets.
-            ctx.status = CompStatus.Runnable;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = this.GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Runnable)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (input.mode == ProcessMode.instant)
                 {
@@ -84,7 +84,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            if (ctx.status != CompStatus.Runnable)
+            if (ctx.status != CompStatus.RUNING)
             {
                 return BehaviorStatus.Failure;
             }
@@ -126,7 +126,7 @@ namespace game.ai.scenetree
             {
                 MoveTo(v);
                 clear();
-                status = CompStatus.Stop;
+                status = CompStatus.COMPLETE;
             }
 
             private void clear()

@@ -265,7 +265,7 @@ namespace game.ai.scenetree
             for (int i = 0, max = node.numChildren; i < max; i++)
             {
                 var e = node.GetChildAt(i);
-                if (!e.enabled || e.GetStatus(input) == CompStatus.Complete)
+                if (!e.enabled || e.GetStatus(input) == CompStatus.COMPLETE)
                 {
                     continue;
                 }
@@ -276,7 +276,7 @@ namespace game.ai.scenetree
                     case BehaviorStatus.Success:
                         break;
                     //all sibling nodes shall be skip
-                    case BehaviorStatus.Fail:
+                    case BehaviorStatus.Failure:
                     case BehaviorStatus.Running:
                         return r;
                     default:
@@ -359,7 +359,7 @@ namespace game.ai.scenetree
         private void collect_child(WorkData current, TreeCore core, Dictionary<int, TreeCore> added)
         {
             var state = current.GetStatus(core.hierarchyId);
-            if (state == CompStatus.Processing)
+            if (state == CompStatus.RUNING)
             {
                 if (!added.ContainsKey(core.hierarchyId))
                 {

@@ -29,29 +29,29 @@ namespace game.ai.scenetree
             var ctx = GetContext<DefaultContext>(input);
             if (get_result(input.host))
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
-            ctx.status = untilSuccess ? CompStatus.Processing : CompStatus.Fail;
+            ctx.status = untilSuccess ? CompStatus.RUNING : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (get_result(input.host))
                 {
-                    ctx.status = CompStatus.Complete;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            return ctx.status == CompStatus.Complete
+            return ctx.status == CompStatus.COMPLETE
                 ? BehaviorStatus.Success
                 : untilSuccess
                     ? BehaviorStatus.Running
-                    : BehaviorStatus.Fail;
+                    : BehaviorStatus.Failure;
         }
 
         bool get_result(IModelEntity en)
@@ -102,13 +102,13 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<DefaultContext>(input);
             // The player's gender is compared, not the host's; the result is fixed at start.
-            ctx.status = BridgeCallEntity.gender == (int) gender ? CompStatus.Complete : CompStatus.Fail;
+            ctx.status = BridgeCallEntity.gender == (int) gender ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status == CompStatus.Complete ? BehaviorStatus.Success : BehaviorStatus.Fail;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 
@@ -124,13 +124,13 @@ namespace game.ai.scenetree
             // Value false inverts the check, so the node succeeds when the host is not in the
             // mode.
             var cmp = input.host.mode == this.mode;
-            ctx.status = cmp == value ? CompStatus.Complete : CompStatus.Fail;
+            ctx.status = cmp == value ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status != CompStatus.Complete ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -143,13 +143,13 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<DefaultContext>(input);
             // Compares the player's career and is fixed at start.
-            ctx.status = BridgeCallEntity.careerId == this.careerId ? CompStatus.Complete : CompStatus.Fail;
+            ctx.status = BridgeCallEntity.careerId == this.careerId ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status != CompStatus.Complete ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
     }
 
@@ -163,13 +163,13 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = this.check() ? CompStatus.Complete : CompStatus.Fail;
+            ctx.status = this.check() ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status != CompStatus.Complete ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
 
         bool check()
@@ -231,7 +231,7 @@ namespace game.ai.scenetree
             ctx.missionStatus = (int)missionStatus;
             ctx.OnMissionChange();
             this.UpdateContext(ctx, input.mode);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 game.lua.BridgeLuaMissionManager.AddListener(ctx.OnMissionChange);
             }
@@ -241,32 +241,32 @@ namespace game.ai.scenetree
         {
             if (this.HasMission(ctx) == this.compare)
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
             // In quick mode an unmet condition fails instead of waiting.
             if (untilSuccess && mode == ProcessMode.Normal)
             {
-                ctx.status = CompStatus.Processing;
+                ctx.status = CompStatus.RUNING;
                 return;
             }
 
-            ctx.status = CompStatus.Fail;
+            ctx.status = CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 this.UpdateContext(ctx, input.mode);
             }
 
-            return ctx.status != CompStatus.Processing
-                ? ctx.status == CompStatus.Complete
+            return ctx.status != CompStatus.RUNING
+                ? ctx.status == CompStatus.COMPLETE
                     ? BehaviorStatus.Success
-                    : BehaviorStatus.Fail
+                    : BehaviorStatus.Failure
                 : BehaviorStatus.Running;
         }
 
@@ -289,13 +289,13 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = this.check() ? CompStatus.Complete : CompStatus.Fail;
+            ctx.status = this.check() ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status != CompStatus.Complete ? BehaviorStatus.Fail : BehaviorStatus.Success;
+            return ctx.status != CompStatus.COMPLETE ? BehaviorStatus.Failure : BehaviorStatus.Success;
         }
 
         bool check()
@@ -374,34 +374,34 @@ namespace game.ai.scenetree
             // A target that cannot be resolved fails even with untilSuccess set.
             if (!targetObj.TryGet(input.host, out ctx.target))
             {
-                ctx.status = CompStatus.Fail;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
             if (check(ctx, input.host))
             {
-                ctx.status = CompStatus.Complete;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
-            ctx.status = untilSuccess ? CompStatus.Processing : CompStatus.Fail;
+            ctx.status = untilSuccess ? CompStatus.RUNING : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (ctx.status == CompStatus.Processing)
+            if (ctx.status == CompStatus.RUNING)
             {
                 if (check(ctx, input.host))
                 {
-                    ctx.status = CompStatus.Complete;
+                    ctx.status = CompStatus.COMPLETE;
                 }
             }
 
-            return ctx.status != CompStatus.Processing
-                ? ctx.status == CompStatus.Complete
+            return ctx.status != CompStatus.RUNING
+                ? ctx.status == CompStatus.COMPLETE
                     ? BehaviorStatus.Success
-                    : BehaviorStatus.Fail
+                    : BehaviorStatus.Failure
                 : BehaviorStatus.Running;
         }
     }

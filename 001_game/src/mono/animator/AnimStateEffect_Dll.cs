@@ -49,7 +49,7 @@ namespace game.mono.animator {
                     }
                 }
             } else {
-                var go = GameObjectPool.Get(prefab, LifeMode.Auto_RC);
+                var go = GameObjectPool.Get(prefab, LifeMode.SceneLife);
                 var fx = go.GetComponent<FxBulletPrefab_Dll>();
                 if (fx) {
                     go.transform.position = animator.transform.position;

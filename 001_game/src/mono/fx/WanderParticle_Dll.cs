@@ -159,7 +159,7 @@ namespace game.mono.fx
             internal void Start()
             {
                 var layer = setting.gameObject.layer;
-                var prefabInstance = GameObjectPool.Get(setting.prefab, LifeMode.Static);
+                var prefabInstance = GameObjectPool.Get(setting.prefab, LifeMode.LongLife);
                 var playerObj = prefabInstance.transform;
                 playerObj.SetParent(setting._container);
                 playerObj.localPosition = Vector3.zero;

@@ -62,7 +62,7 @@ namespace game.mono.mono
                     continue;
                 }
 
-                GameObjectPool.PreInstantiate(o, LifeMode.Scene, poolSize);
+                GameObjectPool.PreInstantiate(o, LifeMode.SceneLife, poolSize);
             }
 
             for (var index = 0; index < awakeList.Length; index++)

@@ -333,7 +333,7 @@ namespace game.mono.mono {
                 _teleport = tel;
                 _style    = st;
                 // Starts inactive; turning it on is left to the icon base.
-                GameObject go = GameObjectPool.Get(st.prefab, LifeMode.Tiny);
+                GameObject go = GameObjectPool.Get(st.prefab, LifeMode.SceneLife);
                 GameObjectUtils.SetActive(go, false);
                 transform = go.GetComponent<RectTransform>();
                 transform.name = tel.name;

@@ -58,7 +58,7 @@ namespace game.mono.shadow {
           yield return null;
         }
         if (l.prefab) {
-          _shadow = GameObjectPool.Get(l.prefab, LifeMode.Scene);
+          _shadow = GameObjectPool.Get(l.prefab, LifeMode.SceneLife);
           _shadow.transform.SetParent(SceneCenter.rootTransform);
           _role = _shadow.transform.Find("role");
           _animator = _shadow.GetComponentInChildren<Animator>();

@@ -258,7 +258,7 @@ namespace game.mono.steer {
       {
         // The object is taken from the pool here and returned in Stop, so every Start must be
         // matched by a Stop.
-        _go = GameObjectPool.Get(setting.prefab, LifeMode.Scene);
+        _go = GameObjectPool.Get(setting.prefab, LifeMode.SceneLife);
         _go.transform.SetParent(root);
         _go.transform.position = this.position;
         var animator = _go.GetComponentInChildren<Animator>();

@@ -157,7 +157,7 @@ namespace dorlabex.ui
             if (!loader.prefab)
                 yield break;
 
-            _go = GameObjectPool.Get(loader.prefab, LifeMode.Cache);
+            _go = GameObjectPool.Get(loader.prefab, LifeMode.LongLife);
             _curveData = _go.GetComponentInChildren<FlyExpCurve>();
             if (!_curveData)
                 yield break;

@@ -215,7 +215,7 @@ namespace dorlabex.UI
                 items_center();
                 // Asks the pane to re-align so that visibility by angle is recomputed while the
                 // ring is moving.
-                _scrollTarget.Invalidate(pure.utils.task.InvalidateType.Alignment);
+                _scrollTarget.Invalidate(pure.utils.task.InvalidateType.Position);
             }
         }
 

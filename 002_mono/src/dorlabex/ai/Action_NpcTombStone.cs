@@ -74,7 +74,7 @@ namespace dorlabex.ai
 
                 // Placed under the scene root rather than the entity, so it stays where the entity
                 // stood when the aux was entered.
-                _go = GameObjectPool.Get(loader.prefab, LifeMode.SceneCycle);
+                _go = GameObjectPool.Get(loader.prefab, LifeMode.SceneLife);
                 _go.transform.SetParent(game.manager.SceneCenter.root.transform);
                 _go.transform.position = _position;
                 _go.transform.rotation = Quaternion.Euler(0, _orient, 0);

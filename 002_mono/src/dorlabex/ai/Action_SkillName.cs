@@ -77,7 +77,7 @@ namespace dorlabex.ai
                 while (process.MoveNext()) yield return null;
                 if (!loader.prefab) yield break;
 
-                _go = GameObjectPool.Get(loader.prefab, LifeMode.SceneCycle);
+                _go = GameObjectPool.Get(loader.prefab, LifeMode.SceneLife);
                 // Passing false keeps the prefab's local layout instead of its world position.
                 _go.transform.SetParent(CanvasManager.uiGroup.GetLayerByName("Base").transform, false);
                 GameObjectUtils.SetActive(_go, true);

@@ -158,7 +158,7 @@ namespace dorlabex.server
 
 			bool IAOIPredicator<IModelEntity>.Check(IModelEntity obj)
 			{
-				var bTmp = obj.mode == ActionMode.DEAD;
+				var bTmp = obj.mode == ActionMode.Dead;
 				var bType = (obj.entityType == EntityType.Hero);
 				if (bTmp || !bType)
 				{
@@ -197,7 +197,7 @@ namespace dorlabex.server
 				return false;
 			}
 
-			var bTmp = entity.mode == ActionMode.DEAD;
+			var bTmp = entity.mode == ActionMode.Dead;
 			var length = Vector3.Distance(entity.position, target.transform.position);
 			return length <= this.length && !bTmp;
 		}

@@ -42,7 +42,7 @@ namespace mono.model
             if (!val)
                 return;
 
-            _go = GameObjectPool.Get(prefab, LifeMode.AUTO_BACK_OBJECT);
+            _go = GameObjectPool.Get(prefab, LifeMode.SceneLife);
 
             var fx = _go.GetComponent<FxBulletPrefab_Dll>();
             if (fx)

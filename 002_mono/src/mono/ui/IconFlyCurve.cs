@@ -22,7 +22,7 @@ namespace mono.ui
     public class IconFlyCurve : Graphic3D, IValueField<string>
     {
         [SerializeField] public float scale = 1;
-        public LifeMode lifeMode = LifeMode.COUNT;
+        public LifeMode lifeMode = LifeMode.LongLife;
         [BlackList] public RangeQuantity numTween;
         public EaseType tweenEase;
         public Vector3 tweenRotate = new Vector3(720, 720, 720);

@@ -98,7 +98,7 @@ namespace game.ai.entity.foot
                 {
                     if (eff.prefab)
                     {
-                        var go = GameObjectPool.Get(eff.prefab, LifeMode.Timeout);
+                        var go = GameObjectPool.Get(eff.prefab, LifeMode.SceneLife);
                         GameObjectUtils.SetActive(go, true);
                         go.transform.position = _entity.position;
                         go.transform.eulerAngles = new UnityEngine.Vector3(0, _entity.orientation, 0);

@@ -24,7 +24,7 @@ namespace game.ai.entity.foot
             internal foot_slot(GameObject go)
             {
                 prefab = go;
-                var target = GameObjectPool.Get(go, LifeMode.Timeout);
+                var target = GameObjectPool.Get(go, LifeMode.SceneLife);
                 target.transform.SetParent(game.manager.SceneCenter.rootTransform, true);
 
                 GameObjectUtils.SetActive(target, true);

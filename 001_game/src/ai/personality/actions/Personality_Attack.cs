@@ -14,7 +14,7 @@ namespace game.ai.personality.actions
         protected override void OnStart(PersonalityInput input, PersonalityOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
         /// <summary>
         /// Needs an attack message and targets its sideA. After Personality_OnHit that is the

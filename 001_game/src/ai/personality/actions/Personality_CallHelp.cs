@@ -14,7 +14,7 @@ namespace game.ai.personality.actions
         protected override void OnStart(PersonalityInput input, PersonalityOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
         /// <summary>
         /// Wraps the investigate task already in output, so an earlier node in the same run must

@@ -13,7 +13,7 @@ namespace game.ai.personality.actions {
         public int count = 1;
 
         protected override void OnStart(PersonalityInput input, PersonalityOutput output) {
-            GetContext<pure.behavior.DefaultContext>(input).status = CompStatus.Execute;
+            GetContext<pure.behavior.DefaultContext>(input).status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(PersonalityInput input, PersonalityOutput output) {

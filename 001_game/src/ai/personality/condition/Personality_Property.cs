@@ -26,7 +26,7 @@ namespace game.ai.personality.condition
         protected override void OnStart(PersonalityInput input, PersonalityOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
         /// <summary>
         /// Compares a property of the host, or of a side of the current attack message, against
@@ -44,20 +44,20 @@ namespace game.ai.personality.condition
                 model = targetType == ActionTarget.ActivePart ? atk.sideA : atk.sideB;
             }
             if (model == null || !model.active)
-                return BehaviorStatus.Fail;
+                return BehaviorStatus.Failure;
             // While the target is under Chaos, the result is random: success when nextRandom is
             // below 0.5, ignoring the property.
             if ((model.buffMode & BuffControlMode.Chaos) != 0)
             {
                 if (model.nextRandom >= 0.5f)
-                    return BehaviorStatus.Fail;
+                    return BehaviorStatus.Failure;
                 else
                     return BehaviorStatus.Success;
             }
             var pvalue = model.propertyCollection.Get(propertyId);
             var result = pvalue.Compare(value, compare);
-            var state = result ? BehaviorStatus.Success : BehaviorStatus.Fail;
-            if (input.debuging && state == BehaviorStatus.Fail)
+            var state = result ? BehaviorStatus.Success : BehaviorStatus.Failure;
+            if (input.debuging && state == BehaviorStatus.Failure)
                 Debug.Log($"{model.name}.{propertyId} [{pvalue}] {compare} {value} is false");
             return state;
         }

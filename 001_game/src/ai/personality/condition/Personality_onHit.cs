@@ -39,8 +39,8 @@ namespace game.ai.personality.condition
             if (!is_active(en))
                 return false;
             var mode = en.mode;
-            if (mode == game.mono.data.ActionMode.Hit || mode == game.mono.data.ActionMode.Stun
-                || mode == game.mono.data.ActionMode.PrepareSkill || mode == game.mono.data.ActionMode.Skill
+            if (mode == game.mono.data.ActionMode.Locked || mode == game.mono.data.ActionMode.Locked
+                || mode == game.mono.data.ActionMode.Attack || mode == game.mono.data.ActionMode.Attack
                 || mode == game.mono.data.ActionMode.Dead)
                 return false;
             return true;
@@ -135,7 +135,7 @@ namespace game.ai.personality.condition
                 return BehaviorStatus.Success;
             }
             else
-                return BehaviorStatus.Fail;
+                return BehaviorStatus.Failure;
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace game.ai.personality.each
         protected override void OnStart(PersonalityInput input, PersonalityOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
         /// <summary>
         /// Offers alarms addressed to this host, nearest caller first, to the children. The first
@@ -71,7 +71,7 @@ namespace game.ai.personality.each
                     // An alarm that no child accepted is also denied, and the next one is tried.
                     msg.status = has_task ? MessageEvent.Status.Accept : MessageEvent.Status.Deny;
                 }
-                return has_task ? BehaviorStatus.Success : BehaviorStatus.Fail;
+                return has_task ? BehaviorStatus.Success : BehaviorStatus.Failure;
             }
         }
 

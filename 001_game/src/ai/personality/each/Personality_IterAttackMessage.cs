@@ -18,7 +18,7 @@ namespace game.ai.personality.each
         protected override void OnStart(PersonalityInput input, PersonalityOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace game.ai.personality.each
                             return state;
                     }
                 }
-                return BehaviorStatus.Fail;
+                return BehaviorStatus.Failure;
             }
         }
 

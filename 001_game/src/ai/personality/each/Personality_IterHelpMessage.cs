@@ -18,7 +18,7 @@ namespace game.ai.personality.each
         protected override void OnStart(PersonalityInput input, PersonalityOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
         protected override BehaviorStatus OnUpdate(PersonalityInput input, PersonalityOutput output)
         {
@@ -32,7 +32,7 @@ namespace game.ai.personality.each
                     s_compare.pos = input.host.position;
                     list.Sort(s_compare);
                 }
-                return IterTargets(list, input, output) ? BehaviorStatus.Success : BehaviorStatus.Fail;
+                return IterTargets(list, input, output) ? BehaviorStatus.Success : BehaviorStatus.Failure;
             }
         }
 

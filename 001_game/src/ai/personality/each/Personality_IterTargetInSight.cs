@@ -33,13 +33,13 @@ namespace game.ai.personality.each
         protected override void OnStart(PersonalityInput input, PersonalityOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            ctx.status = CompStatus.End;
+            ctx.status = CompStatus.COMPLETE;
         }
         protected override BehaviorStatus OnUpdate(PersonalityInput input, PersonalityOutput output)
         {
             var scene = SceneCenter.aoi;
             if (scene == null)
-                return BehaviorStatus.Fail;
+                return BehaviorStatus.Failure;
 
             using (RecycleListVO<IModelEntity> holder = new RecycleListVO<IModelEntity>())
             {
@@ -66,7 +66,7 @@ namespace game.ai.personality.each
                 var last_msg = input.message;
                 try
                 {
-                    return iterator_target(list, input, output) ? BehaviorStatus.Success : BehaviorStatus.Fail;
+                    return iterator_target(list, input, output) ? BehaviorStatus.Success : BehaviorStatus.Failure;
                 }
                 finally
                 {
@@ -128,7 +128,7 @@ namespace game.ai.personality.each
                 var mode = a.mode;
                 if (mode == ActionMode.Dead)
                     return false;
-                if (mode == ActionMode.PrepareSkill || mode == ActionMode.Skill)
+                if (mode == ActionMode.Attack || mode == ActionMode.Attack)
                     return false;
                 // The NPC type filter applies only to NPC entities; others pass on entity type
                 // alone.

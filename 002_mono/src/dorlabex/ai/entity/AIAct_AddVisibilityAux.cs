@@ -11,14 +11,14 @@ namespace dorlabex.ai.entity {
             var entity = input.GetEntity<IModelEntity>();
 
             var context = GetContext<RpxZero>(input);
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
 
             // Attaches a fresh instance every time; the setting field is not copied into it.
             entity.Attach<Aux_Visibility>(new Aux_Visibility());
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output) {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace dorlabex.ai.entity {
             var entity = input.GetEntity<IModelEntity>();
 
             var context = GetContext<RpxZero>(input);
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
 
             // At most one shadow per entity; running the node again keeps the existing radius and
             // material.
@@ -22,7 +22,7 @@ namespace dorlabex.ai.entity {
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output) {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

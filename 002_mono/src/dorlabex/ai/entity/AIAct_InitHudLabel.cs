@@ -43,14 +43,14 @@ namespace dorlabex.ai.entity {
         public string labelName;
         protected override void OnStart(CpxInput input, CpxOutput output) {
             var context  = GetContext<RpxZero>(input);
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
 
             var entity = input.GetEntity<IModelEntity>();
             entity.Attach<aux_reader>(new aux_reader(this));
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output) {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

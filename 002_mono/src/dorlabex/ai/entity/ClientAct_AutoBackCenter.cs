@@ -38,7 +38,7 @@ namespace dorlabex.ai.entity
                 // than runs.
                 if (!BrigeAutoFight.GetAutoCener(self, ref _center))
                 {
-                    status = CompStatus.Failure;
+                    status = CompStatus.FAILURE;
                     return;
                 }
 
@@ -49,7 +49,7 @@ namespace dorlabex.ai.entity
                 // branches.
                 if ((self.position - _center).ToVec2().magnitude < r)
                 {
-                    status = CompStatus.Failure;
+                    status = CompStatus.FAILURE;
                     return;
                 }
 
@@ -64,7 +64,7 @@ namespace dorlabex.ai.entity
                 
                 _source.origin = self.speed;
                 _source.entity = self;
-                status = CompStatus.Executing;
+                status = CompStatus.RUNING;
                 find_path(now);
             }
 			
@@ -84,7 +84,7 @@ namespace dorlabex.ai.entity
                      .PATH_FOUND & this._model.navScene.FindPath(cxt, out NavCppPath[] paths)) == 0
                     || paths.Length == 0)
                 {
-                    status = CompStatus.Success;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
 
@@ -96,7 +96,7 @@ namespace dorlabex.ai.entity
 
             internal void Tick( double now )
             {
-                if (status != CompStatus.Executing) return;
+                if (status != CompStatus.RUNING) return;
 
 
                 if (_runner != null)
@@ -162,7 +162,7 @@ namespace dorlabex.ai.entity
 
             private void on_arrive()
             {
-                status = CompStatus.Success;
+                status = CompStatus.COMPLETE;
                 default(AnimatorSetJob).SetBool(_model, AnimatorType.IsRunning, false);
             }
 

@@ -44,7 +44,7 @@ namespace dorlabex.ai.entity
                 _model = input.GetEntity<IModelEntity>();
                 if (!BrigeAutoFight.GetAutoCener(_model,ref _pinCenter))
                 {
-                    this.status = CompStatus.Failure;
+                    this.status = CompStatus.FAILURE;
                     return;
                 }
                 _target = _model.targets.Get(def.target);
@@ -52,7 +52,7 @@ namespace dorlabex.ai.entity
 
                 if (_target == null)
                 {
-                    this.status = CompStatus.Failure;
+                    this.status = CompStatus.FAILURE;
                     return;
                 }
                 // The chase distance comes from the next queued attack, so a skill must already be
@@ -61,7 +61,7 @@ namespace dorlabex.ai.entity
 
                 if (_vo == null)
                 {
-                    this.status = CompStatus.Failure;
+                    this.status = CompStatus.FAILURE;
                     return;
                 }
 
@@ -70,7 +70,7 @@ namespace dorlabex.ai.entity
                 // Already in range succeeds without starting a runner or the run animation.
                 if (_model.DistanceTo(_target) <= _voRange)
                 {
-                    this.status = CompStatus.Success;
+                    this.status = CompStatus.COMPLETE;
                     return;
                 }
 
@@ -81,7 +81,7 @@ namespace dorlabex.ai.entity
                     .SetReachCheck(this)
                     .Set(def.interval, def.threshold,true);
                 _runner.Enter();
-                this.status = CompStatus.Executing;
+                this.status = CompStatus.RUNING;
             }
 
             /// <summary>
@@ -90,7 +90,7 @@ namespace dorlabex.ai.entity
             /// </summary>
             void abort()
             {
-                status = CompStatus.Failure;
+                status = CompStatus.FAILURE;
                 _model.attackCollection.Clear();
                 _model.targets.Set(_etype, null);
                 _target = null;
@@ -100,7 +100,7 @@ namespace dorlabex.ai.entity
 
             internal void MoveNext(double now)
             {
-                if (status != CompStatus.Executing) return;
+                if (status != CompStatus.RUNING) return;
 
 
                 if (_target == null || _target.willDispose || !_target.active)
@@ -125,7 +125,7 @@ namespace dorlabex.ai.entity
                 
                 if (_runner.Done)
                 {
-                    status = CompStatus.Success; 
+                    status = CompStatus.COMPLETE; 
                 }
             }
 

@@ -49,7 +49,7 @@ namespace dorlabex.ai.entity
                 // tree moves on rather than stalling.
                 if (_target == null)
                 {
-                    status = CompStatus.Success;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
                 
@@ -58,7 +58,7 @@ namespace dorlabex.ai.entity
 
                 if (_drop == null)
                 {
-                    status = CompStatus.Success;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
 
@@ -74,7 +74,7 @@ namespace dorlabex.ai.entity
                 _source.origin = self.speed;
                 _source.entity = self;
                 
-                status = CompStatus.Executing;
+                status = CompStatus.RUNING;
                 find_path(now);
             }
 
@@ -95,7 +95,7 @@ namespace dorlabex.ai.entity
                      .PATH_FOUND & this._self.navScene.FindPath(cxt, out NavCppPath[] paths)) == 0
                     || paths.Length == 0)
                 {
-                    status = CompStatus.Success;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
 
@@ -139,13 +139,13 @@ namespace dorlabex.ai.entity
 
             internal void Tick(double now)
             {
-                if (status != CompStatus.Executing) return;
+                if (status != CompStatus.RUNING) return;
 
                 // A drop that is being removed, for example picked by someone else, ends the walk
                 // without picking.
                 if (_target.willDispose)
                 {
-                    status = CompStatus.Success;
+                    status = CompStatus.COMPLETE;
                     return;
                 }
                 
@@ -207,7 +207,7 @@ namespace dorlabex.ai.entity
             /// </summary>
             private void on_arrive()
             {
-                status = CompStatus.Success;
+                status = CompStatus.COMPLETE;
                 default(AnimatorSetJob).SetBool(_self, AnimatorType.IsRunning, false);
                 _drop.Pick(_self);
             }

@@ -18,7 +18,7 @@ namespace dorlabex.ai.entity
         {
             
             var cxt = GetContext<RpxZero>(input);
-            cxt.status = CompStatus.Success;
+            cxt.status = CompStatus.COMPLETE;
             if (!(input.entity is IModelEntity e)) return;
 
             var pos = e.position;

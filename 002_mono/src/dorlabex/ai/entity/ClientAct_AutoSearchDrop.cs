@@ -117,7 +117,7 @@ namespace dorlabex.ai.entity
             var collection = entity.GetAttach<Aux_DropCollection>();
             
             var result = try_search(entity, collection);
-            cxt.status = result ? CompStatus.Success : CompStatus.Failure;
+            cxt.status = result ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

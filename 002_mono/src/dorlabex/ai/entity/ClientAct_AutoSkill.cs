@@ -45,9 +45,7 @@ namespace dorlabex.ai.entity
 
                 switch (m.mode)
                 {
-                    case ActionMode.Corpse:
                     case ActionMode.Dead:
-                    case ActionMode.ToBeRemove:
                         return false;
                 }
                 
@@ -140,7 +138,7 @@ namespace dorlabex.ai.entity
             // Flying entities never pick skills here.
             if ((entity.terrain & Terrain.RT_Fly) != 0)
             {
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
 
@@ -148,12 +146,12 @@ namespace dorlabex.ai.entity
             // An attack already queued is kept, so the counting is skipped.
             if (collection.next != null)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
             if (!check_target(entity, out var filter))
             {
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
                 return;
             }
             
@@ -161,11 +159,11 @@ namespace dorlabex.ai.entity
             if (BridgeSkillUtils.TryAutoSkill(entity.id, filter.enemy, filter.ally,ref vo))
             {
                 collection.Add( vo );
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
-            ctx.status = CompStatus.Failure;
+            ctx.status = CompStatus.FAILURE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

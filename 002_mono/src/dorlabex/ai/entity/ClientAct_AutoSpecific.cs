@@ -34,21 +34,21 @@ namespace dorlabex.ai.entity
             // branch.
             if (spec == null||!spec.Ready())
             {
-                cxt.status = CompStatus.Failure;
+                cxt.status = CompStatus.FAILURE;
                 cxt.spec = null;
                 return;
             }
             
             
             cxt.spec = spec;
-            cxt.status = CompStatus.Executing;
+            cxt.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var cxt = GetContext<Context>(input);
 
-            if (cxt.status == CompStatus.Executing)
+            if (cxt.status == CompStatus.RUNING)
             {
                 if (cxt.spec != null)
                 {
@@ -56,12 +56,12 @@ namespace dorlabex.ai.entity
                     // Success.
                     if (!cxt.spec.MoveNext(input.now))
                     {
-                        cxt.status = CompStatus.Success;
+                        cxt.status = CompStatus.COMPLETE;
                     }           
                 }
                 else
                 {
-                    cxt.status = CompStatus.Success;
+                    cxt.status = CompStatus.COMPLETE;
                 }
             }
             return cxt.status.Get();

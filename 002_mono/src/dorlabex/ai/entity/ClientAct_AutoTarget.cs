@@ -56,7 +56,7 @@ namespace dorlabex.ai.entity{
                 if (m == me) return false;
                 if (m.isDisposed) return false;
                 ActionMode mode = m.mode;
-                if (mode == ActionMode.DIE || mode == ActionMode.DIEGL || mode == ActionMode.DIE_STATION) return false;
+                if (mode == ActionMode.Dead || mode == ActionMode.Dead || mode == ActionMode.Dead) return false;
                 if ((m.entityType & cpx.type) == 0) return false;
                 // The NPC subtype mask is applied only to NPCs; other entity types pass this check
                 // whatever their npcType.
@@ -180,11 +180,11 @@ namespace dorlabex.ai.entity{
 		if (modelEntity != null)
 		{
 			adjust_vo_position(entity.attackCollection.next, entity, modelEntity);
-			context.status = CompStatus.Success;
+			context.status = CompStatus.COMPLETE;
 		}
 		else
 		{
-			context.status = CompStatus.Finish;
+			context.status = CompStatus.FAILURE;
 		}
 	}
 

@@ -128,7 +128,7 @@ namespace dorlabex.ai.entity{
 	protected override void OnStart(CpxInput input, CpxOutput output)
 	{
 		// Always succeeds; the display is fire-and-forget and never blocks the tree.
-		GetContext<RpxZero>(input).status = CompStatus.Success;
+		GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
 		IModelEntity modelEntity = (IModelEntity)input.entity;
 		// Nothing is shown in towns.
 		if ((modelEntity.terrain & TerrainType.TOWN) == 0)
@@ -143,7 +143,7 @@ namespace dorlabex.ai.entity{
 
 	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
 	{
-		return BehaviorStatus.SUCCESS;
+		return BehaviorStatus.Success;
 	}
     }
 }

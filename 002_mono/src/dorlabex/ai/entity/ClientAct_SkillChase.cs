@@ -51,7 +51,7 @@ namespace dorlabex.ai.entity{
                 if (_vo == null)
                 {
                     // With no queued skill there is nothing to chase for, so the action finishes.
-                    base.status = CompStatus.Finish;
+                    base.status = CompStatus.FAILURE;
                     return;
                 }
                 if (_vo.locateMode != SkillLocateMode.TargetCircle)
@@ -72,7 +72,7 @@ namespace dorlabex.ai.entity{
                 _runner = ChaseRunner.Get().Set(_model, _target).SetDestinyCalculator(this).SetReachCheck(this)
                     .Set(def.interval, def.threshold, true);
                 _runner.Enter();
-                base.status = CompStatus.Doing;
+                base.status = CompStatus.RUNING;
             }
 
             /// <summary>
@@ -81,7 +81,7 @@ namespace dorlabex.ai.entity{
             private void arrive()
             {
                 _arrvied = true;
-                base.status = CompStatus.Success;
+                base.status = CompStatus.COMPLETE;
             }
 
             /// <summary>
@@ -90,7 +90,7 @@ namespace dorlabex.ai.entity{
             /// </summary>
             private void abort()
             {
-                base.status = CompStatus.Finish;
+                base.status = CompStatus.FAILURE;
                 _model.attackCollection.Clear();
                 _model.targets.Set(_etype, null);
                 _target = null;
@@ -100,7 +100,7 @@ namespace dorlabex.ai.entity{
 
             internal void MoveNext(double now)
             {
-                if (base.status != CompStatus.Doing)
+                if (base.status != CompStatus.RUNING)
                 {
                     return;
                 }
@@ -119,7 +119,7 @@ namespace dorlabex.ai.entity{
                 if (_runner.Done)
                 {
                     _arrvied = true;
-                    base.status = CompStatus.Success;
+                    base.status = CompStatus.COMPLETE;
                 }
             }
 

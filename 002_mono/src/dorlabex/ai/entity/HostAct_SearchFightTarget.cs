@@ -60,7 +60,7 @@ namespace dorlabex.ai.entity{
                 ActionMode mode = e.mode;
                 // Differs from the auto-target filter: it also rejects ELIMINATE, inactive and
                 // unfocusable entities, but allows DIE_STATION.
-                if (mode == ActionMode.DIE || mode == ActionMode.DIEGL || mode == ActionMode.ELIMINATE)
+                if (mode == ActionMode.Dead || mode == ActionMode.Dead || mode == ActionMode.Dead)
                 {
                     return false;
                 }
@@ -120,7 +120,7 @@ namespace dorlabex.ai.entity{
 			return null;
 		}
 		ActionMode mode = self.mode;
-		if (mode == ActionMode.DIE || mode == ActionMode.DIEGL || mode == ActionMode.DIE_STATION || mode == ActionMode.VANISH)
+		if (mode == ActionMode.Dead || mode == ActionMode.Dead || mode == ActionMode.Dead || mode == ActionMode.Dead)
 		{
 			return null;
 		}
@@ -163,18 +163,18 @@ namespace dorlabex.ai.entity{
 		if (once)
 		{
 			do_search(input.now, entity);
-			context.status = CompStatus.Success;
+			context.status = CompStatus.COMPLETE;
 		}
 		else
 		{
-			context.status = CompStatus.Doing;
+			context.status = CompStatus.RUNING;
 		}
 	}
 
 	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
 	{
 		BTContext bTContext = GetContext<RpxZero>(input);
-		if (bTContext.status == CompStatus.Doing)
+		if (bTContext.status == CompStatus.RUNING)
 		{
 			IModelEntity entity = input.GetEntity<IModelEntity>();
 			do_search(input.now, entity);

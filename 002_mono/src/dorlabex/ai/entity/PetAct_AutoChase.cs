@@ -43,20 +43,20 @@ namespace dorlabex.ai.entity{
                 {
                     // Unlike the player chase, a missing target fails here rather than counting as
                     // arrived.
-                    base.status = CompStatus.Finish;
+                    base.status = CompStatus.FAILURE;
                     return;
                 }
                 _vo = _model.attackCollection.next;
                 if (_vo == null)
                 {
-                    base.status = CompStatus.Finish;
+                    base.status = CompStatus.FAILURE;
                     return;
                 }
                 _voRange = _vo.maxRange;
                 // Already within skill range: succeeds without moving or touching the animator.
                 if (_model.DistanceTo(_target) <= _voRange)
                 {
-                    base.status = CompStatus.Success;
+                    base.status = CompStatus.COMPLETE;
                     return;
                 }
                 AnimatorSetJob job = default(AnimatorSetJob);
@@ -64,7 +64,7 @@ namespace dorlabex.ai.entity{
                 _runner = ChaseRunner.Get().Set(_model, _target).SetDestinyCalculator(this).SetReachCheck(this)
                     .Set(def.interval, def.threshold, true);
                 _runner.Enter();
-                base.status = CompStatus.Doing;
+                base.status = CompStatus.RUNING;
             }
 
             /// <summary>
@@ -73,7 +73,7 @@ namespace dorlabex.ai.entity{
             /// </summary>
             private void abort()
             {
-                base.status = CompStatus.Finish;
+                base.status = CompStatus.FAILURE;
                 _model.attackCollection.Clear();
                 _model.targets.Set(_etype, null);
                 _target = null;
@@ -83,7 +83,7 @@ namespace dorlabex.ai.entity{
 
             internal void MoveNext(double now)
             {
-                if (base.status != CompStatus.Doing)
+                if (base.status != CompStatus.RUNING)
                 {
                     return;
                 }
@@ -95,7 +95,7 @@ namespace dorlabex.ai.entity{
                 _runner.Tick(now);
                 if (_runner.Done)
                 {
-                    base.status = CompStatus.Success;
+                    base.status = CompStatus.COMPLETE;
                 }
             }
 

@@ -23,14 +23,14 @@ namespace dorlabex.ai.entity{
 		IModelEntity entity = input.GetEntity<IModelEntity>();
 		if ((entity.terrain & TerrainType.TOWN) != 0)
 		{
-			context.status = CompStatus.Finish;
+			context.status = CompStatus.FAILURE;
 			return;
 		}
 		AttackVOCollection attackCollection = entity.attackCollection;
 		// An already queued skill counts as success, so a pending attack is not replaced.
 		if (attackCollection.next != null)
 		{
-			context.status = CompStatus.Success;
+			context.status = CompStatus.COMPLETE;
 			return;
 		}
 		AttackVO vo;
@@ -42,11 +42,11 @@ namespace dorlabex.ai.entity{
 			{
 				entity.LookAt(vo.target);
 			}
-			context.status = CompStatus.Success;
+			context.status = CompStatus.COMPLETE;
 		}
 		else
 		{
-			context.status = CompStatus.Finish;
+			context.status = CompStatus.FAILURE;
 		}
 	}
 

@@ -21,11 +21,11 @@ namespace dorlabex.ai.entity{
 		IModelEntity modelEntity = input.GetEntity<IModelEntity>().targets.Get(TargetType.Host);
 		if (modelEntity == null)
 		{
-			context.status = CompStatus.Finish;
+			context.status = CompStatus.FAILURE;
 			return;
 		}
 		bool flag = modelEntity.targets.Get(TargetType.Attack) != null;
-		context.status = ((flag != value) ? CompStatus.Finish : CompStatus.Success);
+		context.status = ((flag != value) ? CompStatus.FAILURE : CompStatus.COMPLETE);
 	}
 
 	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

@@ -12,12 +12,12 @@ namespace dorlabex.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var context  = GetContext<RpxProgress>(input);
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

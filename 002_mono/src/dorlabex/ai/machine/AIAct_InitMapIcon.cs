@@ -89,7 +89,7 @@ namespace dorlabex.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var context  = GetContext<RpxZero>(input);
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
 
             var entity = input.GetEntity<IModelEntity>();
             // The node succeeds before the icon exists; the helper finishes the work on later
@@ -99,7 +99,7 @@ namespace dorlabex.ai.machine
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

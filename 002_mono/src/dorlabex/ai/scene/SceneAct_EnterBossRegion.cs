@@ -26,7 +26,7 @@ namespace dorlabex.ai.scene
             var regionId = comp.id;
             BridgeLuaFieldManager.EnterBoss(regionId);
 
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace dorlabex.ai.scene
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Y : BehaviorStatus.N;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace dorlabex.ai.scene {
         protected override void OnStart(SceneInput input, SceneOutput output) {
             var context = GetContext<Context>(input);
             
-            context.status = CompStatus.Runing;
+            context.status = CompStatus.RUNING;
             context.start  = input.now;
         }
     }

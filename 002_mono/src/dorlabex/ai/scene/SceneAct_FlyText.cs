@@ -21,13 +21,13 @@ namespace dorlabex.ai.scene
 
             LogManager.Log(pool, content, prefab);
 
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var context = GetContext<DefaultContext>(input);
-            return context.status == CompStatus.Success ? BehaviorStatus.Y : BehaviorStatus.N;
+            return context.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

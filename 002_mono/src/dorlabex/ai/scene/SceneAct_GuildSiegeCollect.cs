@@ -22,7 +22,7 @@ namespace dorlabex.ai.scene
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var context = GetContext<Context>(input);
-            context.status = CompStatus.Conduct;
+            context.status = CompStatus.RUNING;
             context.due = input.now + duration;
             context.start = input.now;
             context.lua = LuaManager.Require<LuaTable>(this.lua);
@@ -45,7 +45,7 @@ namespace dorlabex.ai.scene
 
             // Any turn, move, Skill1 mode, or a hit break within one frame of the current frame
             // ends the channel as Success without calling close here; OnStop still calls close.
-            if (context.status == CompStatus.Conduct)
+            if (context.status == CompStatus.RUNING)
             {
                 // 角色如果发生了转向或移动, 终止读条
                 var master = SceneCenter.followTarget as game.ai.entity.IModelEntity;
@@ -54,20 +54,20 @@ namespace dorlabex.ai.scene
                     game.ai.entity.OperationVO opt = default;
                     if (master.operation.TryGet(game.ai.entity.OperationCode.Turn, ref opt)
                         || master.operation.TryGet(game.ai.entity.OperationCode.Move, ref opt)
-                        || master.mode == game.mono.data.ActionMode.Skill1
+                        || master.mode == game.mono.data.ActionMode.Attack
                         || System.MathF.Abs(master.hitCollection.breakFrame - ((IComplexEntity)master).time.frame) <= 1)
-                        context.status = CompStatus.Success;
+                        context.status = CompStatus.COMPLETE;
                 }
             }
 
-            if (context.status == CompStatus.Conduct)
+            if (context.status == CompStatus.RUNING)
             {
                 // Elapsed seconds since start; with duration 3, tick gets values from 0 up to just
                 // under 3.
                 var now = input.now - context.start;
                 if (input.now >= context.due)
                 {
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                     if (context.close)
                         context.close.Action(context.lua, input.host.id);
                 }

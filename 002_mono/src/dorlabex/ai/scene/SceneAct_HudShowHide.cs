@@ -13,7 +13,7 @@ namespace dorlabex.ai.scene
 
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
-            GetContext<Context>(input).status = CompStatus.Conduct;
+            GetContext<Context>(input).status = CompStatus.RUNING;
         }
 
         /// <summary>
@@ -32,12 +32,12 @@ namespace dorlabex.ai.scene
                     if (label.transform != null)
                     {
                         GameObjectUtils.SetActive(label.transform.gameObject, show);
-                        context.status = CompStatus.Success;
+                        context.status = CompStatus.COMPLETE;
                     }
                 }
             }
 
-            return context.status == CompStatus.Success ? BehaviorStatus.Y : BehaviorStatus.Running;
+            return context.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         class Context : BTContext

@@ -12,15 +12,15 @@ namespace dorlabex.ai.scene {
         /// changed elsewhere.
         /// </summary>
         protected override void OnStart(SceneInput input, SceneOutput output) {
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
         
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
-            if (GetContext<DefaultContext>(input).status == CompStatus.Success) {
-                return BehaviorStatus.Done;
+            if (GetContext<DefaultContext>(input).status == CompStatus.COMPLETE) {
+                return BehaviorStatus.Success;
             } 
 
-            return BehaviorStatus.Failed;
+            return BehaviorStatus.Failure;
         }
     }
 }

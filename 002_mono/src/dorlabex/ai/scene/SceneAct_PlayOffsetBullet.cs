@@ -32,26 +32,26 @@ namespace dorlabex.ai.scene
             var ctx = GetContext<Context>(input);
             if (input.mode == ProcessMode.Editor)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
-            ctx.status = CompStatus.Conduct;
+            ctx.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Conduct && input.mode == ProcessMode.Editor)
-                ctx.status = CompStatus.Success;
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Editor)
+                ctx.status = CompStatus.COMPLETE;
             else
-            if (ctx.status == CompStatus.Conduct && input.now > ctx.dueTime)
+            if (ctx.status == CompStatus.RUNING && input.now > ctx.dueTime)
             {
                 play_fx(input, ctx);
             }
 
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Y : BehaviorStatus.Running;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Running;
         }
 
         void play_fx(SceneInput input, Context ctx)
@@ -76,11 +76,11 @@ namespace dorlabex.ai.scene
                 var process = new Runner(prefab, ctx.firePosition, character.orientation, duration);
                 process.SetSourceKey(input.root.treeSourceKey);
                 process.Start();
-                ctx.status = CompStatus.Conduct;
+                ctx.status = CompStatus.RUNING;
                 return;
             }
 
-            ctx.status = CompStatus.Success;
+            ctx.status = CompStatus.COMPLETE;
         }
 
         class Context : BTContext
@@ -145,7 +145,7 @@ namespace dorlabex.ai.scene
                     yield break;
                 }
 
-                var go = GameObjectPool.Get(loader.prefab, LifeMode.SceneCycle);
+                var go = GameObjectPool.Get(loader.prefab, LifeMode.SceneLife);
                 GameObjectUtils.SetActive(go, true);
                 go.transform.position = _position;
                 go.transform.eulerAngles = _euler;

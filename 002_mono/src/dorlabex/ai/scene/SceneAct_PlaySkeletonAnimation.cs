@@ -34,7 +34,7 @@ namespace dorlabex.ai.scene
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             context = GetContext<Context>(input);
-            context.status = CompStatus.Conduct;
+            context.status = CompStatus.RUNING;
             var panel = string.IsNullOrEmpty(this.panel) ? "EmptyPanel_Main" : this.panel;
             context.mediator = PanelManager.Open(panel);
             context.process = process(context);
@@ -46,7 +46,7 @@ namespace dorlabex.ai.scene
             // Clean.
             if (string.IsNullOrEmpty(prefab))
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 yield break;
             }
 
@@ -55,12 +55,12 @@ namespace dorlabex.ai.scene
             while (process.MoveNext()) yield return null;
             if (!loader.prefab)
             {
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
                 yield break;
             }
 
             while (!ctx.mediator.active) yield return null;
-            ctx.instance = GameObjectPool.Get(loader.prefab, LifeMode.SceneCycle);
+            ctx.instance = GameObjectPool.Get(loader.prefab, LifeMode.SceneLife);
             ctx.instance.transform.SetParent(ctx.mediator.transform, false);
             GameObjectUtils.SetActive(ctx.instance, true);
 
@@ -75,7 +75,7 @@ namespace dorlabex.ai.scene
                     yield return null;
                 _sg.AnimationState.SetEmptyAnimation(0, 0);
                 
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
             }
         }
 
@@ -83,14 +83,14 @@ namespace dorlabex.ai.scene
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.Conduct && ctx.process != null)
+            if (ctx.status == CompStatus.RUNING && ctx.process != null)
             {
                 if (!ctx.process.MoveNext())
                     ctx.process = null;
             }
 
-            if (ctx.status == CompStatus.Success)
-                return BehaviorStatus.Y;
+            if (ctx.status == CompStatus.COMPLETE)
+                return BehaviorStatus.Success;
 
             return BehaviorStatus.Running;
         }
@@ -102,7 +102,7 @@ namespace dorlabex.ai.scene
             {
                 this._loopTime = 0;
                 this._sg.AnimationState.SetEmptyAnimation(track.TrackIndex, track.MixDuration);
-                context.status = CompStatus.Success;
+                context.status = CompStatus.COMPLETE;
             }
         }
 

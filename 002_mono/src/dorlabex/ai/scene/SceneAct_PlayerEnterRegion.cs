@@ -28,7 +28,7 @@ namespace dorlabex.ai.scene
             if(regionComp != null)
             {
                 BridgeLuaFieldManager.PlayerEnterRegion(regionComp.id);
-                ctx.status = CompStatus.Success;
+                ctx.status = CompStatus.COMPLETE;
 
                 // Only the task at the head of the queue is checked; a matching GoRegion task
                 // further back is left alone.
@@ -41,14 +41,14 @@ namespace dorlabex.ai.scene
             }
             else
             {
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
             }     
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Y : BehaviorStatus.N;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

@@ -22,18 +22,18 @@ namespace dorlabex.ai.scene
             if (regionComp != null)
             {
                BridgeLuaFieldManager.PlayerExitRegion(regionComp.id);
-               ctx.status = CompStatus.Success;
+               ctx.status = CompStatus.COMPLETE;
             }
             else
             {
-                ctx.status = CompStatus.Failure;
+                ctx.status = CompStatus.FAILURE;
             }
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<DefaultContext>(input);
-            return ctx.status == CompStatus.Success ? BehaviorStatus.Y : BehaviorStatus.N;
+            return ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
     }
 }

@@ -35,7 +35,7 @@ namespace dorlabex.ai.scene {
 
         protected override void OnStart(SceneInput input, SceneOutput output) {
             var context = GetContext<Context>(input);
-            context.status = CompStatus.Runing;
+            context.status = CompStatus.RUNING;
             // The deadline is fixed at start, so time spent waiting for the player to settle still
             // counts toward it.
             context.due = input.now + duration;
@@ -54,7 +54,7 @@ namespace dorlabex.ai.scene {
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
             var context = GetContext<Context>(input);
 
-            if (context.status == CompStatus.Runing) {
+            if (context.status == CompStatus.RUNING) {
                 // 玩家有操作、处于特定动作或刚被打断时, 读条结束
                 if (game.manager.SceneCenter.followTarget is game.ai.entity.IModelEntity player) {
                     game.ai.entity.OperationVO operation = default;
@@ -62,11 +62,11 @@ namespace dorlabex.ai.scene {
                         player.operation.TryGet(game.ai.entity.OperationCode.Skill, ref operation) ||
                         player.mode == game.mono.data.ActionMode.Dead ||
                         System.MathF.Abs(player.hitCollection.breakFrame - player.time.frame) <= 1f) {
-                        context.status = CompStatus.Success;
+                        context.status = CompStatus.COMPLETE;
                     }
                 }
             }
-            if (context.status == CompStatus.Runing) {
+            if (context.status == CompStatus.RUNING) {
                 // 落位等待中: start 跟随推进, 一站稳读条才从 0 起
                 if (!server.RolandThroneBridge.ShowCollect(input.host.id)) {
                     context.start = input.now;
@@ -76,7 +76,7 @@ namespace dorlabex.ai.scene {
                 // Reaching the deadline completes the bar even if elapsed is shorter than
                 // duration.
                 if (input.now >= context.due) {
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                     if (context.close) {
                         var throne = server.RolandThroneBridge.instance;
                         // Without a throne instance, close gets only the table, with no entity

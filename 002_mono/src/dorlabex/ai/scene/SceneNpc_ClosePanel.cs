@@ -26,10 +26,10 @@ namespace dorlabex.ai.scene {
             // A null return means no such panel; that is logged but still counted as success.
             context.view = game.mediator.PanelManager.Close(panel,input.host.id);
             if (context.view == null) {
-                context.status = CompStatus.Success;
+                context.status = CompStatus.COMPLETE;
                 GlobalLogger.Error("panel {0} lost", panel);
             } else {
-                context.status = CompStatus.Success;
+                context.status = CompStatus.COMPLETE;
             }
 
         }
@@ -38,18 +38,18 @@ namespace dorlabex.ai.scene {
             var context = GetContext<Context>(input);
 
             // OnStart always sets Success, so this wait-for-inactive branch never runs here.
-            if (context.status == CompStatus.Runing) {
+            if (context.status == CompStatus.RUNING) {
                 if (!context.view.active) {
                     context.alreadyClose = true;
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
 
-            if (context.status == CompStatus.Success) {
-                return BehaviorStatus.Done;
+            if (context.status == CompStatus.COMPLETE) {
+                return BehaviorStatus.Success;
             }
 
-            return BehaviorStatus.Waiting;
+            return BehaviorStatus.Running;
         }
     }
 }

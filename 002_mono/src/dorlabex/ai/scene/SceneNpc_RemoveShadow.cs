@@ -8,11 +8,11 @@ namespace dorlabex.ai.scene {
         protected override void OnStart(SceneInput input, SceneOutput output) {
             // Removes every circle shadow on the host, not only the first.
             input.host.DetachAll<ai.entity.CircleShadowRenderer>();
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
         
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 

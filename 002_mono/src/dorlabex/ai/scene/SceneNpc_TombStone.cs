@@ -11,10 +11,10 @@ namespace dorlabex.ai.scene {
         public float  duration;
         
         protected override void OnStart(SceneInput input, SceneOutput output) {
-            GetContext<DefaultContext>(input).status = CompStatus.Success;
+            GetContext<DefaultContext>(input).status = CompStatus.COMPLETE;
         }
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

@@ -45,26 +45,26 @@ namespace dorlabex.ai.scene {
             context.started = false;
             context.panel.show(langTxt);
             context.startTime = input.now;
-            context.status = CompStatus.Runing;
+            context.status = CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output) {
             var context = GetContext<Context>(input);
 
-            if (context.status == CompStatus.Runing) {
+            if (context.status == CompStatus.RUNING) {
                 // Strictly greater, so with time 0 the panel is hidden on the first update after a
                 // clock advance.
                 if (input.now - context.startTime > time) {
                     context.panel.hide();
-                    context.status = CompStatus.Success;
+                    context.status = CompStatus.COMPLETE;
                 }
             }
 
-            if (context.status == CompStatus.Success) {
-                return BehaviorStatus.Done;
+            if (context.status == CompStatus.COMPLETE) {
+                return BehaviorStatus.Success;
             }
 
-            return BehaviorStatus.Waiting;
+            return BehaviorStatus.Running;
         }
     }
 }

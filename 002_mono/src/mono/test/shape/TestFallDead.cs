@@ -39,7 +39,7 @@ namespace mono.test.shape {
 
             isDead = true;
 
-            _entity.mode = ActionMode.fly;
+            _entity.mode = ActionMode.Dead;
             _time = Time.time;
 
             _position = _entity.position;
@@ -54,7 +54,7 @@ namespace mono.test.shape {
 
             // Returns to the spot saved by Die; before any Die that is the zero vector.
             _entity.MoveTo( _position );
-            _entity.mode = ActionMode.none;
+            _entity.mode = ActionMode.Idle;
 
             isDead = false;
 

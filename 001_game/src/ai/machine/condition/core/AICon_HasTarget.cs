@@ -31,8 +31,8 @@ namespace game.ai.machine.condition.core
             if (findTarget == null || findTarget.isDisposed) return false;
 
             var mode = findTarget.mode;
-            if (mode == ActionMode.TransitionedDie ||
-                mode == ActionMode.Dying ||
+            if (mode == ActionMode.Dead ||
+                mode == ActionMode.Dead ||
                 mode == ActionMode.Dead) return false;
 
             // A target being executed counts only for the entity that is its executor.
