@@ -1,3 +1,4 @@
+using game.mono.range;
 using game.ai.firefx;
 using game.ai.machine.vo;
 

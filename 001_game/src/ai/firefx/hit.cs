@@ -1,3 +1,4 @@
+using game.ai.entity;
 using game.ai.entity.handler.dnf;
 using game.lua;
 using game.mono.data;
