@@ -21,6 +21,17 @@ namespace UnityEngine.StandIn
             Application.s_TemporaryCachePath = temporaryCachePath;
         }
 
+        // Makes asset loadable by Resources.Load(path).
+        public static void AddResource(string path, Object asset) => Resources.s_Registry[path.Replace('\\', '/').Trim('/')] = asset;
+
+        // Makes an AssetBundle holding assets (found by their names) loadable by AssetBundle.LoadFromFile(path).
+        public static AssetBundle AddAssetBundle(string path, params Object[] assets)
+        {
+            var b = new AssetBundle(assets) { name = System.IO.Path.GetFileName(path) };
+            AssetBundle.s_Registered[path.Replace('\\', '/')] = b;
+            return b;
+        }
+
         // Runs one frame of deltaTime seconds: FixedUpdate, Start, Update, coroutines, LateUpdate, end of frame, Destroy.
         public static void RunFrame(float deltaTime)
         {
@@ -43,6 +54,7 @@ namespace UnityEngine.StandIn
             Coroutine.Tick(0);
             Lifecycle.RunUpdate("LateUpdate");
             Coroutine.Tick(2);
+            Input.EndFrame();
             foreach ((Object obj, float due) d in s_Destroys.ToArray())
             {
                 if (d.due > Time.time) continue;
