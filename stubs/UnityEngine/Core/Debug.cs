@@ -13,8 +13,19 @@ namespace UnityEngine
         Exception = 4
     }
 
+    public interface ILogger
+    {
+        void Log(LogType logType, object message, Object context);
+    }
+
     public static class Debug
     {
+        private sealed class ConsoleLogger : ILogger
+        {
+            public void Log(LogType logType, object message, Object context) => Write(logType, message?.ToString() ?? "Null", null);
+        }
+
+        public static ILogger unityLogger { get; } = new ConsoleLogger();
         public static bool isDebugBuild => true;
 
         internal static void Write(LogType type, string message, string stackTrace)

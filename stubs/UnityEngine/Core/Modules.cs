@@ -61,3 +61,11 @@ namespace AOT
         public MonoPInvokeCallbackAttribute(Type type) { }
     }
 }
+
+namespace UnityEngine.Assertions
+{
+    // the code only opens this namespace
+    public static class Assert
+    {
+    }
+}

@@ -23,6 +23,13 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded => m_Handle != 0;
         public bool IsValid() => m_Handle != 0;
 
+        public GameObject[] GetRootGameObjects()
+        {
+            var r = new System.Collections.Generic.List<GameObject>();
+            foreach (GameObject g in World.Roots()) if (g.scene == this) r.Add(g);
+            return r.ToArray();
+        }
+
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
         public override bool Equals(object other) => other is Scene s && Equals(s);
         public override int GetHashCode() => m_Handle;
