@@ -43,8 +43,10 @@ namespace game.entry
             {
                 if (to.version != GameHotConst.current.version)
                 {
-                    yield return rotate();
-                    yield return login();
+                    var e1 = rotate();
+                    while (e1.MoveNext()) yield return null;
+                    var e2 = login();
+                    while (e2.MoveNext()) yield return null;
                 }
             }
         }
@@ -52,7 +54,8 @@ namespace game.entry
         private IEnumerator rotate()
         {
             var rotator = new AppEntryRotator(to) { indent = indent + 1 };
-            yield return rotator.Rotate();
+            var e3 = rotator.Rotate();
+            while (e3.MoveNext()) yield return null;
 
             if (rotator.error)
             {
@@ -71,7 +74,8 @@ namespace game.entry
             // reload marks this as a second login so the login flow can treat it unlike a first
             // start.
             var login = new GameLogin() { reload = true, args = args };
-            yield return login.Start();
+            var e4 = login.Start();
+            while (e4.MoveNext()) yield return null;
 
             if (login.error)
             {

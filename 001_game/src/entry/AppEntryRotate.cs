@@ -99,7 +99,8 @@ namespace game.entry
             {
                 var tasks = get_task();
 
-                yield return run_task(tasks);
+                var e1 = run_task(tasks);
+                while (e1.MoveNext()) yield return null;
 
                 if (this.error)
                 {
@@ -128,7 +129,8 @@ namespace game.entry
             foreach (GameTask t in tasks)
             {
                 t.indent = this.indent + 1;
-                yield return t.Execute();
+                var e2 = t.Execute();
+                while (e2.MoveNext()) yield return null;
                 
                 if (t.error)
                 {
@@ -170,7 +172,8 @@ namespace game.entry
             ShaderCollection.Clear();
             AssetDB.instance.DestoryAssets();
 
-            yield return unload();
+            var e3 = unload();
+            while (e3.MoveNext()) yield return null;
             isDone = true;
         }
 
@@ -195,7 +198,8 @@ namespace game.entry
         protected override IEnumerator Run()
         {
             yield return null;
-            yield return LuaManager.LoadFile();
+            var e4 = LuaManager.LoadFile();
+            while (e4.MoveNext()) yield return null;
             string lang = XLang.GetLangSetting();
             ctx.luaState.Require<LuaTable>("xlang").Get<LuaFunction>("init").Action(lang);
         }
@@ -206,7 +210,8 @@ namespace game.entry
         protected override IEnumerator Run()
         {
             var asset = new PreloadAsset();
-            yield return asset.Read("Assets/Res/Prelogin/Panel_SP/PreloadPanel.prefab");
+            var e5 = asset.Read("Assets/Res/Prelogin/Panel_SP/PreloadPanel.prefab");
+            while (e5.MoveNext()) yield return null;
 
             if (!asset.instance)
             {
@@ -225,7 +230,8 @@ namespace game.entry
 
             if (anim)
             {
-                yield return anim.Play(UIAnimation_Dll.Mode.Show);
+                var e6 = anim.Play(UIAnimation_Dll.Mode.Show);
+                while (e6.MoveNext()) yield return null;
             }
         }
     }

@@ -32,7 +32,8 @@ namespace game.entry
                     indent = indent + 1,
                 };
 
-                yield return task.Execute();
+                var e1 = task.Execute();
+                while (e1.MoveNext()) yield return null;
 
                 // An error is only logged; the start coroutine then ends.
                 if (task.error)
@@ -76,7 +77,8 @@ namespace game.entry
 
         protected override IEnumerator Run()
         {
-            yield return bind();
+            var e2 = bind();
+            while (e2.MoveNext()) yield return null;
         }
 
         private IEnumerator bind()
