@@ -62,7 +62,7 @@ namespace dorlabex.server
 		}
 
 		/// <summary>
-		/// Inside PVP terrain the result is None but still counts as decided. Outside it, red names
+		/// Inside safe terrain the result is None but still counts as decided. Outside it, red names
 		/// are enemies before the same-side check, and everything else is an enemy.
 		/// </summary>
 		bool ISceneRelationModifier.GetRelation(IModelEntity mA, IModelEntity mB, out Relation relation)
@@ -81,7 +81,7 @@ namespace dorlabex.server
 			{
 				return false;
 			}
-			else if ((mA.terrain & TerrainFlag.PVP) == TerrainFlag.PVP)
+			else if ((mA.terrain & TerrainLayer.Safe) == TerrainLayer.Safe)
 			{
 				return true;
 			}

@@ -205,7 +205,7 @@ namespace dorlabex.server
 			{
 				return false;
 			}
-			if ((mA.terrain & TerrainFlag.PVP) == TerrainFlag.PVP)
+			if ((mA.terrain & TerrainLayer.Safe) == TerrainLayer.Safe)
 			{
 				return true;
 			}

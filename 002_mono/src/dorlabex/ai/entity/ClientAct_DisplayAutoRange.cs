@@ -131,7 +131,7 @@ namespace dorlabex.ai.entity{
 		GetContext<RpxZero>(input).status = CompStatus.Success;
 		IModelEntity modelEntity = (IModelEntity)input.entity;
 		// Nothing is shown in towns.
-		if ((modelEntity.terrain & TerrainType.TOWN) == 0)
+		if ((modelEntity.terrain & TerrainLayer.Safe) == 0)
 		{
 			auto_range_render value = new auto_range_render();
 			value.distance = BrigeAutoFight.GetRange();

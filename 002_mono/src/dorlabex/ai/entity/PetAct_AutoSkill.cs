@@ -21,7 +21,7 @@ namespace dorlabex.ai.entity{
 	{
 		RpxContext context = GetContext<RpxZero>(input);
 		IModelEntity entity = input.GetEntity<IModelEntity>();
-		if ((entity.terrain & TerrainType.TOWN) != 0)
+		if ((entity.terrain & TerrainLayer.Safe) != 0)
 		{
 			context.status = CompStatus.Finish;
 			return;

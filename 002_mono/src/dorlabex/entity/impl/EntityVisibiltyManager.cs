@@ -219,7 +219,7 @@ namespace dorlabex.entity.impl{
             }
             s_player_candidates.Sort(s_candidate_comparer);
             for(int i=0;i<s_player_candidates.Count;i++){
-                var tier = i < s_budget.fullPlayers ? EntityVisualTier.Full : i < s_budget.visiblePlayers ? EntityVisualTier.Animated : EntityVisualTier.Simplified;
+                var tier = i < s_budget.fullPlayers ? EntityVisualTier.Full : i < s_budget.visiblePlayers ? EntityVisualTier.Simplified : EntityVisualTier.Hidden;
                 if(tier == EntityVisualTier.Full) fullPlayers++;
                 else if(tier == EntityVisualTier.Simplified) simplifiedPlayers++; else hiddenPlayers++;
                 animators += apply_player_tier(s_player_candidates[i].entity, tier, player_force);
@@ -239,7 +239,7 @@ namespace dorlabex.entity.impl{
             }
             s_pet_candidates.Sort(s_candidate_comparer);
             for(int i=0;i<s_pet_candidates.Count;i++){
-                var tier = i < s_budget.fullPets ? EntityVisualTier.Full : i < s_budget.visiblePets ? EntityVisualTier.Animated : EntityVisualTier.Simplified;
+                var tier = i < s_budget.fullPets ? EntityVisualTier.Full : i < s_budget.visiblePets ? EntityVisualTier.Simplified : EntityVisualTier.Hidden;
                 if(tier == EntityVisualTier.Full) fullPets++;
                 else if(tier == EntityVisualTier.Simplified) simplifiedPets++; else hiddenPets++;
                 animators += apply_pet_tier(s_pet_candidates[i].entity, tier, pet_force);
@@ -259,7 +259,7 @@ namespace dorlabex.entity.impl{
             }
             s_monster_candidates.Sort(s_candidate_comparer);
             for(int i=0;i<s_monster_candidates.Count;i++){
-                var tier = i < s_budget.fullMonsters ? EntityVisualTier.Full : i < s_budget.visibleMonsters ? EntityVisualTier.Animated : EntityVisualTier.Simplified;
+                var tier = i < s_budget.fullMonsters ? EntityVisualTier.Full : i < s_budget.visibleMonsters ? EntityVisualTier.Simplified : EntityVisualTier.Hidden;
                 if(tier == EntityVisualTier.Full) fullMonsters++;
                 else if(tier == EntityVisualTier.Simplified) simplifiedMonsters++; else hiddenMonsters++;
                 animators += apply_monster_tier(s_monster_candidates[i].entity, tier, monster_force, false);
