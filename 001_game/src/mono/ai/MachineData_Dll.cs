@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace game.mono.ai {
+    /// <summary>
+    /// Base of the MachineData component (mono.dll). No code in the tree reads or calls members of it, so it
+    /// declares none.
+    /// </summary>
+    public abstract class MachineData_Dll : MonoBehaviour {
+    }
+}

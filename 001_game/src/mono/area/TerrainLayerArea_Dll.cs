@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace game.mono.area {
+    /// <summary>
+    /// Base of the TerrainLayerArea component (mono.dll). No code in the tree reads or calls members of it, so it
+    /// declares none.
+    /// </summary>
+    public abstract class TerrainLayerArea_Dll : MonoBehaviour {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace game.mono.data {
+    /// <summary>
+    /// Base of the RebirthArea component (mono.dll). No code in the tree reads or calls members of it, so it
+    /// declares none.
+    /// </summary>
+    public abstract class RebirthArea_Dll : MonoBehaviour {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace game.mono.fx {
+    /// <summary>
+    /// Base of the RainDropHit component (mono.dll). No code in the tree reads or calls members of it, so it
+    /// declares none.
+    /// </summary>
+    public abstract class RainDropHit_Dll : MonoBehaviour {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace game.mono.mono {
+    /// <summary>
+    /// Base of the LuaMono component (mono.dll). No code in the tree reads or calls members of it, so it
+    /// declares none.
+    /// </summary>
+    public abstract class LuaMono_Dll : MonoBehaviour {
+    }
+}
