@@ -1,20 +1,16 @@
 using pure;
 using game.physic;
-using game.render;
 
 using pure.stateMachine;
 using UnityEngine;
 using pure.ticker;
 using dorlabex.ui;
 using  game.ai.entity;
-using game.entity.impl;
 using game.lua;
 using game.manager;
 using pure.lua;
 using game.ai;
-using pure.collider;
 using XLua;
-using game.global;
 using pure.utils.memory;
 namespace dorlabex.ai{
 /// <summary>

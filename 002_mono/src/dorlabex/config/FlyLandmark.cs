@@ -1,6 +1,5 @@
 using UnityEngine;
 using pure;
-using dl.manager;
 namespace dorlabex.config{
 /// <summary>
 /// Empty marker component with no members of its own; any behaviour lives in code that looks it up.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using pure;
-using dl.manager;
 namespace dorlabex.config{
 /// <summary>
 /// Empty marker component; it declares no fields or methods, only its type.

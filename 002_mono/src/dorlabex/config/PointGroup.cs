@@ -1,5 +1,4 @@
 using UnityEngine;
-using game.entity.noui;
 using pure;
 namespace dorlabex.config{
 /// <summary>

@@ -1,7 +1,6 @@
 using pure;
 using UnityEngine;
 using game.physic;
-using dl.manager;
 
 namespace dorlabex.config{
 /// <summary>

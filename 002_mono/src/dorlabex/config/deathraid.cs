@@ -1,8 +1,6 @@
 using pure;
-using game.global;
 using UnityEngine;
 using game.lua;
-using dl.manager;
 using pure.stateMachine;
 namespace dorlabex.config{
 /// <summary>

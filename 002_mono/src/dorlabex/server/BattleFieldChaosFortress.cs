@@ -1,7 +1,5 @@
 using dorlabex;
 using pure.lua;
-using pure.protobuf;
-using pure.refactor.File;
 using System;
 using UnityEngine;
 using XLua;
@@ -12,10 +10,7 @@ using game.manager;
 using game.mono.data;
 using game.physic;
 using mono.scene;
-using pd.mono.astar;
-using pure.ai;
 using pure.utils.memory;
-using pure.utils.mgr;
 using pure.utils;
 using pure.utils.mathTools;
 using pure;

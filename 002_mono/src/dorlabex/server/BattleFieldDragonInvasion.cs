@@ -1,6 +1,4 @@
 using System;
-using dl.enviroment;
-using game.ai.stats;
 using game.scene;
 using game.lua;
 using pure.assetdb;

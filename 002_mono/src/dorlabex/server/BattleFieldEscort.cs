@@ -6,18 +6,14 @@ using game.ai.entity;
 using game.manager;
 using game.physic;
 using pure.refactor;
-using pure.refactor.File;
 using pure.stateMachine;
 using System.Collections;
 using UnityEngine;
 using XLua;
 using game.lua;
 using game.mono.data;
-using game.physic.other.route;
 using mono.scene;
-using pd.mono.astar;
 using pure.lua;
-using pure.lua.compatible;
 using pure.utils.mathTools;
 using pure.utils;
 

@@ -1,9 +1,6 @@
 using dorlabex;
 using dorlabex.lua;
-using pd.stat;
-using pure.protobuf;
 using pure.refactor;
-using pure.refactor.File;
 using pure.stateMachine;
 using UnityEngine;
 using XLua;
@@ -14,10 +11,7 @@ using game.manager;
 using game.mono.data;
 using game.physic;
 using mono.scene;
-using paladin.protobuf;
-using pure.lua.compatible;
 using pure.lua;
-using pure.math;
 using pure.utils.memory;
 using pure.utils;
 

@@ -1,7 +1,4 @@
 using dorlabex;
-using pd.stat;
-using pure.protobuf;
-using pure.refactor.File;
 using UnityEngine;
 using XLua;
 using game;
@@ -13,12 +10,8 @@ using game.mono;
 using game.physic;
 using mono.data;
 using mono.scene;
-using paladin.protobuf;
-using pure.lua.compatible;
 using pure.lua;
-using pure.math;
 using pure.utils.memory;
-using pure.utils.mgr;
 using pure.utils;
 
 namespace dorlabex.server

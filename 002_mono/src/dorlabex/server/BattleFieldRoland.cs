@@ -1,6 +1,4 @@
 using dorlabex;
-using dl.stat;
-using pure.protobuf;
 using pure.stateMachine;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,11 +11,8 @@ using game.mono.data;
 using game.physic;
 using mono.data;
 using mono.scene;
-using pd.stat;
 using pure.lua;
-using pure.lua.compatible;
 using pure.refactor;
-using pure.refactor.File;
 using pure.utils.memory;
 using pure.utils;
 

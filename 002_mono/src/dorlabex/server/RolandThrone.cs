@@ -1,5 +1,4 @@
 using dorlabex;
-using pure.refactor.File;
 using System;
 using UnityEngine;
 using XLua;
@@ -10,10 +9,7 @@ using game.manager;
 using game.mono.data;
 using game.physic;
 using mono.scene;
-using pd.stat;
 using pure.lua;
-using pure.lua.compatible;
-using pure.math;
 using pure.refactor;
 using pure.utils.mathTools;
 using pure.utils.memory;

@@ -1,5 +1,4 @@
 using game.ai.entity;
-using game.data;
 using pure;
 using pure.lua;
 using pure.scene;

@@ -4,7 +4,6 @@ using pure.scene;
 using pure.lua;
 using pure.stateMachine;
 using game.ai.entity;
-using game.data;
 
 namespace mono.boss
 {

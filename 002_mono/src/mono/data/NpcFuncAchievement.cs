@@ -1,8 +1,6 @@
-using game.data;
 using game.mono.animator;
 using UnityEngine;
 using pure.lua;
-using game.data.excel.mono_builtin;
 using game.mono.data.npc;
 
 namespace mono.data

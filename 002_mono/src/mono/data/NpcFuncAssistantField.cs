@@ -1,5 +1,3 @@
-using game.data;
-using game.data.excel.mono_builtin;
 using game.mono.animator;
 using game.mono.data.npc;
 using pure.lua;

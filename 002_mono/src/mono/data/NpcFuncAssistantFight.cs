@@ -1,4 +1,3 @@
-using game.data;
 using game.mono.animator;
 using game.mono.data.npc;
 using pure.lua;

@@ -1,6 +1,5 @@
 using game.ai;
 using game.ai.entity;
-using pure.ai.wander;
 using UnityEngine;
 
 namespace mono.fbx

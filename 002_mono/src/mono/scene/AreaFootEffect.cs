@@ -3,10 +3,7 @@ using game.mono.area;
 using game.physic;
 using UnityEngine;
 using pure;
-using game.area;
 using game.mono.fx;
-using game.effect;
-using pure.utils.stringTools;
 using Color = UnityEngine.Color;
 using Random = UnityEngine.Random;
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using game.mono.data;
 using game.mono.mono;
 using game.physic;
-using game.world;
 using pure.utils.mathTools;
-using pure.utils.collection;
 
 namespace mono.scene {
     /// <summary>

@@ -1,4 +1,3 @@
-using mono.area;
 using game.mono.mono;
 using UnityEngine;
 

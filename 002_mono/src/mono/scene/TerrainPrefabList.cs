@@ -3,16 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using pure;
-using pure.expend;
-using pure.logic.data;
-using pure.logic.database;
 using pure.utils.mathTools;
-using pure.utils.ticker;
 
 using UnityEngine;
 
-using game.mono.base3d;
-using game.mono.common;
 using game.mono.mono;
 using game.mono.terrain;
 
@@ -23,7 +17,6 @@ using Random = UnityEngine.Random;
 using Quaternion = UnityEngine.Quaternion;
 using Time = UnityEngine.Time;
 using Curve = pure.logic.database.result.Curve;
-using pure.utils.collection;
 using Physic = game.physic;
 using Resource = game.resource;
 

@@ -1,4 +1,3 @@
-using game.area;
 using game.manager;
 using game.mono.shadow;
 using pure.utils.mathTools;

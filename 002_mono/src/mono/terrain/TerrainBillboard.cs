@@ -1,6 +1,4 @@
-using game.area;
 using game.manager;
-using game.path;
 using pure.utils.mathTools;
 using UnityEngine;
 

@@ -2,13 +2,7 @@ using System;
 
 using UnityEngine;
 using pure;
-using pure.logic.data;
-using pure.logic.database;
 using pure.utils.mathTools;
-using pure.utils.ticker;
-using game.ai.config;
-using game.expend;
-using game.inter;
 using game.manager;
 using game.ui;
 

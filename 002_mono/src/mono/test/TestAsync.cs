@@ -2,8 +2,6 @@ using UnityEngine;
 
 using game.physic;
 using game.manager;
-using game.ai.config;
-using game.world;
 using game.mediator;
 
 namespace mono.test {

@@ -1,4 +1,3 @@
-using game.fx;
 using UnityEngine;
 
 namespace mono.test {

@@ -2,7 +2,6 @@ using game.ai.entity;
 using pure.behavior;
 using pure.database.tree;
 using pure.stateMachine.machine;
-using pure.utils.ext;
 
 namespace dorlabex.ai.entity {
     public class AIAct_AddVisibilityAux : CpxAction {

@@ -12,25 +12,12 @@ using pure.utils.memory;
 using pure.stateMachine.machine;
 using pure.database;
 using pure.behavior;
-using game.ai.attribute;
-using game.ai.bean;
-using game.ai.compment;
-using game.ai.config;
-using game.ai.interfaces;
-using game.ai.machine.action;
 using game.ai.machine.condition;
-using game.ai.machine.policy;
 using game.ai.runner;
-using game.cg;
-using game.database;
-using game.database.config;
 using game.lua;
 using game.mono.data;
-using pure.tweener;
 using pure.utils.animation;
-using game.ai.entity.behavior;
 using UnityEngine.EventSystems;
-using game.ai.entity.aux;
 
 using dorlabex.ai.entity;
 namespace dorlabex.ai.entity{

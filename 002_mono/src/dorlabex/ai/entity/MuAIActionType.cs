@@ -7,13 +7,9 @@ using pure.database.tree;
 using pure.utils.memory;
 using pure.stateMachine;
 using pure.stateMachine.machine;
-using pure.utils.assert;
 using pure.ticker;
 using game.lua;
-using game.ai.entity.behavior;
-using game.database;
 using game.mono.range;
-using game.ai.entity.aux;
 using pure.utils.mathTools;
 
 using dorlabex.ai.entity;

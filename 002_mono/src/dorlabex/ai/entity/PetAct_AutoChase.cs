@@ -3,8 +3,6 @@ using UnityEngine;
 using pure.utils.memory;
 using pure.stateMachine.machine;
 using game.ai.entity;
-using game.ai.interfaces;
-using game.ai.machine.action;
 using game.ai.machine.vo;
 using game.ai.runner;
 using game.physic;

@@ -3,20 +3,12 @@ using UnityEngine;
 using pure.stateMachine;
 using pure.stateMachine.machine;
 using pure.ticker;
-using game.database.config;
 using game.lua;
 using game.physic;
 using game.ai.machine.vo;
 using game.ai.entity;
-using game.database;
-using game.ai.entity.behavior;
 using pure.utils.mathTools;
-using game.ai.machine.action;
-using pure.collections;
 using game.manager;
-using game.ai.conditionals;
-using game.ai.bean;
-using game.lua.bean;
 
 using dorlabex.ai.entity;
 namespace dorlabex.ai.entity{

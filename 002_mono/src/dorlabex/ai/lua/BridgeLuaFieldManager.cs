@@ -1,14 +1,8 @@
-using pure.behavior.serialize;
-using pure.behavior.serialize.parser;
 using pure.stateMachine;
-using pure.coordinates;
 
 using dorlabex.entity;
-using dorlabex.weapon;
-using dorlabex.yahoo;
 using dorlabex.ai.machine;
 
-using dorlabex.lua.pk;
 using pure.lua;
 using pure.utils;
 

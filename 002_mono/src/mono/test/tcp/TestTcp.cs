@@ -1,5 +1,4 @@
 using pure;
-using pure.tcp;
 using pure.ticker;
 using UnityEngine;
 

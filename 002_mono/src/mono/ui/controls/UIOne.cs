@@ -1,10 +1,7 @@
 using XLua;
 using game.manager;
 using game.ui;
-using game.utils;
 using pure.utils.task;
-using pure.utils.timer;
-using pure.utils.serializable;
 using pure.ui;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,5 +1,4 @@
 using pure.ui;
-using pure.ui.core;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System;
 using main;
 using VelreBex.Hotbar;
 using pure.ui;
-using pure.ui.core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

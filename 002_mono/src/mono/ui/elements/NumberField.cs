@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using pure.ui;
 using UnityEngine.EventSystems;
 
-using mono.ui.core;
 
 namespace mono.ui.elements
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using pure.ui;
-using mono.ui.core;
 
 
 namespace mono.ui.elements

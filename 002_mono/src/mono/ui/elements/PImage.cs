@@ -1,6 +1,5 @@
 using UnityEngine;
 using pure.ui;
-using pure.ui.graphics;
 
 namespace mono.ui.elements
 {

@@ -2,11 +2,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using game.ui;
-using game.scene.handler;
-using game.view;
 using pure.refactor;
 
-using pure.logic;
 using pure.ui;
 
 

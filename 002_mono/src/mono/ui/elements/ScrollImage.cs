@@ -1,5 +1,4 @@
 using UnityEngine;
-using game.common.ui;
 using game.ui;
 using game;
 namespace mono.ui.elements

@@ -1,4 +1,3 @@
-using game.mono.element;
 
 namespace mono.ui.elements
 {
