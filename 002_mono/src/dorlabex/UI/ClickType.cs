@@ -1,6 +1,6 @@
 using pure.lua;
 
-namespace dorlabex.ui
+namespace dorlabex.UI
 {
     /// <summary>
     /// Distinct bits so values combine, e.g. Click | Press = 5.

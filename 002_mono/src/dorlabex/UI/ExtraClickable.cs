@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using XLua;
 using Object = UnityEngine.Object;
 
-namespace dorlabex.ui
+namespace dorlabex.UI
 {
     /// <summary>
     /// Selectable that reports clicks, long presses, double clicks and pointer enter, move and exit

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace dorlabex.ui
+namespace dorlabex.UI
 {
     /// <summary>
     /// Tuning for FlyExpUnit: rise height and time, pause, chase speed.

@@ -13,7 +13,7 @@ using XLua;
 using Object = UnityEngine.Object;
 using pure.lua;
 
-namespace dorlabex.ui
+namespace dorlabex.UI
 {
     /// <summary>
     /// Entity auxiliary that loads the skin prefab, rises from "position", pauses, then flies to

@@ -1,7 +1,7 @@
 using game.manager;
 using UnityEngine;
 
-namespace dorlabex.ui
+namespace dorlabex.UI
 {
     public class TextScaleByCam : MonoBehaviour, pure.ui.IUIElement
     {

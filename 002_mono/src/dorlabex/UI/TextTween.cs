@@ -3,7 +3,7 @@ using pure.utils.tween;
 using pure.utils.tween.extension;
 using UnityEngine;
 
-namespace dorlabex.ui
+namespace dorlabex.UI
 {
     public class TextTween : MonoBehaviour, pure.ui.IUIElement
     {

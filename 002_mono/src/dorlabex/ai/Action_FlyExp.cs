@@ -4,7 +4,7 @@ using game.physic;
 using pure.stateMachine;
 using UnityEngine;
 using pure.ticker;
-using dorlabex.ui;
+using dorlabex.UI;
 using  game.ai.entity;
 using game.lua;
 using game.manager;

@@ -35,7 +35,7 @@ namespace dorlabex.server
         public int dragonType = 0;
 
         double _startTime;
-        dorlabex.ui.DragonInvasionEffect _unit;
+        dorlabex.UI.DragonInvasionEffect _unit;
 
         [LuaNameSpace]
         public static void Start(int type)
@@ -82,7 +82,7 @@ namespace dorlabex.server
             }
 
             dragonType = type;
-            _unit = new dorlabex.ui.DragonInvasionEffect();
+            _unit = new dorlabex.UI.DragonInvasionEffect();
             player.Attach(_unit);
         }
 
