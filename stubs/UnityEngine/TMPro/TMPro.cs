@@ -1,0 +1,11 @@
+// Stand-in for TMPro (TextMeshPro): the types the code names, without members.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Asset : ScriptableObject { }
+    public class TMP_FontAsset : TMP_Asset { }
+    public abstract class TMP_Text : MaskableGraphic { }
+    public class TMP_InputField : Selectable { }
+}
