@@ -28,6 +28,7 @@ namespace UnityEngine.UI
         private UnityAction m_OnDirtyLayoutCallback, m_OnDirtyVertsCallback, m_OnDirtyMaterialCallback;
 
         public static Material defaultGraphicMaterial => s_DefaultUIMaterial;
+        protected bool useLegacyMeshGeneration { get; set; }
         public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
@@ -186,10 +187,11 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Maskable = true;
         protected bool m_ShouldRecalculateStencil = true;
         protected int m_StencilValue;
+        [System.NonSerialized] protected Material m_MaskMaterial;
         public bool maskable { get => m_Maskable; set { if (m_Maskable == value) return; m_Maskable = value; m_ShouldRecalculateStencil = true; SetMaterialDirty(); } }
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
         protected override void OnEnable() { base.OnEnable(); m_ShouldRecalculateStencil = true; }
-        protected override void OnDisable() { m_ShouldRecalculateStencil = true; base.OnDisable(); }
+        protected override void OnDisable() { m_ShouldRecalculateStencil = true; StencilMaterial.Remove(m_MaskMaterial); m_MaskMaterial = null; base.OnDisable(); }
         public virtual void RecalculateMasking() { m_ShouldRecalculateStencil = true; SetMaterialDirty(); }
     }
 

@@ -18,7 +18,7 @@ namespace UnityEngine.UI
         public static Material defaultETC1GraphicMaterial => s_ETC1DefaultUI ??= new Material(Shader.Find("UI/DefaultETC1")) { name = "Default UI ETC1 Material" };
         public Sprite sprite { get => m_Sprite; set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
         public Sprite overrideSprite { get => activeSprite; set { if (m_OverrideSprite == value) return; m_OverrideSprite = value; SetAllDirty(); } }
-        private Sprite activeSprite => m_OverrideSprite != null ? m_OverrideSprite : sprite;
+        protected Sprite activeSprite => m_OverrideSprite != null ? m_OverrideSprite : sprite;
         public Type type { get => m_Type; set { if (m_Type == value) return; m_Type = value; SetVerticesDirty(); } }
         public bool preserveAspect { get => m_PreserveAspect; set { if (m_PreserveAspect == value) return; m_PreserveAspect = value; SetVerticesDirty(); } }
         public float fillAmount { get => m_FillAmount; set { value = Mathf.Clamp01(value); if (m_FillAmount == value) return; m_FillAmount = value; SetVerticesDirty(); } }
@@ -39,22 +39,30 @@ namespace UnityEngine.UI
         {
             if (activeSprite == null) { base.OnPopulateMesh(toFill); return; }
             var uv = DataUtility.GetOuterUV(activeSprite);
+            var d = GetDrawingDimensions(preserveAspect);
+            Color32 c = color;
+            toFill.Clear();
+            toFill.AddVert(new Vector3(d.x, d.y), c, new Vector2(uv.x, uv.y));
+            toFill.AddVert(new Vector3(d.x, d.w), c, new Vector2(uv.x, uv.w));
+            toFill.AddVert(new Vector3(d.z, d.w), c, new Vector2(uv.z, uv.w));
+            toFill.AddVert(new Vector3(d.z, d.y), c, new Vector2(uv.z, uv.y));
+            toFill.AddTriangle(0, 1, 2);
+            toFill.AddTriangle(2, 3, 0);
+        }
+
+        // the drawn area (xMin, yMin, xMax, yMax) in the rect, shrunk around the pivot to the sprite's aspect if asked
+        protected Vector4 GetDrawingDimensions(bool shouldPreserveAspect)
+        {
             var r = GetPixelAdjustedRect();
-            if (preserveAspect && activeSprite.rect.height > 0 && r.height > 0)
+            var size = activeSprite == null ? Vector2.zero : activeSprite.rect.size;
+            if (shouldPreserveAspect && size.y > 0 && r.height > 0)
             {
-                float ratio = activeSprite.rect.width / activeSprite.rect.height, rectRatio = r.width / r.height;
+                float ratio = size.x / size.y, rectRatio = r.width / r.height;
                 var pivot = rectTransform.pivot;
                 if (ratio > rectRatio) { float h = r.width / ratio; r.y += (r.height - h) * pivot.y; r.height = h; }
                 else { float w = r.height * ratio; r.x += (r.width - w) * pivot.x; r.width = w; }
             }
-            Color32 c = color;
-            toFill.Clear();
-            toFill.AddVert(new Vector3(r.xMin, r.yMin), c, new Vector2(uv.x, uv.y));
-            toFill.AddVert(new Vector3(r.xMin, r.yMax), c, new Vector2(uv.x, uv.w));
-            toFill.AddVert(new Vector3(r.xMax, r.yMax), c, new Vector2(uv.z, uv.w));
-            toFill.AddVert(new Vector3(r.xMax, r.yMin), c, new Vector2(uv.z, uv.y));
-            toFill.AddTriangle(0, 1, 2);
-            toFill.AddTriangle(2, 3, 0);
+            return new Vector4(r.x, r.y, r.x + r.width, r.y + r.height);
         }
 
         public override void SetNativeSize()

@@ -95,6 +95,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic, ILayoutElement
     {
         [SerializeField] protected string m_Text = string.Empty;
+        protected bool m_DisableFontTextureRebuiltCallback;
         private Font m_Font;
         private int m_FontSize = 14;
         private FontStyle m_FontStyle;
