@@ -51,7 +51,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public bool isPlaying => m_States.Exists(s => s.enabled);
         public AnimationState this[string name] => m_States.Find(s => s.name == name);
-        public int GetClipCount() => m_States.Count;
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -74,7 +73,6 @@ namespace UnityEngine
             state.enabled = true; state.time = 0f; state.weight = 1f;
             return true;
         }
-        public bool IsPlaying(string name) => this[name]?.enabled == true;
         public void Stop() { foreach (var s in m_States) { s.enabled = false; s.time = 0f; } }
         public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
         public void Rewind() { foreach (var s in m_States) s.time = 0f; }
@@ -84,13 +82,8 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public int fullPathHash { get; internal set; }
-        public int shortNameHash { get; internal set; }
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-        public float speed { get; internal set; }
-        public bool loop { get; internal set; }
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == fullPathHash || h == shortNameHash; }
     }
 
     public sealed class AnimatorControllerParameter
@@ -98,9 +91,6 @@ namespace UnityEngine
         public string name { get; set; }
         public int nameHash => Animator.StringToHash(name);
         public AnimatorControllerParameterType type { get; set; }
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
@@ -114,7 +104,6 @@ namespace UnityEngine
         public AnimatorOverrideController() { }
         public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public int overridesCount => runtimeAnimatorController != null ? runtimeAnimatorController.animationClips.Length : 0;
         public AnimationClip this[string name]
         {
             get => m_Overrides.TryGetValue(name, out var c) ? c : runtimeAnimatorController != null ? Array.Find(runtimeAnimatorController.animationClips, x => x != null && x.name == name) : null;
@@ -123,20 +112,15 @@ namespace UnityEngine
         public AnimationClip this[AnimationClip clip] { get => this[clip.name]; set => this[clip.name] = value; }
     }
 
-    public sealed class Avatar : Object { }
-
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, (AnimatorControllerParameterType type, float value, string name)> m_Params = new Dictionary<int, (AnimatorControllerParameterType, float, string)>();
-        private readonly Dictionary<int, AnimatorStateInfo> m_States = new Dictionary<int, AnimatorStateInfo>();
+        private readonly Dictionary<int, (int hash, AnimatorStateInfo info)> m_States = new Dictionary<int, (int, AnimatorStateInfo)>();
         private static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public Avatar avatar { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
-        public bool isInitialized => runtimeAnimatorController != null;
         // the parameters the code has set (no controller asset is read)
         public AnimatorControllerParameter[] parameters
         {
@@ -147,7 +131,6 @@ namespace UnityEngine
                 return list.ToArray();
             }
         }
-        public int parameterCount => m_Params.Count;
 
         // the hash the engine uses for names (CRC-32 of the UTF-8 bytes)
         public static int StringToHash(string name)
@@ -181,8 +164,6 @@ namespace UnityEngine
         public float GetFloat(int id) => Get(id);
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, 1); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, 0); }
 
         public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }
         public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, 0f); }
@@ -191,9 +172,8 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            m_States[Math.Max(layer, 0)] = new AnimatorStateInfo { fullPathHash = stateNameHash, shortNameHash = stateNameHash, normalizedTime = Math.Max(normalizedTime, 0f), speed = 1f };
+            m_States[Math.Max(layer, 0)] = (stateNameHash, new AnimatorStateInfo { normalizedTime = Math.Max(normalizedTime, 0f) });
         }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => m_States.TryGetValue(layerIndex, out var s) ? s : default;
         // no controller asset is read: every state the code names may be played
         public bool HasState(int layerIndex, int stateID) => runtimeAnimatorController != null;
         public bool IsInTransition(int layerIndex) => false;

@@ -16,7 +16,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         // a clip that is not looped ends after its length; the stand-in's clock is Time.time
@@ -24,11 +23,7 @@ namespace UnityEngine
         public bool isPlaying => m_Playing && clip != null && (loop || Time.time < m_End);
         public void Play() { m_Playing = true; time = 0f; m_End = Time.time + (clip != null ? clip.length / System.Math.Max(System.Math.Abs(pitch), 0.01f) : 0f); }
         public void PlayDelayed(float delay) { Play(); m_End += delay; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { m_Playing = false; }
-        public void Pause() { m_Playing = false; }
-        public void UnPause() { m_Playing = true; }
     }
 
     public sealed class AudioListener : Behaviour

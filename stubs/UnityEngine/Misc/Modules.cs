@@ -10,8 +10,5 @@ namespace UnityEngine.Playables
 }
 namespace UnityEngine.U2D
 {
-    public class SpriteAtlas : Object
-    {
-        public int spriteCount { get; set; }
-    }
+    public class SpriteAtlas : Object { }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public DepthTextureMode depthTextureMode { get; set; }
@@ -66,7 +65,6 @@ namespace UnityEngine
             get { if (m_Aspect.HasValue) return m_Aspect.Value; var r = pixelRect; return r.height > 0 ? r.width / r.height : 1f; }
             set => m_Aspect = value;
         }
-        public void ResetAspect() { m_Aspect = null; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -79,7 +77,6 @@ namespace UnityEngine
             }
             set => m_Projection = value;
         }
-        public void ResetProjectionMatrix() { m_Projection = null; }
         // camera space looks down -z
         public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix;
         public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
@@ -101,11 +98,6 @@ namespace UnityEngine
         {
             var r = pixelRect;
             return new Vector3(r.width != 0 ? (position.x - r.x) / r.width : 0, r.height != 0 ? (position.y - r.y) / r.height : 0, position.z);
-        }
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            var r = pixelRect;
-            return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
         public Ray ViewportPointToRay(Vector3 position)
@@ -133,18 +125,15 @@ namespace UnityEngine
         {
             fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
             orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth;
-            cullingMask = other.cullingMask; eventMask = other.eventMask; backgroundColor = other.backgroundColor; clearFlags = other.clearFlags;
+            cullingMask = other.cullingMask; backgroundColor = other.backgroundColor; clearFlags = other.clearFlags;
             depthTextureMode = other.depthTextureMode; allowHDR = other.allowHDR; allowMSAA = other.allowMSAA;
             targetTexture = other.targetTexture; rect = other.rect; m_Aspect = other.m_Aspect; m_Projection = other.m_Projection;
             transform.position = other.transform.position; transform.rotation = other.transform.rotation;
         }
         public void SetReplacementShader(Shader shader, string replacementTag) { replacementShader = shader; }
-        public void ResetReplacementShader() { replacementShader = null; }
         // no GPU: rendering draws nothing
         public void Render() { }
         public void RenderWithShader(Shader shader, string replacementTag) { }
         public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { m_Buffers.Add((evt, buffer)); }
-        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer) { m_Buffers.Remove((evt, buffer)); }
-        public CommandBuffer[] GetCommandBuffers(CameraEvent evt) => m_Buffers.FindAll(b => b.Item1 == evt).ConvertAll(b => b.Item2).ToArray();
     }
 }

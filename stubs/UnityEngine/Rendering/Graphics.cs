@@ -32,7 +32,6 @@ namespace UnityEngine
         public static void End() { }
         public static void Color(Color c) { }
         public static void TexCoord(Vector3 v) { }
-        public static void Vertex(Vector3 v) { }
         public static void Vertex3(float x, float y, float z) { }
         // the projection as the engine hands it to the GPU (OpenGL convention: unchanged)
         public static Matrix4x4 GetGPUProjectionMatrix(Matrix4x4 proj, bool renderIntoTexture) => proj;
@@ -57,7 +56,6 @@ namespace UnityEngine
     public sealed class LightmapData
     {
         public Texture2D lightmapColor { get; set; }
-        public Texture2D lightmapDir { get; set; }
     }
 
     public static class LightmapSettings

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         private float m_SimulationSpeed = 1f;
         public bool isPlaying { get; private set; }
-        public bool isStopped => !isPlaying;
 
         // the module is a view on its system: setting a value on a copy sets it on the system
         public struct MainModule
@@ -23,8 +22,6 @@ namespace UnityEngine
         public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
         public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { foreach (var ps in Systems(withChildren)) ps.isPlaying = false; }
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
         private ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
     }
 

@@ -43,8 +43,6 @@ namespace UnityEngine.Rendering
     public class CommandBuffer
     {
         private readonly List<string> m_Commands = new List<string>();
-        public string name { get; set; }
-        public int sizeInBytes => m_Commands.Count;
         public void Clear() { m_Commands.Clear(); }
         public void Release() { m_Commands.Clear(); }
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { m_Commands.Add("Blit"); }

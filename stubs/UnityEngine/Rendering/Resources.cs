@@ -155,7 +155,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
         private readonly HashSet<string> m_Keywords = new HashSet<string>();
-        private readonly HashSet<string> m_DisabledPasses = new HashSet<string>();
 
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
         public Material(Material source)
@@ -175,8 +174,6 @@ namespace UnityEngine
         public bool HasProperty(int nameID) => m_Values.ContainsKey(nameID);
         public void SetFloat(string name, float value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetFloat(int nameID, float value) { m_Values[nameID] = value; }
-        public float GetFloat(string name) => Get<float>(Shader.PropertyToID(name));
-        public float GetFloat(int nameID) => Get<float>(nameID);
         public void SetInt(string name, int value) { m_Values[Shader.PropertyToID(name)] = (float)value; }
         public void SetInt(int nameID, int value) { m_Values[nameID] = (float)value; }
         public void SetColor(string name, Color value) { m_Values[Shader.PropertyToID(name)] = value; }
@@ -185,7 +182,6 @@ namespace UnityEngine
         public Color GetColor(int nameID) => Get<Color>(nameID);
         public void SetVector(string name, Vector4 value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetVector(int nameID, Vector4 value) { m_Values[nameID] = value; }
-        public Vector4 GetVector(string name) => Get<Vector4>(Shader.PropertyToID(name));
         public void SetMatrix(string name, Matrix4x4 value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetMatrix(int nameID, Matrix4x4 value) { m_Values[nameID] = value; }
         public void SetTexture(string name, Texture value) { m_Values[Shader.PropertyToID(name)] = value; }
@@ -197,8 +193,8 @@ namespace UnityEngine
         public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
         public bool IsKeywordEnabled(string keyword) => m_Keywords.Contains(keyword);
-        public void SetShaderPassEnabled(string passName, bool enabled) { if (enabled) m_DisabledPasses.Remove(passName); else m_DisabledPasses.Add(passName); }
-        public bool GetShaderPassEnabled(string passName) => !m_DisabledPasses.Contains(passName);
+        // no GPU: passes are not run
+        public void SetShaderPassEnabled(string passName, bool enabled) { }
         // no GPU: nothing is drawn
         public bool SetPass(int pass) => true;
     }
@@ -243,7 +239,6 @@ namespace UnityEngine
         private static Texture2D MakeWhite() { var t = new Texture2D(4, 4) { name = "white" }; Array.Fill(t.m_Pixels, Color.white); return t; }
 
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -281,7 +276,6 @@ namespace UnityEngine
         public bool useMipMap { get; set; }
         public bool autoGenerateMips { get; set; } = true;
         public bool Create() => true;
-        public bool IsCreated() => true;
         public void Release() { }
         public void DiscardContents() { }
 
@@ -341,9 +335,8 @@ namespace UnityEngine
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-        public string[] fontNames { get; set; }
         public int fontSize { get; private set; }
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontNames = new[] { fontname }, fontSize = size };
-        public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) => new Font(fontnames.Length > 0 ? fontnames[0] : "") { fontNames = fontnames, fontSize = size };
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
+        public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) => new Font(fontnames.Length > 0 ? fontnames[0] : "") { fontSize = size };
     }
 }

@@ -25,17 +25,15 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_RaycastTarget = true;
         private CanvasRenderer m_CanvasRenderer;
         private bool m_VertsDirty, m_MaterialDirty;
-        private UnityAction m_OnDirtyLayoutCallback, m_OnDirtyVertsCallback, m_OnDirtyMaterialCallback;
+        private UnityAction m_OnDirtyLayoutCallback, m_OnDirtyVertsCallback;
 
-        public static Material defaultGraphicMaterial => s_DefaultUIMaterial;
         protected bool useLegacyMeshGeneration { get; set; }
         public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
         public CanvasRenderer canvasRenderer => m_CanvasRenderer != null ? m_CanvasRenderer : m_CanvasRenderer = GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
-        public int depth => -1;
-        public virtual Material defaultMaterial => defaultGraphicMaterial;
+        public virtual Material defaultMaterial => s_DefaultUIMaterial;
         public virtual Material material
         {
             get => m_Material != null ? m_Material : defaultMaterial;
@@ -74,14 +72,10 @@ namespace UnityEngine.UI
             if (!IsActive()) return;
             m_MaterialDirty = true;
             CanvasUpdateRegistry.RegisterCanvasElementForGraphicRebuild(this);
-            m_OnDirtyMaterialCallback?.Invoke();
         }
         public void RegisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback += action; }
         public void UnregisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback -= action; }
         public void RegisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback += action; }
-        public void UnregisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback -= action; }
-        public void RegisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback += action; }
-        public void UnregisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback -= action; }
 
         protected override void OnEnable()
         {
@@ -146,7 +140,6 @@ namespace UnityEngine.UI
             vh.AddTriangle(2, 3, 0);
         }
         public Rect GetPixelAdjustedRect() => rectTransform != null ? rectTransform.rect : default;
-        public Vector2 PixelAdjustPoint(Vector2 point) => point;
         public virtual void SetNativeSize() { }
 
         // the point is inside unless a raycast filter on the object or its parents refuses it
@@ -161,7 +154,6 @@ namespace UnityEngine.UI
                 {
                     if (f is Behaviour b && !b.enabled) continue;
                     if (!f.IsRaycastLocationValid(sp, eventCamera)) return false;
-                    if (f is CanvasGroup g && g.ignoreParentGroups) return true;
                 }
             }
             return true;
@@ -192,7 +184,6 @@ namespace UnityEngine.UI
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
         protected override void OnEnable() { base.OnEnable(); m_ShouldRecalculateStencil = true; }
         protected override void OnDisable() { m_ShouldRecalculateStencil = true; StencilMaterial.Remove(m_MaskMaterial); m_MaskMaterial = null; base.OnDisable(); }
-        public virtual void RecalculateMasking() { m_ShouldRecalculateStencil = true; SetMaterialDirty(); }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier

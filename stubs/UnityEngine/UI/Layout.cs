@@ -79,7 +79,6 @@ namespace UnityEngine.UI
             s_Instance.m_GraphicRebuildQueue.Remove(element);
         }
         public static bool IsRebuildingLayout() => s_Instance.m_PerformingLayoutUpdate;
-        public static bool IsRebuildingGraphics() => s_Instance.m_PerformingGraphicUpdate;
     }
 
     public interface ILayoutElement
@@ -103,15 +102,11 @@ namespace UnityEngine.UI
     {
         public static float GetMinWidth(RectTransform rect) => GetLayoutProperty(rect, e => e.minWidth, 0);
         public static float GetPreferredWidth(RectTransform rect) => Mathf.Max(GetLayoutProperty(rect, e => e.minWidth, 0), GetLayoutProperty(rect, e => e.preferredWidth, 0));
-        public static float GetFlexibleWidth(RectTransform rect) => GetLayoutProperty(rect, e => e.flexibleWidth, 0);
         public static float GetMinHeight(RectTransform rect) => GetLayoutProperty(rect, e => e.minHeight, 0);
         public static float GetPreferredHeight(RectTransform rect) => Mathf.Max(GetLayoutProperty(rect, e => e.minHeight, 0), GetLayoutProperty(rect, e => e.preferredHeight, 0));
-        public static float GetFlexibleHeight(RectTransform rect) => GetLayoutProperty(rect, e => e.flexibleHeight, 0);
-        public static float GetLayoutProperty(RectTransform rect, Func<ILayoutElement, float> property, float defaultValue) => GetLayoutProperty(rect, property, defaultValue, out _);
         // the largest value among the enabled layout elements of the highest priority; negative values are unset
-        public static float GetLayoutProperty(RectTransform rect, Func<ILayoutElement, float> property, float defaultValue, out ILayoutElement source)
+        private static float GetLayoutProperty(RectTransform rect, Func<ILayoutElement, float> property, float defaultValue)
         {
-            source = null;
             if (rect == null) return 0;
             float min = defaultValue; int maxPriority = int.MinValue;
             var list = new List<ILayoutElement>();
@@ -123,8 +118,8 @@ namespace UnityEngine.UI
                 if (priority < maxPriority) continue;
                 float prop = property(layoutComp);
                 if (prop < 0) continue;
-                if (priority > maxPriority) { min = prop; maxPriority = priority; source = layoutComp; }
-                else if (prop > min) { min = prop; source = layoutComp; }
+                if (priority > maxPriority) { min = prop; maxPriority = priority; }
+                else if (prop > min) min = prop;
             }
             return min;
         }

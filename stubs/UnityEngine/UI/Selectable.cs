@@ -31,7 +31,7 @@ namespace UnityEngine.UI
         public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
@@ -64,7 +64,7 @@ namespace UnityEngine.UI
             for (var t = transform; t != null; t = t.parent)
             {
                 var g = t.GetComponent<CanvasGroup>();
-                if (g != null && g.enabled) { if (!g.interactable) return false; if (g.ignoreParentGroups) break; }
+                if (g != null && g.enabled && !g.interactable) return false;
             }
             return true;
         }
@@ -124,7 +124,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; OnSetProperty(); }
         public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; OnSetProperty(); }
         public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; OnSetProperty(); }
-        public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; OnSetProperty(); }
     }
 
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler
@@ -164,7 +163,6 @@ namespace UnityEngine.UI
             set => this.value = Mathf.Lerp(minValue, maxValue, value);
         }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 
         protected virtual void Set(float input, bool sendCallback)
         {
@@ -187,7 +185,7 @@ namespace UnityEngine.UI
         public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
     }
 
-    // holds the text the code sets and reads; ending an edit (DeactivateInputField) raises onEndEdit
+    // holds the text the code sets and reads (no keyboard: the field never has the focus)
     public class InputField : Selectable
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
@@ -195,12 +193,9 @@ namespace UnityEngine.UI
         public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        private bool m_AllowInput;
 
         public ContentType contentType { get; set; }
         public InputType inputType { get; set; }
@@ -208,10 +203,7 @@ namespace UnityEngine.UI
         public LineType lineType { get; set; }
         public int characterLimit { get; set; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public bool isFocused => m_AllowInput;
-        public int caretPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
+        public bool isFocused { get; private set; }
         public int selectionFocusPosition { get; set; }
 
         public string text
@@ -224,21 +216,12 @@ namespace UnityEngine.UI
                 if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
                 if (m_Text == value) return;
                 m_Text = value;
-                if (caretPosition > m_Text.Length) caretPosition = selectionAnchorPosition = selectionFocusPosition = m_Text.Length;
-                m_OnValueChanged.Invoke(m_Text);
+                if (selectionFocusPosition > m_Text.Length) selectionFocusPosition = m_Text.Length;
             }
         }
         public void MoveTextEnd(bool shift)
         {
-            int end = m_Text.Length;
-            if (shift) selectionFocusPosition = end; else caretPosition = selectionAnchorPosition = selectionFocusPosition = end;
-        }
-        public void ActivateInputField() { if (IsInteractable()) m_AllowInput = true; }
-        public void DeactivateInputField()
-        {
-            if (!m_AllowInput) return;
-            m_AllowInput = false;
-            m_OnEndEdit.Invoke(m_Text);
+            selectionFocusPosition = m_Text.Length;
         }
     }
 }

@@ -20,17 +20,14 @@ namespace UnityEngine
         public bool richText;
         public float scaleFactor;
         public FontStyle fontStyle;
-        public TextAnchor textAnchor;
         public bool alignByGeometry;
         public bool resizeTextForBestFit;
         public int resizeTextMinSize;
         public int resizeTextMaxSize;
-        public bool updateBounds;
         public VerticalWrapMode verticalOverflow;
         public HorizontalWrapMode horizontalOverflow;
         public Vector2 generationExtents;
         public Vector2 pivot;
-        public bool generateOutOfBounds;
     }
 
     public sealed class TextGenerator
@@ -103,7 +100,6 @@ namespace UnityEngine.UI
         private HorizontalWrapMode m_HorizontalOverflow;
         private VerticalWrapMode m_VerticalOverflow;
         private float m_LineSpacing = 1f;
-        private TextGenerator m_TextCache, m_TextCacheForLayout;
 
         public virtual string text
         {
@@ -129,7 +125,7 @@ namespace UnityEngine.UI
         public int resizeTextMinSize { get; set; } = 10;
         public int resizeTextMaxSize { get; set; } = 40;
         public float pixelsPerUnit => canvas != null ? canvas.scaleFactor : 1f;
-        public TextGenerator cachedTextGenerator => m_TextCache ??= new TextGenerator();
+        private TextGenerator m_TextCacheForLayout;
         public TextGenerator cachedTextGeneratorForLayout => m_TextCacheForLayout ??= new TextGenerator();
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
@@ -137,9 +133,9 @@ namespace UnityEngine.UI
             return new TextGenerationSettings
             {
                 generationExtents = extents, font = font, color = color, fontSize = fontSize, lineSpacing = lineSpacing, richText = supportRichText,
-                scaleFactor = pixelsPerUnit, fontStyle = fontStyle, textAnchor = alignment, alignByGeometry = alignByGeometry,
+                scaleFactor = pixelsPerUnit, fontStyle = fontStyle, alignByGeometry = alignByGeometry,
                 resizeTextForBestFit = resizeTextForBestFit, resizeTextMinSize = resizeTextMinSize, resizeTextMaxSize = resizeTextMaxSize,
-                updateBounds = false, verticalOverflow = verticalOverflow, horizontalOverflow = horizontalOverflow,
+                verticalOverflow = verticalOverflow, horizontalOverflow = horizontalOverflow,
                 pivot = rectTransform != null ? rectTransform.pivot : new Vector2(0.5f, 0.5f),
             };
         }

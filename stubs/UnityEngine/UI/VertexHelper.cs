@@ -14,9 +14,6 @@ namespace UnityEngine
         public Color32 color;
         public Vector4 uv0;
         public Vector4 uv1;
-        public Vector4 uv2;
-        public Vector4 uv3;
-        public static UIVertex simpleVert = new UIVertex { normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = new Color32(255, 255, 255, 255) };
     }
 }
 
@@ -26,7 +23,7 @@ namespace UnityEngine.UI
     {
         private readonly List<Vector3> m_Positions = new List<Vector3>();
         private readonly List<Color32> m_Colors = new List<Color32>();
-        private readonly List<Vector4> m_Uv0S = new List<Vector4>(), m_Uv1S = new List<Vector4>(), m_Uv2S = new List<Vector4>(), m_Uv3S = new List<Vector4>();
+        private readonly List<Vector4> m_Uv0S = new List<Vector4>(), m_Uv1S = new List<Vector4>();
         private readonly List<Vector3> m_Normals = new List<Vector3>();
         private readonly List<Vector4> m_Tangents = new List<Vector4>();
         private readonly List<int> m_Indices = new List<int>();
@@ -47,15 +44,14 @@ namespace UnityEngine.UI
             while (m_Colors.Count < m_Positions.Count) m_Colors.Add(new Color32(255, 255, 255, 255));
             while (m_Uv0S.Count < m_Positions.Count) m_Uv0S.Add(Vector4.zero);
             while (m_Normals.Count < m_Positions.Count) m_Normals.Add(s_DefaultNormal);
-            for (int i = 0; i < m_Positions.Count; i++) { m_Uv1S.Add(Vector4.zero); m_Uv2S.Add(Vector4.zero); m_Uv3S.Add(Vector4.zero); m_Tangents.Add(s_DefaultTangent); }
+            for (int i = 0; i < m_Positions.Count; i++) { m_Uv1S.Add(Vector4.zero); m_Tangents.Add(s_DefaultTangent); }
         }
 
         public int currentVertCount => m_Positions.Count;
-        public int currentIndexCount => m_Indices.Count;
 
         public void Clear()
         {
-            m_Positions.Clear(); m_Colors.Clear(); m_Uv0S.Clear(); m_Uv1S.Clear(); m_Uv2S.Clear(); m_Uv3S.Clear();
+            m_Positions.Clear(); m_Colors.Clear(); m_Uv0S.Clear(); m_Uv1S.Clear();
             m_Normals.Clear(); m_Tangents.Clear(); m_Indices.Clear();
         }
         public void Dispose() { Clear(); }
@@ -63,13 +59,13 @@ namespace UnityEngine.UI
         public void PopulateUIVertex(ref UIVertex vertex, int i)
         {
             vertex.position = m_Positions[i]; vertex.color = m_Colors[i];
-            vertex.uv0 = m_Uv0S[i]; vertex.uv1 = m_Uv1S[i]; vertex.uv2 = m_Uv2S[i]; vertex.uv3 = m_Uv3S[i];
+            vertex.uv0 = m_Uv0S[i]; vertex.uv1 = m_Uv1S[i];
             vertex.normal = m_Normals[i]; vertex.tangent = m_Tangents[i];
         }
         public void SetUIVertex(UIVertex vertex, int i)
         {
             m_Positions[i] = vertex.position; m_Colors[i] = vertex.color;
-            m_Uv0S[i] = vertex.uv0; m_Uv1S[i] = vertex.uv1; m_Uv2S[i] = vertex.uv2; m_Uv3S[i] = vertex.uv3;
+            m_Uv0S[i] = vertex.uv0; m_Uv1S[i] = vertex.uv1;
             m_Normals[i] = vertex.normal; m_Tangents[i] = vertex.tangent;
         }
 
@@ -86,16 +82,14 @@ namespace UnityEngine.UI
             mesh.RecalculateBounds();
         }
 
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent)
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent)
         {
             m_Positions.Add(position); m_Colors.Add(color);
-            m_Uv0S.Add(uv0); m_Uv1S.Add(uv1); m_Uv2S.Add(uv2); m_Uv3S.Add(uv3);
+            m_Uv0S.Add(uv0); m_Uv1S.Add(uv1);
             m_Normals.Add(normal); m_Tangents.Add(tangent);
         }
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) { AddVert(position, color, uv0, uv1, Vector4.zero, Vector4.zero, normal, tangent); }
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1) { AddVert(position, color, uv0, uv1, Vector4.zero, Vector4.zero, s_DefaultNormal, s_DefaultTangent); }
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0) { AddVert(position, color, uv0, Vector4.zero, Vector4.zero, Vector4.zero, s_DefaultNormal, s_DefaultTangent); }
-        public void AddVert(UIVertex v) { AddVert(v.position, v.color, v.uv0, v.uv1, v.uv2, v.uv3, v.normal, v.tangent); }
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0) { AddVert(position, color, uv0, Vector4.zero, s_DefaultNormal, s_DefaultTangent); }
+        public void AddVert(UIVertex v) { AddVert(v.position, v.color, v.uv0, v.uv1, v.normal, v.tangent); }
 
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
 
