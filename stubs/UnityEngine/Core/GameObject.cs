@@ -47,7 +47,7 @@ namespace UnityEngine
         public bool isStatic { get; set; }
         public string tag { get => m_Tag; set => m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         public bool CompareTag(string tag) => m_Tag == tag;
-        public SceneManagement.Scene scene => m_DontDestroyOnLoad ? SceneManagement.SceneManager.DontDestroyScene : SceneManagement.SceneManager.GetActiveScene();
+        public SceneManagement.Scene scene => m_Transform.root.gameObject.m_DontDestroyOnLoad ? SceneManagement.SceneManager.DontDestroyScene : SceneManagement.SceneManager.GetActiveScene();
 
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy
