@@ -120,6 +120,63 @@ namespace UnityEngine
         }
     }
 
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3[] v = sharedMesh != null ? sharedMesh.vertices : null;
+                if (v == null || v.Length == 0) return new Bounds(transform.position, Vector3.zero);
+                Matrix4x4 m = transform.localToWorldMatrix;
+                var b = new Bounds(m.MultiplyPoint3x4(v[0]), Vector3.zero);
+                for (int i = 1; i < v.Length; i++) b.Encapsulate(m.MultiplyPoint3x4(v[i]));
+                return b;
+            }
+        }
+
+        // Moller-Trumbore over the mesh's triangles, in world space
+        internal override bool Intersect(Ray ray, float maxDistance, out RaycastHit hit)
+        {
+            hit = default;
+            if (sharedMesh == null) return false;
+            Vector3[] v = sharedMesh.vertices;
+            int[] tri = sharedMesh.triangles;
+            if (v == null || tri == null) return false;
+            Matrix4x4 m = transform.localToWorldMatrix;
+            var w = new Vector3[v.Length];
+            for (int i = 0; i < v.Length; i++) w[i] = m.MultiplyPoint3x4(v[i]);
+            float best = float.PositiveInfinity;
+            int bestTri = -1;
+            for (int i = 0; i + 2 < tri.Length; i += 3)
+            {
+                Vector3 p0 = w[tri[i]], e1 = w[tri[i + 1]] - p0, e2 = w[tri[i + 2]] - p0;
+                Vector3 pv = Vector3.Cross(ray.direction, e2);
+                float det = Vector3.Dot(e1, pv);
+                if (Math.Abs(det) < 1e-12f) continue;
+                float inv = 1f / det;
+                Vector3 tv = ray.origin - p0;
+                float u = Vector3.Dot(tv, pv) * inv;
+                if (u < 0f || u > 1f) continue;
+                Vector3 qv = Vector3.Cross(tv, e1);
+                float vv = Vector3.Dot(ray.direction, qv) * inv;
+                if (vv < 0f || u + vv > 1f) continue;
+                float t = Vector3.Dot(e2, qv) * inv;
+                if (t >= 0f && t < best) { best = t; bestTri = i / 3; }
+            }
+            if (bestTri < 0) return false;
+            Vector3 a = w[tri[bestTri * 3]];
+            hit.point = ray.GetPoint(best);
+            hit.normal = Vector3.Cross(w[tri[bestTri * 3 + 1]] - a, w[tri[bestTri * 3 + 2]] - a).normalized;
+            hit.distance = best;
+            hit.triangleIndex = bestTri;
+            return true;
+        }
+    }
+
     public class Collider2D : Behaviour
     {
     }
