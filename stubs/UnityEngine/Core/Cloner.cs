@@ -30,6 +30,7 @@ namespace UnityEngine.StandIn
                     return copy;
                 }
                 Object c = original.CloneShallow();
+                DetachCollections(c);
                 c.name = original.name + "(Clone)";
                 return c;
             }
@@ -149,6 +150,32 @@ namespace UnityEngine.StandIn
                 }
             }
             return copy;
+        }
+
+        // an engine holder's copy gets its own arrays, lists, sets and dictionaries
+        private static void DetachCollections(object o)
+        {
+            for (Type t = o.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+            {
+                if (t.Assembly != s_Engine) continue;
+                foreach (FieldInfo f in t.GetFields(Flags))
+                {
+                    object v = f.GetValue(o);
+                    if (v is Array a) f.SetValue(o, a.Clone());
+                    else if (v is IEnumerable e && !(v is string) && v.GetType().IsGenericType && v.GetType().GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object copy = Activator.CreateInstance(v.GetType());
+                        if (copy is IDictionary d) foreach (DictionaryEntry kv in (IDictionary)v) d[kv.Key] = kv.Value;
+                        else
+                        {
+                            MethodInfo add = v.GetType().GetMethod("Add", v.GetType().GetGenericArguments());
+                            if (add == null) continue;
+                            foreach (object item in e) add.Invoke(copy, new[] { item });
+                        }
+                        f.SetValue(o, copy);
+                    }
+                }
+            }
         }
 
         private static object CreateEmpty(Type t)
