@@ -13,7 +13,7 @@ using XLua;
 using Object = UnityEngine.Object;
 using pure.lua;
 
-namespace dorlabex.ui
+namespace dorlabex.UI
 {
     /// <summary>
     /// Entity auxiliary that loads the skin prefab, rises from "position", pauses, then flies to
@@ -157,7 +157,7 @@ namespace dorlabex.ui
             if (!loader.prefab)
                 yield break;
 
-            _go = GameObjectPool.Get(loader.prefab, LifeMode.Cache);
+            _go = GameObjectPool.Get(loader.prefab, LifeMode.LongLife);
             _curveData = _go.GetComponentInChildren<FlyExpCurve>();
             if (!_curveData)
                 yield break;

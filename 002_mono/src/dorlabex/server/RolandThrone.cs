@@ -1,5 +1,4 @@
 using dorlabex;
-using pure.refactor.File;
 using System;
 using UnityEngine;
 using XLua;
@@ -10,10 +9,7 @@ using game.manager;
 using game.mono.data;
 using game.physic;
 using mono.scene;
-using pd.stat;
 using pure.lua;
-using pure.lua.compatible;
-using pure.math;
 using pure.refactor;
 using pure.utils.mathTools;
 using pure.utils.memory;
@@ -158,7 +154,7 @@ namespace dorlabex.server
 
 			bool IAOIPredicator<IModelEntity>.Check(IModelEntity obj)
 			{
-				var bTmp = obj.mode == ActionMode.DEAD;
+				var bTmp = obj.mode == ActionMode.Dead;
 				var bType = (obj.entityType == EntityType.Hero);
 				if (bTmp || !bType)
 				{
@@ -197,7 +193,7 @@ namespace dorlabex.server
 				return false;
 			}
 
-			var bTmp = entity.mode == ActionMode.DEAD;
+			var bTmp = entity.mode == ActionMode.Dead;
 			var length = Vector3.Distance(entity.position, target.transform.position);
 			return length <= this.length && !bTmp;
 		}

@@ -2,7 +2,6 @@ using game.ai.entity;
 using pure.behavior;
 using pure.database.tree;
 using pure.stateMachine.machine;
-using pure.utils.ext;
 
 namespace dorlabex.ai.entity {
     public class AIAct_AddVisibilityAux : CpxAction {
@@ -11,14 +10,14 @@ namespace dorlabex.ai.entity {
             var entity = input.GetEntity<IModelEntity>();
 
             var context = GetContext<RpxZero>(input);
-            context.status = CompStatus.Success;
+            context.status = CompStatus.COMPLETE;
 
             // Attaches a fresh instance every time; the setting field is not copied into it.
             entity.Attach<Aux_Visibility>(new Aux_Visibility());
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output) {
-            return BehaviorStatus.Done;
+            return BehaviorStatus.Success;
         }
     }
 }

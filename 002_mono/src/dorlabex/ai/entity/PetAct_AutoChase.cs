@@ -3,8 +3,6 @@ using UnityEngine;
 using pure.utils.memory;
 using pure.stateMachine.machine;
 using game.ai.entity;
-using game.ai.interfaces;
-using game.ai.machine.action;
 using game.ai.machine.vo;
 using game.ai.runner;
 using game.physic;
@@ -43,20 +41,20 @@ namespace dorlabex.ai.entity{
                 {
                     // Unlike the player chase, a missing target fails here rather than counting as
                     // arrived.
-                    base.status = CompStatus.Finish;
+                    base.status = CompStatus.FAILURE;
                     return;
                 }
                 _vo = _model.attackCollection.next;
                 if (_vo == null)
                 {
-                    base.status = CompStatus.Finish;
+                    base.status = CompStatus.FAILURE;
                     return;
                 }
                 _voRange = _vo.maxRange;
                 // Already within skill range: succeeds without moving or touching the animator.
                 if (_model.DistanceTo(_target) <= _voRange)
                 {
-                    base.status = CompStatus.Success;
+                    base.status = CompStatus.COMPLETE;
                     return;
                 }
                 AnimatorSetJob job = default(AnimatorSetJob);
@@ -64,7 +62,7 @@ namespace dorlabex.ai.entity{
                 _runner = ChaseRunner.Get().Set(_model, _target).SetDestinyCalculator(this).SetReachCheck(this)
                     .Set(def.interval, def.threshold, true);
                 _runner.Enter();
-                base.status = CompStatus.Doing;
+                base.status = CompStatus.RUNING;
             }
 
             /// <summary>
@@ -73,7 +71,7 @@ namespace dorlabex.ai.entity{
             /// </summary>
             private void abort()
             {
-                base.status = CompStatus.Finish;
+                base.status = CompStatus.FAILURE;
                 _model.attackCollection.Clear();
                 _model.targets.Set(_etype, null);
                 _target = null;
@@ -83,7 +81,7 @@ namespace dorlabex.ai.entity{
 
             internal void MoveNext(double now)
             {
-                if (base.status != CompStatus.Doing)
+                if (base.status != CompStatus.RUNING)
                 {
                     return;
                 }
@@ -95,7 +93,7 @@ namespace dorlabex.ai.entity{
                 _runner.Tick(now);
                 if (_runner.Done)
                 {
-                    base.status = CompStatus.Success;
+                    base.status = CompStatus.COMPLETE;
                 }
             }
 
