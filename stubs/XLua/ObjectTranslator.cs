@@ -20,6 +20,14 @@ namespace XLua
     {
         internal const string TYPEID_KEY = "__xtypeid";
 
+        public enum LOGLEVEL
+        {
+            NO,
+            INFO,
+            WARN,
+            ERROR,
+        }
+
         public readonly LuaEnv luaEnv;
         public List<Assembly> assemblies;
         public ObjectCasters objectCasters;
@@ -409,6 +417,12 @@ namespace XLua
             if (type != null && boxedGetters.TryGetValue(type, out var getter))
                 return getter(L, l.AbsIndex(idx));
             return null;
+        }
+
+        /// <summary>The C# object held by the userdata at index.</summary>
+        protected object FastGetCSObj(IntPtr L, int index)
+        {
+            return SafeGetCSObj(L, index);
         }
 
         /// <summary>The C# type of the userdata at idx, or null.</summary>

@@ -599,7 +599,10 @@ namespace XLua
             }
             if (target is Array array && l.Type(2) == LuaType.Number)
             {
-                translator.PushAny(L, array.GetValue(LuaAPI.lua_toint64(L, 2)));
+                int index = (int)LuaAPI.lua_toint64(L, 2);
+                var typed = StaticLuaCallbacks.tryArrayGet;
+                if (typed == null || !typed(type, L, translator, array, index))
+                    translator.PushAny(L, array.GetValue(index));
                 return 1;
             }
             var ix = indexer(translator, type, L, 2);
@@ -641,7 +644,10 @@ namespace XLua
                 done = set_member(translator, L, TypeMembers.Get(type).Instance(l.ToString(2, false)), target, 3);
             if (!done && target is Array array && l.Type(2) == LuaType.Number)
             {
-                array.SetValue(translator.GetObject(L, 3, type.GetElementType()), LuaAPI.lua_toint64(L, 2));
+                int index = (int)LuaAPI.lua_toint64(L, 2);
+                var typed = StaticLuaCallbacks.tryArraySet;
+                if (typed == null || !typed(type, L, translator, array, index, 3))
+                    array.SetValue(translator.GetObject(L, 3, type.GetElementType()), index);
                 done = true;
             }
             if (!done)

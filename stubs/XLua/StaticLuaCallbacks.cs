@@ -1,18 +1,10 @@
 // Stands in for XLua's core: StaticLuaCallbacks with the customised logger that Lua's print and XLua's
-// own messages go to, ILuaLogger and LOGLEVEL.
+// own messages go to, and ILuaLogger.
 using System;
 using LuaAPI = XLua.LuaDLL.Lua;
 
 namespace XLua
 {
-    public enum LOGLEVEL
-    {
-        NO,
-        INFO,
-        WARN,
-        ERROR,
-    }
-
     public interface ILuaLogger
     {
         void Log(string msg);
@@ -24,16 +16,23 @@ namespace XLua
     {
         public static ILuaLogger logger;
 
-        internal static void Log(LOGLEVEL level, string msg)
+        internal delegate bool TryArrayGet(Type type, IntPtr L, ObjectTranslator translator, object obj, int index);
+        internal delegate bool TryArraySet(Type type, IntPtr L, ObjectTranslator translator, object obj, int array_idx, int obj_idx);
+
+        // The generated typed access to arrays of the registered structs (set by XLuaRegister.Init).
+        internal static TryArrayGet tryArrayGet;
+        internal static TryArraySet tryArraySet;
+
+        internal static void Log(ObjectTranslator.LOGLEVEL level, string msg)
         {
             var log = logger;
             if (log == null)
                 return;
             switch (level)
             {
-                case LOGLEVEL.INFO: log.Log(msg); break;
-                case LOGLEVEL.WARN: log.LogWarning(msg); break;
-                case LOGLEVEL.ERROR: log.LogError(msg); break;
+                case ObjectTranslator.LOGLEVEL.INFO: log.Log(msg); break;
+                case ObjectTranslator.LOGLEVEL.WARN: log.LogWarning(msg); break;
+                case ObjectTranslator.LOGLEVEL.ERROR: log.LogError(msg); break;
             }
         }
 

@@ -35,24 +35,9 @@ namespace XLua
                 tmpTranslator.RegisterPushAndGetAndUpdate<pure.utils.tween.TweenState>(tmpTranslator.PushpureutilstweenTweenState,tmpTranslator.Get,tmpTranslator.UpdatepureutilstweenTweenState);
                 tmpTranslator.RegisterPushAndGetAndUpdate<pure.utils.mathTools.HashCode>(tmpTranslator.PushpureutilsmathToolsHashCode,tmpTranslator.Get,tmpTranslator.UpdatepureutilsmathToolsHashCode);
                 tmpTranslator.RegisterPushAndGetAndUpdate<pure.utils.input.ButtonStatus>(tmpTranslator.PushpureutilsinputButtonStatus,tmpTranslator.Get,tmpTranslator.UpdatepureutilsinputButtonStatus);
-                tmpTranslator.RegisterPushAndGetAndUpdate<pure.ui.MovieEvent>(tmpTranslator.PushpureuiMovieEvent,tmpTranslator.Get,tmpTranslator.UpdatepureuiMovieEvent);
-                tmpTranslator.RegisterPushAndGetAndUpdate<pure.ui.UITweenParameter>(tmpTranslator.PushpureuiUITweenParameter,tmpTranslator.Get,tmpTranslator.UpdatepureuiUITweenParameter);
-                tmpTranslator.RegisterPushAndGetAndUpdate<pure.ui.PRepeatImage_Dll.Direction>(tmpTranslator.PushpureuiPRepeatImage_DllDirection,tmpTranslator.Get,tmpTranslator.UpdatepureuiPRepeatImage_DllDirection);
-                // Unity value types are registered here too. Vectors, colours, rays and bounds
-                // move between C# and Lua often, and this path avoids a heap allocation on each
-                // crossing.
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Vector2>(tmpTranslator.PushUnityEngineVector2,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineVector2);
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Vector3>(tmpTranslator.PushUnityEngineVector3,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineVector3);
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Vector4>(tmpTranslator.PushUnityEngineVector4,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineVector4);
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Color>(tmpTranslator.PushUnityEngineColor,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineColor);
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Quaternion>(tmpTranslator.PushUnityEngineQuaternion,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineQuaternion);
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Ray>(tmpTranslator.PushUnityEngineRay,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineRay);
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Bounds>(tmpTranslator.PushUnityEngineBounds,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineBounds);
-                tmpTranslator.RegisterPushAndGetAndUpdate<UnityEngine.Ray2D>(tmpTranslator.PushUnityEngineRay2D,tmpTranslator.Get,tmpTranslator.UpdateUnityEngineRay2D);
                 // Gameplay structs below follow the same rule as the types above. The Push, Get
                 // and Update methods for each type must agree on layout, because whatever push
                 // writes is what get and update later read.
-                tmpTranslator.RegisterPushAndGetAndUpdate<game.ui.ScrollVO>(tmpTranslator.PushgameuiScrollVO,tmpTranslator.Get,tmpTranslator.UpdategameuiScrollVO);
                 tmpTranslator.RegisterPushAndGetAndUpdate<game.scene.SceneSpecialMode>(tmpTranslator.PushgamesceneSceneSpecialMode,tmpTranslator.Get,tmpTranslator.UpdategamesceneSceneSpecialMode);
                 tmpTranslator.RegisterPushAndGetAndUpdate<game.ai.personality.NpcPropertyUnit>(tmpTranslator.PushgameaipersonalityNpcPropertyUnit,tmpTranslator.Get,tmpTranslator.UpdategameaipersonalityNpcPropertyUnit);
                 tmpTranslator.RegisterPushAndGetAndUpdate<game.ai.machine.AttackSkillMessage>(tmpTranslator.PushgameaimachineAttackSkillMessage,tmpTranslator.Get,tmpTranslator.UpdategameaimachineAttackSkillMessage);

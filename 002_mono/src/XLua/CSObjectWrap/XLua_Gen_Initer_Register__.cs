@@ -27,8 +27,6 @@ namespace XLua.CSObjectWrap
 			translator.DelayWrapLoader(typeof(game.ai.machine.HostTaskManager), gameaimachineHostTaskManagerWrap.__Register);
 			translator.DelayWrapLoader(typeof(game.ai.entity.OperationCode), gameaientityOperationCodeWrap.__Register);
 			translator.DelayWrapLoader(typeof(game.ai.entity.OperationSource), gameaientityOperationSourceWrap.__Register);
-			translator.DelayWrapLoader(typeof(game.ai.entity.RenderPartPrefab), gameaientityRenderPartPrefabWrap.__Register);
-			translator.DelayWrapLoader(typeof(game.ai.entity.RenderSlot), gameaientityRenderSlotWrap.__Register);
 		}
 		
         static void wrapInit3(LuaEnv luaenv, ObjectTranslator translator)
