@@ -218,7 +218,8 @@ namespace XLua
             LuaAPI.lua_getref(L, classRefs[type]);
         }
 
-        // Pushes class table, its metatable, static getters and static setters.
+        // Pushes a new class table (recorded for type and put under CS at once, so that the registration
+        // can already reach it), its metatable, static getters and static setters.
         internal void begin_class(KeraLua.Lua l, Type type)
         {
             if (type.IsNested && !classRefs.ContainsKey(type.DeclaringType))
@@ -227,13 +228,21 @@ namespace XLua
                 l.Pop(1);
             }
             l.NewTable();
+            l.PushCopy(-1);
+            classRefs[type] = l.Ref(LuaRegistry.Index);
+            if (!type.IsGenericType && type.FullName != null)
+            {
+                push_helper(l, "set_class");
+                l.PushString(type.FullName.Replace('+', '.'));
+                l.PushCopy(-3);
+                l.Call(2, 0);
+            }
             l.NewTable();
             l.NewTable();
             l.NewTable();
         }
 
-        // Stack: class, meta, getters, setters. Sets the metatable up, records the class and puts it
-        // under CS; pops the four tables.
+        // Stack: class, meta, getters, setters. Sets the metatable up and pops the four tables.
         internal void end_class(IntPtr L, Type type)
         {
             var l = LuaAPI.S(L);
@@ -246,15 +255,6 @@ namespace XLua
             l.PushCopy(cls + 3);
             PushObject(L, type);
             l.Call(5, 0);
-            l.PushCopy(cls);
-            classRefs[type] = l.Ref(LuaRegistry.Index);
-            if (!type.IsGenericType && type.FullName != null)
-            {
-                push_helper(l, "set_class");
-                l.PushString(type.FullName.Replace('+', '.'));
-                l.PushCopy(cls);
-                l.Call(2, 0);
-            }
             l.SetTop(cls - 1);
         }
 
