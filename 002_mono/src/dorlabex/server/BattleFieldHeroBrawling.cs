@@ -1,9 +1,6 @@
 using dorlabex;
 using dorlabex.lua;
-using pd.stat;
-using pure.protobuf;
 using pure.refactor;
-using pure.refactor.File;
 using pure.stateMachine;
 using UnityEngine;
 using XLua;
@@ -14,10 +11,7 @@ using game.manager;
 using game.mono.data;
 using game.physic;
 using mono.scene;
-using paladin.protobuf;
-using pure.lua.compatible;
 using pure.lua;
-using pure.math;
 using pure.utils.memory;
 using pure.utils;
 
@@ -62,7 +56,7 @@ namespace dorlabex.server
 		}
 
 		/// <summary>
-		/// Inside PVP terrain the result is None but still counts as decided. Outside it, red names
+		/// Inside safe terrain the result is None but still counts as decided. Outside it, red names
 		/// are enemies before the same-side check, and everything else is an enemy.
 		/// </summary>
 		bool ISceneRelationModifier.GetRelation(IModelEntity mA, IModelEntity mB, out Relation relation)
@@ -81,7 +75,7 @@ namespace dorlabex.server
 			{
 				return false;
 			}
-			else if ((mA.terrain & TerrainFlag.PVP) == TerrainFlag.PVP)
+			else if ((mA.terrain & TerrainLayer.Safe) == TerrainLayer.Safe)
 			{
 				return true;
 			}

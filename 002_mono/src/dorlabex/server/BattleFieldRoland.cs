@@ -1,6 +1,4 @@
 using dorlabex;
-using dl.stat;
-using pure.protobuf;
 using pure.stateMachine;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,11 +11,8 @@ using game.mono.data;
 using game.physic;
 using mono.data;
 using mono.scene;
-using pd.stat;
 using pure.lua;
-using pure.lua.compatible;
 using pure.refactor;
-using pure.refactor.File;
 using pure.utils.memory;
 using pure.utils;
 
@@ -205,7 +200,7 @@ namespace dorlabex.server
 			{
 				return false;
 			}
-			if ((mA.terrain & TerrainFlag.PVP) == TerrainFlag.PVP)
+			if ((mA.terrain & TerrainLayer.Safe) == TerrainLayer.Safe)
 			{
 				return true;
 			}

@@ -12,25 +12,12 @@ using pure.utils.memory;
 using pure.stateMachine.machine;
 using pure.database;
 using pure.behavior;
-using game.ai.attribute;
-using game.ai.bean;
-using game.ai.compment;
-using game.ai.config;
-using game.ai.interfaces;
-using game.ai.machine.action;
 using game.ai.machine.condition;
-using game.ai.machine.policy;
 using game.ai.runner;
-using game.cg;
-using game.database;
-using game.database.config;
 using game.lua;
 using game.mono.data;
-using pure.tweener;
 using pure.utils.animation;
-using game.ai.entity.behavior;
 using UnityEngine.EventSystems;
-using game.ai.entity.aux;
 
 using dorlabex.ai.entity;
 namespace dorlabex.ai.entity{
@@ -56,7 +43,7 @@ namespace dorlabex.ai.entity{
                 if (m == me) return false;
                 if (m.isDisposed) return false;
                 ActionMode mode = m.mode;
-                if (mode == ActionMode.DIE || mode == ActionMode.DIEGL || mode == ActionMode.DIE_STATION) return false;
+                if (mode == ActionMode.Dead || mode == ActionMode.Dead || mode == ActionMode.Dead) return false;
                 if ((m.entityType & cpx.type) == 0) return false;
                 // The NPC subtype mask is applied only to NPCs; other entity types pass this check
                 // whatever their npcType.
@@ -180,11 +167,11 @@ namespace dorlabex.ai.entity{
 		if (modelEntity != null)
 		{
 			adjust_vo_position(entity.attackCollection.next, entity, modelEntity);
-			context.status = CompStatus.Success;
+			context.status = CompStatus.COMPLETE;
 		}
 		else
 		{
-			context.status = CompStatus.Finish;
+			context.status = CompStatus.FAILURE;
 		}
 	}
 
