@@ -1,0 +1,78 @@
+using UnityEngine;
+
+namespace pure.utils.mathTools
+{
+    /// <summary>
+    /// Plane vector helpers. The nav code works on the ground plane, so a 3D point maps to (x, z).
+    /// </summary>
+    public static partial class VectorMath
+    {
+        /// <summary>
+        /// Scratch corners of one quad, shared by the mesh builders of the main thread.
+        /// </summary>
+        public static readonly Vector3[] verts = new Vector3[4];
+
+        public static readonly Vector2[] uvs = new Vector2[4];
+
+        public static Vector2 ToVec2(Vector3 v) => new Vector2(v.x, v.z);
+
+        /// <summary>
+        /// The z of the 3D cross product: positive when b turns counter-clockwise from a.
+        /// </summary>
+        public static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;
+
+        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+
+        /// <summary>
+        /// The side of b against a: 1, -1, or 0 when they are parallel.
+        /// </summary>
+        public static int Sign(Vector2 a, Vector2 b)
+        {
+            var c = Cross(a, b);
+            return c > 0 ? 1 : c < 0 ? -1 : 0;
+        }
+
+        /// <summary>
+        /// a turned a quarter counter-clockwise.
+        /// </summary>
+        public static Vector2 GetPerp(Vector2 a) => new Vector2(-a.y, a.x);
+
+        /// <summary>
+        /// The unsigned angle between a and b in degrees.
+        /// </summary>
+        public static float DegreeTo(Vector2 a, Vector2 b) => Vector2.Angle(a, b);
+
+        /// <summary>
+        /// v projected on the line of onto.
+        /// </summary>
+        public static Vector2 Projection(Vector2 v, Vector2 onto)
+        {
+            var sqr = Dot(onto, onto);
+            return sqr < float.Epsilon ? Vector2.zero : onto * (Dot(v, onto) / sqr);
+        }
+
+        public static Vector2 NearestToSegment(Vector2 p, Vector2 a, Vector2 b)
+        {
+            var ab = b - a;
+            var sqr = Dot(ab, ab);
+            if (sqr < float.Epsilon) return a;
+            var t = Mathf.Clamp01(Dot(p - a, ab) / sqr);
+            return a + ab * t;
+        }
+
+        public static Vector3 NearestToSegment(Vector3 p, Vector3 a, Vector3 b)
+        {
+            var ab = b - a;
+            var sqr = Vector3.Dot(ab, ab);
+            if (sqr < float.Epsilon) return a;
+            var t = Mathf.Clamp01(Vector3.Dot(p - a, ab) / sqr);
+            return a + ab * t;
+        }
+
+        public static float SqrDistanceToSegment(Vector2 p, Vector2 a, Vector2 b) => (NearestToSegment(p, a, b) - p).sqrMagnitude;
+
+        public static float DistanceToSegment(Vector2 p, Vector2 a, Vector2 b) => Mathf.Sqrt(SqrDistanceToSegment(p, a, b));
+
+        public static float DistanceToSegment(Vector3 p, Vector3 a, Vector3 b) => (NearestToSegment(p, a, b) - p).magnitude;
+    }
+}
