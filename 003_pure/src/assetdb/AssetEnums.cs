@@ -3,8 +3,8 @@ using System;
 namespace pure.assetdb
 {
     /// <summary>
-    /// Where an asset's file lives: shipped in streaming assets (Local), downloaded into the
-    /// persistent cache (Persist, Remote), or packed inside another file (Embed).
+    /// Where an asset's file lives: shipped in the package's streaming assets (Local), or in the
+    /// persistent cache (Persist), or still on the resource site (Remote).
     /// Written into bundle.ver as its int value.
     /// </summary>
     public enum AssetStorge
@@ -12,7 +12,6 @@ namespace pure.assetdb
         Local,
         Persist,
         Remote,
-        Embed,
     }
 
     /// <summary>

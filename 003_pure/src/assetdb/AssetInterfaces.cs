@@ -16,7 +16,7 @@ namespace pure.assetdb
         string filePath { get; }
         long version { get; }
         long fileSize { get; }
-        AssetStorge storge { get; }
+        AssetStorge storge { get; set; }
         HashCode hashCode { get; }
     }
 

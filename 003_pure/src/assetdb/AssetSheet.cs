@@ -94,6 +94,19 @@ namespace pure.assetdb {
             return null;
         }
 
+        /// <summary>
+        /// The first asset of type T that match accepts, or null.
+        /// </summary>
+        public T SelectOne<T>(Predicate<T> match) where T : class {
+            foreach (var asset in _map.Values) {
+                if (asset is T t && match(t)) {
+                    return t;
+                }
+            }
+
+            return null;
+        }
+
         public Asset SelectOne(HashCode guid) {
             Asset asset;
             _guids.TryGetValue(guid, out asset);

@@ -8,6 +8,8 @@ using pure.utils.debug;
 using pure.utils.fileTools;
 using pure.utils.mathTools;
 using XLua;
+using LuaDLL = XLua.LuaDLL;
+using pure.net;
 
 namespace pure.assetdb
 {

@@ -65,9 +65,9 @@ namespace pure.assetdb {
 
         private bool read_out(string root, out byte[] ba) {
             var mode = readMode;
-            // Embedded files are read through the native asset reader. Persisted files add the
+            // Files in the package are read through the native asset reader. Persisted files add the
             // content hash to the name, for example root/a.bin.<hash>. Any other storage throws.
-            if (storge == AssetStorge.Embed) {
+            if (storge == AssetStorge.Local) {
                 return CppFileTools.ReadAsset(root, filePath, mode, out ba);
             } else if (storge == AssetStorge.Persist) {
                 var file = filePath;

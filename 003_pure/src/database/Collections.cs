@@ -65,7 +65,7 @@ namespace pure.database
     /// A set kept in a list: Remove moves the last item into the hole, so order is not kept but
     /// indexing and iteration stay cheap.
     /// </summary>
-    public class UnorderedSet<T> : IEnumerable<T>
+    public class UnorderedSet<T> : ICollection<T>
     {
         readonly List<T> _items = new List<T>();
         readonly Dictionary<T, int> _index = new Dictionary<T, int>();
@@ -75,6 +75,12 @@ namespace pure.database
         public T this[int index] => _items[index];
 
         public bool Contains(T item) => _index.ContainsKey(item);
+
+        public bool IsReadOnly => false;
+
+        void ICollection<T>.Add(T item) => Add(item);
+
+        public void CopyTo(T[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
 
         public bool Add(T item)
         {

@@ -173,7 +173,7 @@ namespace pure.lang
             return DEFAULT;
         }
 
-        public static bool FindSprite(string file, out string url)
+        public static bool FindSprite(this string file, out string url)
         {
             return find_asset<Sprite>(file, out url);
         }
@@ -183,7 +183,7 @@ namespace pure.lang
             return find_asset<AudioClip>(file, out url);
         }
 
-        public static bool FindOversize(string file, out string url)
+        public static bool FindOversize(this string file, out string url)
         {
             return find_asset<OversizeSprite_Dll>(file, out url);
         }

@@ -1,17 +1,10 @@
-using System;
-using System.Collections;
-
 namespace pure.net
 {
     /// <summary>
-    /// One file being fetched from the resource site; Start runs the download a frame at a time.
+    /// One file being fetched from the resource site: the storage services hand it out, and the
+    /// queue runs it as it runs any load (ILoadRunner).
     /// </summary>
-    public interface IRemoteFile : IDisposable
+    public interface IRemoteFile : ILoadRunner
     {
-        bool error { get; }
-        bool fatal { get; }
-        long byteLoaded { get; }
-        long byteTotal { get; }
-        IEnumerator Start();
     }
 }

@@ -15,7 +15,7 @@ namespace pure.net
             // GET request; the script callback receives 1 when resp.result equals 0 and 0
             // otherwise, plus the parsed JSON as a table or null.
             var req = new Req_Json{url=url};
-            pure.assetdb.AssetDB.loader.Load(req, resp =>{
+            pure.assetdb.AssetDB.loader.Load<pure.utils.json.JsonNode, Req_Json>(req, resp =>{
                 LuaTable tmp = null;
                 pure.utils.json.JsonNode json = resp.asset;
                 if(json != null){
@@ -41,7 +41,7 @@ namespace pure.net
             // The environment is captured here so the reply table is built in the state that owns
             // the form table.
             var env = form.luaEnv;
-            pure.assetdb.AssetDB.loader.Load(req, resp =>{
+            pure.assetdb.AssetDB.loader.Load<pure.utils.json.JsonNode, Req_Json>(req, resp =>{
                 LuaTable tmp = null;
                 pure.utils.json.JsonNode node = resp.asset;
                 if(node != null){
@@ -65,7 +65,7 @@ namespace pure.net
                 formType = FormType.WWW,
                 form = json
             };
-            pure.assetdb.AssetDB.loader.Load(req, resp =>{
+            pure.assetdb.AssetDB.loader.Load<string, Req_String>(req, resp =>{
                 call?.Action<int,string>(resp.result==0?1:0, resp.asset);
             }, true);
         }

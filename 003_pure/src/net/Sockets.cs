@@ -179,7 +179,7 @@ namespace pure.net
         {
             _req = req;
 
-            byteTotal = req.totalValue;
+            byteTotal = (long)req.totalValue;
             // An unknown or non-positive size falls back to 10000 so progress still moves;
             // byteLoaded is then only relative.
             if (byteTotal <= 0)
@@ -261,7 +261,7 @@ namespace pure.net
         {
             _req = req;
 
-            byteTotal = req.totalValue;
+            byteTotal = (long)req.totalValue;
             if (byteTotal <= 0)
             {
                 byteTotal = 10000;

@@ -15,7 +15,7 @@ namespace pure.ui
     [RequireComponent(typeof(Graphic), typeof(IImage))]
     public abstract class PIcon_Dll : UIBehaviour, IUIElement, IValueField<string>
     {
-        [SerializeField, Asset(typeof(Sprite))] private string _iconId;
+        [SerializeField, Asset(typeof(Sprite), "png")] private string _iconId;
 
         /// <summary>
         /// Only one load runs at a time. A new id stops the previous coroutine so a slower, older

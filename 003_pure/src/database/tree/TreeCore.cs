@@ -115,9 +115,12 @@ namespace pure.database.tree
             this.name = name;
         }
     }
+}
 
+namespace pure.database
+{
     /// <summary>
-    /// Where one tree sits in a packed file: offset and stored size of its page, and its size once
+    /// Where one item (a tree, a script) sits in a packed file: offset and stored size of its page, and its size once
     /// unpacked.
     /// </summary>
     public struct FilePage

@@ -14,8 +14,18 @@ namespace pure.refactor.serialize
     {
         byte[] _buffer = new byte[64];
         int _length;
+        int _position;
 
         public int Length => _length;
+
+        /// <summary>
+        /// Where the next write goes; moving it back makes the next writes overwrite.
+        /// </summary>
+        public int position
+        {
+            get => _position;
+            set => _position = Math.Max(0, Math.Min(value, _length));
+        }
 
         /// <summary>
         /// Grows the storage so that `size` more bytes fit without another copy.
@@ -27,7 +37,7 @@ namespace pure.refactor.serialize
 
         void ensure(int more)
         {
-            var need = _length + more;
+            var need = _position + more;
             if (need <= _buffer.Length) return;
             var cap = Math.Max(need, _buffer.Length * 2);
             Array.Resize(ref _buffer, cap);
@@ -36,14 +46,16 @@ namespace pure.refactor.serialize
         void write(ReadOnlySpan<byte> bytes)
         {
             ensure(bytes.Length);
-            bytes.CopyTo(new Span<byte>(_buffer, _length, bytes.Length));
-            _length += bytes.Length;
+            bytes.CopyTo(new Span<byte>(_buffer, _position, bytes.Length));
+            _position += bytes.Length;
+            if (_position > _length) _length = _position;
         }
 
         public void WriteByte(byte v)
         {
             ensure(1);
-            _buffer[_length++] = v;
+            _buffer[_position++] = v;
+            if (_position > _length) _length = _position;
         }
 
         public void WriteBool(bool v) => WriteByte(v ? (byte)1 : (byte)0);
@@ -88,13 +100,13 @@ namespace pure.refactor.serialize
             WriteUint(h.m3);
         }
 
-        public void WriteBytes(byte[] bytes)
+        /// <summary>
+        /// Writes size bytes of bytes from offset; a negative size writes all from offset on.
+        /// </summary>
+        public void WriteBytes(byte[] bytes, int offset = 0, int size = -1)
         {
-            if (bytes != null) write(bytes);
-        }
-
-        public void WriteBytes(byte[] bytes, int offset, int size)
-        {
+            if (bytes == null) return;
+            if (size < 0) size = bytes.Length - offset;
             write(new ReadOnlySpan<byte>(bytes, offset, size));
         }
 
@@ -123,6 +135,7 @@ namespace pure.refactor.serialize
             var zipped = CppZipper.Zip(ToBuffer(), level);
             _buffer = zipped;
             _length = zipped.Length;
+            _position = _length;
         }
 
         public byte[] ToBuffer()
@@ -140,11 +153,12 @@ namespace pure.refactor.serialize
         public void Clear()
         {
             _length = 0;
+            _position = 0;
         }
 
         public void Dispose()
         {
-            _length = 0;
+            Clear();
         }
     }
 }

@@ -7,7 +7,7 @@ namespace pure.refactor.serialize {
         /// <summary>
         /// A null string yields null, not an empty array.
         /// </summary>
-        public static byte[] GetByte(string temp) {
+        public static byte[] GetByte(this string temp) {
             if (temp != null)
                 return codePage.GetBytes(temp);
             return null;

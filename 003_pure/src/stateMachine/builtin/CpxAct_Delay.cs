@@ -1,6 +1,7 @@
 using pure.behavior;
 using pure.database;
 using pure.stateMachine.machine;
+using pure.database.tree;
 
 namespace pure.stateMachine.builtin
 {

@@ -2,6 +2,7 @@ using pure.behavior;
 using pure.database;
 using pure.lua;
 using pure.stateMachine.machine;
+using pure.database.tree;
 
 namespace pure.stateMachine.builtin
 {

@@ -3,6 +3,7 @@ using pure.database;
 using pure.stateMachine.machine;
 using pure.utils.debug;
 using System;
+using pure.database.tree;
 
 namespace pure.stateMachine.builtin
 {

@@ -2,6 +2,7 @@ using pure.behavior;
 using pure.database;
 using pure.stateMachine.machine;
 using System;
+using pure.database.tree;
 
 namespace pure.stateMachine.builtin
 {

@@ -3,6 +3,7 @@ using pure.behavior;
 using pure.database;
 using pure.stateMachine.machine;
 using pure.utils.debug;
+using pure.database.tree;
 using IO = System.IO;
 
 namespace pure.stateMachine.builtin

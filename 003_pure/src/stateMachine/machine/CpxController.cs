@@ -70,7 +70,7 @@ namespace pure.stateMachine.machine
             }
         }
 
-        public void ReadByte(IByteReader bytes, List<string> stringpool)
+        public void ReadByte(IByteReader bytes, IList<string> stringpool)
         {
             id = ByteArrayTools.ReadString(bytes, stringpool);
             id = string.Intern(id);

@@ -49,9 +49,13 @@ namespace pure.utils.debug
             s_released = true;
         }
 
-        public static void AppendIndent(StringBuilder sb, int indent)
+        /// <summary>
+        /// Appends unit count times.
+        /// </summary>
+        public static void AppendIndent(this StringBuilder sb, int count, string unit = "  ")
         {
-            sb.Append(' ', indent * 2);
+            for (var i = 0; i < count; i++)
+                sb.Append(unit);
         }
     }
 }

@@ -32,15 +32,6 @@ namespace pure.utils.fileTools
             }
         }
 
-        public static bool ReadFile(string file, out string text)
-        {
-            text = null;
-            if (!ReadFile(file, out byte[] bytes))
-                return false;
-            text = Encoding.UTF8.GetString(bytes);
-            return true;
-        }
-
         /// <summary>
         /// Writes the whole file, making its folder first.
         /// </summary>

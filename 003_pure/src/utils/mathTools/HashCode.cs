@@ -25,7 +25,7 @@ namespace pure.utils.mathTools
             m3 = d;
         }
 
-        public bool isZero => m0 == 0 && m1 == 0 && m2 == 0 && m3 == 0;
+        public bool Empty() => m0 == 0 && m1 == 0 && m2 == 0 && m3 == 0;
 
         public static explicit operator HashCode(byte[] bytes)
         {

@@ -14,7 +14,7 @@ namespace pure.utils.mathTools
 
         public static readonly Vector2[] uvs = new Vector2[4];
 
-        public static Vector2 ToVec2(Vector3 v) => new Vector2(v.x, v.z);
+        public static Vector2 ToVec2(this Vector3 v) => new Vector2(v.x, v.z);
 
         /// <summary>
         /// The z of the 3D cross product: positive when b turns counter-clockwise from a.
@@ -45,7 +45,7 @@ namespace pure.utils.mathTools
         /// <summary>
         /// v projected on the line of onto.
         /// </summary>
-        public static Vector2 Projection(Vector2 v, Vector2 onto)
+        public static Vector2 Projection(this Vector2 v, Vector2 onto)
         {
             var sqr = Dot(onto, onto);
             return sqr < float.Epsilon ? Vector2.zero : onto * (Dot(v, onto) / sqr);
@@ -74,5 +74,23 @@ namespace pure.utils.mathTools
         public static float DistanceToSegment(Vector2 p, Vector2 a, Vector2 b) => Mathf.Sqrt(SqrDistanceToSegment(p, a, b));
 
         public static float DistanceToSegment(Vector3 p, Vector3 a, Vector3 b) => (NearestToSegment(p, a, b) - p).magnitude;
+
+        /// <summary>
+        /// v turned about the up axis by degree (the orientation of things on the ground).
+        /// </summary>
+        public static Vector3 Rotate(Vector3 v, float degree) => Quaternion.Euler(0, degree, 0) * v;
+
+        /// <summary>
+        /// The shear of a UI quad: x moves by tan(skew.x) per unit of y, y by tan(skew.y) per unit of x.
+        /// </summary>
+        public static Matrix4x4 Skew(this Vector2 skew)
+        {
+            var m = Matrix4x4.identity;
+            m.m01 = Mathf.Tan(skew.x * Mathf.Deg2Rad);
+            m.m10 = Mathf.Tan(skew.y * Mathf.Deg2Rad);
+            return m;
+        }
+
+        public static string ToStringF(this Vector3 v) => $"({v.x:F2},{v.y:F2},{v.z:F2})";
     }
 }

@@ -1,0 +1,16 @@
+namespace pure.ui
+{
+    /// <summary>
+    /// A widget whose value the user changes; it reports changes through its event dispatcher.
+    /// </summary>
+    public interface IUIChangable
+    {
+    }
+
+    /// <summary>
+    /// A widget whose value of type T the user changes.
+    /// </summary>
+    public interface IUIChangable<T>
+    {
+    }
+}
