@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using pure.assetdb;
+using pure.database;
+using pure.utils.fileTools;
+using pure.utils.task;
+using pure.utils.tween;
+using Xunit;
+using HashCode = pure.utils.mathTools.HashCode;
+
+namespace tests.pure
+{
+    [Collection("pure")]
+    public class PureRuntimeTests
+    {
+        static Asset_Buffer Buffer(string file, uint h)
+        {
+            return new Asset_Buffer
+            {
+                file = file, version = 3, fileSize = 120, storge = AssetStorge.Persist, hashCode = new HashCode(h, 2, 3, 4),
+                bufferType = Asset_Buffer.BufferType.ProtoVer,
+            };
+        }
+
+        // job 4: the catalogue is written as bundle.ver and read back (zipped, through the native reader)
+        [Fact]
+        public void AssetDB_WritesBundleVerAndReadsItBack()
+        {
+            var db = new AssetDB { versionCode = 77 };
+            db.Add(AssetType.Buffer, Buffer("config/a.bytes", 1));
+            db.Add(AssetType.Buffer, Buffer("config/b.bytes", 9));
+            var file = FileTools.persistentCachePath + "/bundle.ver";
+            db.Write(file);
+
+            Assert.True(AssetDBReader.ReadCurrent(out var back));
+            Assert.Equal(77, back.versionCode);
+            var a = back.SelectOne<Asset_Buffer>(AssetType.Buffer, "config/b.bytes");
+            Assert.NotNull(a);
+            Assert.Equal(new HashCode(9, 2, 3, 4), a.hashCode);
+            Assert.Equal(AssetStorge.Persist, a.storge);
+            Assert.Equal(120, a.fileSize);
+
+            // the decoder reads the same bytes; a filtered read takes only the sheets asked for
+            var part = new AssetDB();
+            new AssetDBDecoder(part, new[] { AssetType.Lua }).Decode(File.ReadAllBytes(file));
+            Assert.True(part.partRead);
+            Assert.Null(part.SelectOne<Asset_Buffer>(AssetType.Buffer, "config/a.bytes"));
+            Assert.ThrowsAny<System.Exception>(() => part.Write(file + ".part"));
+        }
+
+        // job 21: LocalData reads back what it wrote, after the file is written and read again
+        [Fact]
+        public void LocalData_ReadsBackWhatItWrote()
+        {
+            LocalData.WriteString("pure.s", "text");
+            LocalData.WriteInt("pure.i", 42);
+            LocalData.WriteBool("pure.b", true);
+            LocalData.WriteDouble("pure.d", 0.125);
+            LocalData.WriteBuffer("pure.buf", new byte[] { 1, 2, 3 });
+            for (var i = 0; i < 3; i++) CoroutineTask.Update();
+            typeof(LocalData).GetField("s_cache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+            Assert.Equal("text", LocalData.ReadString("pure.s"));
+            Assert.Equal(42, LocalData.ReadInt("pure.i"));
+            Assert.True(LocalData.ReadBool("pure.b", false));
+            Assert.Equal(0.125, LocalData.ReadDouble("pure.d"));
+            Assert.Equal(new byte[] { 1, 2, 3 }, LocalData.ReadBuffer("pure.buf"));
+            Assert.Equal(5, LocalData.ReadInt("pure.missing", 5));
+        }
+
+        // job 27: a tween runs from start to end over its duration on the manager's clock
+        [Fact]
+        public void Tween_RunsToItsEndAndCompletes()
+        {
+            var manager = new TweenManager();
+            manager.Tick(100);
+            var values = new List<float>();
+            var done = false;
+            var tween = TweenLite<float>.Obtain().SetStartValue(0).SetEndValue(10).SetDuration(1).OnExecute(values.Add);
+            tween.OnComplete(_ => done = true);
+            tween.Play();
+            for (var t = 100.5; t <= 102; t += 0.5)
+                manager.Tick(t);
+            Assert.True(done);
+            Assert.Equal(0f, values[0]);
+            Assert.Contains(5f, values);
+            Assert.Equal(10f, values[^1]);
+        }
+
+        [Fact]
+        public void TweenGroup_SequentialRunsOneAfterAnother()
+        {
+            var manager = new TweenManager();
+            manager.Tick(200);
+            var order = new List<string>();
+            var group = new TweenGroup().SetMode(TweenGroupMode.Sequential);
+            group.ApendTween(TweenLite<float>.Obtain().SetStartValue(0).SetEndValue(1).SetDuration(0.5f).OnExecute(v => { if (v == 1) order.Add("a"); }));
+            group.ApendTween(TweenLite<float>.Obtain().SetStartValue(0).SetEndValue(1).SetDuration(0.5f).OnExecute(v => { if (v == 1) order.Add("b"); }));
+            var done = false;
+            group.OnComplete(_ => done = true);
+            group.Play();
+            for (var t = 200.25; t <= 203; t += 0.25)
+                manager.Tick(t);
+            Assert.Equal(new[] { "a", "b" }, order);
+            Assert.True(done);
+        }
+    }
+}
