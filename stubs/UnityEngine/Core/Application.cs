@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application (folders set by the host through UnityEngine.StandIn.Player.SetFolders),
+// Stand-in for the Unity engine: Application (its folders are set by the host through UnityEngine.StandIn.Player.SetFolders),
 // RuntimePlatform and SystemLanguage.
 using System;
 using System.IO;
@@ -35,26 +35,15 @@ namespace UnityEngine
         Turkish = 37, Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
-    }
-
     public static class Application
     {
         internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin", "persistent");
         internal static string s_StreamingAssetsPath = Path.Combine(Path.GetTempPath(), "standin", "streaming");
-        internal static string s_DataPath = Path.Combine(Path.GetTempPath(), "standin", "data");
-        internal static string s_TemporaryCachePath = Path.Combine(Path.GetTempPath(), "standin", "cache");
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
-        public static event Action<bool> focusChanged;
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
@@ -64,32 +53,17 @@ namespace UnityEngine
 
         public static string persistentDataPath => s_PersistentDataPath;
         public static string streamingAssetsPath => s_StreamingAssetsPath;
-        public static string dataPath => s_DataPath;
-        public static string temporaryCachePath => s_TemporaryCachePath;
 
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static bool isFocused { get; internal set; } = true;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version { get; set; } = "1.0";
-        public static string unityVersion => "stand-in";
-        public static string identifier { get; set; } = "standin.app";
-        public static string productName { get; set; } = "standin";
-        public static string companyName { get; set; } = "standin";
 
+        // the frame loop ends the run: OnApplicationQuit goes out at the end of the frame (UnityEngine.StandIn.Player.quitRequested)
         internal static bool s_QuitRequested;
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
-        {
-            if (s_QuitRequested) return;
-            s_QuitRequested = true;
-            quitting?.Invoke();
-        }
+        public static void Quit() { s_QuitRequested = true; }
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }

@@ -37,8 +37,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        public static bool Has(Object o, string message) => FindMethod(o.GetType(), message) != null;
-
         public static object Construct(Type type, GameObject go)
         {
             GameObject prev = Component.s_Constructing;

@@ -45,11 +45,9 @@ namespace UnityEngine.Profiling
 
 namespace Unity.Profiling
 {
+    // the code only opens this namespace
     public struct ProfilerMarker
     {
-        public ProfilerMarker(string name) { }
-        public void Begin() { }
-        public void End() { }
     }
 }
 

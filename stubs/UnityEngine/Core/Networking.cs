@@ -14,12 +14,6 @@ namespace UnityEngine
     {
         private readonly StringBuilder m_Fields = new StringBuilder();
 
-        public void AddField(string fieldName, string value)
-        {
-            if (m_Fields.Length > 0) m_Fields.Append('&');
-            m_Fields.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
-        }
-
         public byte[] data => Encoding.UTF8.GetBytes(m_Fields.ToString());
         public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
     }
@@ -60,7 +54,6 @@ namespace UnityEngine.Networking
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal UnityWebRequest m_Request;
-        public UnityWebRequest webRequest => m_Request;
         internal override bool PollDone() => m_Request.m_Done;
         public override float progress => isDone ? 1f : 0f;
     }

@@ -21,12 +21,6 @@ namespace UnityEngine
         HideAndDontSave = 61
     }
 
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
-    }
-
     public class Object
     {
         private static int s_NextId;
@@ -109,16 +103,6 @@ namespace UnityEngine
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
-
-        // ---- lookup
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            foreach (Object o in World.Enumerate(type, includeInactive)) return o;
-            return null;
-        }
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {
@@ -179,15 +163,6 @@ namespace UnityEngine
         public Component[] GetComponentsInParent(Type t) => m_GameObject.GetComponentsInParent(t);
         public Component[] GetComponentsInParent(Type t, bool includeInactive) => m_GameObject.GetComponentsInParent(t, includeInactive);
 
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessageUpwards(methodName, value, options);
-        public void BroadcastMessage(string methodName) => m_GameObject.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => m_GameObject.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => m_GameObject.BroadcastMessage(methodName, parameter, options);
-
         internal override void OnStandInDestroy()
         {
             if (this is Transform && m_GameObject != null && !m_GameObject.m_Destroyed)
@@ -226,10 +201,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         internal List<Invocation> m_Invokes;
         internal bool m_Awoken, m_Started, m_EnabledSent;
-
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -277,9 +248,6 @@ namespace UnityEngine
             (m_Invokes ??= new List<Invocation>()).Add(new Invocation { method = methodName, due = Time.time + time, repeat = repeatRate });
         }
         public void CancelInvoke() { m_Invokes?.Clear(); }
-        public void CancelInvoke(string methodName) { m_Invokes?.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking() => m_Invokes != null && m_Invokes.Count > 0;
-        public bool IsInvoking(string methodName) => m_Invokes != null && m_Invokes.Exists(i => i.method == methodName);
 
         internal class Invocation
         {
@@ -291,33 +259,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                foreach (Type t in SafeTypes(a))
-                {
-                    if ((t.Name == className || t.FullName == className) && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
-                }
-            }
-            Debug.LogError($"Instance of {className} couldn't be created because there is no script with that name.");
-            return null;
-        }
-
-        private static Type[] SafeTypes(Assembly a)
-        {
-            try { return a.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); }
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Lifecycle.ScriptableCreated(so);
-            return so;
-        }
-
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
         internal override void OnStandInDestroy()
         {

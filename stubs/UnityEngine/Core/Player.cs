@@ -12,14 +12,15 @@ namespace UnityEngine.StandIn
         private static readonly List<AsyncOperation> s_Watched = new List<AsyncOperation>();
         private static float s_FixedAccumulator;
 
-        // Sets the folders Application.persistentDataPath, streamingAssetsPath, dataPath and temporaryCachePath report.
-        public static void SetFolders(string persistentDataPath, string streamingAssetsPath, string dataPath, string temporaryCachePath)
+        // Sets the folders Application.persistentDataPath and streamingAssetsPath report.
+        public static void SetFolders(string persistentDataPath, string streamingAssetsPath)
         {
             Application.s_PersistentDataPath = persistentDataPath;
             Application.s_StreamingAssetsPath = streamingAssetsPath;
-            Application.s_DataPath = dataPath;
-            Application.s_TemporaryCachePath = temporaryCachePath;
         }
+
+        // True once Application.Quit was called and the frame that called it has ended: the host stops running frames.
+        public static bool quitRequested { get; private set; }
 
         // Makes asset loadable by Resources.Load(path).
         public static void AddResource(string path, Object asset) => Resources.s_Registry[path.Replace('\\', '/').Trim('/')] = asset;
@@ -55,6 +56,11 @@ namespace UnityEngine.StandIn
             Lifecycle.RunUpdate("LateUpdate");
             Coroutine.Tick(2);
             Input.EndFrame();
+            if (Application.s_QuitRequested && !quitRequested)
+            {
+                quitRequested = true;
+                foreach (MonoBehaviour mb in World.Behaviours()) if (!mb.m_Destroyed) Lifecycle.Send(mb, "OnApplicationQuit");
+            }
             foreach ((Object obj, float due) d in s_Destroys.ToArray())
             {
                 if (d.due > Time.time) continue;

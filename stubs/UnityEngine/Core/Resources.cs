@@ -30,23 +30,12 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> s_Registry = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
         private static string Key(string path) => path.Replace('\\', '/').Trim('/');
-
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (path == null) return null;
             return s_Registry.TryGetValue(Key(path), out Object o) && Object.IsAlive(o) && systemTypeInstance.IsInstanceOfType(o) ? o : null;
         }
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { m_Asset = Load(path, type) };
-            r.Complete();
-            return r;
-        }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 
         // the engine's built-in resources exist always: an unregistered one is made on first use
         public static T GetBuiltinResource<T>(string path) where T : Object
@@ -67,8 +56,6 @@ namespace UnityEngine
             foreach (Object o in s_Registry.Values) if (o is T t && Object.IsAlive(o) && !r.Contains(t)) r.Add(t);
             return r.ToArray();
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         public static AsyncOperation UnloadUnusedAssets()
         {

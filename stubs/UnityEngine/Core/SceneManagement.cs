@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: UnityEngine.SceneManagement (one loaded scene at a time; loading a scene unloads the
-// roots not kept by DontDestroyOnLoad and completes its AsyncOperation on the next frame).
+// Stand-in for the Unity engine: UnityEngine.SceneManagement (scenes are names without content of their own; a single
+// load unloads the roots not kept by DontDestroyOnLoad; the operations are done at once).
 using System;
+using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
@@ -19,13 +20,12 @@ namespace UnityEngine.SceneManagement
         public string name => m_Name;
         public string path => m_Name;
         public int handle => m_Handle;
-        public int buildIndex => -1;
-        public bool isLoaded => m_Handle != 0;
+        public bool isLoaded => SceneManager.IsLoaded(this);
         public bool IsValid() => m_Handle != 0;
 
         public GameObject[] GetRootGameObjects()
         {
-            var r = new System.Collections.Generic.List<GameObject>();
+            var r = new List<GameObject>();
             foreach (GameObject g in World.Roots()) if (g.scene == this) r.Add(g);
             return r.ToArray();
         }
@@ -41,49 +41,35 @@ namespace UnityEngine.SceneManagement
     {
         private static int s_NextHandle = 2;
         private static Scene s_Active = new Scene { m_Handle = 1, m_Name = "SampleScene" };
+        private static readonly List<Scene> s_Loaded = new List<Scene> { s_Active };
         internal static readonly Scene DontDestroyScene = new Scene { m_Handle = -1, m_Name = "DontDestroyOnLoad" };
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCount => 1;
+        internal static bool IsLoaded(Scene scene) => s_Loaded.Contains(scene);
         public static Scene GetActiveScene() => s_Active;
-        public static Scene GetSceneAt(int index) => s_Active;
-        public static Scene GetSceneByName(string name) => s_Active.m_Name == name ? s_Active : default;
-        public static Scene GetSceneByPath(string scenePath) => s_Active.m_Name == scenePath ? s_Active : default;
-        public static bool SetActiveScene(Scene scene) => scene == s_Active;
+        public static Scene GetSceneByPath(string scenePath) => s_Loaded.Find(x => x.m_Name == scenePath);
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        // the stand-in's scenes hold no objects of their own: the host lays what the code looks up
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            Scene old = s_Active;
+            var scene = new Scene { m_Handle = s_NextHandle++, m_Name = sceneName };
             if (mode == LoadSceneMode.Single)
             {
                 World.UnloadScene();
-                sceneUnloaded?.Invoke(old);
-                s_Active = new Scene { m_Handle = s_NextHandle++, m_Name = sceneName };
-                Time.s_LevelLoadTime = Time.time;
-                activeSceneChanged?.Invoke(old, s_Active);
+                s_Loaded.Clear();
+                s_Active = scene;
             }
-            sceneLoaded?.Invoke(s_Active, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            var op = new AsyncOperation();
-            LoadScene(sceneName, mode);
-            op.Complete();
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
+            s_Loaded.Add(scene);
             var op = new AsyncOperation();
             op.Complete();
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
+
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            s_Loaded.Remove(scene);
+            var op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
     }
 }

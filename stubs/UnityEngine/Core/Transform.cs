@@ -73,8 +73,9 @@ namespace UnityEngine
             Vector3 wp = position;
             Quaternion wr = rotation;
             Vector3 ws = lossyScale;
-            m_Parent?.m_Children.Remove(this);
-            if (m_Parent == null) World.Unroot(gameObject);
+            Transform old = m_Parent;
+            old?.m_Children.Remove(this);
+            if (old == null) World.Unroot(gameObject);
             m_Parent = p;
             if (p != null) p.m_Children.Add(this);
             else World.Root(gameObject);
@@ -88,6 +89,8 @@ namespace UnityEngine
             hasChanged = true;
             Lifecycle.RefreshActive(gameObject);
             Lifecycle.SendToObject(gameObject, "OnTransformParentChanged", null);
+            if (old != null) Lifecycle.SendToObject(old.gameObject, "OnTransformChildrenChanged", null);
+            if (p != null) Lifecycle.SendToObject(p.gameObject, "OnTransformChildrenChanged", null);
         }
 
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;
@@ -102,10 +105,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
-        }
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
@@ -166,17 +165,13 @@ namespace UnityEngine
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { rotation = r; position = p; }
-        public void SetLocalPositionAndRotation(Vector3 p, Quaternion r) { localRotation = r; localPosition = p; }
 
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
         public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
         public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
         public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo)
@@ -204,12 +199,6 @@ namespace UnityEngine
         {
             if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
@@ -252,10 +241,24 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
-        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
-        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
+        public Vector2 anchorMin { get => m_AnchorMin; set => Set(ref m_AnchorMin, value); }
+        public Vector2 anchorMax { get => m_AnchorMax; set => Set(ref m_AnchorMax, value); }
+        public Vector2 sizeDelta { get => m_SizeDelta; set => Set(ref m_SizeDelta, value); }
+        public Vector2 pivot { get => m_Pivot; set => Set(ref m_Pivot, value); }
+
+        // a change of size tells the object's scripts and its children's, as the engine does
+        private void Set(ref Vector2 field, Vector2 value)
+        {
+            if (field == value) return;
+            field = value;
+            DimensionsChanged(this);
+        }
+
+        private static void DimensionsChanged(Transform t)
+        {
+            Lifecycle.SendToObject(t.gameObject, "OnRectTransformDimensionsChange", null);
+            foreach (Transform c in t.m_Children.ToArray()) if (c is RectTransform) DimensionsChanged(c);
+        }
 
         // the anchored position is the local position offset from the anchor reference point
         public Vector2 anchoredPosition
@@ -263,18 +266,13 @@ namespace UnityEngine
             get => (Vector2)localPosition - AnchorReference();
             set { Vector2 p = value + AnchorReference(); localPosition = new Vector3(p.x, p.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
-        }
         public Vector2 offsetMin
         {
             get => anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
             set
             {
                 Vector2 d = value - offsetMin;
-                m_SizeDelta -= d;
+                sizeDelta -= d;
                 anchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
             }
         }
@@ -284,7 +282,7 @@ namespace UnityEngine
             set
             {
                 Vector2 d = value - offsetMax;
-                m_SizeDelta += d;
+                sizeDelta += d;
                 anchoredPosition += Vector2.Scale(d, m_Pivot);
             }
         }
@@ -317,7 +315,7 @@ namespace UnityEngine
             int i = (int)axis;
             Vector2 sd = m_SizeDelta;
             sd[i] = size - parentSize[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = sd;
+            sizeDelta = sd;
         }
 
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
@@ -325,9 +323,9 @@ namespace UnityEngine
             int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
             bool end = edge == Edge.Top || edge == Edge.Right;
             float anchorValue = end ? 1f : 0f;
-            Vector2 a = m_AnchorMin; a[axis] = anchorValue; m_AnchorMin = a;
-            a = m_AnchorMax; a[axis] = anchorValue; m_AnchorMax = a;
-            Vector2 sd = m_SizeDelta; sd[axis] = size; m_SizeDelta = sd;
+            Vector2 a = m_AnchorMin; a[axis] = anchorValue; anchorMin = a;
+            a = m_AnchorMax; a[axis] = anchorValue; anchorMax = a;
+            Vector2 sd = m_SizeDelta; sd[axis] = size; sizeDelta = sd;
             Vector2 ap = anchoredPosition;
             ap[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
             anchoredPosition = ap;
