@@ -333,11 +333,6 @@ return H
             state.GarbageCollector(LuaGC.Step, 0);
         }
 
-        public void GC()
-        {
-            Tick();
-        }
-
         public void FullGc()
         {
             if (disposed)
@@ -345,9 +340,6 @@ return H
             Tick();
             state.GarbageCollector(LuaGC.Collect, 0);
         }
-
-        /// <summary>Memory in use by the state, in KB.</summary>
-        public int Memory => disposed ? 0 : state.GarbageCollector(LuaGC.Count, 0);
 
         public void Dispose()
         {

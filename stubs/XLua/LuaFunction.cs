@@ -167,19 +167,6 @@ namespace XLua
             return result<TResult>(oldTop);
         }
 
-        /// <summary>Calls the function with args and returns all its results.</summary>
-        public object[] Call(params object[] args)
-        {
-            IntPtr L = luaEnv.L;
-            int oldTop = begin(out int errFunc);
-            foreach (var a in args)
-                luaEnv.translator.PushAny(L, a);
-            call(oldTop, errFunc, args.Length, -1);
-            object[] ret = luaEnv.translator.PopValues(L, errFunc);
-            LuaDLL.Lua.lua_settop(L, oldTop);
-            return ret;
-        }
-
         /// <summary>The function as a delegate of type T (the same delegate each time for one function).</summary>
         public T Cast<T>()
         {

@@ -1,6 +1,5 @@
 // Stands in for XLua's core: LuaTable, a C# handle on a Lua table.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using KeraLua;
 
@@ -73,16 +72,6 @@ namespace XLua
             }
         }
 
-        public bool ContainsKey<TKey>(TKey key)
-        {
-            IntPtr L = luaEnv.L;
-            int oldTop = LuaDLL.Lua.lua_gettop(L);
-            int errFunc = LuaDLL.Lua.load_error_func(L, luaEnv.errorFuncRef);
-            bool found = push_value(L, key, errFunc) && !LuaDLL.Lua.lua_isnil(L, -1);
-            LuaDLL.Lua.lua_settop(L, oldTop);
-            return found;
-        }
-
         public void Set<TKey, TValue>(TKey key, TValue value)
         {
             IntPtr L = luaEnv.L;
@@ -136,20 +125,6 @@ namespace XLua
             {
                 l.SetTop(oldTop);
             }
-        }
-
-        public IEnumerable GetKeys()
-        {
-            var keys = new List<object>();
-            ForEach<object, object>((k, v) => keys.Add(k));
-            return keys;
-        }
-
-        public IEnumerable<T> GetKeys<T>()
-        {
-            var keys = new List<T>();
-            ForEach<T, object>((k, v) => keys.Add(k));
-            return keys;
         }
 
         /// <summary>The table read as T: an interface implemented by the table, a delegate, an array, a list, ...</summary>
