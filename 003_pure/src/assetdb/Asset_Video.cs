@@ -4,6 +4,7 @@ using pure.cpp;
 using pure.refactor.serialize;
 using pure.utils.fileTools;
 using pure.utils.mathTools;
+using HashCode = pure.utils.mathTools.HashCode;
 
 namespace pure.assetdb
 {
@@ -88,7 +89,7 @@ namespace pure.assetdb
 
             var streamPath = FileTools.streamAssetAssetsPath;
             var persistentPath = FileTools.persistentCachePath;
-            if (storge != AssetStorge.Stream)
+            if (storge != AssetStorge.Local)
             {
                 _playuri = $"{persistentPath}/{file}.{hashCode}";
                 return _playuri;
