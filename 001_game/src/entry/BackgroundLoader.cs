@@ -144,9 +144,9 @@ namespace game.entry
 
         private void save_db()
         {
-            if (_db.streamLoaded != LoadState.noLoad)
+            if (_db.streamLoaded != 0)
             {
-                _db.streamLoaded = LoadState.noLoad;
+                _db.streamLoaded = 0;
                 _db.Write();
             }
         }

@@ -13,7 +13,7 @@ namespace game.entry {
             if(db.storage != StoragePath.PersistentDataPath)
                 return false;
             foreach(AssetType type in AssetFactory.fileAssetTables) {
-                IAssetList list = db.Sheet(type);
+                AssetSheet list = db.Sheet(type);
                 foreach(Asset asset in list) {
                     // 如果含有缺失资源
                     IFileAsset file = asset as IFileAsset;

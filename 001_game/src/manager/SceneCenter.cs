@@ -88,7 +88,7 @@ public static class SceneCenter
         //有任务不能攻击 有玩法不能攻击
         if(!HostTaskManager.IsEmpty() ) return true;
         //有特殊玩法不能攻击
-        if (SceneManager.specialMode != SpecialMode.Default) return true;
+        if (SceneManager.specialMode != SceneSpecialMode.None) return true;
         //类人，如果是NPC并且是有交互的，不能攻击任何类型实体
         if ( has_interactive_target(entity)) return true;
         return false;

@@ -68,7 +68,7 @@ namespace game.physic{
         /// steer.
         /// </summary>
         public static void to_wall(CollideWall e, ref cpp_agent dst) {
-            if (e.type == CollisionType.Entity) {
+            if (e.type == CollideWall.HostType.Entity) {
                 dst.id = e.entityId;
                 dst.triangle = e.triangle;
                 dst.weight = e.weight;

@@ -14,6 +14,7 @@ namespace game.scene {
     [GCOptimize]
     [LuaNameSpace]
     public enum SceneSpecialMode {
+        None = 0,
         [Description("剧情模式")]
         Plot = 1 << 0,
         [Description("章节动画")]

@@ -1,4 +1,5 @@
 using game.lua;
+using pure.lua;
 using pure.ui;
 using pure.utils.debug;
 using pure.utils.memory;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using game.manager;
+using pure.lua;
 using pure.ticker;
 using XLua;
 

@@ -22,7 +22,7 @@ namespace game.ui
 
         //ui canvas
         public static Layer layer { get; set; }
-        public static RectTransform panel {  get { return layer ?layer.rect : null;} }
+        public static RectTransform panel {  get { return layer != null ?layer.rect : null;} }
 
         /// <summary>
         /// Never returns 0, so equal depths have no stable order.

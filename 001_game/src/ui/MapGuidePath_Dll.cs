@@ -224,7 +224,7 @@ namespace game.ui
                             radius = en.radius,
                             loopAdd = en.data.pathFindLoopAdd
                         };
-                        if (scene.FindPath(ctx, out _paths).HasFlag(NavStatus.Success))
+                        if (scene.FindPath(ctx, out _paths).HasFlag(PathFoundResult.Success))
                         {
                             SetVerticesDirty();
                             return;

@@ -385,7 +385,7 @@ namespace game.ui
 
         private void item_interactive_handler(ListEvent evt)
         {
-            if (evt.action == ListEventEnum.ITEM_CLICK)
+            if (evt.action == ListEventType.Click)
                 on_item_click(evt);
         }
 

@@ -1,0 +1,10 @@
+namespace game.lua
+{
+    /// <summary>
+    /// Names of the Lua modules the C# bridges bind to.
+    /// </summary>
+    public static class LuaEnvType
+    {
+        public const string BridgeBuff = "BridgeCallBuff";
+    }
+}

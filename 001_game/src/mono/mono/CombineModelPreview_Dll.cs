@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace game.mono.mono
+{
+    public abstract class CombineModelPreview_Dll : MonoBehaviour
+    {
+    }
+}
