@@ -173,7 +173,7 @@ namespace game.asset {
             {
                 if (_asset != null) {
                                         
-                    var task = _asset.Read(AssetLife.Model);
+                    var task = _asset.Read(AssetLife.SceneLife);
                     setup_clip(task.asset );
                     _done = true;
                 }
@@ -185,7 +185,7 @@ namespace game.asset {
 
             private System.Collections.IEnumerator load_asset_manager() {
                 if (_asset != null) {
-                    var task = _asset.Load(AssetLife.Model);
+                    var task = _asset.Load(AssetLife.SceneLife);
                     while (!task.isDone) {
                         progress = task.progress;
                         yield return null;

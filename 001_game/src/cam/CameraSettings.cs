@@ -7,7 +7,6 @@ namespace game.cam
     using ai.entity;
     using physic;
     using ui;
-    using victor.anim;   
     using System;
 
     public abstract class CameraSetting_Dll:MonoBehaviour,ICameraControl

@@ -101,7 +101,7 @@ namespace game.cam
             // before the first follow.
             move_camera_to(Vector3.zero, true);
 
-            if (data.type == pure.scene.enumerators.CameraType.NORMAL)
+            if (data.type == pure.scene.enumerators.CameraType.SCENE)
             {
                 SceneCenter.mainCamera = _camera;
                 SceneCenter.camCtrl = this;

@@ -10,7 +10,6 @@ using pure.utils.task;
 using pure.lua;
 using XLua;
 using game.ui;
-using pure.assetdb.res;
 
 // ReSharper disable LocalVariableHidesMember
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using pure.assetdb;
-using pure.assetdb.res;
-using pure.audio;
 using pure.lang;
 using pure.net;
 using UnityEngine;
@@ -255,7 +253,7 @@ namespace game.entry
                 url = RemoteAssetSite.ResourceRoot + "/" + f1,
                 fileSize = 1000,
                 storage = RemoteAssetSite.GetStorage(),
-                mode = LoadMode.Repeat,
+                mode = LoadMode.LoadRemote,
             };
 
             if (req.storage != null)
@@ -325,7 +323,7 @@ namespace game.entry
 
             foreach (var type in AssetFactory.fileAssetTables)
             {
-                if (type == AssetType.streamInfo)
+                if (type == AssetType.VideoStream)
                 {
                     continue;
                 }
@@ -428,10 +426,10 @@ namespace game.entry
                     // only rotated.
                     if (fileOk)
                     {
-                        ret.storge = AssetStorge.steamingAsset;
+                        ret.storge = AssetStorge.Persist;
                         cache.rotates.Add(ret);
                     }
-                    else if (ret.storge != AssetStorge.file)
+                    else if (ret.storge != AssetStorge.Remote)
                     {
                         cache.loads.Add(ret);
                     }
@@ -468,14 +466,14 @@ namespace game.entry
                     return false;
                 }
 
-                if (current.storage == StoragePath.persistent && r.storge == AssetStorge.steamingAsset)
+                if (current.storage == StoragePath.Persist && r.storge == AssetStorge.Persist)
                 {
                     return false;
                 }
 
                 if (fileOk)
                 {
-                    r.storge = AssetStorge.steamingAsset;
+                    r.storge = AssetStorge.Persist;
                     return true;
                 }
 
@@ -552,7 +550,7 @@ namespace game.entry
         {
             var req = new Req_File(a);
             var loader = req.DirectLoader();
-            loader.SetThreadPolicy(LoadThreadPolicy.runInThread);
+            loader.SetThreadPolicy(LoadThreadPolicy.Pooling);
             loader.RetryCount(3);
 
             // Runs on loader threads, hence the interlocked counters; a failed file still counts
@@ -573,7 +571,7 @@ namespace game.entry
                     else
                     {
                         // Only a successful download marks the asset as present locally.
-                        a.storge = AssetStorge.steamingAsset;
+                        a.storge = AssetStorge.Persist;
                     }
                 }
             });
@@ -600,7 +598,7 @@ namespace game.entry
             // with cache storage, and only then made the live index.
             GameHotConst.current = ctx.to;
             ctx.to.Write();
-            ctx.nextDB.SetStorage(StoragePath.cache).SetVersion(ctx.to).Write();
+            ctx.nextDB.SetStorage(StoragePath.Persist).SetVersion(ctx.to).Write();
             AssetDB.SetInstance(ctx.nextDB);
         }
     }

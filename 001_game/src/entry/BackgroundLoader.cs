@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using game.lua;
 using pure.assetdb;
-using pure.assetdb.res;
 using pure.lua;
 using pure.net;
 using pure.utils.task;
@@ -84,7 +83,7 @@ namespace game.entry
                         _sizeTotal += ret.fileSize;
 
                         // Any storage other than file counts as already present.
-                        if (ret.storge != AssetStorge.file)
+                        if (ret.storge != AssetStorge.Remote)
                         {
                             _cntLoaded++;
                             _sizeLoaded += ret.fileSize;
@@ -124,7 +123,7 @@ namespace game.entry
         private void on_asset_load(Req_AssetFile req, LoadResult st)
         {
             // Failed loads stay in the set and in the counters; only success moves them.
-            if (st != LoadResult.fail)
+            if (st != LoadResult.Error)
             {
                 _cntLoaded++;
                 _sizeLoaded += req.fileSize;

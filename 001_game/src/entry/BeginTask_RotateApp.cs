@@ -10,7 +10,7 @@ namespace game.entry {
             // A full local catalog needs the persistent data path as storage and every file asset
             // stored NATIVE.
             AssetDB db = AssetDB.instance;
-            if(db.storage != StoragePath.PersistentDataPath)
+            if(db.storage != StoragePath.Persist)
                 return false;
             foreach(AssetType type in AssetFactory.fileAssetTables) {
                 AssetSheet list = db.Sheet(type);
@@ -19,7 +19,7 @@ namespace game.entry {
                     IFileAsset file = asset as IFileAsset;
                     // Any non-file asset is skipped, and a single non-native file fails the whole
                     // check.
-                    if(file != null && file.storge != AssetStorge.NATIVE)
+                    if(file != null && file.storge != AssetStorge.Local)
                         return false;
                 }
             }

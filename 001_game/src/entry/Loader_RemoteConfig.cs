@@ -10,7 +10,7 @@ namespace game.entry {
         public JsonNode result { get; private set; }
 
         private static Req_Json load_config(string url) {
-            Req_Json req = new Req_Json() {url = url, method = HttpMethod.GET};
+            Req_Json req = new Req_Json() {url = url, method = HttpMethod.Get};
             if((req.storage = RemoteAssetSite.GetStorage()) != null)
                 req.storage.SetName(RemoteAssetSite.UriToFileName(req.url));
             return AssetDB.loader.Load(req);

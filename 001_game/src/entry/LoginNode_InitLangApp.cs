@@ -46,7 +46,7 @@ namespace game.entry {
         private static Asset_Lang get_asset(ref String lang) {
             string uiFile = XLang.GetUIFile(lang);
             string id = Asset_Lang.FileToID(uiFile);
-            Asset_Lang asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.TableLang, id);
+            Asset_Lang asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.Lang, id);
 
             if(asset != null)
                 return asset;
@@ -56,7 +56,7 @@ namespace game.entry {
             lang = "en_us";
             uiFile = XLang.GetUIFile(lang);
             id = Asset_Lang.FileToID(uiFile);
-            asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.TableLang, id);
+            asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.Lang, id);
 
             return asset;
         }

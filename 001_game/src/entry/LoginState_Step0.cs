@@ -36,7 +36,7 @@ namespace game.entry
         /// </summary>
         protected override IEnumerator Run()
         {
-            var ab = AssetDB.instance.SelectOne<Asset_Bundle>(AssetType.ASSET_BUNDLE,file);
+            var ab = AssetDB.instance.SelectOne<Asset_Bundle>(AssetType.Bundle,file);
             ab.keepForever = true;
             ab.Use();
             // If the bundle is already available from an earlier pass, no load starts and the task
@@ -108,12 +108,12 @@ namespace game.entry
         static Asset_Lang get_asset(ref string lang)
         {
             var id = Asset_Lang.FileToID(XLang.GetUIFile(lang));
-            var asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.LANGUAGE,id);
+            var asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.Lang,id);
             if(asset!=null)
                 return asset;
             lang = "en_us";
             id = Asset_Lang.FileToID(XLang.GetUIFile(lang));
-            return AssetDB.instance.SelectOne<Asset_Lang>(AssetType.LANGUAGE,id);
+            return AssetDB.instance.SelectOne<Asset_Lang>(AssetType.Lang,id);
         }
         protected override IEnumerator Run()
         {
@@ -157,7 +157,7 @@ namespace game.entry
 
         private void start()
         {
-            var trees = AssetDB.instance.Sheet(AssetType.TREE).ToArray<Asset_Tree>();
+            var trees = AssetDB.instance.Sheet(AssetType.Tree).ToArray<Asset_Tree>();
             for(int i = 0, n = trees.Length; i < n; i++)
             {
                 var asset = trees[i];
@@ -177,7 +177,7 @@ namespace game.entry
     {
         protected override IEnumerator Run()
         {
-            var trees = AssetDB.instance.Sheet(AssetType.TREE).ToArray<Asset_Tree>();
+            var trees = AssetDB.instance.Sheet(AssetType.Tree).ToArray<Asset_Tree>();
             for (int i = 0, n = trees.Length; i < n; i++)
             {
                 var asset = trees[i];
@@ -208,7 +208,7 @@ namespace game.entry
         private void start()
         {
             HashSet<Asset_Machine> todoSet = new HashSet<Asset_Machine>();
-            foreach (var i in AssetDB.instance.Sheet(AssetType.MACHINE)){
+            foreach (var i in AssetDB.instance.Sheet(AssetType.Machine)){
                 var m = i as Asset_Machine;
                 // Machine files whose name contains "login" are left out, in any letter case; the
                 // set also drops duplicate entries.
@@ -239,7 +239,7 @@ namespace game.entry
         protected override IEnumerator Run()
         {
             HashSet<Asset_Machine> todoSet = new HashSet<Asset_Machine>();
-            foreach (var i in AssetDB.instance.Sheet(AssetType.MACHINE))
+            foreach (var i in AssetDB.instance.Sheet(AssetType.Machine))
             {
                 var m = i as Asset_Machine;
                 if (m == null || i.file.ToLower().Contains("login"))
@@ -273,7 +273,7 @@ namespace game.entry
         const string  FILE = "Assets/Res/Data/Output/Tree/PanelManager.bytes";
         protected override IEnumerator Run() {
             var id = Asset_Tree.FileToID(FILE);
-            _asset = AssetDB.instance.SelectOne<Asset_Tree>(AssetType.TREE, id);
+            _asset = AssetDB.instance.SelectOne<Asset_Tree>(AssetType.Tree, id);
             if (_asset == null)
             {
                 errmsg = "panel tree " + id + " lost";
@@ -317,7 +317,7 @@ namespace game.entry
         const string  FILE = "Assets/Res/Data/Output/Tree/PanelManager.bytes";
         protected override IEnumerator Run() {
             string id = Asset_Tree.FileToID(FILE);
-            _asset = AssetDB.instance.SelectOne<Asset_Tree>(AssetType.TREE, id);
+            _asset = AssetDB.instance.SelectOne<Asset_Tree>(AssetType.Tree, id);
             if (_asset == null)
             {
                 errmsg = "panel tree " + id + " lost";
@@ -368,7 +368,7 @@ namespace game.entry
                 lang = "en_us";
             string file = XLang.GetSenstivieFile(lang);
             var id = Asset_Lang.FileToID(file);
-            var asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.LANGUAGE,id);
+            var asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.Lang,id);
             // A missing asset only logs and ends the task without setting isDone or error.
             if(asset==null)
             {
@@ -421,7 +421,7 @@ namespace game.entry
                 }
                 PrefabLoader loader = new PrefabLoader();
                 EntryMonitor.Log("loading args.prefab" + args.entrance);
-                var e = loader.Read(args.entrance, AssetLife.CUR_SCENCE);
+                var e = loader.Read(args.entrance, AssetLife.SceneLife);
                 while (e.MoveNext())
                     yield return null;
                 if (!loader.prefab)

@@ -43,10 +43,10 @@ namespace game.entry
         /// failure.
         /// </summary>
         internal IEnumerator Read(string name) {
-            _asset = AssetDB.instance.SelectOne<Asset_Prefab>(AssetType.PREFAB, name);
+            _asset = AssetDB.instance.SelectOne<Asset_Prefab>(AssetType.Prefab, name);
             if (_asset != null)
             {
-                var task = AssetUtils.Read<GameObject>(name, AssetLife.CUR_SCENCE);
+                var task = AssetUtils.Read<GameObject>(name, AssetLife.SceneLife);
                 while (!task.isDone)
                     yield return null;
                 var prefab = task.asset;

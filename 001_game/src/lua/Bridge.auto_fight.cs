@@ -2,7 +2,6 @@ using UnityEngine;
 using XLua;
 using pure.lua;
 using pure.stateMachine;
-using pure.blackboard;
 using pure.utils.mathTools;
 using System;
 using game.ai.entity;

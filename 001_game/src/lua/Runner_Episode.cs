@@ -9,10 +9,8 @@ using game.mediator;
 using game.scene;
 using game.ui;
 using pure.utils.animation;
-using pure.utils.locate;
 using pure.utils.memory;
 using pure.utils.debug;
-using pure.utils.di;
 using UnityEngine;
 
 namespace game.lua
@@ -62,7 +60,7 @@ namespace game.lua
 			// A scene clear stops playback so the prefab is destroyed instead of outliving its
 			// scene.
 			game.manager.EntityManager.ClearCallback += on_scene_clear;
-			var loader = AssetUtils.Load<GameObject>(path, AssetLife.OnMemoryFull);
+			var loader = AssetUtils.Load<GameObject>(path, AssetLife.SceneLife);
 			while (!loader.isDone) yield return null;
 			var pb = Object.Instantiate(loader.asset);
 			

@@ -8,15 +8,12 @@ using game.mono.mono;
 using game.physic;
 using game.scene;
 using game.tutor;
-using game.utils;
 using pure.ticker;
 using pure.utils.memory;
 using pure.utils.events;
 using System.Collections.Generic;
 using pure.utils.input;
 using pure.utils.mathTools;
-using pure.assetdb.net;
-using pure.ticker.task;
 using pure.ui;
 using pure.utils.task;
 using UnityEngine;
@@ -28,7 +25,6 @@ using System;
 using System.Linq;
 using game.ai.machine;
 using game.ai.personality.message;
-using game.utils.ai;
 using XLua;
 
 namespace game.manager

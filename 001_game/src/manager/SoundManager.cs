@@ -2,11 +2,8 @@ using System.Collections;
 using pure.assetdb;
 using pure.lua;
 using pure.ui;
-using pure.utils.file;
 using pure.utils.mathTools;
 using pure.utils.task;
-using pure.utils.reload;
-using pure.utils.swc;
 using UnityEngine;
 using XLua;
 

@@ -1,6 +1,4 @@
-using cfg.code;
 using pure;
-using pure.assets;
 using UnityEngine;
 using pure.net;
 using pure.ui;
@@ -8,9 +6,7 @@ using pure.utils;
 using pure.utils.debug;
 using pure.utils.task;
 using game.manager;
-using game.message;
 using game.net;
-using game.res;
 using game.scene;
 using game.ui;
 

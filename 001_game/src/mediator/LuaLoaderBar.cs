@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using pure.assets;
 using pure.net;
 using pure.utils;
 using pure.utils.debug;

@@ -302,7 +302,7 @@ namespace game.mediator
 		/// <returns></returns>
 		Transform hideRoot()
 		{
-			return setting.lifeMode == AssetLife.Scene ?
+			return setting.lifeMode == AssetLife.SceneLife ?
 					GameObjectUtils.sceneLifeObject.transform :
 					GameObjectUtils.longLiveObject.transform;
 		}

@@ -308,7 +308,7 @@ namespace game.mediator
                         med.Hide(null);
                     }
 
-                    if(med.setting.lifeMode <= AssetLife.UntilLeaveLevel)
+                    if(med.setting.lifeMode <= AssetLife.SceneLife)
                     {
                         med.Dispose();
                     }

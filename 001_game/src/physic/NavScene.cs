@@ -167,7 +167,7 @@ namespace game.physic
             if (this._ptr == IntPtr.Zero)
             {
                 path = null;
-                return PathFoundResult.PointsWrong;
+                return PathFoundResult.Failure;
             }
 
             path = null;
@@ -218,7 +218,7 @@ namespace game.physic
                     exp_len >>= 2;
                     var result = (NavError) NavDll.nav_find_path_buffer(ptr, (cpp_pathfind_context) ctx, buf, ref len, exp_buf, exp_len);
 
-                    if (result == NavError.SmallBuffer)
+                    if (result == NavError.ERR_INSUFFICENT_BUFFER)
                     {
                         size <<= 1;
                         continue;
@@ -256,14 +256,14 @@ namespace game.physic
                             path[j] = p;
                         }
 
-                        return PathFoundResult.Ok;
+                        return PathFoundResult.Success;
                     }
 
-                    return PathFoundResult.PointsWrong;
+                    return PathFoundResult.Failure;
                 }
             }
 
-            return PathFoundResult.PointsWrong;
+            return PathFoundResult.Failure;
         }
 
         bool IPhysicScene.HeightMap()

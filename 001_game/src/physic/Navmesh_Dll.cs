@@ -1,7 +1,6 @@
 using game.ai.entity;
 using game.ai.rvo;
 using game.manager;
-using nav.detour;
 using pure.physic;
 using pure.refactor;
 using pure.utils.debug;
@@ -109,7 +108,7 @@ namespace game.physic
         {
             get
             {
-                return JsonDataUsage.Class;
+                return JsonDataUsage.ServerSide;
             }
         }
 

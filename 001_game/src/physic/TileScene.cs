@@ -231,7 +231,7 @@ namespace game.physic
                 if(_ptr == IntPtr.Zero)
                 {
                     path = null;
-                    return PathFoundResult.scene_error;
+                    return PathFoundResult.Failure;
                 }
                 if (dynamic)
                 {
@@ -1134,7 +1134,7 @@ namespace game.physic
                     esize >>= 2;
 
                     PathFoundResult ret = (PathFoundResult) NavDll.tile_find_path_buffer(ptr,ctx, ptr_buf, ref cnt,exc,esize);
-                    if ((ret & PathFoundResult.found_error) != 0 )
+                    if ((ret & PathFoundResult.Failure) != 0 )
                         return ret;
                     // The result is always a single segment with no jump (jumpId -1) on layer 0.
                     path = new NavCppPath[1];

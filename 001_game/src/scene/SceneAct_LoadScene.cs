@@ -82,7 +82,7 @@ namespace game.scene
             }
             else if (AssetDB.readMode == AssetReadMode.Editor)
             {
-                asset = AssetDB.instance.SelectOne<Asset_Scene>(AssetType.SCENE, file);
+                asset = AssetDB.instance.SelectOne<Asset_Scene>(AssetType.Scene, file);
        
                 if (asset == null)
                 {
@@ -94,7 +94,7 @@ namespace game.scene
             }
             else
             {
-                asset = AssetDB.instance.SelectOne<Asset_Scene>(AssetType.SCENE, file);
+                asset = AssetDB.instance.SelectOne<Asset_Scene>(AssetType.Scene, file);
             }
         }
     }

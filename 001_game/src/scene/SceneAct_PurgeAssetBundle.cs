@@ -29,7 +29,7 @@ namespace game.scene
             }
             // Level-life assets, the residual scene bundles and Lua garbage are freed before the
             // managed GC runs, so the collection can reclaim what they held.
-            AssetDB.FreeMemory(AssetLife.level);
+            AssetDB.FreeMemory(AssetLife.SceneLife);
             SceneResidualBundles.Clear();
             LuaManager.GC();
             AssetDB.PrintAssetStatus();

@@ -441,7 +441,7 @@ namespace game.tutor
         private IEnumerator load_instant()
         {
             var loader = new PrefabLoader();
-            var e = loader.Read(_prefab, AssetLife.autoReleaseScene);
+            var e = loader.Read(_prefab, AssetLife.SceneLife);
             while (e.MoveNext())
             {
                 yield return null;

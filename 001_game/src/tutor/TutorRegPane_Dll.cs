@@ -1,4 +1,3 @@
-using pure.behavior.unity;
 using XLua;
 using pure.lua;
 using pure.ui;

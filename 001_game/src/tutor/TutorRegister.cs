@@ -1,4 +1,3 @@
-using pure.behavior.unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -417,7 +417,7 @@ namespace game.ui
             var loader = new PrefabLoader();
             // instantLoad reads the asset at once; otherwise it loads asynchronously across
             // frames.
-            var yes    = instantLoad ? loader.Read(_main.prefab, AssetLife.Scene) : loader.Load(_main.prefab,AssetLife.Scene);
+            var yes    = instantLoad ? loader.Read(_main.prefab, AssetLife.SceneLife) : loader.Load(_main.prefab,AssetLife.SceneLife);
             while (yes.MoveNext()) yield return null;
             if (loader.prefab) {
                 _model = GameObjectPool.Get(loader.prefab, LifeMode.SceneLife);
@@ -633,7 +633,7 @@ namespace game.ui
             if (changes.Contains(InvalidateType.Size)) {
                 remove_model();
                 if (!_prefab) {
-                    e = instantLoad ? loader.Read(_main.prefab, AssetLife.Scene) : loader.Load(_main.prefab, AssetLife.Scene);
+                    e = instantLoad ? loader.Read(_main.prefab, AssetLife.SceneLife) : loader.Load(_main.prefab, AssetLife.SceneLife);
                     while (e.MoveNext()) yield return null;
                     // When the main prefab fails to load, the build stops with no model.
                     if (!loader.prefab) yield break;
@@ -666,7 +666,7 @@ namespace game.ui
                 // Only parts not yet loaded are fetched. One failure stops the whole build before
                 // anything is merged.
                 foreach (var avatarPart in _auxilary.Values.Where(avatarPart => !avatarPart.prefab)) {
-                    e = instantLoad ? loader.Read(avatarPart.slot.prefab, AssetLife.Scene) : loader.Load(avatarPart.slot.prefab, AssetLife.Scene);
+                    e = instantLoad ? loader.Read(avatarPart.slot.prefab, AssetLife.SceneLife) : loader.Load(avatarPart.slot.prefab, AssetLife.SceneLife);
                     while (e.MoveNext()) yield return null;
 
                     if (!loader.prefab) yield break;

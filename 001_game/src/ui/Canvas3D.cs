@@ -2,13 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
 using UnityEngine.EventSystems;
-using pure.ui.render;
 using pure.utils.memory;
 using pure.utils.debug;
 using pure.refactor;
 using pure.assetdb;
 using System.ComponentModel;
-using pure.utils.lua;
 using XLua;
 
 namespace game.ui {

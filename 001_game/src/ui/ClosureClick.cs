@@ -6,7 +6,6 @@ using pure.utils.debug;
 using pure.utils;
 using pure.utils.memory;
 using pure.utils.events;
-using pure.utils.lua;
 
 namespace game.ui {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Text;
 using System.Text.RegularExpressions;
 using pure.ui;
-using pure.utils.textmesh.htmlparser;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -151,7 +151,7 @@ namespace game.ui
                 yield break;
             }
             var loader = new PrefabLoader();
-            var e = loader.Load(_prefab, AssetLife.FromEntity);
+            var e = loader.Load(_prefab, AssetLife.SceneLife);
             // Drives the loader's enumerator one step per frame.
             while (e.MoveNext())
                 yield return null;

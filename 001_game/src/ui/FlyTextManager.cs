@@ -1,15 +1,11 @@
 using game.ai.entity;
 using game.manager;
 using game.mediator;
-using game.model;
 using game.physic;
 using pure.assetdb;
 using pure.lua;
-using pure.misc;
-using pure.physic.def;
 using pure.stateMachine;
 using pure.ticker;
-using pure.ui.flow;
 using pure.utils.debug;
 using pure.utils.mathTools;
 using pure.utils.memory;
@@ -358,7 +354,7 @@ namespace game.ui
         private IEnumerator load_unit(Unit unit)
         {
             var loader = new PrefabLoader();
-            var e = loader.Load(unit.skin, AssetLife.Scene);
+            var e = loader.Load(unit.skin, AssetLife.SceneLife);
             while (e.MoveNext()) yield return null;
             unit.process = null;
             var p = loader.prefab;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using pure.ui;
-using pure.utils.core;
 using pure.utils.debug;
 using pure.utils.memory;
 using UnityEngine;

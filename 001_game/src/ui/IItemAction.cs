@@ -8,7 +8,6 @@ using pure.utils.tween;
 using pure.lua;
 using pure.ui;
 using pure.scene;
-using pure.scene.script;
 using pure.utils;
 
 namespace game.ui

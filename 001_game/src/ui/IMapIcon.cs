@@ -1,5 +1,4 @@
 using game.ai.entity;
-using pure.scene.script;
 using UnityEngine;
 
 namespace game.ui

@@ -1,6 +1,5 @@
 using System.Collections;
 
-using FGUIPro;
 
 using pure.ui;
 using pure.utils.events;

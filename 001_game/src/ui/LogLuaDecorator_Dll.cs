@@ -1,7 +1,6 @@
 using pure.lua;
 using pure.refactor;
 using pure.ui;
-using pure.ui.tiles;
 using UnityEngine;
 using XLua;
 

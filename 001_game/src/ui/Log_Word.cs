@@ -57,7 +57,7 @@ namespace game.ui
         {
             var p = new PrefabLoader();
 
-            var loader = p.Load(prefab, AssetLife.Ref);
+            var loader = p.Load(prefab, AssetLife.SceneLife);
 
             while (loader.MoveNext())
             {

@@ -35,7 +35,7 @@ namespace game.ui
         /// <summary>
         /// Without a control the size type defaults to Rect and the shape to Round.
         /// </summary>
-        public MapSize sizeType => _control ? _control.sizeType : MapSize.Rect;
+        public MapSize sizeType => _control ? _control.sizeType : MapSize.Big;
         
         protected ImageShape shape => _control ? _control.shape : ImageShape.Round;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using pure.ui;
 using pure.utils.events;
-using pure.utils.extension;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using XLua;

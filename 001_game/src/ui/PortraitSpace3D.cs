@@ -1,4 +1,3 @@
-using pure.utils.gpu;
 using pure.utils.memory;
 using pure.utils.mathTools;
 using UnityEngine;

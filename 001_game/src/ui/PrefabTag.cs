@@ -112,7 +112,7 @@ namespace game.ui
             if (_asset_ok && ! _prefab)
             {
                 PrefabLoader loader = new PrefabLoader();
-                IEnumerator e0 = loader.Load(_file, AssetLife.System);
+                IEnumerator e0 = loader.Load(_file, AssetLife.Application);
                 while (e0.MoveNext()) yield return null;
                 _prefab = loader.prefab;
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using JetBrains.Annotations;
-using pure.global;
 using pure.lang;
 using pure.ui;
 using pure.utils.debug;

@@ -208,7 +208,6 @@ namespace game.ui
             switch (shape)
             {
                 case ImageShape.Rect:
-                case ImageShape.Simple:
                     // These are shared scratch buffers from VectorMath, reused on every call. They
                     // are only valid until the next fill.
                     Vector3[] verts = VectorMath.verts;
@@ -229,7 +228,7 @@ namespace game.ui
 
                     toFill.AddUIVertexQuad(uv);
                     break;
-                case ImageShape.Circle:
+                case ImageShape.Round:
                 {
                     float radian = (2 * Mathf.PI) / numEdge;
                     Vector2 center = transformRect.position + (transformRect.size * 0.5f);

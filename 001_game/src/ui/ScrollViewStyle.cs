@@ -1,6 +1,5 @@
 using System;
 using pure.utils.events;
-using pure.utils.objects;
 using UnityEngine;
 using UnityEngine.UI;
 using XLua;

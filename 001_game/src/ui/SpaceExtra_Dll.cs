@@ -36,13 +36,13 @@ namespace game.ui
 			System.Collections.IEnumerator e;
 			if (instantLoad)
 			{
-				e = l.Read(asset, AssetLife.ActiveScene);
+				e = l.Read(asset, AssetLife.SceneLife);
 				while (e.MoveNext())
 					yield return null;
 			}
 			else
 			{
-				e = l.Load(asset, AssetLife.ActiveScene);
+				e = l.Load(asset, AssetLife.SceneLife);
 				while (e.MoveNext())
 					yield return null;
 			}
@@ -73,7 +73,7 @@ namespace game.ui
 				GameObjectUtils.DestroyImmediate(_inst);
 			}
 			// The asset is released for the ActiveScene life even when loading never finished.
-			AssetDB.instance.SelectOne<Asset_Prefab>(AssetType.Prefab, asset)?.ReleaseAsset(AssetLife.ActiveScene);
+			AssetDB.instance.SelectOne<Asset_Prefab>(AssetType.Prefab, asset)?.ReleaseAsset(AssetLife.SceneLife);
 			_inst = null;
 			Resources.UnloadUnusedAssets();
 		}

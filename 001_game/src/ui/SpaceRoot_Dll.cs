@@ -6,10 +6,7 @@ using pure.utils;
 using pure.refactor;
 using UnityEngine;
 using UnityEngine.UI;
-using pure.assetdb.pure;
-using pure.meta;
 using pure.utils.debug;
-using pure.utils.extend;
 using pure.utils.memory;
 
 namespace game.ui

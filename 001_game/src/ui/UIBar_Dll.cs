@@ -1,7 +1,5 @@
-using Aquila.Extension;
 using System;
 using pure;
-using pure.extension;
 using pure.ui;
 using pure.utils.task;
 using UnityEngine;

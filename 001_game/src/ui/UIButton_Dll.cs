@@ -4,7 +4,6 @@ using pure.ui;
 using UnityEngine;
 using UnityEngine.UI;
 using XLua;
-using Aquila.Extension;
 using pure.refactor;
 using pure.lang;
 using pure.utils.events;
@@ -23,7 +22,7 @@ namespace game.ui
 		private SimpleEvent<string> _events = new SimpleEvent<string>(); 
 		[BlackList]
 		[EnumFlag]
-		public ButtonStatus interactiveType=ButtonStatus.Up;
+		public ButtonStatus interactiveType=ButtonStatus.Release;
 		public bool autoSize;
 		private DrivenRectTransformTracker _track;
 		protected override void DrawStyle()

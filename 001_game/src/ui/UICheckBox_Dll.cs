@@ -4,7 +4,6 @@ using pure.ui;
 using UnityEngine;
 using UnityEngine.UI;
 using XLua;
-using Aquila.Extension;
 using pure.utils.events;
 using UnityEngine.Events;
 

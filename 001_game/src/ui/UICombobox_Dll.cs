@@ -4,12 +4,10 @@ using pure;
 using pure.ui;
 using UnityEngine;
 using UnityEngine.UI;
-using pure.extension;
 using pure.utils.events;
 using System.Linq;
 using UnityEngine.Events;
 using XLua;
-using Aquila.Extension;
 
 namespace game.ui
 {

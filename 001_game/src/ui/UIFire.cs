@@ -4,12 +4,10 @@ using game.lua;
 using game.mono.data;
 using pure.stateMachine;
 using pure.utils;
-using pure.utils.lib;
 using pure.utils.memory;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using xlua;
 using Random = UnityEngine.Random;
 
 namespace game.ui
@@ -34,7 +32,7 @@ namespace game.ui
 
         bool IAux_Data.showBloodFly => false;
 
-        HitMode IAux_Data.hitMode => HitMode.NONE;
+        HitMode IAux_Data.hitMode => HitMode.Hit;
 
         AssistData IAux_Data.assist => default;
 

@@ -8,8 +8,6 @@ using pure.utils.fileTools;
 using pure.utils.animation;
 using game.ai.machine.vo;
 using game.ai.entity;
-using game.data.config;
-using game.data.config.device;
 using pure.assetdb;
 using pure.stateMachine;
 using pure.ui;

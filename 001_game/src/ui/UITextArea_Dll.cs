@@ -1,4 +1,3 @@
-using pure.events;
 using pure.lang;
 using pure.ui;
 using pure.utils.task;

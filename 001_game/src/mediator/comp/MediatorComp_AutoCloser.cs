@@ -155,7 +155,7 @@ namespace game.mediator.comp
 
         public override void OnHide(object obj, ShowHidePhase phase)
         {
-            if(phase == ShowHidePhase.Immediate)
+            if(phase == ShowHidePhase.BeforeFade)
             {
                 // The time is kept only for closes by code, so exception panels can ignore the
                 // touch that caused the close.

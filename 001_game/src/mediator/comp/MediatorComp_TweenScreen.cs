@@ -120,8 +120,8 @@ namespace game.mediator.comp
             {
                 _on = value;
                 var m = _on
-                    ? UIAnimation_Dll.Mode.switchOn
-                    : UIAnimation_Dll.Mode.switchOff;
+                    ? UIAnimation_Dll.Mode.EnterScreen
+                    : UIAnimation_Dll.Mode.ExistScreen;
 
                 mediator.PlayTween(m);
             }

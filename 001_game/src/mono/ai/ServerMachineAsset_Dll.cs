@@ -1,8 +1,6 @@
 using game.ai.serverMachine;
 using pure.database;
-using pure.database.control;
 using pure.refactor;
-using pure.scripts;
 using pure.utils;
 using pure.utils.json;
 using UnityEngine;
@@ -14,7 +12,7 @@ namespace game.mono.ai
     {
         [Asset("machine")] public string fileURL = string.Empty;
 
-        JsonDataUsage IJsonable.jsonUsage => JsonDataUsage.ASSET;
+        JsonDataUsage IJsonable.jsonUsage => JsonDataUsage.ServerSide;
 
         /// <summary>
         /// Only the file reference and a fixed type tag are exported, whatever the usage argument

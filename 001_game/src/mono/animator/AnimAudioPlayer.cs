@@ -122,7 +122,7 @@ namespace game.mono.animator
                 GlobalLogger.Error($"{_animator} sound is empty");
                 yield break;
             }
-            var loader = AssetUtils.Load<AudioClip>(file, AssetLife.packageLine);
+            var loader = AssetUtils.Load<AudioClip>(file, AssetLife.SceneLife);
             while (!loader.isDone)
             {
                 yield return null;

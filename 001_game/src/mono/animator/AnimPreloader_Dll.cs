@@ -6,17 +6,13 @@ using pure.refactor;
 using pure.utils.debug;
 using pure.utils.task;
 using pure;
-using pure.scene.animation;
-using pure.tasks;
 using pure.ticker;
 using pure.utils.mathTools;
 using pure.utils.memory;
 using UnityEngine;
-using pure.framework.moduler;
 
 using game.asset;
 using pure.physic;
-using pure.physic.shape;
 
 namespace game.mono.animator {
     /// <summary>

@@ -3,7 +3,6 @@ using game.ai.firefx;
 using pure.assetdb;
 using pure.refactor;
 using pure.scene.asset;
-using pure.scene.behaviour;
 using pure.ticker;
 using pure.utils.debug;
 using pure.utils.memory;

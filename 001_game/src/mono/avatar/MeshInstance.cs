@@ -3,7 +3,6 @@ using pure.utils.atlaspack;
 using pure.utils.memory;
 using game.ai.entity;
 using game.manager;
-using pure.scene.model;
 using pure.utils.mathTools;
 using pure.utils.material;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using game.ai.auxliliary;
-using pure.data;
 
 namespace game.mono.data
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using game.physic;
-using pure.data;
 
 namespace game.mono.data
 {

@@ -2,7 +2,6 @@ using System;
 using game.mono.data.npc;
 using game.physic;
 using pure.database;
-using pure.scene.services;
 using pure.utils.memory;
 using game.mono.mono;
 using pure.utils;

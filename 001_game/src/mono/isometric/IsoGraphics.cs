@@ -2,11 +2,8 @@ namespace game.mono.isometric {
     using cam;
     using manager;
     using scene;
-    using pure.core.type;
     using pure.database;
-    using pure.frameworks.extensions;
     using pure.utils;
-    using pure.utils.attach;
     using pure.utils.material;
     using pure.utils.mesh;
     using pure.utils.task;

@@ -1,14 +1,12 @@
 namespace game.mono.isometric {
     using System;
     using System.Collections.Generic;
-    using pure.core.type;
     using pure.database;
     using pure.utils;
     using pure.utils.debug;
     using pure.utils.material;
     using pure.utils.memory;
     using pure.utils.mesh;
-    using pure.utils.mono;
     using pure.utils.task;
     using UnityEngine;
     using Object = UnityEngine.Object;

@@ -3,7 +3,6 @@ namespace game.mono.isometric {
     using cam;
     using scene;
     using pure.utils;
-    using pure.utils.ext;
     using pure.utils.material;
     using pure.utils.mathTools;
     using pure.utils.mesh;

@@ -1,6 +1,5 @@
 namespace game.mono.isometric {
     using pure.utils.mathTools;
-    using pure.utils.simulateShader;
     using UnityEngine;
 
     [RequireComponent(typeof(Camera))]

@@ -7,14 +7,12 @@ using game.manager;
 using game.mono.ai;
 using game.mono.data.npc;
 using game.mono.isometric;
-using game.mono.task;
 using game.physic;
 using pure.ticker;
 using pure.utils.debug;
 using pure.utils.memory;
 using pure.refactor;
 using UnityEngine;
-using game.battle;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

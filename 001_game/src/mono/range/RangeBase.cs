@@ -1,5 +1,4 @@
 using game.mono.area;
-using pure.drawboard;
 using pure.utils.mathTools;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using pure.logic.datas.models;
 
 namespace game.mono.range {
     /// <summary>

@@ -1,4 +1,3 @@
-using pure.logic.datas.models;
 using UnityEngine;
 
 namespace game.mono.range {

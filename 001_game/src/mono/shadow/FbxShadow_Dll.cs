@@ -1,7 +1,6 @@
 #region Using
 
 using game.manager;
-using game.render;
 using pure.assetdb;
 using pure.utils.animation;
 using pure.utils.memory;

@@ -52,7 +52,7 @@ namespace game.mono.shadow {
       remove_shadow();
       if (!string.IsNullOrEmpty(prefab.file)) {
         var l = new PrefabLoader();
-        var e = l.Load((string)prefab, AssetLife.Scene);
+        var e = l.Load((string)prefab, AssetLife.SceneLife);
         // The loader is stepped one frame at a time until it finishes.
         while (e.MoveNext()) {
           yield return null;

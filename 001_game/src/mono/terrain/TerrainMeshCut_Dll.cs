@@ -1,5 +1,4 @@
 using pure.assetdb;
-using pure.drawboard;
 using pure.refactor;
 using pure.utils.memory;
 using UnityEngine;
@@ -7,8 +6,6 @@ using UnityEngine;
 using pure.utils.debug;
 using pure.utils.mathTools;
 using pure.utils.task;
-using pure.utils.voxel;
-using pure.voxel;
 using UnityEngine.Rendering;
 
 namespace game.mono.terrain {

@@ -6,7 +6,6 @@ using pure.assetdb;
 using pure.database;
 using pure.physic;
 using pure.refactor;
-using pure.scene.terrain;
 using pure.utils.debug;
 using pure.utils.memory;
 using UnityEngine;
@@ -41,7 +40,7 @@ namespace game.mono.terrain {
             /// </summary>
             IEnumerator load() {
                 var loader = new PrefabLoader();
-                var e = loader.Load(prefab, AssetLife.Primary);
+                var e = loader.Load(prefab, AssetLife.Application);
                 while (e.MoveNext()) {
                     yield return null;
                 }

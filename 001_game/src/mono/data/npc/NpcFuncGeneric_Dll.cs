@@ -42,7 +42,7 @@ namespace game.mono.data.npc
                         // Only the exact text "1" counts as true.
                         _ret[kv.name] = kv.value == "1";
                         break;
-                    case pure.database.kv.UnionType.Vector3:
+                    case pure.database.kv.UnionType.Vector:
                         _ret[kv.name] = pure.refactor.serialize.StringDataTools.ReadVector3(kv.value);
                         break;
                     default:

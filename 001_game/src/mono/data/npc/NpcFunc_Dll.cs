@@ -27,11 +27,11 @@ namespace game.mono.data.npc
         public abstract int funcType { get; }
 
         [BlackList]
-        public virtual JsonDataUsage jsonUsage => JsonDataUsage.Script;
+        public virtual JsonDataUsage jsonUsage => JsonDataUsage.ClientSide;
 
         /// <summary>
         /// Non-editor usages get only monoType, funcType and moduleId. funcName, background and
-        /// useBody are written for JsonDataUsage.Editor only.
+        /// useBody are written for JsonDataUsage.ServerSide only.
         /// </summary>
         [BlackList]
         public virtual JsonObject ToJson(JsonDataUsage usage)
@@ -45,7 +45,7 @@ namespace game.mono.data.npc
             }
             _ret["funcType"] = funcType;
             _ret["moduleId"] = moduleId;
-            if (usage != JsonDataUsage.Editor)
+            if (usage != JsonDataUsage.ServerSide)
             {
                 return _ret;
             }
