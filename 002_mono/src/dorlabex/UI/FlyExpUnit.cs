@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using game.ai;
-using game.ai.brain;
 using game.ai.entity;
 using game.manager;
 using pure.assetdb;

@@ -2,9 +2,7 @@ using game.ai.entity;
 using game.manager;
 using game.physic;
 using dorlabex;
-using pd.stat;
 using pure.refactor;
-using pure.refactor.File;
 using pure.stateMachine;
 using UnityEngine;
 using XLua;
@@ -12,7 +10,7 @@ using game;
 using game.lua;
 using game.mono.data;
 using mono.scene;
-using pure.utils.mgr;
+using pure.lua;
 using pure.utils;
 
 namespace dorlabex.server

@@ -2,7 +2,6 @@ using System;
 using game.mono;
 using game.mono.mono;
 using game.physic;
-using game.technique;
 using Object = UnityEngine.Object;
 
 using UnityEngine;

@@ -1,4 +1,4 @@
-using game.fx;
+using game.mono.fx;
 using pure;
 using pure.ticker;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using dorlabex.data;
 using game.ai.entity;
 using pure.assetdb;
 using pure.stateMachine;

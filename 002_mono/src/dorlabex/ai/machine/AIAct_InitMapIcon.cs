@@ -1,4 +1,3 @@
-using dorlabex.entity.map;
 using game.ai.entity;
 using game.mono.range;
 using game.ui;
