@@ -1,7 +1,6 @@
 using System;
 using game.manager;
 using game.physic;
-using TimeSpan = pure.TimeSpan;
 using UnityEngine;
 
 namespace mono.scene {

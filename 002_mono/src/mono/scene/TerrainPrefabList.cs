@@ -16,9 +16,7 @@ using Vector3 = UnityEngine.Vector3;
 using Random = UnityEngine.Random;
 using Quaternion = UnityEngine.Quaternion;
 using Time = UnityEngine.Time;
-using Curve = pure.logic.database.result.Curve;
 using Physic = game.physic;
-using Resource = game.resource;
 
 namespace mono.scene {
     /// <summary>

@@ -1,4 +1,5 @@
 using game.ui;
+using pure.ui;
 using UnityEngine;
 
 namespace mono.ui
