@@ -1,0 +1,10 @@
+using UnityEngine.EventSystems;
+
+namespace game.ui {
+    /// <summary>
+    /// Base of the GridLayoutCentral UI component (mono.dll). No code in the tree reads or calls members of it,
+    /// so it declares none.
+    /// </summary>
+    public abstract class GridLayoutCentral_Dll : UIBehaviour {
+    }
+}
