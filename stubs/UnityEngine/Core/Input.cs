@@ -35,8 +35,16 @@ namespace UnityEngine
         Canceled = 4
     }
 
+    public enum TouchType
+    {
+        Direct = 0,
+        Indirect = 1,
+        Stylus = 2
+    }
+
     public struct Touch
     {
+        public TouchType type { get; set; }
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public float deltaTime { get; set; }
