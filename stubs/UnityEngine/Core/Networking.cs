@@ -38,13 +38,14 @@ namespace UnityEngine.Networking
     {
         internal string m_Url;
 
+        private AssetBundle m_Bundle;
+
         public AssetBundle assetBundle
         {
             get
             {
                 if (m_Data == null) return null;
-                string key = m_Url.Split('?')[0];
-                return AssetBundle.LoadFromFile(key);
+                return m_Bundle ??= AssetBundle.LoadFromFile(m_Url.Split('?')[0]);
             }
         }
 
