@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using pure.assetdb;
 using pure.net;
-using pure.refactor.ioSock;
 using pure.utils.fileTools;
 using UnityEngine;
 
@@ -203,7 +202,7 @@ namespace game.ai
 
             // Temp storage holds the file under a hash suffix; other storage uses fileURL as it
             // is.
-            var file = _asset.storge == AssetStorge.Temp ? $"{_asset.fileURL}.{_asset.hashCode}" : _asset.fileURL;
+            var file = _asset.storge == AssetStorge.Persist ? $"{_asset.fileURL}.{_asset.hashCode}" : _asset.fileURL;
             var req = AssetBundle.LoadFromFileAsync(file);
             while (!req.isDone)
             {

@@ -99,8 +99,8 @@ namespace game.ai.auxliliary
         }
 		public void OnHit(HitPhase phase, ref HitContext ctx)
 		{
-			// Only the Dofly phase counts, and only for attackers inside the sight data.
-			if(phase != HitPhase.Dofly || !_sight.InSight(entity, ctx.attacker, SightWork.Hit))
+			// Only the OnSearch phase counts, and only for attackers inside the sight data.
+			if(phase != HitPhase.OnSearch || !_sight.InSight(entity, ctx.attacker, SightWork.Hit))
 				return;
 			// Takes this entity out of the hit context, so that hit does not land on it.
 			ctx.Remove(self);

@@ -39,7 +39,7 @@ namespace game.ai.auxliliary
 		private IEnumerator load()
 		{
 			var loader = new PrefabLoader();
-			var iter = loader.Read(_prefab, AssetLife.Scene);
+			var iter = loader.Read(_prefab, AssetLife.SceneLife);
 			while(iter.MoveNext()) yield return null;
 			var prefab = loader.prefab;
 			if(prefab)

@@ -1,6 +1,5 @@
 using game.ai.entity;
 using game.manager;
-using pure.math;
 using pure.scene.asset;
 using pure.stateMachine;
 using pure.ticker;

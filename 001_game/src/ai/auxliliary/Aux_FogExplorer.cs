@@ -1,5 +1,4 @@
 using game.mono.fow;
-using pure.math;
 using pure.stateMachine;
 using pure.ticker;
 using UnityEngine;

@@ -98,7 +98,7 @@ namespace game.ai.auxliliary
                 return;
             }
             // The arrow shows only while standing idle; moving hides it.
-            if (_hasnext && _entity.movement == Movement.Idle)
+            if (_hasnext && _entity.movement == Movement.Run)
             {
                 GameObjectUtils.SetActive(this._obj, true);
                 Vector3 dir = _next - _entity.position;
@@ -124,7 +124,7 @@ namespace game.ai.auxliliary
         private IEnumerator load_process()
         {
             PrefabLoader loader = new PrefabLoader();
-            IEnumerator e = loader.Load(this._prefab, AssetLife.PlaySpace);
+            IEnumerator e = loader.Load(this._prefab, AssetLife.SceneLife);
             while (e.MoveNext())
             {
                 yield return null;

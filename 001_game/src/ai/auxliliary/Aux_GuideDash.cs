@@ -50,7 +50,7 @@ namespace game.ai.auxliliary
             _retryInterval = interval;
             _retryThreshold = threshold;
             _retryAngle = angle;
-            _interpolator.pathType = pure.utils.tween.EasePathType.Linear;
+            _interpolator.pathType = pure.utils.tween.EasePathType.LINE;
         }
 
         void IAuxiliary.SetEntity(IEntity entity)

@@ -15,12 +15,12 @@ namespace game.ai.auxliliary
     /// State for the player-controlled entity: its mode timeline, the attack-pose timeout, focus
     /// sync to Lua and its relations to others.
     /// </summary>
-    public class Aux_Host : DataAuxilary, IAux_Data
+    public class Aux_Host : DataAuxilary, IAux_Data, IAuxInternalTick
     {
         bool IAux_Data.canPush => true;
         bool IAux_Data.canHitFly => true;
         bool IAux_Data.showBloodFly => true;
-        HitMode IAux_Data.hitMode => HitMode.NormalHit;
+        HitMode IAux_Data.hitMode => HitMode.Hit;
         float IAux_Data.dieAwayPossibility => 0;
 
         public AssistData assist { get; private set; }
@@ -120,7 +120,7 @@ namespace game.ai.auxliliary
 
         public Relation GetRalationTo(IModelEntity target)
         {
-            if (target == null || !target.active) return Relation.Invalide;
+            if (target == null || !target.active) return Relation.None;
             if ((target.entityType & EntityType.Npc) != 0)
             {
                 var npt = target.npcType;
@@ -135,7 +135,7 @@ namespace game.ai.auxliliary
                     return target.relation;
                 }
 
-                return Relation.Invalide;
+                return Relation.None;
             }
 
             if (target != _entity)

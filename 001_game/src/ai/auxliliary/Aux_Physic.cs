@@ -17,7 +17,7 @@ namespace game.ai.auxliliary
     /// Holds the collider, animator, speed tables and collision cylinders read from the current
     /// model, and refreshes them again on every model change.
     /// </summary>
-    public class Aux_Physic : IAuxPhysic
+    public class Aux_Physic : IAuxPhysic, IAuxInternalTick
     {
         public Collider collider { get; private set; }
         public Animator animator { get; private set; }
@@ -228,7 +228,7 @@ namespace game.ai.auxliliary
             sync_animator_mode();
             var status = (PhysicMode) _entity.physicStatus;
             // With physics off the cylinders keep their last state and are not moved.
-            if (status == PhysicMode.NONE)
+            if (status == PhysicMode.None)
                 return;
             for (var i = 0; i < _cylinders.Count; i++)
             {

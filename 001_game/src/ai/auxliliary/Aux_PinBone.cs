@@ -35,7 +35,7 @@ namespace game.ai.auxliliary
             _cache = _entity.physicStatus;
             // Physics is stored and turned off so that it does not fight the pinned position; Exit
             // puts it back.
-            _entity.physicStatus = PhysicStatus.NONE;
+            _entity.physicStatus = PhysicMode.None;
 
             // One tick right away so the entity snaps to the target on the first frame; a missing
             // target detaches it at once.

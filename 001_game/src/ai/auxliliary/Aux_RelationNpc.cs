@@ -3,7 +3,7 @@ using pure.stateMachine;
 
 namespace game.ai.auxliliary
 {
-    public class Aux_RelationNpc : IAux_Relation
+    public class Aux_RelationNpc : IAux_Relation, IAuxiliary
     {
         private IModelEntity _entity;
 
@@ -22,7 +22,7 @@ namespace game.ai.auxliliary
 
         Relation IAux_Relation.GetRalationTo(IModelEntity target)
         {
-            if (target == null || !target.active) return Relation.Invalide;
+            if (target == null || !target.active) return Relation.None;
             if (target == _entity) return Relation.Self;
             // Toward the host, the answer is this NPC's own relation value; toward other entities,
             // the same relation value means ally and a different one means enemy.

@@ -145,7 +145,7 @@ namespace game.ai.auxliliary
 		private IEnumerator read_locater()
 		{
 			var loader = new PrefabLoader();
-			var iter = loader.Read(_vo.prefab, AssetLife.Scene);
+			var iter = loader.Read(_vo.prefab, AssetLife.SceneLife);
 			while (iter.MoveNext())
 				yield return null;
 			var prefab = loader.prefab;

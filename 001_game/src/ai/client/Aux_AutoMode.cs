@@ -126,7 +126,7 @@ namespace game.ai.client
                 return;
             }
          
-            OperateMode target = ((_auto & AutoMode.Auto) == 0) ? OperateMode.Operate : OperateMode.Auto;
+            OperateMode target = ((_auto & AutoMode.Auto) == 0) ? OperateMode.Manual : OperateMode.Auto;
             OperateMode current = this._entity.opMode;
 
             if (target != current)

@@ -1,5 +1,4 @@
 using game.ai.auxliliary;
-using game.ai.common;
 using game.ai.entity;
 using game.lua;
 using game.manager;
@@ -7,7 +6,6 @@ using game.mono.data;
 using pure.stateMachine;
 using pure.ticker;
 using pure.utils.animation;
-using pure.utils.mgr;
 using UnityEngine;
 
 namespace game.ai.client
@@ -21,7 +19,7 @@ namespace game.ai.client
 		bool IAux_Data.canPush => true;
 		bool IAux_Data.canHitFly => true;
 		bool IAux_Data.showBloodFly => true;
-		HitMode IAux_Data.hitMode => HitMode.None;
+		HitMode IAux_Data.hitMode => (HitMode)0;
 		float IAux_Data.dieAwayPossibility => 0f;
 		int IAux_Data.careerId => BridgeCallEntity.careerId;
 		public bool executed { get; private set; }

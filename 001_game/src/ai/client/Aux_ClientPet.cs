@@ -1,5 +1,3 @@
-using game.ai.client.skills;
-using game.ai.common;
 using game.ai.entity;
 using game.manager;
 using game.mono.data;
@@ -216,17 +214,17 @@ namespace game.ai.client
 			PhysicMode mode = 0;
 			if (id.useGravity)
 			{
-				mode |= PhysicMode.Gravity;
+				mode |= PhysicMode.UseGravity;
 			}
 
 			if (id.useGeometry)
 			{
-				mode |= PhysicMode.Geometry;
+				mode |= PhysicMode.UseGeometry;
 			}
 
 			if (id.useCollide)
 			{
-				mode |= PhysicMode.Collide;
+				mode |= PhysicMode.UseCollide;
 			}
 
 			_entity.physicStatus = (PhysicStatus)mode;

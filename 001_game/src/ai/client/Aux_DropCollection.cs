@@ -5,6 +5,7 @@ using game.lua;
 using game.manager;
 using pure.stateMachine;
 using pure.ticker;
+using game.mono.data;
 
 namespace game.ai.client
 {

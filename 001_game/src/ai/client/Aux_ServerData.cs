@@ -48,7 +48,7 @@ namespace game.ai.client
 		public NpcType npcType => _inst ? _inst.npcType : NpcType.None;
 		private bool _showBloodFly = true;
 		bool IAux_Data.showBloodFly => _showBloodFly;
-		HitMode IAux_Data.hitMode => HitMode.None;
+		HitMode IAux_Data.hitMode => (HitMode)0;
 		float IAux_Data.dieAwayPossibility => 0f;
 		AssistData IAux_Data.assist => null;
 

@@ -354,7 +354,7 @@ namespace game.ai.client
             {
                 this.space = SceneCenter.root.transform;
             }
-            this.physicStatus = PhysicStatus.Blocked;
+            this.physicStatus = PhysicMode.None;
             this.visible = true;
             this.serverControl = true;
             // Birth time comes from SystemTime, and Tick compares it with the tick's now; both

@@ -1,7 +1,6 @@
 using pure.database;
 using pure.database.tree;
 using pure.ticker;
-using pure.utils.random;
 using XLua;
 using pure.lua;
 
@@ -98,7 +97,7 @@ namespace game.ai.dialog
         }
     }
 
-    public abstract class DialogBase : GenericTreeArray<DialogBase>
+    public abstract class DialogBase : RuntimeTreeArray<DialogBase>
     {
         public abstract LuaTable ToLua();
         public bool enabled = true;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using game.mono.data;
 using game.mono.ai;
-using GameFlow;
 using pure.database;
 using game.ai.scenetree;
 using pure.utils.debug;

@@ -131,13 +131,13 @@ namespace game.ai.entity
                 switch (t.phase)
                 {
                     case TouchPhase.Began:
-                        in_finger.type = TouchEventType.Begin;
+                        in_finger.type = TouchEventType.Push;
                         _events.Invoke(in_finger);
                         _fingers[t.fingerId] = in_finger;
                         break;
                     case TouchPhase.Canceled:
                     case TouchPhase.Ended:
-                        in_finger.type = TouchEventType.End;
+                        in_finger.type = TouchEventType.Release;
                         _events.Invoke(in_finger);
                         // A release within 0.1 pixels of the last stored position counts as a
                         // click. Move updates that position, so this compares against the latest
@@ -149,14 +149,14 @@ namespace game.ai.entity
                             on_click(in_finger);
                         }
                         // The stored state is reset to None so the next Began is seen as a change.
-                        in_finger.type = TouchEventType.None;
+                        in_finger.type = TouchEventType.Nothing;
                         _fingers[t.fingerId] = in_finger;
                         break;
                 }
             }
             else if (t.phase == TouchPhase.Moved)
             {
-                in_finger.type = TouchEventType.Move;
+                in_finger.type = TouchEventType.Drag;
                 in_finger.screenDelta = in_finger.screen - old.screen;
                 _fingers[t.fingerId] = in_finger;
                 _events.Invoke(in_finger);

@@ -225,12 +225,12 @@ namespace game.ai.entity
 
                 var touch = new TouchInfo()
                 {
-                    over = over ? TouchOver.Over : TouchOver.Out,
+                    over = over ? TouchOver.Mediator : TouchOver.Scene,
                     fingerId = pointerId,
                     phase = TouchPhase.Began,
                     screen = Input.mousePosition,
                     touchId = pointerId,
-                    type = TouchEventType.Begin,
+                    type = TouchEventType.Push,
                     world = world
                 };
                 _events.Invoke(touch);
@@ -242,12 +242,12 @@ namespace game.ai.entity
             get_world(t, out var w);
             var end_touch = new TouchInfo()
             {
-                over = over ? TouchOver.Over : TouchOver.Out,
+                over = over ? TouchOver.Mediator : TouchOver.Scene,
                 fingerId = pointerId,
                 phase = TouchPhase.Ended,
                 screen = Input.mousePosition,
                 touchId = pointerId,
-                type = TouchEventType.End,
+                type = TouchEventType.Release,
                 world = w
             };
             _events.Invoke(end_touch);
@@ -274,7 +274,7 @@ namespace game.ai.entity
             var t = get_touch(0);
             info = default(OperationVO);
             if (is_mouse_down(MouseKey.Left)) info.io |= IOAction.Down;
-            if (is_mouse_hold(MouseKey.Left)) info.io |= IOAction.Move;
+            if (is_mouse_hold(MouseKey.Left)) info.io |= IOAction.Hold;
             if (is_mouse_click(MouseKey.Left)) info.io |= IOAction.Click;
             if (is_mouse_up(MouseKey.Left)) info.io |= IOAction.Up;
 

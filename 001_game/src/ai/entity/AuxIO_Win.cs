@@ -305,24 +305,24 @@ namespace game.ai.entity {
                     _pressTime[mouse] = now;
                 }
                 var touch_info = new TouchInfo() {
-                    over = _overUI ? TouchOver.Container : TouchOver.NoCover,
+                    over = _overUI ? TouchOver.Mediator : TouchOver.Scene,
                     fingerId = mouse,
                     phase = UnityEngine.TouchPhase.Began,
                     screen = UnityEngine.Input.mousePosition,
                     touchId = mouse,
-                    type = TouchEventType.Down,
+                    type = TouchEventType.Push,
                     world = get_world()
                 };
                 _events.Invoke(touch_info);
             }
             if (isUpEvent) {
                 var touch_info = new TouchInfo() {
-                    over = _overUI ? TouchOver.Container : TouchOver.NoCover,
+                    over = _overUI ? TouchOver.Mediator : TouchOver.Scene,
                     fingerId = mouse,
                     phase = UnityEngine.TouchPhase.Ended,
                     screen = UnityEngine.Input.mousePosition,
                     touchId = mouse,
-                    type = TouchEventType.Up,
+                    type = TouchEventType.Release,
                     world = get_world()
                 };
                 _events.Invoke(touch_info);
@@ -520,7 +520,7 @@ namespace game.ai.entity {
 
             // A mouse move is used only when it happens outside UI and hits the world. Otherwise
             // WASD movement is used.
-            if (info.io != IOAction.Nothing && !_overUI) {
+            if (info.io != IOAction.None && !_overUI) {
                 if (try_getworld(out var pos)) {
                     info.opcode = OperationCode.Move;
                     info.world = pos;

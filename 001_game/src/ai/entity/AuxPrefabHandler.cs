@@ -87,7 +87,7 @@ namespace game.ai.entity
         private System.Collections.IEnumerator load_process()
         {
             var loader = new PrefabLoader();
-            var e = loader.Load(_file, AssetLife.Scene);
+            var e = loader.Load(_file, AssetLife.SceneLife);
             while (e.MoveNext())
                 yield return null;
             _loaded = true;

@@ -87,7 +87,7 @@ namespace game.ai.entity
         System.Collections.IEnumerator load()
         {
             var loader = new PrefabLoader();
-            var e = loader.Load(_file,AssetLife.Scene);
+            var e = loader.Load(_file,AssetLife.SceneLife);
             while (e.MoveNext())
                 yield return null;
             _prefab = loader.prefab;

@@ -45,7 +45,7 @@ namespace game.ai.entity
         }
         void IHitProof.OnHit(HitPhase phase, ref HitContext ctx)
         {
-            if (phase != HitPhase.HurtTest)
+            if (phase != HitPhase.OnSearch)
                 return;
             // A shield that has already taken a hit only ends and absorbs nothing more.
             if (shield.hit >= 1)

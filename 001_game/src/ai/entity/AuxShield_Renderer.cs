@@ -49,7 +49,7 @@ namespace game.ai.entity
             if(_go)
                 GameObjectPool.Back(_go);
             var loader = new PrefabLoader();
-            var e = loader.Read(asset, AssetLife.Scene);
+            var e = loader.Read(asset, AssetLife.SceneLife);
             while (e.MoveNext()) yield return null;
             var prefab = loader.prefab;
             if (prefab)

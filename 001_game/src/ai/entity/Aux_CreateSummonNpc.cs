@@ -4,7 +4,6 @@ using UnityEngine;
 using pure.stateMachine;
 using game.ai.client;
 using game.ai.machine;
-using game.ai.machine.aux;
 using pure.stateMachine.machine;
 using pure.ticker;
 using game.ai.auxliliary;
@@ -80,7 +79,7 @@ namespace game.ai.entity
         private IEnumerator build_progress()
         {
             var loader = new PrefabLoader();
-            var ie = loader.Load(_prefab, AssetLife.Scene);
+            var ie = loader.Load(_prefab, AssetLife.SceneLife);
             while (ie.MoveNext())
                 yield return null;
 
@@ -135,7 +134,7 @@ namespace game.ai.entity
                 id = _id,
                 name = m_go.name,
                 rvo = phData.rvoData,
-                physicStatus = (PhysicStatus) (PhysicMode.Normal)
+                physicStatus = (PhysicStatus) (PhysicMode.None)
             };
             newEntity.mode = ActionMode.InActivate;
             newEntity.Attach<Aux_Npc>(new Aux_Npc())
@@ -167,7 +166,7 @@ namespace game.ai.entity
            
             // In Normal mode, with a BecomeVisible action, the NPC starts hidden and inactive and
             // a scene tree brings it in; otherwise it appears at once with dissolve off.
-            if (_create == SummonCreate.Normal
+            if (_create == SummonCreate.Create
                 && newEntity.actionCollection.TryGet(ActionType.BecomeVisible, ActionPhase.Normal, out SourceScene sa))
             {
                 newEntity.visible = false;

@@ -10,7 +10,6 @@ using pure.utils.fileTools;
 using pure.utils.debug;
 using pure.utils.memory;
 using game.ai.firefx;
-using game.mono.data.controller;
 using pure.assetdb;
 using pure.database.tree;
 using pure.ticker;
@@ -82,7 +81,7 @@ namespace game.ai.entity
 
             var loader = new PrefabLoader();
             var p = _tree.prefab;
-            var load = loader.Load(p, AssetLife.Month);
+            var load = loader.Load(p, AssetLife.Application);
             // Yield once per loader step so prefab loading never blocks a frame.
             while (load.MoveNext())
             {
@@ -153,7 +152,7 @@ namespace game.ai.entity
                 name = go.name,
                 rvo = physic.rvoData,
                 relation = npcData.relation,
-                physicStatus = PhysicMode.Gravity | PhysicMode.RigidBody | PhysicMode.Physics,
+                physicStatus = PhysicMode.UseGravity | PhysicMode.UseCollide | PhysicMode.UseGeometry,
             };
             entity.mode = ActionMode.InActivate;
             entity.navLayer = _host.navLayer;

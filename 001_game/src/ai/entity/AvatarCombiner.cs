@@ -125,7 +125,7 @@ namespace game.ai.entity
                 remove_model();
                 if (!_prefab)
                 {
-                    var e = loader.Load(_main.prefab, AssetLife.Scene);
+                    var e = loader.Load(_main.prefab, AssetLife.SceneLife);
                     while (e.MoveNext()) yield return null;
                     if (!loader.prefab)
                     {
@@ -161,7 +161,7 @@ namespace game.ai.entity
             // Only parts whose prefab is still null are loaded; parts already loaded are reused.
             foreach (AvatarPart part in _auxilary.Values.Where(avatarPart => avatarPart.prefab == null))
             {
-                e2 = loader.Load(part.slot.prefab, AssetLife.Scene);
+                e2 = loader.Load(part.slot.prefab, AssetLife.SceneLife);
                 while (e2.MoveNext()) yield return null;
                 if (!loader.prefab)
                 {

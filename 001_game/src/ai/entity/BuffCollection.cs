@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using game.ai.data;
-using game.ai.data.auxiliary;
 using game.lua;
 using game.mono.data;
 using pure;

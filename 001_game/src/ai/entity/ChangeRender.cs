@@ -1,4 +1,3 @@
-using game.ai.data;
 using game.manager;
 using pure.utils.animation;
 using pure.utils.debug;

@@ -10,6 +10,7 @@ using pure.utils.debug;
 using pure.utils.memory;
 using pure.utils.task;
 using UnityEngine;
+using pure.utils.color;
 
 namespace game.ai.entity
 {

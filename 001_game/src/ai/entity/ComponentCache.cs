@@ -116,7 +116,7 @@ namespace game.ai.entity
 		private void clear_cache()
 		{
 			if (_cache == null) return;
-			var li = _cache.list;
+			var li = _cache;
 			if (li != null)
 			{
 				for (var index = 0; index < li.Count; index++)

@@ -131,7 +131,7 @@ namespace game.ai.entity
 			}
 
 			var en = new LuaEntity();
-			en.physicStatus = PhysicMode.Fixed | PhysicMode.Lift;
+			en.physicStatus = PhysicMode.None | PhysicMode.UseGeometry;
 			en.id = _id;
 			en.entityType = EntityType.Drop;
 			en.nearbyData = setting.nearbyData;

@@ -12,6 +12,7 @@ namespace game.ai.entity
 	[LuaNameSpace]
 	public enum EntityType
 	{
+		None     = 0,
 		[Description("主角")]
 		Host     = 0x1,
 

@@ -15,7 +15,7 @@ namespace game.ai.entity
         {
             // Only enemy attackers in sight, during the attack phase, are blocked; each blocked
             // hit is counted.
-            if (phase == HitPhase.OnAttack)
+            if (phase == HitPhase.OnSearch)
                 if ((ctx.relation & Relation.Enemy) != 0 && in_sight(ctx.attacker))
                 {
                     hitCount++;

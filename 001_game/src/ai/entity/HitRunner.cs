@@ -6,7 +6,6 @@ using game.ai.firefx;
 using game.ai.machine;
 using game.ai.machine.vo;
 using game.ai.personality.message;
-using game.humanBody.body;
 using game.lua;
 using game.mono.data;
 using pure.behavior;
@@ -14,7 +13,6 @@ using pure.database.tree;
 using pure.stateMachine;
 using pure.stateMachine.machine;
 using pure.ticker;
-using pure.tools.log;
 using pure.utils.tween;
 using UnityEngine;
 

@@ -9,6 +9,7 @@ namespace game.ai.entity
 	[Flags]
 	public enum HitSource
 	{
+		None = 0,
 		Hit = 0x1,
 		Move = 0x2,
 		Fly = 0x4,

@@ -14,7 +14,6 @@ using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;
 using pure.lua;
-using pure.physic.primitive;
 using pure.stateMachine.core;
 using pure.utils;
 using pure.utils.debug;
@@ -26,6 +25,7 @@ using pure.utils.events;
 using UnityEngine;
 using XLua;
 using pure.ticker;
+using pure.stateMachine;
 
 namespace game.ai.entity
 {
@@ -156,7 +156,7 @@ namespace game.ai.entity
         /// </summary>
         protected ModelEntity()
         {
-            physicStatus = (PhysicStatus) (PhysicMode.Unity);
+            physicStatus = (PhysicStatus) (PhysicMode.None);
             triangle = -1;
             missionSymbol = -1;
             visible = true;
@@ -189,8 +189,8 @@ namespace game.ai.entity
         public Relation GetRelationTo(IModelEntity target)
         {
             if (target == null || !target.active || target.willDispose)
-                return Relation.Neutral;
-            var rel = Relation.Neutral;
+                return Relation.None;
+            var rel = Relation.None;
             var att = GetAttach<IAux_Relation>();
             if (att != null) rel = att.GetRalationTo(target);
             // Either side standing on a Safe terrain layer removes the Enemy bit, while other
@@ -314,8 +314,8 @@ namespace game.ai.entity
         private void update_buff()
         {
             buffCollection.Update();
-            // A buff relation other than Neutral overrides the raw relation for this frame only.
-            _relation = buffCollection.relation != Relation.Neutral ? buffCollection.relation : _rawRelation;
+            // A buff relation other than None overrides the raw relation for this frame only.
+            _relation = buffCollection.relation != Relation.None ? buffCollection.relation : _rawRelation;
         }
 
         private void update_renderer()

@@ -4,6 +4,7 @@ using pure.stateMachine;
 using pure.utils.memory;
 using pure.utils.task;
 using UnityEngine;
+using game.mono.data;
 
 namespace game.ai.entity
 {

@@ -92,7 +92,7 @@ namespace game.ai.entity
             if (!mountVisible)
                 yield break;
             var prefabLoader = new PrefabLoader();
-            e = prefabLoader.Load(_main.prefab, AssetLife.holdForever);
+            e = prefabLoader.Load(_main.prefab, AssetLife.Application);
             if (e.MoveNext())
                 yield break;
             if (!prefabLoader.prefab || !mountVisible)
@@ -248,7 +248,7 @@ namespace game.ai.entity
             {
                 render = new SingleRenderer(o) {clearObjectAsDisposed = clear};
                 Attach(render);
-                physicStatus = PhysicStatus.None;
+                physicStatus = PhysicMode.None;
                 entityType = EntityType.Temp;
             }
         }

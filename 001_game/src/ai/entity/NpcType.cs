@@ -12,6 +12,7 @@ namespace game.ai.entity
 	[LuaNameSpace]
 	public enum NpcType
 	{
+		None = 0,
 		[Description("怪物")]Npc     = 1,
 		[Description("采集物")]Collect=2,
 		[Description("驿站")]Station =128,

@@ -1,4 +1,3 @@
-using pure.database.entity;
 using pure.lua;
 using XLua;
 

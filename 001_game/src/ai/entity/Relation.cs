@@ -12,6 +12,7 @@ namespace game.ai.entity
 	[Flags]
 	public enum Relation
 	{
+		None	= 0,
 		[Description("友方")]Ally	= 0x1,
 
 		[Description("敌方")]Enemy	= 0x2,

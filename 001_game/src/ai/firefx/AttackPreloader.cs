@@ -13,7 +13,6 @@ using pure.utils.task;
 
 using game.ai.entity;
 using game.ai.machine.vo;
-using game.conf;
 using game.manager;
 using game.mono.animator;
 
@@ -101,8 +100,8 @@ namespace game.ai.firefx
         {
             if (node is FireFxAct_Animation) {
                 var anim = (FireFxAct_Animation)node;
-                if (anim.animTarget == AnimatorTarget.ActAuto) {
-                    if (anim.actionType == AnimatorActionType.Act) {
+                if (anim.animTarget == AnimatorTarget.Self) {
+                    if (anim.actionType == AnimatorActionType.Play) {
                         anims.Add(anim.anim);
                     } else if (anim.paramType == AnimatorControllerParameterType.Trigger) {
                         anims.Add(anim.paramName);

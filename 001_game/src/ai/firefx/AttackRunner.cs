@@ -9,7 +9,6 @@ using pure.utils.mathTools;
 using pure.utils.memory;
 using game.ai.entity;
 using game.ai.machine.vo;
-using game.ai.util;
 using game.asset;
 using game.lua;
 using game.mono;
@@ -96,7 +95,7 @@ namespace game.ai.firefx
             if (tryget_position_on_target(out v)) return v;
             switch (_vo.type)
             {
-                case FireLocation.AtFriontRange:
+                case FireLocation.Target:
                     // Distance is at least 1, so a max range of 0 still gives a point one unit
                     // ahead.
                     v = _entity.position + VectorMath.Rotate(Vector3.forward, _entity.orientation) * Mathf.Max(_vo.maxRange, 1);
@@ -121,7 +120,7 @@ namespace game.ai.firefx
         private bool tryget_position_on_target(out Vector3 pos)
         {
             pos = Vector3.zero;
-            if (_vo.type != FireLocation.AtFriontRange) return false;
+            if (_vo.type != FireLocation.Target) return false;
             IModelEntity targetEntity = _vo.target;
             if (targetEntity == null || !targetEntity.active) return false;
             

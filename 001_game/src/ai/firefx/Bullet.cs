@@ -12,10 +12,6 @@ using game.ai.entity;
 using game.ai.machine.vo;
 using game.asset;
 using game.manager;
-using game.mono.entity;
-using game.mono.fx.bullet;
-using game.physic.vo;
-using pure.behavior.collection;
 using pure.database.tree;
 using pure.stateMachine;
 using pure.utils.mathTools;
@@ -267,12 +263,12 @@ namespace game.ai.firefx
             }
             else
             {
-                // A move this frame sets MoveOut; the bullet is put back in the AOI only when
-                // displayed as an area.
+                // A move this frame sets Position; the bullet is put back in the AOI only when
+                // displayed for a fight.
                 if (_invalidate.Contains(InvalidateType.Position))
                 {
                     _invalidate.Clear();
-                    if (aoi != null && enirorment.display == FireFxEnirorment.Display.Area)
+                    if (aoi != null && enirorment.display == FireDisplay.Fight)
                         aoi.Insert(this);
                 }
             }

@@ -9,7 +9,6 @@ using pure.utils.memory;
 
 using game.ai.entity;
 using game.ai.firefx;
-using game.mono.behavior;
 using game.physic;
 
 namespace game.ai.firefx

@@ -4,7 +4,6 @@ using pure.behavior;
 using pure.database.tree;
 using pure.utils.timeScale;
 using game.ai.entity;
-using game.ai.util;
 using game.physic;
 
 namespace game.ai.firefx

@@ -3,7 +3,6 @@ using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;
 using pure.utils.mathTools;
-using game.ai.util;
 using game.physic;
 
 namespace game.ai.firefx

@@ -4,7 +4,6 @@ using pure.behavior;
 using game.lua;
 using game.ai.machine.vo;
 using game.mono;
-using game.mono.node.fx;
 using game.mono.range;
 using pure.assetdb;
 using pure.database.tree;

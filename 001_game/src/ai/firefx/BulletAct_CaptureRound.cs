@@ -7,7 +7,6 @@ using game.mono.range;
 using game.physic;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using pure.utils.memory;
 using pure.utils.timeScale;
@@ -64,8 +63,8 @@ namespace game.ai.firefx
             var list  = ctx.entities;
             var now = input.now;
 
-            using var listTmp = RecycleListVO<IModelEntity>.Create();
-            using var _list = RecycleListVO<IModelEntity>.Create();
+            using var listTmp = new RecycleListVO<IModelEntity>();
+            using var _list = new RecycleListVO<IModelEntity>();
             // 查找目标
             var curEntities = _list.list;
 

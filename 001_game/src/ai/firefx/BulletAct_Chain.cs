@@ -79,10 +79,10 @@ namespace game.ai.firefx
                 var dir = p - ctx.position;
                 ctx.container.LookAt(p);
                 var far = dir.magnitude;
-                // ComeTogether fills the distance with segments of the given size, e.g. a distance
+                // Tile fills the distance with segments of the given size, e.g. a distance
                 // of 10 with size 2 gives 5 segments; the integer cast drops a partial last
                 // segment.
-                if (mode == BulletChainMode.ComeTogether)
+                if (mode == BulletChainMode.Tile)
                 {
                     build_go((int) (far / size), ctx);
                 }

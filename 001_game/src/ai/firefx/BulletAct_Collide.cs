@@ -2,12 +2,10 @@
 
 using System.Collections.Generic;
 using game.ai.entity;
-using game.ai.role;
 using game.mono.range;
 using game.physic;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using pure.utils.memory;
 using UnityEngine;
@@ -92,7 +90,7 @@ namespace game.ai.firefx
             while (--index >= 0)
             {
                 var entity = list[index];
-                if (!FireFxInput.IsValid(entity, host, mode))
+                if (!FireFxInput.IsValid(entity, host, mode, false))
                 {
                     list.RemoveAt(index);
                 }
@@ -135,7 +133,7 @@ namespace game.ai.firefx
         
         int hit_test(FireFxInput input, ref Vector3 src , Vector3 to)
         {
-            using var temp = RecycleListVO<IModelEntity>.Create();
+            using var temp = new RecycleListVO<IModelEntity>();
             var list = temp.list;
             fetch( input , src , to, list);
 
@@ -164,7 +162,7 @@ namespace game.ai.firefx
         void draw_render( FireFxInput input , Vector3 pos  )
         {
             var runner = input.ctrl as FxFireRunner;
-            if ( FxFireRunner.sightMode != FxFireRunner.SightMode.None && runner != null)
+            if ( FxFireRunner.sightMode != SightDebug.None && runner != null)
             {
                 runner.searchRanges.Add(new SearchRangeDebuger
                 {

@@ -7,7 +7,6 @@ using game.mono.range;
 using game.physic;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using UnityEngine;
 

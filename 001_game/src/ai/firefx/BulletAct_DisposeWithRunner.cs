@@ -4,7 +4,6 @@
 using game.ai.entity;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using pure.physic;
 using pure.stateMachine;

@@ -3,7 +3,6 @@ using game.mono.range;
 using game.physic;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using pure.physic;
 using pure.utils.timeScale;
@@ -42,9 +41,9 @@ namespace game.ai.firefx
             var destPos = bullet.destinty;
             bullet.orientMode = orientMode;
             Vector3 dir;
-            if (direction == BulletFlyDirection.UP)
+            if (direction == BulletFlyDirection.Forward)
             {
-                // UP flies from the bullet toward the destination; the other direction starts at
+                // Forward flies from the bullet toward the destination; the other direction starts at
                 // the destination and flies back toward the bullet.
                 ctx.start = srcPos;
                 dir = destPos - srcPos;

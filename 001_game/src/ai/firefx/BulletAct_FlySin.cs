@@ -1,7 +1,6 @@
 using game.ai.entity;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using pure.utils.mathTools;
 using UnityEngine;
@@ -35,7 +34,7 @@ namespace game.ai.firefx
             var destPos = bullet.destinty;
             bullet.orientMode = orientMode;
             Vector3 dir;
-            if (direction == BulletFlyDirection.UP)
+            if (direction == BulletFlyDirection.Forward)
             {
                 ctx.start = startPos;
                 dir = destPos - startPos;

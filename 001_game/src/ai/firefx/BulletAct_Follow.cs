@@ -1,7 +1,6 @@
 using game.ai.entity;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using pure.utils.timeScale;
 using UnityEngine;

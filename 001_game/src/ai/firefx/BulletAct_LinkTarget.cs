@@ -2,7 +2,6 @@ using game.ai.entity;
 using game.mono.fx;
 using pure.assetdb;
 using pure.behavior;
-using pure.config;
 using pure.database.tree;
 using pure.physic;
 using pure.utils.timeScale;

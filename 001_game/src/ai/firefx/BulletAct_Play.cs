@@ -1,5 +1,4 @@
 using game.ai.entity;
-using game.vo.bullet;
 using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;

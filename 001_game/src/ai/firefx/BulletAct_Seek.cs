@@ -1,6 +1,5 @@
 using game.ai.entity;
 using game.physic;
-using game.vo.bullet;
 using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;

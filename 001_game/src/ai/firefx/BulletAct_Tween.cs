@@ -102,7 +102,7 @@ namespace game.ai.firefx
                 ctx.MoveTo(ctx.tween.Update(input.now));
 
                 // On finish the bullet is placed exactly on dst so easing error leaves no gap.
-                if (ctx.tween.state == TweenState.MAX)
+                if (ctx.tween.state == TweenState.STOPPED)
                     ctx.Stop(ctx.dst);
             }
 

@@ -324,7 +324,7 @@ namespace game.ai.firefx {
             var distance = off.magnitude;
             var ctx = input.emit as BulletEmitter_Line;
             if (ctx == null) throw new Exception($"{input.emit} is not a line emitter");
-            float spaceOrDis = spaceMode == BulletSpaceMode.Space ? ctx.space : distance / ctx.numParticle;
+            float spaceOrDis = spaceMode == BulletSpaceMode.Constant ? ctx.space : distance / ctx.numParticle;
 
             // The offset is scaled to spaceOrDis * index; for example space 2 and index 3 place
             // the bullet 6 units back. A zero distance divides by zero.

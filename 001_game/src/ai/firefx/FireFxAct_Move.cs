@@ -7,7 +7,6 @@ using UnityEngine;
 using pure.database.tree;
 using pure.utils.timeScale;
 using pure.utils.tween;
-using game.utils;
 using pure.ticker;
 using pure.utils.mathTools;
 
@@ -56,8 +55,8 @@ namespace game.ai.firefx
 
             if ((source & BuffPropertySource.Buff) != 0)
             {
-                float factor = input.fxSource.getBuffProperty(BuffPropertyType.KnockBack);
-                // The KnockBack buff property scales the distance as a fraction, so a factor of
+                float factor = input.fxSource.getBuffProperty((int)BuffProperty.MoveDistanceAdd);
+                // The MoveDistanceAdd buff property scales the distance as a fraction, so a factor of
                 // 0.5 turns 3 into 4.5.
                 distance *= 1f + factor;
             }

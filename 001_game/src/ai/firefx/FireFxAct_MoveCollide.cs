@@ -7,7 +7,6 @@ using UnityEngine;
 using pure.database.tree;
 using pure.utils.timeScale;
 using pure.utils.tween;
-using game.utils;
 using pure.ticker;
 using pure.utils.mathTools;
 
@@ -55,8 +54,8 @@ namespace game.ai.firefx
 
             if ((source & BuffPropertySource.Buff) != 0)
             {
-                float factor = input.fxSource.getBuffProperty(BuffPropertyType.KnockBack);
-                // The KnockBack buff adds a fractional bonus: a factor of 1 doubles the distance.
+                float factor = input.fxSource.getBuffProperty((int)BuffProperty.MoveDistanceAdd);
+                // The MoveDistanceAdd buff adds a fractional bonus: a factor of 1 doubles the distance.
                 distance *= 1f + factor;
             }
 

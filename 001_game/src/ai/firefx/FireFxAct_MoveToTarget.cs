@@ -2,7 +2,6 @@ using System.Collections;
 using game.ai.auxliliary;
 using game.ai.entity;
 using game.ai.runner;
-using game.nav;
 using game.physic;
 using pure.assetdb;
 using pure.behavior;

@@ -32,7 +32,7 @@ namespace game.ai.firefx
         public float duration;
         public float speed;
         public float radius;
-        public EasePathType pathType = EasePathType.Hermite;
+        public EasePathType pathType = EasePathType.CATMULLROM;
 
         protected override void OnStart(FireFxInput input, FireFxOutput output)
         {

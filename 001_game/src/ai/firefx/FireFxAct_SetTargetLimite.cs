@@ -25,9 +25,9 @@ namespace game.ai.firefx
             }
             if ((source & BuffPropertySource.Buff) != 0)
             {
-                // The TargetLimit buff property is truncated to int and added, e.g. count 3 plus
+                // The MaxHitTarget buff property is truncated to int and added, e.g. count 3 plus
                 // 1.7 gives 4.
-                final += (int)input.fxSource.getBuffProperty(BuffPropertyType.TargetLimit);
+                final += (int)input.fxSource.getBuffProperty((int)BuffProperty.MaxHitTarget);
             }
             input.maxHit = final;
             context.status = CompStatus.COMPLETE;

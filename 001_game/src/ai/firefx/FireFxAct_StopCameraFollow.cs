@@ -20,7 +20,7 @@ namespace game.ai.firefx
 			
 			// Status is set to Success only in real-time mode; in other modes it keeps its
 			// previous value.
-			if(input.mode == ProcessMode.RealTime)
+			if(input.mode == ProcessMode.Normal)
 				ctx.status = CompStatus.COMPLETE;
 			input.host.attackCollection.stopCameraLock = stopped;
 		}

@@ -83,7 +83,7 @@ namespace game.ai.firefx
 				else
 				{
 					input.host.orientation = ctx.tween.Forward(dt);
-					if(ctx.tween.state == TweenState.Completed)
+					if(ctx.tween.state == TweenState.STOPPED)
 					{
 						ctx.Clear();
 						ctx.status = CompStatus.COMPLETE;

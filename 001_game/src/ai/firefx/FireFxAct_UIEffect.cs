@@ -10,7 +10,6 @@ namespace game.ai.firefx
 	using pure.database.tree;
 	using pure.scene.asset;
 	using pure.utils.debug;
-	using pure.utils.math3d;
 	using pure.utils.memory;
 	using pure.utils.timeScale;
 	using pure.utils.tween;
@@ -81,7 +80,7 @@ namespace game.ai.firefx
 			}
 
 			var loader = new PrefabLoader();
-			var task = loader.Load(prefab, AssetLife.LevelSuit);
+			var task = loader.Load(prefab, AssetLife.SceneLife);
 			while(task.MoveNext()) yield return null;
 			if(!loader.prefab)
 			{

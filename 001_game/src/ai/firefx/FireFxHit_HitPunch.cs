@@ -1,5 +1,4 @@
 using pure.utils.mathTools;
-using pure.utils.price;
 using UnityEngine;
 using pure.assetdb;
 using pure.utils.timeScale;
@@ -7,13 +6,11 @@ using pure.utils.tween;
 using game.ai.entity;
 using game.ai.entity.handler.dnf;
 using game.ai.machine.vo;
-using pure.database.lua;
 using pure.database.tree;
 using game.mono.data;
 using game.mono.range;
 using pure.behavior;
 using pure.stateMachine;
-using pure.utils.logger;
 using pure.utils.memory;
 using System;
 
@@ -93,7 +90,7 @@ namespace game.ai.firefx
         {
             float p = 0;
             if ((powerSource & BuffPropertySource.Self) != 0) p += power.power;
-            if ((powerSource & BuffPropertySource.Buff) != 0) p += input.fxSource.getBuffProperty(BuffProperty.Mezisukang);
+            if ((powerSource & BuffPropertySource.Buff) != 0) p += input.fxSource.getBuffProperty((int)BuffProperty.HitPower);
             return p + output.hitPowerAdded;
         }
 
@@ -110,10 +107,10 @@ namespace game.ai.firefx
 
             var vo = input.fxSource;
 
-            int w = (int)vo.getBuffProperty(BuffProperty.RemoveWeight);
+            int w = (int)vo.getBuffProperty((int)BuffProperty.CutWeight);
             if (w != 0) weight -= w;
 
-            w = (int)vo.getBuffProperty(BuffProperty.AlwaysWeight);
+            w = (int)vo.getBuffProperty((int)BuffProperty.CutWeightTo);
             if (w != 0) weight = w;
 
             if (weight < 1) weight = 1;

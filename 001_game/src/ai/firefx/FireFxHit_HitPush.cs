@@ -1,5 +1,4 @@
 using pure.utils.mathTools;
-using pure.utils.price;
 using UnityEngine;
 using pure.assetdb;
 using pure.utils.timeScale;
@@ -7,13 +6,11 @@ using pure.utils.tween;
 using game.ai.entity;
 using game.ai.entity.handler.dnf;
 using game.ai.machine.vo;
-using pure.database.lua;
 using pure.database.tree;
 using game.mono.data;
 using game.mono.range;
 using pure.behavior;
 using pure.stateMachine;
-using pure.utils.logger;
 using pure.utils.memory;
 using game.lua;
 
@@ -78,7 +75,7 @@ namespace game.ai.firefx
             context.status = CompStatus.FAILURE; // 做了掉落了才设为成功吧
             float power = 0;
             if ((powerSource & BuffPropertySource.Self) != 0) power += this.power;
-            if ((powerSource & BuffPropertySource.Buff) != 0) power += input.fxSource.getBuffProperty(BuffProperty.Mezisukang);
+            if ((powerSource & BuffPropertySource.Buff) != 0) power += input.fxSource.getBuffProperty((int)BuffProperty.HitPower);
             power += output.hitPowerAdded;
             // SetPush
             IModelEntity en = input.currentTarget;
@@ -88,7 +85,7 @@ namespace game.ai.firefx
                 float dist = Mathf.Lerp(range.x, range.y, input.host.nextRandom);
 
                 if ((distanceSource & BuffPropertySource.Buff) != 0)
-                    dist *= 1f + input.fxSource.getBuffProperty(BuffProperty.Position);
+                    dist *= 1f + input.fxSource.getBuffProperty((int)BuffProperty.PushDistanceMul);
 
                 var inf = output.hitInfo ?? new HitInfo();
                 output.hitInfo = inf.SetAttacker(input.host)

@@ -1,10 +1,8 @@
 using game.mono.range;
 using game.ai.entity;
 using pure.stateMachine;
-using pure.utils.logger;
 using pure.utils.memory;
 using pure.assetdb;
-using pure.database.lua;
 using pure.database.tree;
 using pure.behavior;
 using game.ai.entity.handler.dnf;
@@ -12,7 +10,6 @@ using game.ai.machine.vo;
 using System.ComponentModel;
 using game.mono.data;
 using pure.utils.mathTools;
-using pure.utils.price;
 using UnityEngine;
 using pure.utils.timeScale;
 using pure.utils.tween;

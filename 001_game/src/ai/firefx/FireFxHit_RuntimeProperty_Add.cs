@@ -3,7 +3,6 @@ using pure.assetdb;
 using pure.stateMachine;
 using pure.behavior;
 using pure.database.tree;
-using pure.utils.logger;
 using pure.utils.timeScale;
 using pure.utils.tween;
 using UnityEngine;

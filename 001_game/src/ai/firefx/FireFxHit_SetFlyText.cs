@@ -1,6 +1,5 @@
 using pure.behavior;
 using pure.assetdb;
-using pure.database.lua;
 using pure.database.tree;
 using UnityEngine;
 

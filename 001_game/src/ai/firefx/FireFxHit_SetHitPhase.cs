@@ -4,7 +4,6 @@ using pure.database.tree;
 using game.ai.entity;
 using game.mono.data;
 using pure.stateMachine;
-using pure.utils.logger;
 
 namespace game.ai.firefx
 {

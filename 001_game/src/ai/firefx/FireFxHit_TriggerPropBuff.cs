@@ -6,18 +6,13 @@ using pure.utils.tween;
 using game.ai.entity;
 using game.ai.entity.handler.dnf;
 using game.ai.machine.vo;
-using pure.database.lua;
 using pure.database.tree;
 using game.mono.data;
 using game.mono.range;
 using pure.behavior;
 using pure.stateMachine;
-using pure.utils.logger;
 
 using game.lua;
-using pure.database.buffProp;
-using pure.database.buffProp.impl;
-using pure.database.lua.executor;
 
 namespace game.ai.firefx
 {

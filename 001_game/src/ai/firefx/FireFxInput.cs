@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using pure.utils.memory;
 using pure.behavior;
-using pure.database.lua.entity;
 using game.ai.entity;
-using game.ai.firefx.controller;
 using game.ai.machine.vo;
 using pure.utils.timeScale;
 using game.mono.range;
-using game.ai.firefx.debuger;
 using game.lua;
-using pure.tools.debugTools;
-using game.ai.entity.handler.hit;
+using game.mono.data;
 
 namespace game.ai.firefx
 {
@@ -26,7 +22,7 @@ namespace game.ai.firefx
         #region IBehaviorInput 接口
 
         public BtWorkData    workData { get; set; }
-        public ProcessMode   mode     => ProcessMode.Doing;
+        public ProcessMode   mode     => ProcessMode.Normal;
         public IModelEntity  host     => ctrl.host;
         public FireFxRoot    root;
         public double        now { get; set; }
@@ -233,7 +229,7 @@ namespace game.ai.firefx
             }
 
             // Records the search area for debug drawing only when a debug sight mode is on.
-            if (ctrl is FxFireRunner r2 && FxFireRunner.sightMode != FxFireRunner.SightMode.None)
+            if (ctrl is FxFireRunner r2 && FxFireRunner.sightMode != SightDebug.None)
             {
                 r2.searchRanges.Add(new SearchRangeDebuger() { center = agent.pos, orient = agent.orient, sight = sight });
             }

@@ -10,7 +10,7 @@ namespace game.ai.firefx
 	
 	
 	/// <summary>
-	/// Action that registers a HitProof on the host for a skill; with StopOnFinished it succeeds at
+	/// Action that registers a HitProof on the host for a skill; with Forever it succeeds at
 	/// once and keeps no handle, otherwise it runs until done.
 	/// </summary>
 	[Tree("fx:skillprotect", ScriptUsage = ScriptUsage.ActionNode)]
@@ -50,9 +50,9 @@ namespace game.ai.firefx
 			ctx.status = CompStatus.COMPLETE;
 			var vo = new HitProof_Protect(input.ctrl, sight);
 			input.host.hitProofCollection.Add(vo);
-			// StopOnFinished leaves the protection in the host collection without tracking it, so
+			// Forever leaves the protection in the host collection without tracking it, so
 			// this node never exits it.
-			if(mode != SkillProtectMode.StopOnFinished)
+			if(mode != SkillProtectMode.Forever)
 			{
 				ctx.vo = vo;
 				ctx.status = CompStatus.RUNING;
@@ -63,7 +63,7 @@ namespace game.ai.firefx
 		
 		private bool done(FireFxInput input, Context ctx)
 		{
-			if(mode == SkillProtectMode.StopOnFinished) return false;
+			if(mode == SkillProtectMode.Forever) return false;
 			// StopOnHit ends as soon as one hit is absorbed, even before duration runs out.
 			if(mode == SkillProtectMode.StopOnHit && ctx.vo.hitCount > 0) return true;
 			return input.TimeUp(timeScaleType, duration, ref ctx.prevTime, ref ctx.passTime);

@@ -1,13 +1,8 @@
 using game.ai.entity;
-using game.animation;
-using game.config;
 using game.lua;
-using pure.algebra;
 using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;
-using pure.engineAdapter.play;
-using pure.engineAdapter.scene;
 using pure.scene.asset;
 using pure.utils.animation;
 using pure.utils.memory;
@@ -52,7 +47,7 @@ namespace game.ai.firefx {
         /// been destroyed or disabled during the wait.
         /// </summary>
         private IEnumerator Pick(Context ctx) {
-            var loader = AssetUtils.Load<GameObject>(prefab, AssetLife.Prefab);
+            var loader = AssetUtils.Load<GameObject>(prefab, AssetLife.Application);
             while (!loader.isDone) {
                 yield return null;
             }
@@ -128,14 +123,14 @@ namespace game.ai.firefx {
             ctx.startTime = input.now;
             ctx.passTime = 0;
 
-            // A target kind other than Host, Preset or Current gives null, and a null target ends
+            // A target kind other than Self, Target or CurrentTarget gives null, and a null target ends
             // the action with Success and no animation.
-            var target = animTarget==AnimatorTarget.Host?input.host: animTarget == AnimatorTarget.Preset ? input.presetTarget : animTarget == AnimatorTarget.Current? input.currentTarget:null;
+            var target = animTarget==AnimatorTarget.Self?input.host: animTarget == AnimatorTarget.Target ? input.presetTarget : animTarget == AnimatorTarget.CurrentTarget? input.currentTarget:null;
             if (target == null) {
                 ctx.status = CompStatus.COMPLETE; return;
             }
 
-            if (animPart == AnimatorPart.Whole) {
+            if (animPart == AnimatorPart.Body) {
                 if (actionType == AnimatorActionType.Play) {
                     new AnimatorPlayJob().Call(target, anim);
                 } else {
@@ -225,7 +220,7 @@ namespace game.ai.firefx {
         protected override void OnStart(FireFxInput input, FireFxOutput output) {
             var ctx = GetContext<Context>(input);
             // In SkipAnimation mode the wait finishes at once and the breakable flag is not set.
-            if (input.mode == ProcessMode.SkipAnimation) {
+            if (input.mode == ProcessMode.Quick) {
                 ctx.status = CompStatus.COMPLETE;
                 return;
             }

@@ -7,7 +7,6 @@ using pure.assetdb;
 using pure.behavior;
 using pure.database;
 using pure.database.tree;
-using pure.assetdb.tree;
 using pure.stateMachine;
 using pure.ticker;
 using pure.utils.animation;
@@ -18,12 +17,9 @@ using pure.utils.timeScale;
 
 using game.ai.entity;
 using game.ai.machine.vo;
-using game.conf;
 using game.manager;
 using game.mono.range;
-using game.navigation;
 using game.physic;
-using game.utils.debug;
 
 
 namespace game.ai.firefx

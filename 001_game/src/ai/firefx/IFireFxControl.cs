@@ -11,7 +11,7 @@ namespace game.ai.firefx {
     /// Runs one skill effect as a behaviour-tree runner. It owns shared hit state and creates
     /// bullets through CreateBullet.
     /// </summary>
-    public interface IFireFxControl : IBTRunner, IRunner {
+    public interface IFireFxControl : IBTRunner, IRunner, System.IDisposable {
         bool bulletUnlocked {get;set;}
 
         double startTime { get; set; }

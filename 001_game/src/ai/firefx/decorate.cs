@@ -1,5 +1,4 @@
 using pure.behavior;
-using pure.behavior.orderly;
 using pure.database.tree;
 using pure.assetdb;
 using pure.stateMachine;

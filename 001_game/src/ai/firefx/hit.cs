@@ -6,7 +6,6 @@ using pure.behavior;
 using pure.database.tree;
 using pure.assetdb;
 using game.asset;
-using game.fight;
 using UnityEngine;
 using game.manager;
 using pure.utils.mathTools;
@@ -14,7 +13,6 @@ using pure.stateMachine;
 using game.ai.machine.vo;
 using System;
 using pure.utils.enumeration;
-using pure.utils.strings;
 using pure.utils.timeScale;
 using pure.utils.tween;
 

@@ -3,6 +3,7 @@ using pure.database.tree;
 using pure.stateMachine.machine;
 using game.ai.entity;
 using game.ai.runner;
+using pure.behavior;
 
 namespace game.ai.machine
 {

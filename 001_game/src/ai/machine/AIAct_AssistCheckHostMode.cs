@@ -4,6 +4,7 @@ using pure.stateMachine;
 using pure.stateMachine.machine;
 using game.ai.entity;
 using game.mono.data;
+using pure.database.tree;
 
 namespace game.ai.machine
 {

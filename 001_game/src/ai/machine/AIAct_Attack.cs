@@ -33,8 +33,8 @@ namespace game.ai.machine
             ctx.count++;
 
             var vo = model.attackCollection;
-            // Only FireX shoot mode is handled. Any other mode fails the action.
-            if (!vo.TryGet(out var v) || v.smode != game.ai.machine.vo.ShootMode.FireX)
+            // Only FullInfo attacks (the ones with fx lists) are handled. Any other kind fails the action.
+            if (!vo.TryGet(out var v) || v.smode != game.ai.machine.vo.AttackVoInfoType.FullInfo)
             {
                 ctx.status = CompStatus.FAILURE;
                 return;

@@ -10,7 +10,6 @@ using game.mono.range;
 using game.physic;
 using pure.behavior;
 using pure.database.tree;
-using pure.parse;
 using pure.physic;
 using pure.stateMachine.machine;
 using pure.utils.memory;

@@ -10,7 +10,6 @@ using game.manager;
 using game.mono.data;
 using pure.behavior;
 using pure.database.tree;
-using pure.parse;
 using pure.stateMachine.machine;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using game.manager;
 using game.physic;
 using pure.behavior;
 using pure.database.tree;
-using pure.parse;
 using pure.physic;
 using pure.stateMachine.machine;
 using pure.utils.animation;

@@ -1,7 +1,6 @@
 using game.ai.entity;
 using pure.behavior;
 using pure.database.tree;
-using pure.parse;
 using pure.stateMachine.machine;
 
 namespace game.ai.machine

@@ -6,7 +6,6 @@ using game.mono.mono;
 using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;
-using pure.parse;
 using pure.physic;
 using pure.stateMachine.machine;
 

@@ -7,7 +7,6 @@ using game.mono.data;
 using game.mono.mono;
 using pure.behavior;
 using pure.database.tree;
-using pure.parse;
 using pure.stateMachine.machine;
 using UnityEngine;
 

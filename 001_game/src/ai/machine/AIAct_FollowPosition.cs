@@ -16,7 +16,7 @@ namespace game.ai.machine
         /// </summary>
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            _ctx(input).status = CompStatus.COMPLETE;
+            GetContext<RpxZero>(input).status = CompStatus.COMPLETE;
             IModelEntity e = input.GetEntity<IModelEntity>();
             e.Attach(new Aux_ServerInfoReceiver());
             e.Attach(new Aux_ServerData());

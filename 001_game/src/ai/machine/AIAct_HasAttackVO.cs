@@ -14,7 +14,7 @@ namespace game.ai.machine
         {
             var e = input.GetEntity<IModelEntity>();
 
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             // A missing next attack counts as not ready.
             bool ready = e.attackCollection.next?.ready ?? false;
             // The compare field sets the polarity: the node succeeds when readiness equals it.
@@ -22,7 +22,7 @@ namespace game.ai.machine
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             return ctx.status.Get();
         }
     }

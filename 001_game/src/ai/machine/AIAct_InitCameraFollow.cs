@@ -12,7 +12,7 @@ namespace game.ai.machine
     {
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             // The camera follows the entity running this node; a later run on another entity
             // replaces it.
             SceneCenter.followTarget = input.GetEntity<IModelEntity>();

@@ -12,7 +12,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             // Succeeds at once and attaches a fog explorer with the given radius.
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             ctx.status = pure.database.tree.CompStatus.COMPLETE;
             var model = input.GetEntity<IModelEntity>();
             // Each run attaches another explorer.

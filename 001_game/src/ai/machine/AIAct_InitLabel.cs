@@ -15,7 +15,7 @@ namespace game.ai.machine
         public string lua;
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             ctx.status = pure.database.tree.CompStatus.COMPLETE;
 
             var e = input.GetEntity<IModelEntity>();
@@ -54,7 +54,7 @@ namespace game.ai.machine
             void IAuxiliary.Enter()
             {
                 // Loads with a custom asset life.
-                _reader = AssetUtils.Read<GameObject>(_def.prefab, AssetLife.Custom);
+                _reader = AssetUtils.Read<GameObject>(_def.prefab, AssetLife.SceneLife);
             }
             void IAuxiliary.Exit()
             {

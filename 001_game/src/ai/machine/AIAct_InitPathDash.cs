@@ -20,7 +20,7 @@ namespace game.ai.machine
         /// </summary>
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             ctx.status = pure.database.tree.CompStatus.COMPLETE;
         }
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

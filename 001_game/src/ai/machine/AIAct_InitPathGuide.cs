@@ -18,7 +18,7 @@ namespace game.ai.machine
         public float angel;
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            var c = _ctx(input);
+            var c = GetContext<RpxZero>(input);
             c.status = CompStatus.COMPLETE;
 
             if (!AssetUtils.Contains<UnityEngine.GameObject>(prefab)) {

@@ -1,5 +1,4 @@
 using System;
-using game.ai.effect;
 using game.ai.entity;
 using pure.stateMachine;
 using pure.stateMachine.machine;
@@ -21,7 +20,7 @@ namespace game.ai.machine
         public RendererType type;
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            var c = _ctx(input);
+            var c = GetContext<RpxZero>(input);
             c.status = pure.database.tree.CompStatus.COMPLETE;
 
             IModelEntity e = input.GetEntity<IModelEntity>();

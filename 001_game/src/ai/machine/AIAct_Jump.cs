@@ -1,4 +1,3 @@
-using game.ai.effect;
 using game.ai.entity;
 using game.ai.runner;
 using game.mono.mono;

@@ -11,7 +11,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             // Status is Running, yet update reports Success directly.
-            _ctx(input).status = pure.database.tree.CompStatus.RUNING;
+            GetContext<RpxZero>(input).status = pure.database.tree.CompStatus.RUNING;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

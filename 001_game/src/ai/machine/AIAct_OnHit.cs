@@ -1,4 +1,3 @@
-using game.ai.effect;
 using game.ai.entity;
 using pure.behavior;
 using pure.database.tree;
@@ -21,7 +20,7 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             var e = input.GetEntity<IModelEntity>();
-            var c = _ctx(input);
+            var c = GetContext<RpxZero>(input);
             var hit = e.hitCollection;
             // Ends at once when no hit is running or the hit is deadly.
             if (!hit.running || hit.deadly)
@@ -73,7 +72,7 @@ namespace game.ai.machine
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
             var e = input.GetEntity<IModelEntity>();
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             move_next(ctx, e);
             return ctx.status.Get();
         }

@@ -1,4 +1,3 @@
-using game.ai.effect;
 using game.ai.entity;
 using pure.behavior;
 using pure.database.tree;

@@ -16,7 +16,7 @@ namespace game.ai.machine
         public RunMode runMode;
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             if (show)
             {
                 PanelManager.Open(panel);
@@ -29,15 +29,15 @@ namespace game.ai.machine
             // Update mode keeps running until the node is stopped; Exit mode succeeds at once.
             switch (runMode)
             {
-                case RunMode.Update: ctx.status = CompStatus.RUNING;break;
-                case RunMode.Exit: ctx.status = CompStatus.COMPLETE;break;
+                case RunMode.Forever: ctx.status = CompStatus.RUNING;break;
+                case RunMode.Once: ctx.status = CompStatus.COMPLETE;break;
                 default: throw new System.ArgumentOutOfRangeException();
             }
         }
 
         protected override pure.behavior.BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            var ctx = _ctx(input);
+            var ctx = GetContext<RpxZero>(input);
             return ctx.status.Get();
         }
 

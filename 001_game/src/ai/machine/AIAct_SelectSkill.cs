@@ -8,7 +8,6 @@ using pure.database.tree;
 using pure.stateMachine;
 using pure.stateMachine.machine;
 using pure.utils.animation;
-using pure.utils.scenetree;
 
 namespace game.ai.machine
 {

@@ -1,6 +1,5 @@
 using game.ai.entity;
 using game.mono.data;
-using game.mono.view;
 using pure.behavior;
 using pure.database.tree;
 using pure.stateMachine;

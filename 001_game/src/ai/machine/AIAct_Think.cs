@@ -5,7 +5,6 @@ using pure.behavior;
 using pure.database.tree;
 using pure.stateMachine;
 using pure.stateMachine.machine;
-using pure.utils.scenetree;
 
 namespace game.ai.machine
 {

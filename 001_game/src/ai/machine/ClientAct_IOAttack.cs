@@ -192,8 +192,8 @@ namespace game.ai.machine
             vo.slot = info.slot;
             model.attackCollection.Add(vo);
 
-            // Manual mode ends after one queued attack. Other modes keep taking input.
-            if (mode == IOAttackMode.Manual)
+            // StopAsSkillGet mode ends after one queued attack. Other modes keep taking input.
+            if (mode == IOAttackMode.StopAsSkillGet)
             {
                 ctx.status = CompStatus.COMPLETE;
             }

@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace game.ai.machine {
 	/// <summary>
-	/// Turns Fire operations into queued attacks; in Once mode it succeeds after the first attack
+	/// Turns Fire operations into queued attacks; in StopAsSkillGet mode it succeeds after the first attack
 	/// is queued.
 	/// </summary>
 	[CpxAction("hioAttack")]
@@ -123,7 +123,7 @@ namespace game.ai.machine {
 					vo.slot = iop.slot;
 					model.attackCollection.Add(vo);
 					model.data.EnterAttack();
-					if (mode == IOAttackMode.Once)
+					if (mode == IOAttackMode.StopAsSkillGet)
 						ctx.status = CompStatus.COMPLETE;
 					break;
 

@@ -6,6 +6,7 @@ using pure.database.tree;
 using pure.stateMachine;
 using pure.stateMachine.machine;
 using pure.utils.mathTools;
+using pure.utils.input;
 using UnityEngine;
 
 namespace game.ai.machine {
@@ -24,7 +25,7 @@ namespace game.ai.machine {
 		void move_next (Context ctx, IModelEntity self, CpxInput input) {
 			// Only a cancelable Move keeps the shift move running; the mode is written only when
 			// moving starts or stops.
-			var flag = self.operation.TryGet(OperationCode.Move, out var op) && (op.io & OperationIO.Cancelable) != 0;
+			var flag = self.operation.TryGet(OperationCode.Move, out var op) && (op.io & IOAction.Hold) != 0;
 			if (flag) {
 				if (!ctx.moving)
 					input.GetParam().SetInt(AIMachineParameter.MOVE_MODE, (int)MoveMode.Shift);
@@ -76,7 +77,7 @@ namespace game.ai.machine {
 				return;
 			}
 
-			if ((op.io & OperationIO.Cancelable) != 0) {
+			if ((op.io & IOAction.Hold) != 0) {
 				if (!ctx.moving)
 					input.GetParam().SetInt(AIMachineParameter.MOVE_MODE, (int) MoveMode.Shift);
 				input.blackboard.Set(AIMachineParameter.BB_DESTINY, op.world);
@@ -87,7 +88,7 @@ namespace game.ai.machine {
 
 			ctx.moving = false;
 
-			if ((op.io & OperationIO.Start) == 0)
+			if ((op.io & IOAction.Down) == 0)
 				return;
 
 			var underMouse = raycast_undermouse(self);

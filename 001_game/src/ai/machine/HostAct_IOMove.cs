@@ -6,6 +6,7 @@ using pure.utils.input;
 using game.manager;
 using game.physic;
 using pure.utils.mathTools;
+using pure.database.tree;
 
 namespace game.ai.machine
 {
@@ -102,7 +103,7 @@ namespace game.ai.machine
 				{
 					if(((int)io.io&2)!=0) //按键带来的位移运行
 						on_click(io,model,input);
-					else if(io.io==IOAction.Default)
+					else if(io.io==IOAction.None)
 						input.GetParam().SetInt(AIMachineParameter.MOVE_MODE,0);
 					else
 					{

@@ -5,7 +5,6 @@ using pure.stateMachine.machine;
 using game.physic;
 using UnityEngine;
 using pure.stateMachine;
-using pure.utils.quaternionMath;
 
 namespace game.ai.machine
 {

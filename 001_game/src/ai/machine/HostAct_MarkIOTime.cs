@@ -5,7 +5,6 @@ using pure.stateMachine.machine;
 using game.physic;
 using UnityEngine;
 using pure.stateMachine;
-using pure.utils.timer;
 using game.manager;
 
 namespace game.ai.machine

@@ -13,6 +13,7 @@ using game.ai.entity;
 using game.ai.runner;
 using pure.utils.animation;
 using game.ai.auxliliary;
+using pure.database.tree;
 
 
 namespace game.ai.machine
@@ -50,7 +51,7 @@ namespace game.ai.machine
 			System.Collections.IEnumerator load()
 			{
 				var loader=new PrefabLoader();
-				var itr=loader.Load(prefab,AssetLife.Level);
+				var itr=loader.Load(prefab,AssetLife.SceneLife);
 				while(itr.MoveNext())
 					yield return null;
 				var prefabGo=loader.prefab as GameObject;
@@ -254,7 +255,7 @@ namespace game.ai.machine
 				};
 				NavCppPath[] os;
 				var flag=entity.navScene.FindPath(ctx,out os);
-				if((flag&PathFindResult.Success)==0 || os.Length==0)
+				if((flag&PathFoundResult.Success)==0 || os.Length==0)
 					return false;
 				// The task and HostTask.runningPath share the same array as _path.
 				if(_task!=null)

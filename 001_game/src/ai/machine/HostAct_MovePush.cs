@@ -11,7 +11,7 @@ using pure.utils.memory;
 using game.ai.entity;
 using game.ai.runner;
 using pure.utils.animation;
-using pure.utils.threadWorker;
+using pure.database.tree;
 
 namespace game.ai.machine
 {

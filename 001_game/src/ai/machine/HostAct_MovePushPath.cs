@@ -13,6 +13,7 @@ using game.ai.runner;
 using pure.utils.animation;
 using game.physic;
 using game.ai.auxliliary;
+using pure.database.tree;
 
 namespace game.ai.machine
 {

@@ -12,6 +12,7 @@ using game.ai.entity;
 using game.ai.auxliliary;
 using game.ai.runner;
 using pure.utils.animation;
+using pure.database.tree;
 
 namespace game.ai.machine
 {
@@ -59,7 +60,7 @@ namespace game.ai.machine
 				};
 				NavCppPath[] os;
 				var flag=_model.navScene.FindPath(ctx,out os);
-				if((flag&PathFindResult.Success)==0 || os.Length==0)
+				if((flag&PathFoundResult.Success)==0 || os.Length==0)
 				{
 					status=CompStatus.COMPLETE;
 					return;

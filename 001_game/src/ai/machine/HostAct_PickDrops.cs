@@ -6,9 +6,6 @@ using UnityEngine;
 using pure.stateMachine;
 using pure.utils.input;
 using pure.utils.mathTools;
-using pure.realTimeFramework;
-using pure.realTimeFramework.net;
-using pure.utils.signalUtil;
 
 namespace game.ai.machine
 {

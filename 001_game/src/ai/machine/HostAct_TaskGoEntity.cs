@@ -1,5 +1,4 @@
 using game.ai.entity;
-using game.ai.work;
 using game.mono.data;
 using game.physic;
 using pure.database.tree;

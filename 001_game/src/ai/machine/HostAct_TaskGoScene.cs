@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using game.ai.auxliliary;
 using game.ai.entity;
-using game.env;
 using game.manager;
 using game.mono;
 using game.mono.mono;
@@ -14,6 +13,7 @@ using game.physic;
 using pure.utils.memory;
 using pure.assetdb;
 using pure.behavior;
+using game.mono.range;
 
 namespace game.ai.machine
 {
@@ -127,7 +127,7 @@ namespace game.ai.machine
 		}
 
 		private static bool in_range( IModelEntity entity, Teleport_Dll tel ) {
-			if (tel.range.mode !=TriggerMode.Radius) {
+			if (tel.range.mode !=RangeMode.Round) {
 				return tel.InArea( entity.position );
 			}
 			// In radius mode the character must be 0.3 units inside the edge. For example, radius

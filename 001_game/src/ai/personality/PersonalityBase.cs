@@ -5,7 +5,6 @@ using pure.behavior;
 using System.Collections.Generic;
 using game.ai.entity;
 using pure.database.tree;
-using pure.utils.pcall;
 
 namespace game.ai.personality
 {

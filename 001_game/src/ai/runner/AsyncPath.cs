@@ -22,7 +22,7 @@ namespace game.ai.runner
 
         internal AsyncPath.Handler finder => _handler ?? (_handler = AsyncPath.Handler.pool.Get());
 
-        void System.IDisposable.Dispose()
+        public void Dispose()
         {
             if (_handler != null)
             {
@@ -170,7 +170,7 @@ namespace game.ai.runner
                     var found = sc.FindPath(ctx, writer, out var outval);
 
                     // A found result with an empty path still counts as an error for callers.
-                    var success = (found & PathFoundResult.kPathFound) != 0;
+                    var success = (found & PathFoundResult.Success) != 0;
                     if (success && outval.Length != 0)
                     {
                         path = outval;
@@ -182,13 +182,13 @@ namespace game.ai.runner
 
                     if (!success)
                     {
-                        if ((found & PathFoundResult.kErrorOpenListEmpty) != 0)
+                        if ((found & PathFoundResult.OpenEmpty) != 0)
                         {
                             GlobalLogger.Log(
                                 $"entity[{_id}] error: open list empty {_start.ToStringF()}=>{_destiny}");
                         }
 
-                        if ((found & PathFoundResult.kErrorReachMax) != 0)
+                        if ((found & PathFoundResult.ReachMax) != 0)
                         {
                             GlobalLogger.Error(
                                 $"entity[{_id}] error: reach max {_start.ToStringF()}=>{_destiny}");

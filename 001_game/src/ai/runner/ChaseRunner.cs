@@ -7,7 +7,6 @@ using pure.stateMachine;
 using pure.ticker;
 using pure.utils.animation;
 using pure.utils.mathTools;
-using pure.utils.pool;
 using UnityEngine;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
@@ -265,8 +264,6 @@ namespace game.ai.runner
                 case ChaseRetry.Start:
                     break;
                 case ChaseRetry.BlockOut:
-                    break;
-                case ChaseRetry.WayPointAllBlock:
                     break;
                 case ChaseRetry.TargetMove:
                     break;

@@ -5,7 +5,6 @@ using game.mono.data;
 using pure.database.tree;
 using pure.ticker;
 using pure.utils.animation;
-using pure.utils.pool;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 

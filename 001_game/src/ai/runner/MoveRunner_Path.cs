@@ -55,7 +55,7 @@ namespace game.ai.runner
         /// index is where following starts. A value at or past the end makes Enter arrive at once
         /// at the last point.
         /// </summary>
-        public void Preset(Vector3[] val, double time, int index)
+        public void Preset(Vector3[] val, double time, int index = 0)
         {
             path = val;
             prevtime = time;

@@ -1,6 +1,5 @@
 using game.ai.entity;
 using pure.utils.mathTools;
-using pure.utils.pool;
 using UnityEngine;
 
 namespace game.ai.runner

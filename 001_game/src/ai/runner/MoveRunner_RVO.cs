@@ -1,5 +1,4 @@
 using pure;
-using pure.mono.navModifier;
 using pure.physic;
 using pure.utils.mathTools;
 using UnityEngine;
@@ -30,7 +29,7 @@ public class MoveRunner_RVO : MoveRunner_Path {
         // The original status is kept so that clear_rvo can restore it exactly, rather than just
         // clearing the useRvo flag.
         _rvocache             = entity.physicStatus;
-        entity.physicStatus   = (PhysicStatus)((PhysicMode)_rvocache | PhysicMode.useRvo);
+        entity.physicStatus   = (PhysicStatus)((PhysicMode)_rvocache | PhysicMode.UseRvo);
         // Seeds _prev so that the first Calc adds zero to totalPass instead of the distance from a
         // stale position.
         _prev                 = entity.localPosition;;

@@ -5,6 +5,7 @@ using pure.ticker;
 using game.ai.entity;
 using game.mono.data;
 using UnityEngine;
+using game.physic;
 
 
 namespace game.ai.runner;

@@ -1,17 +1,13 @@
 using System;
 using game.ai.auxliliary;
 using game.ai.entity;
-using game.motion;
 using game.physic;
 using game.scene;
-using game.stage;
 using pure.physic;
 using pure.ticker;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using game.ai.task.targetFinder;
-using game.area;
 using game.manager;
 using game.mono.area;
 using game.mono.data;

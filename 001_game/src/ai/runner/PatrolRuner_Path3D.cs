@@ -72,14 +72,14 @@ public class PatrolRuner_Path3D : IRunner {
 
 
         Vector3[] waypoints;
-        if (_data.type == EasePathType.Linear) {
+        if (_data.type == EasePathType.LINE) {
             waypoints = wps;
         } else {
             // Curved routes are sampled into 100 points at t = 0, 0.01 … 0.99. t = 1 is never
             // sampled, so the last sample stops just short of the final waypoint.
             waypoints                     = new Vector3[100];
             _interpolator.waypoints       = wps;
-            _interpolator.pathType        = EasePathType.Curve;
+            _interpolator.pathType        = EasePathType.CATMULLROM;
             for (var i = 0; i < 100; ++i) {
                 waypoints[i] = _interpolator.Interpolate(i / 100f);
             }

@@ -2,7 +2,6 @@ using System;
 using game.ai.auxliliary;
 using game.ai.entity;
 using game.cam;
-using game.ctrl.comp.cam;
 using game.manager;
 using game.mono.data;
 using game.scene;
@@ -14,6 +13,7 @@ using pure.utils.debug;
 using pure.utils.mathTools;
 using pure.utils.memory;
 using UnityEngine;
+using game.physic;
 
 namespace game.ai.runner;
 
@@ -142,7 +142,7 @@ public class PushMoveRunner {
         if (_entity.mode == ActionMode.Dead)
             return;
             
-        if (SceneManager.specialMode != SceneSpecialMode.None)
+        if (SceneManager.specialMode != (SceneSpecialMode)0)
             return;
         var speed = _source.Calculate();
 

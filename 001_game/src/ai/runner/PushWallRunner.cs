@@ -197,8 +197,8 @@ namespace game.ai.runner
         /// </summary>
         private bool collide_test(Vector3 from, Vector3 to,out Vector3 dst)
         {
-            using (RecycleListVO<IModelEntity>.Do(out var lists))
-            using (RecycleListVO<IModelEntity>.Do(out var junps))
+            using (var lists = new RecycleListVO<IModelEntity>())
+            using (var junps = new RecycleListVO<IModelEntity>())
             {
                 dst = to;
                 var p2 = from.ToVec2();

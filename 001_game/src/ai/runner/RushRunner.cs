@@ -220,7 +220,7 @@ namespace game.ai.runner
         
         private bool collide_test(Vector3 from, Vector3 to,out Vector3 dst)
         {
-            using (RecycleListVO<IModelEntity>.Do(out var lists))
+            using (var lists = new RecycleListVO<IModelEntity>())
             {
                 dst = to;
                 var p2 = from.ToVec2();

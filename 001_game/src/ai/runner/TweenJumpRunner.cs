@@ -80,7 +80,7 @@ namespace game.ai.runner
             set_ai_parameter(_entity, true);
             _cache = _entity.physicStatus;
             _entity.physicStatus = default;
-            _entity.movement = Movement.Scale;
+            _entity.movement = Movement.Jump;
             prepare_path_groups(_data.paths,_pathGroup);
             process_next(_entity.time.time);
         }
@@ -196,7 +196,7 @@ namespace game.ai.runner
                     set_animation(p.anim);
                 }
             }
-            if (_tween.state == TweenState.Complete)
+            if (_tween.state == TweenState.STOPPED)
             {
                 _tween = null;
                 var p = _current[_current.Length - 1];
@@ -256,7 +256,7 @@ namespace game.ai.runner
         /// </summary>
         private static void prepare_path_groups(IList<PathPoint> src,ICollection<PathPoint[]> to)
         {
-            using (RecycleListVO<PathPoint>.Do(out var vo))
+            using (var vo = new RecycleListVO<PathPoint>())
             {
                 to.Clear();
                 var results = vo.list;
@@ -291,7 +291,7 @@ namespace game.ai.runner
             set_ai_parameter(_entity, false);
             _pathGroup.Clear();
             _entity.physicStatus = _cache;
-            _entity.movement = Movement.MovementFlag;
+            _entity.movement = Movement.Run;
             _current = null;
             _entity = null;
             _status = CompStatus.COMPLETE;

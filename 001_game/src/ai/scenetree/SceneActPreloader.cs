@@ -6,11 +6,9 @@ using game.mono.animator;
 using pure.behavior;
 using pure.database;
 using pure.database.tree;
-using pure.database.tree.entity;
 using pure.ticker;
 using pure.utils.animation;
 using pure.utils.memory;
-using pure.utils.search;
 using pure.utils.task;
 using UnityEngine;
 
@@ -94,7 +92,7 @@ namespace game.ai.scenetree
         {
             if (node is SceneAct_Animation sa)
             {
-                if (sa.actionType == AnimatorActionType.PlayNormalAnimation)
+                if (sa.actionType == AnimatorActionType.Play)
                 {
                     set.Add(sa.anim);
                 }

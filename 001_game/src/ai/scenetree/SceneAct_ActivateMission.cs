@@ -1,7 +1,6 @@
 using game.lua;
 using pure.behavior;
 using pure.database.tree;
-using pure.linq;
 using pure.utils.debug;
 
 namespace game.ai.scenetree

@@ -28,13 +28,13 @@ namespace game.ai.scenetree
             ctx.removeAsExit = removeAsExit;
             ctx.host = input.host;
             // Instant mode adds nothing, so skipped scenes leave no props behind.
-            if (input.mode == ProcessMode.Instant)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.FAILURE;
             }
             else
             {
-                var renderer = new AuxRenderer(prefab, body, bone) { offset = offset };
+                var renderer = new AuxRenderer(prefab, body, bone, double.MaxValue) { offset = offset };
                 input.host.Attach(renderer);
                 ctx.renderer = renderer;
                 ctx.status = CompStatus.RUNING;
@@ -44,7 +44,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (input.mode == ProcessMode.Instant)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.FAILURE;
             }

@@ -36,7 +36,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             // A zero duration or Instant mode still applies the animation state but finishes
             // immediately. This lets skipped scenes keep the final pose.
-            if (duration.Equals(0) || input.mode == ProcessMode.Instant)
+            if (duration.Equals(0) || input.mode == ProcessMode.Quick)
             {
                 ctx.status = (CompStatus.FAILURE);
                 return;
@@ -51,7 +51,7 @@ namespace game.ai.scenetree
             var entity = forHost ? SceneCenter.followTarget as IModelEntity : input.host;
             if (entity != null)
             {
-                if (actionType == AnimatorActionType.PlayEx)
+                if (actionType == AnimatorActionType.Play)
                 {
                     AnimatorPlayJob job = new AnimatorPlayJob();
                     job.Call(entity, anim);
@@ -84,7 +84,7 @@ namespace game.ai.scenetree
                 ctx.status = (CompStatus.FAILURE);
             }
 
-            if (input.mode == ProcessMode.Instant)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = (CompStatus.FAILURE);
             }

@@ -61,7 +61,7 @@ namespace game.ai.scenetree
             // Marked Complete first so every early return below leaves the action finished rather
             // than stuck running.
             ctx.status = CompStatus.COMPLETE;
-            if (input.mode == ProcessMode.Preview)
+            if (input.mode == ProcessMode.Quick)
             {
                 return;
             }
@@ -103,7 +103,7 @@ namespace game.ai.scenetree
             ctx.dst = dst;
             ctx.status = CompStatus.RUNING;
             // A near-zero duration jumps straight to the destination instead of starting a tween.
-            if (duration <= 0.0001f || input.mode == ProcessMode.Preview)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop (dst);
                 return;
@@ -123,14 +123,14 @@ namespace game.ai.scenetree
             // Done.
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.Preview)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop (ctx.dst);
                 }
                 else
                 {
                     ctx.MoveTo (ctx.tween.Update (input.now));
-                    if (ctx.tween.state == TweenState.Complete)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop (ctx.dst);
                     }

@@ -132,7 +132,7 @@ namespace game.ai.scenetree
             // The previous physics status is saved so clear can restore it when the move ends or
             // the context is cleaned.
             ctx.rvo = host.physicStatus;
-            host.physicStatus = PhysicStatus.Physic;
+            host.physicStatus = PhysicMode.UseGeometry;
 
             ctx.start = input.now;
             ctx.status = CompStatus.RUNING;

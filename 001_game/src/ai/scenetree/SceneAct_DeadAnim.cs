@@ -32,7 +32,7 @@ namespace game.ai.scenetree
             get_hit_vo (input.host);
             ctx.duetime = input.now + duration;
             // In preview the hit is still queued but the action finishes at once.
-            ctx.status = input.mode == ProcessMode.Preview ? CompStatus.COMPLETE : CompStatus.RUNING;
+            ctx.status = input.mode == ProcessMode.Quick ? CompStatus.COMPLETE : CompStatus.RUNING;
         }
 
         private static void get_hit_vo (IModelEntity en)
@@ -48,7 +48,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context> (input);
-            if (input.mode == ProcessMode.Preview)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.COMPLETE;
             }

@@ -54,7 +54,7 @@ namespace game.ai.scenetree
         protected override void OnStart (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context> (input);
-            if (input.mode == ProcessMode.Preview)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.COMPLETE;
                 return;
@@ -79,7 +79,7 @@ namespace game.ai.scenetree
                 var perc = (float)(input.now - ctx.startTime) / duration;
                 // The last frame skips setting the threshold and goes to Clear, which resets it to
                 // 0.
-                if (perc > 1 || input.mode == ProcessMode.Preview)
+                if (perc > 1 || input.mode == ProcessMode.Quick)
                 {
                     ctx.status = CompStatus.COMPLETE;
                     perc = 1f;

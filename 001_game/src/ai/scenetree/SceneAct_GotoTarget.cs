@@ -65,7 +65,7 @@ namespace game.ai.scenetree
             }
 
             // Fast mode teleports to the destination and skips path finding entirely.
-            if (input.mode == ProcessMode.Fast)
+            if (input.mode == ProcessMode.Quick)
             {
                 host.MoveTo(dst);
                 ctx.status = CompStatus.COMPLETE;
@@ -82,7 +82,7 @@ namespace game.ai.scenetree
             };
             NavCppPath[] paths;
             // Success is a flag bit, so any result that includes it starts the walk.
-            if ((host.navScene.FindPath(findCtx, out paths) & PathFindResult.Success) != 0)
+            if ((host.navScene.FindPath(findCtx, out paths) & PathFoundResult.Success) != 0)
             {
                 ctx.runner = PathRunner_RVO.Get();
                 ctx.speed.entity = host as IModelEntity;
@@ -200,7 +200,7 @@ namespace game.ai.scenetree
             if (ctx.status == CompStatus.RUNING)
             {
                 // Switching to fast mode partway through snaps the host to the stored destination.
-                if (input.mode == ProcessMode.Fast)
+                if (input.mode == ProcessMode.Quick)
                 {
                     input.host.MoveTo(ctx.destiny);
                     ctx.status = CompStatus.COMPLETE;

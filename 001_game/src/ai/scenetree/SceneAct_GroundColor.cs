@@ -69,7 +69,7 @@ namespace game.ai.scenetree
             ctx.layer = layer;
             ctx.status = CompStatus.RUNING;
             // Durations near zero are applied at once, which avoids a tween with a zero length.
-            if (duration < 0.0001f || input.mode == ProcessMode.Fast)
+            if (duration < 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(color);
             }
@@ -90,7 +90,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.Fast)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop(color);
                 }
@@ -99,7 +99,7 @@ namespace game.ai.scenetree
                     // The colour is written every tick, and the exact end colour is set once the
                     // tween completes.
                     ctx.SetColor(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Completed)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop(color);
                     }

@@ -93,7 +93,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.Fast)
+                if (input.mode == ProcessMode.Quick)
                     quick_ctx(ctx);
                 else
                     update_ctx(ctx, input);
@@ -101,7 +101,7 @@ namespace game.ai.scenetree
 
             // Catches any Processing status left over after a fast-mode pass and finishes the
             // step.
-            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Fast)
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Quick)
             {
                 Quick(ctx);
             }

@@ -58,13 +58,13 @@ namespace game.ai.scenetree
             ctx.position = ctx.Get();
             ctx.host.LookAt(ctx.position);
 
-            if (input.mode == ProcessMode.Fast)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.COMPLETE;
             }
             else
             {
-                ctx.status = runMode == RunMode.Async ? CompStatus.RUNING : CompStatus.COMPLETE;
+                ctx.status = runMode == RunMode.Forever ? CompStatus.RUNING : CompStatus.COMPLETE;
             }
         }
 
@@ -81,7 +81,7 @@ namespace game.ai.scenetree
                     ctx.position = position;
                 }
 
-                if (input.mode == ProcessMode.Fast)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.status = CompStatus.COMPLETE;//快进模式下马上停止等等逻辑
                 }

@@ -29,7 +29,7 @@ namespace game.ai.scenetree
         public TweenWrapMode wrapMode;
         public float interval;
         /// <summary>
-        /// Number of legs to run when wrapMode is not Once; -1 repeats forever.
+        /// Number of legs to run when wrapMode is not None; -1 repeats forever.
         /// </summary>
         public int loops;
         public bool useRvo;
@@ -133,7 +133,7 @@ namespace game.ai.scenetree
             }
 
             // Gizmo preview skips the walk and places the character at the end at once.
-            if (input.mode == ProcessMode.Gizmos)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.player.MoveTo(ctx.dst);
                 ctx.status = CompStatus.COMPLETE;
@@ -200,7 +200,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (input.mode == ProcessMode.Gizmos)
+            if (input.mode == ProcessMode.Quick)
             {
                 quick_stop(ctx);
             }
@@ -245,7 +245,7 @@ namespace game.ai.scenetree
         private void on_way_complete(Context ctx, double now)
         {
             ctx.Clear();
-            if (wrapMode != TweenWrapMode.Once)
+            if (wrapMode != TweenWrapMode.None)
             {
                 ctx.currentLoops++;
                 if (ctx.currentLoops < loops || loops == -1)

@@ -48,7 +48,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context>(input);
             // Instant mode cannot wait for timed shots, so the act fails at once and never fires.
-            if (input.mode == ProcessMode.Instant)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.FAILURE;
             }
@@ -63,7 +63,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             // A switch to Instant while running ends the act. In this case play_fx is not called
             // on that tick.
-            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Instant)
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.FAILURE;
             }

@@ -3,7 +3,6 @@ using game.ai.firefx;
 using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;
-using pure.entity;
 using pure.physic;
 using pure.utils.debug;
 using UnityEngine;
@@ -64,7 +63,7 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (input.mode == ProcessMode.Gizmos)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.COMPLETE;
                 return;
@@ -90,7 +89,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context>(input);
             // In gizmo preview a running effect is dropped and the action ends.
-            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Gizmos)
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Quick)
             {
                 ctx.Clear();
                 ctx.status = CompStatus.COMPLETE;

@@ -4,8 +4,6 @@ using game.ai.entity.foot;
 using pure.assetdb;
 using pure.behavior;
 using pure.database.tree;
-using pure.entity;
-using pure.scene.sys;
 using pure.utils.debug;
 using pure.utils.memory;
 

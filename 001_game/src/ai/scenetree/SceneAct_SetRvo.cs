@@ -24,22 +24,22 @@ namespace game.ai.scenetree
             var old = input.host.physicStatus;
             // Each Modify bit in action opts in the matching flag; all other flags are left as
             // they are.
-            if ((action & PhysicMode.ModifyUseGravity) == PhysicMode.ModifyUseGravity)
+            if ((action & PhysicMode.UseGravity) == PhysicMode.UseGravity)
             {
                 old.useGravity = useGravity;
             }
 
-            if ((action & PhysicMode.ModifyUseGeometry) == PhysicMode.ModifyUseGeometry)
+            if ((action & PhysicMode.UseGeometry) == PhysicMode.UseGeometry)
             {
                 old.useGeometry = useGeometry;
             }
 
-            if ((action & PhysicMode.ModifyUseRvo) == PhysicMode.ModifyUseRvo)
+            if ((action & PhysicMode.UseRvo) == PhysicMode.UseRvo)
             {
                 old.useRvo = useRvo;
             }
 
-            if ((action & PhysicMode.ModifyUseCollide) == PhysicMode.ModifyUseCollide)
+            if ((action & PhysicMode.UseCollide) == PhysicMode.UseCollide)
             {
                 old.useCollide = useCollide;
             }

@@ -31,7 +31,7 @@ namespace game.ai.scenetree
     private IEnumerator add_scratch(IModelEntity host, Context ctx)
     {
       var loader = new PrefabLoader();
-      var e = loader.Read(prefab, AssetLife.Scene);
+      var e = loader.Read(prefab, AssetLife.SceneLife);
       while (e.MoveNext()) yield return null;
       // A missing prefab marks the context Failure, which OnUpdate then reports as Success.
       if (loader.prefab == null)

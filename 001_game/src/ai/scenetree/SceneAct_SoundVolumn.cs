@@ -39,7 +39,7 @@ namespace game.ai.scenetree
       ctx.source = src;
       // Durations up to 0.0001 seconds, and jump mode, set the target volume at once instead of
       // tweening.
-      if (duration <= 0.0001f || input.mode == ProcessMode.Jump)
+      if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
         ctx.Stop(volumn);
       else
         ctx.tween.SetStartValue(src.volume)
@@ -57,13 +57,13 @@ namespace game.ai.scenetree
       if (ctx.status == CompStatus.RUNING)
       {
         // Jumping mid-fade snaps the volume to its target so skipped scenes end in the same state.
-        if (input.mode == ProcessMode.Jump) ctx.Stop(volumn);
+        if (input.mode == ProcessMode.Quick) ctx.Stop(volumn);
         else
         {
           ctx.SetVolumn(ctx.tween.Update(input.now));
           // A finished tween writes the exact target, so easing never leaves the volume slightly
           // off.
-          if (ctx.tween.state == TweenState.End) ctx.Stop(volumn);
+          if (ctx.tween.state == TweenState.STOPPED) ctx.Stop(volumn);
         }
       }
 

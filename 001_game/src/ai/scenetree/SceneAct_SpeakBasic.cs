@@ -30,7 +30,7 @@ namespace game.ai.scenetree
       var ctx = GetContext<Context>(input);
 
       // Jump mode skips all speech and ends the act at once.
-      if (input.mode == ProcessMode.Jump)
+      if (input.mode == ProcessMode.Quick)
       {
         ctx.status = CompStatus.FAILURE;
         return;
@@ -69,7 +69,7 @@ namespace game.ai.scenetree
       var ctx = GetContext<Context>(input);
       if (ctx.status == CompStatus.RUNING)
       {
-        if (input.mode == ProcessMode.Jump)
+        if (input.mode == ProcessMode.Quick)
           ctx.status = CompStatus.FAILURE;
 
         if (ctx.status == CompStatus.RUNING && input.now >= ctx.duetime)

@@ -3,7 +3,6 @@ using pure.behavior;
 using game.lua;
 using game.mono.mono;
 using pure.database.tree;
-using pure.user.interfaces;
 using pure.utils.memory;
 
 namespace game.ai.scenetree

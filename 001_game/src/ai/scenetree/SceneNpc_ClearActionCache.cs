@@ -1,17 +1,13 @@
 using game.ai.entity;
 using game.debug;
-using game.level;
 using game.lua;
 using game.mono.area;
 using game.mono.data;
 using pure.behavior;
 using pure.database;
 using pure.database.tree;
-using pure.io;
 using pure.utils.debug;
-using pure.utils.info;
 using pure.utils.memory;
-using pure.utils.path3d;
 
 namespace game.ai.scenetree {
 /// <summary>

@@ -8,32 +8,17 @@ using game.ai.entity;
 using pure.physic;
 using UnityEngine.AI;
 using game.ai.runner;
-using game.debug.simulation;
 using pure.database;
-using game.ai.pathFinding;
 using game.debug;
-using pure.database.transform;
-using game.mono.mono.cubePath;
 using game.mono.range;
-using fang.collections;
-using game.level;
-using game.tool;
 using game.mediator;
-using pure.account.user;
-using pure.resources;
 using UnityEngine.SceneManagement;
-using game.mono.tool;
 using pure.utils.memory;
 using pure.utils.debug;
 using pure.utils.animation;
-using pure.utils.structure;
-using game.mono.mono.area;
 using game.mono.area;
-using game.music;
-using pure.utils.path;
 using game.ai.auxliliary;
 
-using game.billBoard;
 using game.mono.data;
 
 namespace game.ai.scenetree {
@@ -68,7 +53,7 @@ namespace game.ai.scenetree {
 					entity.velocity = Vector3.zero;
 					entity.maxSpeed = 0;
 
-					AnimatorSetJob.SetInt(entity, AnimatorType.DirMode, 0);
+					default(AnimatorSetJob).SetInt(entity, AnimatorType.DirMode, 0);
 					speedSource.entity = null;
 					
 					
@@ -154,8 +139,8 @@ namespace game.ai.scenetree {
 				// A small threshold stops the run animation from flickering at near-zero speed.
 				var isRunning = currV.sqrMagnitude > 0.001f;
 
-				AnimatorSetJob.SetInt(entity, AnimatorType.DirMode, aniMode);
-				AnimatorSetJob.SetBool(entity, AnimatorType.IsRunning, isRunning);
+				default(AnimatorSetJob).SetInt(entity, AnimatorType.DirMode, aniMode);
+				default(AnimatorSetJob).SetBool(entity, AnimatorType.IsRunning, isRunning);
 
 				// Only the direction counts here; the real speed is capped by maxSpeed from the
 				// speed source.

@@ -9,34 +9,21 @@ using game.ai.entity;
 using pure.physic;
 using UnityEngine.AI;
 using game.ai.runner;
-using game.debug.simulation;
 using pure.database;
-using game.ai.pathFinding;
 using game.debug;
-using pure.database.transform;
-using game.mono.mono.cubePath;
 using game.mono.range;
-using fang.collections;
-using game.level;
-using game.tool;
 using game.mediator;
-using pure.account.user;
-using pure.resources;
 using UnityEngine.SceneManagement;
-using game.mono.tool;
 using pure.utils.memory;
 using pure.utils.debug;
 using pure.utils.animation;
-using pure.utils.structure;
-using game.mono.mono.area;
 using game.mono.area;
-using game.music;
-using pure.utils.path;
 using game.ai.auxliliary;
 
-using game.billBoard;
 using game.lua;
 using game.mono.data;
+using XLua;
+using pure.lua;
 
 namespace game.ai.scenetree {
 	/// <summary>

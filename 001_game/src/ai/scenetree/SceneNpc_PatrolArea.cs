@@ -8,33 +8,18 @@ using game.ai.entity;
 using pure.physic;
 using UnityEngine.AI;
 using game.ai.runner;
-using game.debug.simulation;
 using pure.database;
-using game.ai.pathFinding;
 using game.debug;
-using pure.database.transform;
-using game.mono.mono.cubePath;
 using System.Collections.Generic;
 using game.mono.range;
-using fang.collections;
-using game.level;
-using game.tool;
 using game.mediator;
-using pure.account.user;
-using pure.resources;
 using UnityEngine.SceneManagement;
-using game.mono.tool;
 using pure.utils.memory;
 using pure.utils.debug;
 using pure.utils.animation;
-using pure.utils.structure;
-using game.mono.mono.area;
 using game.mono.area;
-using game.music;
-using pure.utils.path;
 using game.ai.auxliliary;
 
-using game.billBoard;
 using game.mono.data;
 
 namespace game.ai.scenetree {
@@ -105,8 +90,8 @@ namespace game.ai.scenetree {
 		static void fetch_speed(IModelEntity entity, Context ctx) {
 			if (!ctx.speedOk) {
 				ctx.speedOk = entity.physic.TryGetSpeed(ActionMode.Idle, out var data);
-				AnimatorSetJob.SetInt(entity, AnimatorType.SpeedMode, data.speedMode);
-				AnimatorSetJob.SetBool(entity, AnimatorType.IsRunning, true);
+				default(AnimatorSetJob).SetInt(entity, AnimatorType.SpeedMode, data.speedMode);
+				default(AnimatorSetJob).SetBool(entity, AnimatorType.IsRunning, true);
 				ctx.speed.entity = entity;
 				ctx.speed.origin = data.speed;
 			}

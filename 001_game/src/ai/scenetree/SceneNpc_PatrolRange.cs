@@ -8,32 +8,17 @@ using game.ai.entity;
 using pure.physic;
 using UnityEngine.AI;
 using game.ai.runner;
-using game.debug.simulation;
 using pure.database;
-using game.ai.pathFinding;
 using game.debug;
-using pure.database.transform;
-using game.mono.mono.cubePath;
 using game.mono.range;
-using fang.collections;
-using game.level;
-using game.tool;
 using game.mediator;
-using pure.account.user;
-using pure.resources;
 using UnityEngine.SceneManagement;
-using game.mono.tool;
 using pure.utils.memory;
 using pure.utils.debug;
 using pure.utils.animation;
-using pure.utils.structure;
-using game.mono.mono.area;
 using game.mono.area;
-using game.music;
-using pure.utils.path;
 using game.ai.auxliliary;
 
-using game.billBoard;
 using game.mono.data;
 
 namespace game.ai.scenetree {
@@ -74,8 +59,8 @@ namespace game.ai.scenetree {
 			c.runner = PatrolRuner_Area.Get();
 			entity.physic.TryGetSpeed(ActionMode.Idle, out var data);
 			c.speed.origin = data.speed;
-			AnimatorSetJob.SetInt(entity, AnimatorType.SpeedMode,data.speedMode);
-			AnimatorSetJob.SetBool(entity, AnimatorType.IsRunning,true);
+			default(AnimatorSetJob).SetInt(entity, AnimatorType.SpeedMode,data.speedMode);
+			default(AnimatorSetJob).SetBool(entity, AnimatorType.IsRunning,true);
 			c.runner.Set(entity, c.speed);
 			c.runner.Preset(radius, point);
 			c.runner.isOnce = true;
@@ -90,8 +75,8 @@ namespace game.ai.scenetree {
 		static void fetch_speed(IModelEntity entity, Context ctx) {
 			if (!ctx.speedOk) {
 				ctx.speedOk = entity.physic.TryGetSpeed(ActionMode.Idle, out var data);
-				AnimatorSetJob.SetInt(entity, AnimatorType.SpeedMode, data.speedMode);
-				AnimatorSetJob.SetBool(entity, AnimatorType.IsRunning, true);
+				default(AnimatorSetJob).SetInt(entity, AnimatorType.SpeedMode, data.speedMode);
+				default(AnimatorSetJob).SetBool(entity, AnimatorType.IsRunning, true);
 				ctx.speed.entity = entity;
 				ctx.speed.origin = data.speed;
 			}

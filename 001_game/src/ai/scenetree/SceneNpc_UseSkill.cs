@@ -21,7 +21,7 @@ namespace game.ai.scenetree
             Context context = base.GetContext<Context>(input);
             // Quick playback never creates a runner, so OnUpdate reports success on its first
             // tick.
-            if (input.mode == ProcessMode.快速播放)
+            if (input.mode == ProcessMode.Quick)
             {
                 context.status = CompStatus.COMPLETE;
             }
@@ -48,7 +48,7 @@ namespace game.ai.scenetree
             {
                 // Switching to quick playback mid-cast disposes the runner rather than letting the
                 // skill finish.
-                if (input.mode == ProcessMode.快速播放)
+                if (input.mode == ProcessMode.Quick)
                 {
                     context.Clear();
                     context.status = CompStatus.COMPLETE;

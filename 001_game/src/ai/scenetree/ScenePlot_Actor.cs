@@ -81,7 +81,7 @@ namespace game.ai.scenetree
                 {
                     // Quick playback forces the runner to finish. Done is then checked in the same
                     // tick.
-                    if (input.mode == ProcessMode.快速播放)
+                    if (input.mode == ProcessMode.Quick)
                     {
                         runner.QuickComplete();
                     }

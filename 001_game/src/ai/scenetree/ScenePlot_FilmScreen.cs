@@ -35,7 +35,7 @@ namespace game.ai.scenetree
             }
             // During quick playback with openPanel set, nothing is shown. Hiding happens whenever
             // openPanel is off, in any mode.
-            if (this.openPanel && (input.mode == ProcessMode.正常播放))
+            if (this.openPanel && (input.mode == ProcessMode.Normal))
             {
                 panel.show(_dll.plotId, _dll.canQuick, _dll.canProcess);
             }

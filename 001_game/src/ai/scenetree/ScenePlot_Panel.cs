@@ -25,7 +25,7 @@ namespace game.ai.scenetree
         {
             Context context = base.GetContext<Context>(input);
             // Skipped playback finishes at once, and the panel is never shown.
-            if (input.mode == ProcessMode.快速播放)
+            if (input.mode == ProcessMode.Quick)
             {
                 context.status = CompStatus.COMPLETE;
             }
@@ -119,7 +119,7 @@ namespace game.ai.scenetree
             Context context = base.GetContext<Context>(input);
             if (context.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.快速播放)
+                if (input.mode == ProcessMode.Quick)
                 {
                     this.quick_finish(context, input);
                 }

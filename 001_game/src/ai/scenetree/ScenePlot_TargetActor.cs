@@ -60,7 +60,7 @@ namespace game.ai.scenetree
                 {
                     // Quick playback makes the runner finish at once, and completion is checked in
                     // the same tick.
-                    if (input.mode == ProcessMode.快速播放)
+                    if (input.mode == ProcessMode.Quick)
                     {
                         runner.QuickComplete();
                     }

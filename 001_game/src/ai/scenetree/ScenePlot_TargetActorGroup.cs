@@ -75,7 +75,7 @@ namespace game.ai.scenetree
                 int i = 0;
                 while (i < context.runner.Count)
                 {
-                    if (input.mode == ProcessMode.快速播放)
+                    if (input.mode == ProcessMode.Quick)
                     {
                         context.runner[i].QuickComplete();
                     }

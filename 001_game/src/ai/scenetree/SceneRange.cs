@@ -5,13 +5,10 @@ using pure.database;
 using pure.database.tree;
 using game.ai.entity;
 using game.manager;
-using game.mono.graphic;
 using game.physic;
 using pure.assetdb;
 using pure.utils.animation;
-using pure.utils.arrayExtension;
 using pure.utils.color;
-using pure.utils.datetime;
 using pure.utils.enumeration;
 using pure.utils.mathTools;
 using pure.utils.memory;
@@ -23,13 +20,11 @@ using game.ai.auxliliary;
 using game.ai.personality;
 using game.ai.runner;
 using game.lua;
-using game.mono.camera;
 using game.mono.data;
 using game.mono.data.npc;
 using game.mono.isometric;
 using game.mono.mono;
 using game.mono.screen;
-using game.physic.decs;
 using UnityEngine;
 
 namespace game.ai.scenetree
@@ -213,13 +208,13 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             switch (sourceType)
             {
-                case PropertySource.HostEntity:
+                case PropertySource.Self:
                     ctx.target = input.host;
                     break;
-                case PropertySource.FollowTarget:
+                case PropertySource.Host:
                     ctx.target = SceneCenter.followTarget as IModelEntity;
                     break;
-                case PropertySource.Targets:
+                case PropertySource.Target:
                     ctx.target = input.host.targets.Get(target);
                     break;
                 default:
@@ -316,7 +311,7 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             // Skip mode ends the wait at once so skipped sequences do not stall on timers.
-            if (input.mode == ProcessMode.SkipNow)
+            if (input.mode == ProcessMode.Quick)
             {
                 SetStatus(input, CompStatus.COMPLETE);
                 return BehaviorStatus.Success;
@@ -401,7 +396,7 @@ namespace game.ai.scenetree
 
             // A duration at or below the 0.0001 epsilon, or skip mode, jumps straight to the
             // target matrix instead of starting a tween; this also avoids a zero-length tween.
-            if (duration <= 0.0001f || input.mode == ProcessMode.SkipNow)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop((Vector4) color);
                 return;
@@ -420,14 +415,14 @@ namespace game.ai.scenetree
             var ctx = GetContext<Contex>(input);
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.SkipNow)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop((Vector4) color);
                 }
                 else
                 {
                     ctx.SetColor(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stop)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop((Vector4) color);
                     }
@@ -505,7 +500,7 @@ namespace game.ai.scenetree
             ctx.endActive = activeAtEnd;
             ctx.status = CompStatus.RUNING;
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.SkipNow)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(value.y);
                 return;
@@ -525,14 +520,14 @@ namespace game.ai.scenetree
             var ctx = GetContext<Contex>(input);
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.SkipNow)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop(value.y);
                 }
                 else
                 {
                     ctx.SetRatio(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stop)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop(value.y);
                     }
@@ -758,7 +753,7 @@ namespace game.ai.scenetree
             destiny += v;
 
             // Skip mode teleports to the picked point without path finding.
-            if (input.mode == ProcessMode.SkipNow)
+            if (input.mode == ProcessMode.Quick)
             {
                 input.host.MoveTo(destiny);
                 ctx.status = CompStatus.COMPLETE;
@@ -777,7 +772,7 @@ namespace game.ai.scenetree
             var suc = host.navScene.FindPath(refresh, out paths);
             // Success is tested as a flag, so results that carry other bits alongside Success
             // still start the walk; a failed search ends the node as Success without moving.
-            if ((suc & NavPathResult.Success) != 0)
+            if ((suc & PathFoundResult.Success) != 0)
             {
                 ctx.runner = PathRunner_RVO.Get();
                 ctx.speed.entity = host;
@@ -854,7 +849,7 @@ namespace game.ai.scenetree
             var ctx = GetContext<Context>(input);
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.SkipNow)
+                if (input.mode == ProcessMode.Quick)
                 {
                     // Skipping mid-walk snaps to the destination; the runner is left for Clean to
                     // release.

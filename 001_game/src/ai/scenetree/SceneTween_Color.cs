@@ -44,7 +44,7 @@ namespace game.ai.scenetree
 
             // Any duration at or under 0.0001 seconds skips tweening and writes the end colour
             // directly, which also avoids a zero-length tween.
-            if (duration <= 0.0001f || input.mode == ProcessMode.instant)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(end);
                 return;
@@ -66,7 +66,7 @@ namespace game.ai.scenetree
 
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.instant)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop(end);
                 }
@@ -75,7 +75,7 @@ namespace game.ai.scenetree
                     // The sampled colour is applied before the state check, so the frame on which
                     // the tween ends still writes a value.
                     ctx.SetColor(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stopped)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop(end);
                     }

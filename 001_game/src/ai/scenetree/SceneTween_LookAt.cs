@@ -27,7 +27,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context>(input);
 
-            var entity = forHost ? SceneCenter.followTarget : input.host;
+            var entity = forHost ? SceneCenter.followTarget as IModelEntity : input.host;
             // The target must resolve and be either an IModelEntity or a live GameObject;
             // otherwise this throws instead of marking an Error status.
             if (!target.TryGet(entity, out var t) || !tryget_position(t, out var p1))
@@ -45,7 +45,7 @@ namespace game.ai.scenetree
             // snap to.
             ctx.Cache(entity, orient, instant);
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.instant)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop();
                 return;
@@ -88,14 +88,14 @@ namespace game.ai.scenetree
 
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.instant)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop();
                 }
                 else
                 {
                     ctx.SetProgress(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stopped)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop();
                     }

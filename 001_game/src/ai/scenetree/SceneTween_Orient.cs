@@ -28,7 +28,7 @@ namespace game.ai.scenetree
         {
             var ctx = this.GetContext<Context>(input);
 
-            var entity = forHost ? SceneCenter.followTarget : input.host;
+            var entity = forHost ? SceneCenter.followTarget as IModelEntity : input.host;
 
             // The offset is added to the facing at start time, so with a facing of 90 and an
             // orient of 45 the target angle is 135.
@@ -38,7 +38,7 @@ namespace game.ai.scenetree
 
             ctx.status = CompStatus.RUNING;
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.instant)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop();
                 return;
@@ -60,14 +60,14 @@ namespace game.ai.scenetree
 
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.instant)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop();
                 }
                 else
                 {
                     ctx.SetProgress(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stopped)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop();
                     }

@@ -39,20 +39,20 @@ namespace game.ai.scenetree
             // further.
             if (!pathObj || pathObj.paths.Count == 0) return;
 
-            var entity = forHost ? SceneCenter.followTarget : input.host;
+            var entity = forHost ? SceneCenter.followTarget as IModelEntity : input.host;
 
             var dst = ctx.dst = head2Tail ? pathObj.tailPos : pathObj.headPos;
             // The entity's physicStatus is saved and forced to Default while it follows the path;
             // clear restores the saved value.
             ctx.physicStatus = entity.physicStatus;
-            entity.physicStatus = PhysicStatus.Default;
+            entity.physicStatus = PhysicMode.None;
             ctx.entity = entity;
             ctx.direction = direction;
             ctx.status = CompStatus.RUNING;
             
             // The endpoint is known before the waypoints are read, so skipping straight to the end
             // never needs the path array.
-            if (duration <= 0.0001f || input.mode == ProcessMode.instant)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(dst);
                 return;
@@ -83,14 +83,14 @@ namespace game.ai.scenetree
 
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.instant)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop(ctx.dst);
                 }
                 else
                 {
                     ctx.MoveTo(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stopped)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop(ctx.dst);
                     }

@@ -26,7 +26,7 @@ namespace game.ai.scenetree
         {
             var ctx = this.GetContext<Context>(input);
 
-            var entity = forHost ? SceneCenter.followTarget : input.host;
+            var entity = forHost ? SceneCenter.followTarget as IModelEntity : input.host;
 
             // A relative target is fixed at start: a local position of (1,0,0) with translate
             // (0,2,0) gives (1,2,0).
@@ -37,7 +37,7 @@ namespace game.ai.scenetree
             ctx.status = CompStatus.RUNING;
 
             // Skipping moves the entity straight to dst, and the tween is never configured.
-            if (duration <= 0.0001f || input.mode == ProcessMode.instant)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(dst);
                 return;
@@ -61,14 +61,14 @@ namespace game.ai.scenetree
 
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.instant)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop(ctx.dst);
                 }
                 else
                 {
                     ctx.MoveTo(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stopped)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop(ctx.dst);
                     }

@@ -24,14 +24,14 @@ namespace game.ai.scenetree
         {
             var ctx = this.GetContext<Context>(input);
 
-            var entity = forHost ? SceneCenter.followTarget : input.host;
+            var entity = forHost ? SceneCenter.followTarget as IModelEntity : input.host;
 
             ctx.entity = entity;
             ctx.status = CompStatus.RUNING;
 
             // In instant mode, or with a near-zero duration, the end scale is applied directly and
             // no tween runs.
-            if (duration <= 0.0001f || input.mode == ProcessMode.instant)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(scale);
                 return;
@@ -55,14 +55,14 @@ namespace game.ai.scenetree
 
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.instant)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop(scale);
                 }
                 else
                 {
                     ctx.SetScale(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stopped)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop(scale);
                     }

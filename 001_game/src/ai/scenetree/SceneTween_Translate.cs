@@ -60,7 +60,7 @@ namespace game.ai.scenetree
             Vector3 from = get_position(ctx.runner, srcOffset);
             var dst = ctx.dst = get_position(dstTriple, dstOffset);
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.instant)
+            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(dst);
                 return;
@@ -85,14 +85,14 @@ namespace game.ai.scenetree
             
             if (ctx.status == CompStatus.RUNING)
             {
-                if (input.mode == ProcessMode.instant)
+                if (input.mode == ProcessMode.Quick)
                 {
                     ctx.Stop(ctx.dst);
                 }
                 else
                 {
                     ctx.MoveTo(ctx.tween.Update(input.now));
-                    if (ctx.tween.state == TweenState.Stopped)
+                    if (ctx.tween.state == TweenState.STOPPED)
                     {
                         ctx.Stop(ctx.dst);
                     }

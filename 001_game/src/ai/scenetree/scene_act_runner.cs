@@ -356,7 +356,7 @@ namespace game.ai.scenetree
         /// Records each processing node once by hierarchy id and asks distributors other than the
         /// runner's own node for their running children.
         /// </summary>
-        private void collect_child(WorkData current, TreeCore core, Dictionary<int, TreeCore> added)
+        private void collect_child(BtWorkData current, TreeCore core, Dictionary<int, TreeCore> added)
         {
             var state = current.GetStatus(core.hierarchyId);
             if (state == CompStatus.RUNING)

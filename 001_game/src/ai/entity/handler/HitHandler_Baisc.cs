@@ -147,7 +147,7 @@ namespace game.ai.entity.handler {
                 _self.MoveTo(val);
                 // The collision buff fires once, when the push lands, after the tween has been
                 // released.
-                if(_tween.state == TweenState.Stop) {
+                if(_tween.state == TweenState.STOPPED) {
                     dispose_tween();
                     trigger_collidebuff();
                 }

@@ -22,7 +22,7 @@ namespace game.ai.personality.core
         public IModelEntity host { get; private set; }
         public Aux_Npc npc { get; private set; }
         public bool debuging;
-        public ProcessMode mode => ProcessMode.Update;
+        public ProcessMode mode => ProcessMode.Normal;
 
         public TimeScale GetTimeScale()
         {

@@ -1,6 +1,5 @@
 using game.ai.entity;
 using game.mono.data;
-using game.utility;
 using UnityEngine;
 
 namespace game.ai.personality.task

@@ -1,6 +1,5 @@
 using System;
 using game.ai.entity;
-using pure.geometry.shape;
 using pure.stateMachine.machine;
 using pure.utils;
 using pure.utils.enumeration;
@@ -32,15 +31,15 @@ namespace game.ai.machine.condition.core
             {
                 case ValueCompareType.Less:
                     return mag < distance;
-                case ValueCompareType.LessOrEqual:
+                case ValueCompareType.LessEqual:
                     return mag <= distance;
                 case ValueCompareType.Equal:
                     // Exact float equality seldom holds for a computed magnitude, so Equal and
                     // NotEqual are close to never true and always true.
                     return mag.Equals(distance);
-                case ValueCompareType.GreaterOrEqual:
+                case ValueCompareType.GreatEqual:
                     return mag >= distance;
-                case ValueCompareType.Greater:
+                case ValueCompareType.Great:
                     return mag > distance;
                 case ValueCompareType.NotEqual:
                     return !mag.Equals(distance);

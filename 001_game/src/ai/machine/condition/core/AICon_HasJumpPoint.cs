@@ -1,10 +1,8 @@
 using UnityEngine;
 using pure.database;
-using pure.geometry;
 using pure.physic;
 using pure.stateMachine.machine;
 using pure.utils.debug;
-using pure.vo.unity;
 using game.ai.entity;
 using game.mono.mono;
 using game.physic;

@@ -27,7 +27,7 @@ namespace game.ai.machine.condition.core
                 var value = entity.propertyCollection.Get(paramType);
                 // Percentage turns the value into a ratio, e.g. 30 / 120 = 0.25, so targetValue
                 // must be a fraction, not 25.
-                if (valueType == ValueMethod.Percentage)
+                if (valueType == ValueMethod.Percent)
                 {
                     var denominator = entity.propertyCollection.Get(denominatorType);
                     // A denominator of zero makes the float value infinite or NaN.

@@ -2,12 +2,10 @@ using System;
 using game;
 using game.ai.entity;
 using game.mono.range;
-using pure.geometry.shape;
 using pure.stateMachine.machine;
 using pure.utils;
 using pure.utils.debug;
 using pure.utils.enumeration;
-using pure.utils.linq;
 using UnityEngine;
 
 namespace game.ai.machine.condition.npc
