@@ -4,11 +4,9 @@ using UnityEngine;
 namespace pure.utils.color
 {
     /// <summary>
-    /// A colour adjustment as the shaders take it (_ColorMatrix and _ColorOffset: rgb' = M * rgb + offset).
-    /// hue is a rotation in degrees around the grey axis; saturation, brightness and contrast are
-    /// amounts where 0 leaves the colour as it is (-1 gives grey, black or flat grey, 1 doubles).
-    /// The all-zero value is therefore the identity. As a Vector4 it is (hue, saturation,
-    /// brightness, contrast).
+    /// A colour adjustment as four offsets from the plain colour (all zero changes nothing): hue
+    /// in degrees, saturation, brightness and contrast, the last three as fractions (0.2 = +20%).
+    /// GetMatrix and GetOffset give the transform c' = M * c + offset on RGBA.
     /// </summary>
     [Serializable]
     public struct ColorMatrix
@@ -18,89 +16,74 @@ namespace pure.utils.color
         public float brightness;
         public float contrast;
 
-        // Luminance weights of the grey axis.
-        private const float LR = 0.213f;
-        private const float LG = 0.715f;
-        private const float LB = 0.072f;
-
-        public static explicit operator Vector4(ColorMatrix m)
-        {
-            return new Vector4(m.hue, m.saturation, m.brightness, m.contrast);
-        }
+        private const float LR = 0.3086f;
+        private const float LG = 0.6094f;
+        private const float LB = 0.0820f;
 
         public static explicit operator ColorMatrix(Vector4 v)
         {
             return new ColorMatrix { hue = v.x, saturation = v.y, brightness = v.z, contrast = v.w };
         }
 
-        /// <summary>
-        /// The linear part: hue first, then saturation, then contrast. Alpha is kept.
-        /// </summary>
+        public static explicit operator Vector4(ColorMatrix c)
+        {
+            return new Vector4(c.hue, c.saturation, c.brightness, c.contrast);
+        }
+
         public Matrix4x4 GetMatrix()
         {
-            var h = hue_matrix(hue);
-            var s = saturation_matrix(1 + saturation);
-            var c = 1 + contrast;
+            return contrast_matrix() * saturation_matrix() * hue_matrix();
+        }
+
+        /// <summary>
+        /// Brightness adds to each channel; contrast scales around the middle grey.
+        /// </summary>
+        public Vector4 GetOffset()
+        {
+            var s = 1 + contrast;
+            var o = brightness * s + 0.5f * (1 - s);
+            return new Vector4(o, o, o, 0);
+        }
+
+        private Matrix4x4 contrast_matrix()
+        {
+            var s = 1 + contrast;
             var m = Matrix4x4.identity;
-            for (var r = 0; r < 3; r++)
-            {
-                for (var k = 0; k < 3; k++)
-                {
-                    float v = 0;
-                    for (var i = 0; i < 3; i++)
-                    {
-                        v += s[r, i] * h[i, k];
-                    }
-                    m[r, k] = c * v;
-                }
-            }
+            m.m00 = s;
+            m.m11 = s;
+            m.m22 = s;
+            return m;
+        }
+
+        private Matrix4x4 saturation_matrix()
+        {
+            var s = 1 + saturation;
+            float ir = (1 - s) * LR, ig = (1 - s) * LG, ib = (1 - s) * LB;
+            var m = Matrix4x4.identity;
+            m.m00 = ir + s; m.m01 = ig;     m.m02 = ib;
+            m.m10 = ir;     m.m11 = ig + s; m.m12 = ib;
+            m.m20 = ir;     m.m21 = ig;     m.m22 = ib + s;
             return m;
         }
 
         /// <summary>
-        /// Brightness is added before contrast, which scales around mid grey 0.5.
+        /// Rotates the colour around the grey axis, keeping luminance.
         /// </summary>
-        public Vector4 GetOffset()
+        private Matrix4x4 hue_matrix()
         {
-            var c = 1 + contrast;
-            var o = c * brightness + 0.5f * (1 - c);
-            return new Vector4(o, o, o, 0);
-        }
-
-        private static float[,] saturation_matrix(float s)
-        {
-            var i = 1 - s;
-            return new[,]
-            {
-                { i * LR + s, i * LG, i * LB },
-                { i * LR, i * LG + s, i * LB },
-                { i * LR, i * LG, i * LB + s },
-            };
-        }
-
-        private static float[,] hue_matrix(float degrees)
-        {
-            var a = degrees * Mathf.Deg2Rad;
-            var cos = Mathf.Cos(a);
-            var sin = Mathf.Sin(a);
-            return new[,]
-            {
-                {
-                    LR + cos * (1 - LR) + sin * -LR,
-                    LG + cos * -LG + sin * -LG,
-                    LB + cos * -LB + sin * (1 - LB)
-                },
-                {
-                    LR + cos * -LR + sin * 0.143f,
-                    LG + cos * (1 - LG) + sin * 0.140f,
-                    LB + cos * -LB + sin * -0.283f
-                },
-                {
-                    LR + cos * -LR + sin * -(1 - LR),
-                    LG + cos * -LG + sin * LG,
-                    LB + cos * (1 - LB) + sin * LB
-                },
-            };
+            var a = hue * Mathf.Deg2Rad;
+            float c = Mathf.Cos(a), s = Mathf.Sin(a);
+            var m = Matrix4x4.identity;
+            m.m00 = LR + c * (1 - LR) + s * -LR;
+            m.m01 = LG + c * -LG + s * -LG;
+            m.m02 = LB + c * -LB + s * (1 - LB);
+            m.m10 = LR + c * -LR + s * 0.143f;
+            m.m11 = LG + c * (1 - LG) + s * 0.140f;
+            m.m12 = LB + c * -LB + s * -0.283f;
+            m.m20 = LR + c * -LR + s * -(1 - LR);
+            m.m21 = LG + c * -LG + s * LG;
+            m.m22 = LB + c * (1 - LB) + s * LB;
+            return m;
         }
     }
 }
