@@ -84,6 +84,26 @@ namespace UnityEngine
             return a;
         }
 
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            var d = Math.Min(Math.Abs(Dot(a, b)), 1f);
+            return d > 1f - kEpsilon ? 0f : (float)Math.Acos(d) * 2f * (180f / (float)Math.PI);
+        }
+
+        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+        {
+            var angle = Angle(from, to);
+            if (angle == 0f) return to;
+            var t = Math.Min(1f, maxDegreesDelta / angle);
+            var d = Dot(from, to);
+            if (d < 0f) { to = new Quaternion(-to.x, -to.y, -to.z, -to.w); d = -d; }
+            var theta = (float)Math.Acos(Math.Min(d, 1f));
+            var s = (float)Math.Sin(theta);
+            var wa = (float)Math.Sin((1f - t) * theta) / s;
+            var wb = (float)Math.Sin(t * theta) / s;
+            return new Quaternion(from.x * wa + to.x * wb, from.y * wa + to.y * wb, from.z * wa + to.z * wb, from.w * wa + to.w * wb);
+        }
+
         public static Quaternion Inverse(Quaternion q)
         {
             float d = Dot(q, q);
