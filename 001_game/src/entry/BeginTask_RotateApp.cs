@@ -10,16 +10,16 @@ namespace game.entry {
             // A full local catalog needs the persistent data path as storage and every file asset
             // stored NATIVE.
             AssetDB db = AssetDB.instance;
-            if(db.storage != StoragePath.PersistentDataPath)
+            if(db.storage != StoragePath.Persist)
                 return false;
             foreach(AssetType type in AssetFactory.fileAssetTables) {
-                IAssetList list = db.Sheet(type);
+                AssetSheet list = db.Sheet(type);
                 foreach(Asset asset in list) {
                     // 如果含有缺失资源
                     IFileAsset file = asset as IFileAsset;
                     // Any non-file asset is skipped, and a single non-native file fails the whole
                     // check.
-                    if(file != null && file.storge != AssetStorge.NATIVE)
+                    if(file != null && file.storge != AssetStorge.Local)
                         return false;
                 }
             }

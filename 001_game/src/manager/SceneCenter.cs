@@ -7,23 +7,19 @@ using game.cam;
 using game.mono;
 using game.mono.data;
 using game.mono.mono;
-using game.mono.player;
 using game.mono.screen;
 using game.mono.shadow;
 using game.physic;
 using game.scene;
 using game.ui;
 using pure;
-using pure.behaviour;
 using pure.ui;
 using pure.assetdb;
 using pure.lua;
-using pure.singleton;
 using pure.utils;
 using pure.utils.events;
 using pure.utils.input;
 using pure.utils.task;
-using pure.utils.swc;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -88,7 +84,7 @@ public static class SceneCenter
         //有任务不能攻击 有玩法不能攻击
         if(!HostTaskManager.IsEmpty() ) return true;
         //有特殊玩法不能攻击
-        if (SceneManager.specialMode != SpecialMode.Default) return true;
+        if (SceneManager.specialMode != SceneSpecialMode.None) return true;
         //类人，如果是NPC并且是有交互的，不能攻击任何类型实体
         if ( has_interactive_target(entity)) return true;
         return false;

@@ -1,4 +1,5 @@
 using game.lua;
+using pure.lua;
 using pure.ui;
 using pure.utils.debug;
 using pure.utils.memory;
@@ -440,7 +441,7 @@ namespace game.tutor
         private IEnumerator load_instant()
         {
             var loader = new PrefabLoader();
-            var e = loader.Read(_prefab, AssetLife.autoReleaseScene);
+            var e = loader.Read(_prefab, AssetLife.SceneLife);
             while (e.MoveNext())
             {
                 yield return null;
