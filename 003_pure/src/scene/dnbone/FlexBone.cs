@@ -161,7 +161,7 @@ namespace pure.scene.dnbone
         {
             foreach (var p in _particles)
                 if (p.parent >= 0)
-                    Debug.DrawLine(_particles[p.parent].position, p.position);
+                    Gizmos.DrawLine(_particles[p.parent].position, p.position);
         }
     }
 }
