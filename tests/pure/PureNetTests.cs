@@ -1,0 +1,107 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using pure.assetdb;
+using pure.net;
+using pure.utils.json;
+using pure.utils.task;
+using Xunit;
+
+namespace tests.pure
+{
+    [Collection("pure")]
+    public class PureNetTests : IDisposable
+    {
+        private readonly HttpListener _http = new HttpListener();
+        private readonly string _root;
+
+        public PureNetTests()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _root = $"http://localhost:{port}";
+            _http.Prefixes.Add(_root + "/");
+            _http.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        // Serves /cfg.json and /bucket/win64/res/obj.json; anything else is 404.
+        private void Serve()
+        {
+            while (_http.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = _http.GetContext(); } catch { return; }
+                var path = ctx.Request.Url.AbsolutePath;
+                var body = path == "/cfg.json" ? "{\"k\":\"v\",\"n\":3}" : path == "/bucket/win64/res/obj.json" ? "{\"from\":\"oss\"}" : null;
+                ctx.Response.StatusCode = body == null ? 404 : 200;
+                var bytes = Encoding.UTF8.GetBytes(body ?? "missing");
+                ctx.Response.ContentLength64 = bytes.Length;
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            _http.Stop();
+            _http.Close();
+        }
+
+        static Req_Json Fetch(Req_Json req, Action<Req_Json> done)
+        {
+            AssetDB.loader.Load<JsonNode, Req_Json>(req, r => done(r), true);
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while (!req.isDone && DateTime.UtcNow < until)
+            {
+                UnityEngine.StandIn.Player.RunFrame(0.1f);
+                CoroutineTask.Update();
+                Thread.Sleep(5);
+            }
+            return req;
+        }
+
+        // job 7: the download queue completes a Req_Json from an HTTP server, and reports a 404
+        [Fact]
+        public void LoadQueue_CompletesReqJsonFromHttp()
+        {
+            JsonNode got = null;
+            var req = Fetch(new Req_Json { url = _root + "/cfg.json", method = HttpMethod.Get }, r => got = r.asset);
+            Assert.True(req.isDone);
+            Assert.False(req.error);
+            Assert.Equal("v", (string)got["k"]);
+            Assert.Equal(3, (int)got["n"]);
+
+            var missing = Fetch(new Req_Json { url = _root + "/none.json", method = HttpMethod.Get }, r => { });
+            Assert.True(missing.isDone);
+            Assert.True(missing.error);
+        }
+
+        // job 8: the remote site config sets the roots and the OSS storage, which then serves requests
+        [Fact]
+        public void RemoteSite_ConfigSetsRootsAndOssStorage()
+        {
+            RemoteAssetSite.ParseConfigInfo(Json.Parse(
+                "{\"ResourceURL\":\"" + _root + "/site/\",\"HotAsset\":\"TRUE\",\"oss\":{\"endpoint\":\"" + _root +
+                "\",\"bucketName\":\"bucket\",\"accessKeyId\":\"id\",\"accessKeySecret\":\"secret\",\"byUrl\":0}}"));
+            Assert.Equal(_root + "/site", RemoteAssetSite.SiteRoot);
+            Assert.Equal(_root + "/site/win64/res", RemoteAssetSite.ResourceRoot);
+            Assert.True(AssetUtils.isHotloadSupported);
+            Assert.Null(Oss_Setting.TryParse(Json.Parse("{\"bucketName\":\"b\",\"endpoint\":\"e\",\"accessKeySecret\":\"s\",\"byUrl\":0}")));
+            Assert.NotNull(Oss_Setting.TryParse(Json.Parse("{\"byUrl\":1}")));
+
+            var storage = RemoteAssetSite.GetStorage();
+            Assert.IsType<Oss_Service>(storage);
+            var req = new Req_Json { url = "unused", method = HttpMethod.Get, storage = storage };
+            storage.SetName(RemoteAssetSite.ObjectName("obj.json"));
+            JsonNode got = null;
+            Fetch(req, r => got = r.asset);
+            Assert.False(req.error);
+            Assert.Equal("oss", (string)got["from"]);
+        }
+    }
+}
