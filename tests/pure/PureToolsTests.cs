@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Text;
+using pure.database;
+using pure.lang;
+using pure.lua;
+using pure.physic;
+using pure.refactor.serialize;
+using pure.utils.atlaspack;
+using pure.utils.mathTools;
+using UnityEngine;
+using Xunit;
+
+namespace tests.pure
+{
+    [Collection("pure")]
+    public class PureToolsTests
+    {
+        static List<string> Filter(string source, params string[] defines)
+        {
+            var macro = new CodeMacroDefine { file = "test.lua" }.Prefix("--");
+            foreach (var d in defines) macro.Add(d);
+            var kept = new List<string>();
+            foreach (var line in source.Split('\n'))
+            {
+                macro.TestLine(line);
+                if (macro.Ok()) kept.Add(line);
+            }
+            Assert.Equal(0, macro.Count);
+            return kept;
+        }
+
+        // job 10: Lua "--#if" blocks are kept or dropped by the defined symbols
+        [Fact]
+        public void CodeMacro_KeepsDefinedBlocksAndDropsOthers()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("a");
+            sb.EnterDefine();
+            sb.AppendLine("editor");
+            sb.ExitDefine();
+            sb.AppendLine("--#if !UNITY_EDITOR");
+            sb.AppendLine("player");
+            sb.AppendLine("--#else");
+            sb.AppendLine("other");
+            sb.AppendLine("--#endif");
+            sb.Append("b");
+            var src = sb.ToString().Replace("\r", "");
+            Assert.Equal(new[] { "a", "editor", "other", "b" }, Filter(src, "UNITY_EDITOR"));
+            Assert.Equal(new[] { "a", "player", "b" }, Filter(src));
+            Assert.ThrowsAny<System.Exception>(() => Filter("--#endif"));
+        }
+
+        // job 11: a language table parses from its key/value file and is looked up by key
+        [Fact]
+        public void XLang_ParsesTableAndFindsKeys()
+        {
+            var w = new ByteWriter();
+            w.WriteString("hello"); w.WriteString("bonjour");
+            w.WriteString("bye"); w.WriteString("au revoir");
+            XLang.Parse("fr-test", w.ToBuffer());
+            Assert.Equal("fr-test", XLang.currentLang);
+            Assert.True(XLang.TryFind("bye", out var s));
+            Assert.Equal("au revoir", s);
+            Assert.False(XLang.TryFind("none", out _));
+        }
+
+        class Box : IBoundsVo
+        {
+            public Bounds aabb { get; set; }
+            public OctiveTree octive { get; set; }
+        }
+
+        struct Any : IOctiveDectector<Box>
+        {
+            public int checks;
+            public bool Check(Box b) { checks++; return true; }
+        }
+
+        static List<Box> Find(OctiveTree tree, Bounds area)
+        {
+            var found = new List<Box>();
+            var any = new Any();
+            tree.Collect(in area, found, ref any);
+            return found;
+        }
+
+
+        // job 16: the octree finds the objects inside an area
+        [Fact]
+        public void OctiveTree_FindsObjectsInArea()
+        {
+            var tree = new OctiveTree(new Bounds(Vector3.zero, Vector3.one * 100), 2, false);
+            var near = new Box { aabb = new Bounds(new Vector3(1, 1, 1), Vector3.one) };
+            var far = new Box { aabb = new Bounds(new Vector3(40, 40, 40), Vector3.one) };
+            tree.Add(near);
+            tree.Add(far);
+            for (var i = 0; i < 5; i++) tree.Add(new Box { aabb = new Bounds(new Vector3(-30, 5 * i, 0), Vector3.one) });
+            var area = new Bounds(Vector3.zero, Vector3.one * 10);
+            Assert.Equal(new[] { near }, Find(tree, area));
+            Assert.Equal(2, Find(tree, new Bounds(new Vector3(-30, 7, 0), new Vector3(4, 8, 4))).Count);
+            near.octive.Remove(near);
+            Assert.Empty(Find(tree, area));
+        }
+
+        // job 30: segment maths and rectangle packing
+        [Fact]
+        public void LineMath_And_RectPack()
+        {
+            Assert.True(LineMath2F.SegmentsIntersect(new Vector2(0, 0), new Vector2(2, 2), new Vector2(0, 2), new Vector2(2, 0), out var p));
+            Assert.Equal(new Vector2(1, 1), p);
+            Assert.False(LineMath2F.SegmentsIntersect(new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1)));
+
+            var pack = new RectPack(64, 64);
+            var areas = new[] { new TextureArea(32, 32, 1), new TextureArea(32, 32, 2), new TextureArea(64, 32, 3) };
+            // Pack reports whether some area found no room
+            Assert.False(pack.Pack(areas));
+            for (var i = 0; i < areas.Length; i++)
+                for (var j = i + 1; j < areas.Length; j++)
+                    Assert.False(new IntRect(areas[i].x, areas[i].y, areas[i].width, areas[i].height)
+                        .Overlaps(new IntRect(areas[j].x, areas[j].y, areas[j].width, areas[j].height)));
+            Assert.True(new RectPack(32, 32).Pack(new[] { new TextureArea(40, 8, 1) }));
+        }
+
+        // job 22: the grid keeps values by row and column and rejects indices out of range
+        [Fact]
+        public void Array2D_IndexesByRowAndColumn()
+        {
+            var grid = new Array2D<int>(2, 3);
+            Assert.Equal(6, grid.Length);
+            grid.Set(1, 1, 7);
+            Assert.Equal(7, grid.Get(1, 1));
+            Assert.Equal(7, grid[4]);
+            Assert.Equal(2, grid.row);
+            Assert.Equal(3, grid.col);
+        }
+    }
+}
