@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using pure.ticker;
+using pure.utils.task;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace tests.pure
+{
+    [Collection("pure")]
+    public class PureLoopTests
+    {
+        class Counter : ITicker
+        {
+            public readonly List<double> times = new List<double>();
+            public bool leaveAfter;
+
+            public void Tick(double now)
+            {
+                times.Add(now);
+                if (leaveAfter && times.Count == 2) TickerCenter.MoveLater(this);
+            }
+        }
+
+        // job 24: the engine's frames drive the ticker centre; a ticker can leave during its own tick
+        [Fact]
+        public void TickerCenter_TicksEveryFrameUntilRemoved()
+        {
+            var stay = new Counter();
+            var leave = new Counter { leaveAfter = true };
+            TickerCenter.LaterTick(stay);
+            TickerCenter.LaterTick(leave);
+            for (var i = 0; i < 4; i++) Player.RunFrame(0.05f);
+            TickerCenter.MoveLater(stay);
+            Assert.Equal(4, stay.times.Count);
+            Assert.Equal(2, leave.times.Count);
+            Assert.True(stay.times[3] >= stay.times[0]);
+        }
+
+        class Step : ISubTask<List<string>>
+        {
+            private readonly string _name;
+            private int _left;
+            public Step(string name, int frames) { _name = name; _left = frames; }
+            public void Enter(ref List<string> log) => log.Add("enter " + _name);
+            public bool MoveNext(ref List<string> log) => --_left > 0;
+        }
+
+        // job 28: a task sequence runs its steps in order, each for its frames
+        [Fact]
+        public void TaskSequence_RunsStepsInOrder()
+        {
+            var seq = new TaskSequence<List<string>>().Add(new Step("a", 2)).Add(new Step("b", 1)).Add(new Step("c", 3));
+            var log = new List<string>();
+            seq.Enter(ref log);
+            var frames = 1;
+            while (seq.MoveNext(ref log)) frames++;
+            Assert.Equal(new[] { "enter a", "enter b", "enter c" }, log);
+            Assert.Equal(4, frames);
+            Assert.Null(seq.GetCurrent());
+        }
+
+        // job 28: a coroutine task runs a step per update and can be cancelled
+        [Fact]
+        public void CoroutineTask_StepsAndCancels()
+        {
+            var steps = 0;
+            System.Collections.IEnumerator run()
+            {
+                while (true)
+                {
+                    steps++;
+                    yield return null;
+                }
+            }
+
+            var task = CoroutineTask.StartCoroutine(run());
+            CoroutineTask.Update();
+            CoroutineTask.Update();
+            var seen = steps;
+            Assert.True(seen >= 2);
+            task.Cancel();
+            CoroutineTask.Update();
+            Assert.Equal(seen, steps);
+        }
+    }
+}
