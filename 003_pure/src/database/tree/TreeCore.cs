@@ -110,9 +110,20 @@ namespace pure.database.tree
     {
         public readonly string name;
 
+        /// <summary>
+        /// Where the node is used; a node named without one is for every use.
+        /// </summary>
+        public pure.assetdb.ScriptUsage ScriptUsage { get; set; } = pure.assetdb.ScriptUsage.All;
+
         public TreeAttribute(string name)
         {
             this.name = name;
+        }
+
+        public TreeAttribute(string name, pure.assetdb.ScriptUsage usage)
+        {
+            this.name = name;
+            ScriptUsage = usage;
         }
     }
 }
