@@ -129,7 +129,7 @@ namespace game.ai.entity
             tran.position = _position;
             tran.localScale = Vector3.one;
             GameObjectUtils.SetActive(m_go, true);
-            var newEntity = new npc_entity(m_go, phData.speed, EntityType.Npc, npcIns.CreateRenderer(m_go))
+            var newEntity = new npc_entity(m_go, phData.speed, EntityType.Npc, npcIns.CreateRenderer(m_go, true))
             {
                 id = _id,
                 name = m_go.name,

@@ -50,7 +50,11 @@ namespace game.ai.entity
 				_transform.position = pos + delta / distance * step;
 			}
 
-			_transform.rotation = Quaternion.RotateTowards(_transform.rotation, Quaternion.Euler(0, _orient, 0), TURN_SPEED * dt);
+			// Turns the shorter way round, at most TURN_SPEED degrees a second.
+			var yaw = _transform.eulerAngles.y;
+			var diff = Mathf.Repeat(_orient - yaw + 180f, 360f) - 180f;
+			var turn = TURN_SPEED * dt;
+			_transform.rotation = Quaternion.Euler(0, yaw + Mathf.Clamp(diff, -turn, turn), 0);
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace game.ai.scenetree
     /// Runner that can lock scene control while it runs and detaches itself from the entity when
     /// the act completes.
     /// </summary>
-    public class SceneActRunner_Actor : SceneActRunnerBase, IControlBlocker
+    public class SceneActRunner_Actor : SceneActRunnerBase, IControlBlocker, IAuxInternalTick
     {
         private readonly bool _isLocker;
 
