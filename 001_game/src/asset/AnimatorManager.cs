@@ -103,7 +103,7 @@ namespace game.asset {
         }
 
         class RuntimeState : ICoTask {
-            private const AssetType ASSET_TYPE = AssetType.ANIM;
+            private const AssetType ASSET_TYPE = AssetType.Animation;
 
             private readonly AnimatorOverrideController _controller;
             internal AnimationClip clip { get; private set; }

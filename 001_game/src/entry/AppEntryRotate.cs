@@ -297,7 +297,7 @@ namespace game.entry
             string  f1 = vo.directory;
             string path_full = HotfixDll.cacheRoot + "/" + f1 + "/bundle.ver";
 
-            if (!FileTools.ReadFile(path_full, out var ret))
+            if (!FileTools.ReadFile(path_full, out byte[] ret))
             {
                 return null;
             }

@@ -286,7 +286,7 @@ namespace game.ui
                 };
                 var vo = new game.ai.entity.OperationVO {
                     world = _io.cameraOperator.CalcPosition(e, args),
-                    io = IOAction.Press,
+                    io = IOAction.Hold,
                     opcode = game.ai.entity.OperationCode.Move,
                     opsource = game.ai.entity.OperationSource.UI
                 };

@@ -439,9 +439,9 @@ namespace game.ui {
             _action.OnDrag(this, n, dropper);
           // Start is turned into Drag after setup, so the action sees Start once and plain Drag
           // updates are ignored here.
-          dropper.status = DragStatus.Drag;
+          dropper.status = DragStatus.Dragging;
           break;
-        case DragStatus.Drag:
+        case DragStatus.Dragging:
           break;
         default:
           if ( _action != null )

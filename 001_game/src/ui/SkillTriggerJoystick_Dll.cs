@@ -254,7 +254,7 @@ namespace game.ui
             var op = new OperationVO
             {
                 opcode = code,
-                io = IOAction.Trigger,
+                io = IOAction.Click,
                 world = corrds,
                 slot = slot,
             };

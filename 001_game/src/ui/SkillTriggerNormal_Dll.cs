@@ -60,7 +60,7 @@ namespace game.ui
                     me.operation.Set(OperationCode.Fire, new OperationVO
                     {
                         opcode = OperationCode.Fire,
-                        io     = IOAction.Trigger,
+                        io     = IOAction.Click,
                         world  = v,
                         slot   = slot,
                         slotSet = slotSet,

@@ -253,7 +253,7 @@ namespace game.mono.avatar
         /// </summary>
         private static unsafe bool try_pack(IRectPack pack, int size)
         {
-            CppRectPack.Sort(s_areas, size, RectPackMethod.Default);
+            CppRectPack.Sort(s_areas, size, RectPackMethod.Pack);
 
             fixed (TextureArea* ptr = s_areas)
             {
