@@ -8,6 +8,7 @@ using pure.utils.memory;
 using pure.utils.mathTools;
 using System;
 using UnityEngine;
+using pure.assetdb;
 
 namespace game.ai.firefx {
     /// <summary>

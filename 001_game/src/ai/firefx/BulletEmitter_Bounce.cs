@@ -5,6 +5,7 @@ using game.ai.entity;
 using game.mono.range;
 using pure.stateMachine;
 using pure.utils.timeScale;
+using pure.assetdb;
 
 namespace game.ai.firefx
 {

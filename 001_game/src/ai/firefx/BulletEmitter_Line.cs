@@ -4,6 +4,7 @@ using pure.database.tree;
 using pure.utils.mathTools;
 using pure.stateMachine;
 using UnityEngine;
+using pure.assetdb;
 
 namespace game.ai.firefx
 {

@@ -1,3 +1,4 @@
+using pure.assetdb;
 namespace game.ai.firefx
 {
 	using game.ai.entity;
