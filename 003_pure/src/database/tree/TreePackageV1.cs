@@ -163,6 +163,7 @@ namespace pure.database.tree
                     res = read_assetdb(in page, key, out t);
                     break;
                 }
+                case AssetReadMode.Local_Web:
                 case AssetReadMode.WebHttp:
                     res = read_web(in page, key, out t);
                     break;
