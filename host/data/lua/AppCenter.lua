@@ -1,0 +1,2 @@
+-- Holds what the app sets: sdkInfo and configInfo (NativeManager.SetAppProperty).
+return {}
