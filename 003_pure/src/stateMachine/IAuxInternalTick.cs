@@ -3,8 +3,7 @@ namespace pure.stateMachine
     /// <summary>
     /// An entity auxiliary that the entity ticks each frame with the current time.
     /// </summary>
-    public interface IAuxInternalTick
+    public interface IAuxInternalTick : IAuxiliary, pure.ticker.ITicker
     {
-        void Tick(double now);
     }
 }

@@ -155,7 +155,7 @@ namespace game.ai.entity
                     // diff.
                     if (_map[at] == slot) continue;
                     _map[at] = slot;
-                    a.SetParameter(at, slot.type, slot.value);
+                    AnimatorUtils.SetParameter(a, at, slot.type, slot.value);
                 }
 
                 if (Math.Abs(standard.speed - speed) > 0.00001f)

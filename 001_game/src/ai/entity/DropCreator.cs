@@ -272,7 +272,7 @@ namespace game.ai.entity
 			float perp = Mathf.Lerp(drop.perpRange.x, drop.perpRange.y, UnityEngine.Random.value);
 			float height = Mathf.Lerp(drop.verticalRange.x, drop.verticalRange.y, UnityEngine.Random.value);
 			cr = UnityEngine.Random.value * 360;
-			Vector3 dir = Vector3.forward.Rotate(cr);
+			Vector3 dir = VectorMath.Rotate(Vector3.forward, cr);
 			Vector3 perpDir = VectorMath.GetPerp(dir.ToVec2()).ToVec3();
 			Vector3 dropPosition = drop.transform.position;
 			var step = drop.rotateSpeed;

@@ -3,6 +3,7 @@ using game.ai.entity.handler;
 using game.ai.entity.handler.dnf;
 using game.mono.data;
 using game.physic;
+using pure.utils.mathTools;
 using pure.utils.tween;
 using UnityEngine;
 

@@ -60,11 +60,11 @@ namespace game.ai.firefx
             // Velocity and gravity are given relative to the start-to-destination heading, so the
             // arc keeps its shape whatever way it is fired.
             var degree = VectorMath.CalcOrientation(bullet.destinty - startPos);
-            var initV = velocity.Rotate(degree);
+            var initV = VectorMath.Rotate(velocity, degree);
             UpdateRotate(initV, bullet);
 
             ctx.initV = initV;
-            ctx.gravity = gravity.Rotate(degree);
+            ctx.gravity = VectorMath.Rotate(gravity, degree);
             ctx.prevTime = input.now;
             ctx.passTime = 0;
 

@@ -64,7 +64,7 @@ namespace game.ai.firefx {
             // A prefab already held by the pool is used directly; otherwise it is loaded, and a
             // failed load leaves the renderer with no object.
             if (!GameObjectPool.TryGetPrefab(FileTools.GetFileName(_asset), LifeMode.LongLife, out var go)) {
-                var loader = _asset.Load<GameObject>(AssetLife.Application);
+                var loader = AssetUtils.Load<GameObject>(_asset, AssetLife.Application);
                 while (!loader.isDone) {
                     yield return null;
                 }

@@ -193,7 +193,7 @@ namespace game.ai.machine
                     }
                     // The sign of the 2D cross product decides which side of the heading an
                     // obstacle lies on.
-                    if ((item.position - me).ToVec2().Cross(fsf_heading) < 0)
+                    if (VectorMath.Cross((item.position - me).ToVec2(), fsf_heading) < 0)
                     {
                         fsf_leftC++;
                     }

@@ -48,7 +48,7 @@ namespace game.ai.machine {
 				if (info.world != Vector3.zero)
 					vo.position = info.world;
 				else {
-					vo.position = model.position + (Vector3.forward.Rotate(model.orientation) * Math.Max(vo.maxRange, 1f));
+					vo.position = model.position + (VectorMath.Rotate(Vector3.forward, model.orientation) * Math.Max(vo.maxRange, 1f));
 				}
 			}
 		}

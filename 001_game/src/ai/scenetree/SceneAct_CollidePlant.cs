@@ -45,7 +45,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context> (input);
             ctx.status = CompStatus.RUNING;
-            ctx.plant = plant.InstanceIdToObject<PlantGroup_Dll> ();
+            ctx.plant = GameObjectUtils.InstanceIdToObject<PlantGroup_Dll>(plant);
             // A missing plant leaves the status at Enter, so the action keeps running until the
             // host turns inactive.
             if (!ctx.plant)

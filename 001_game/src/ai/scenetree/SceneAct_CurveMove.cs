@@ -80,7 +80,7 @@ namespace game.ai.scenetree
         protected override void OnStart (SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context> (input);
-            ctx.curve = curve.InstanceIdToObject<CurveData_Dll> ();
+            ctx.curve = GameObjectUtils.InstanceIdToObject<CurveData_Dll>(curve);
             if (!ctx.curve)
             {
                 GlobalLogger.Error ("no curve found at: " + curve);

@@ -126,7 +126,7 @@ namespace game.ai.scenetree
             // stays 0, so index 0 succeeds on an empty or invalid list.
             for (int j = 0; j < list.Length; j++)
             {
-                var obj = list[j].InstanceIdToObject<GameObject>();
+                var obj = GameObjectUtils.InstanceIdToObject<GameObject>(list[j]);
                 if (!obj)
                 {
                     GlobalLogger.Error($"{j} id={list[j]}is not gameobject");
@@ -379,7 +379,7 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Contex>(input);
-            ctx.fx = camera.InstanceIdToObject<PostFx_Color_Dll>();
+            ctx.fx = GameObjectUtils.InstanceIdToObject<PostFx_Color_Dll>(camera);
             if (!ctx.fx)
             {
                 GlobalLogger.Error($"{camera} is not a PostFx_Color");
@@ -486,7 +486,7 @@ namespace game.ai.scenetree
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Contex>(input);
-            ctx.fx = layer.InstanceIdToObject<IsoDisper_Dll>();
+            ctx.fx = GameObjectUtils.InstanceIdToObject<IsoDisper_Dll>(layer);
             // A missing dissolve layer is logged but reported as Success, unlike the colour node,
             // so a scene keeps running without the layer.
             if (!ctx.fx)
@@ -875,7 +875,7 @@ namespace game.ai.scenetree
 
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
-            var source = action.InstanceIdToObject<game.mono.ai.TreeSource<SceneActRoot>>();
+            var source = GameObjectUtils.InstanceIdToObject<game.mono.ai.TreeSource<SceneActRoot>>(action);
             // An id that does not resolve to a tree source leaves the host unchanged, but the node
             // still succeeds.
             if (source)
@@ -942,7 +942,7 @@ namespace game.ai.scenetree
             // sequence.
             ctx.status = CompStatus.COMPLETE;
 
-            var source = think.InstanceIdToObject<game.mono.ai.TreeSource<PersonalityRoot>>();
+            var source = GameObjectUtils.InstanceIdToObject<game.mono.ai.TreeSource<PersonalityRoot>>(think);
             if (!source)
             {
                 GlobalLogger.Error($"no think tree found by id ={think}");

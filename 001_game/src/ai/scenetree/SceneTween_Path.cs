@@ -34,7 +34,7 @@ namespace game.ai.scenetree
         {
             var ctx = GetContext<Context>(input);
 
-            PathWayPoint_Dll pathObj = path.InstanceIdToObject<PathWayPoint_Dll>();
+            PathWayPoint_Dll pathObj = GameObjectUtils.InstanceIdToObject<PathWayPoint_Dll>(path);
             // With a missing or empty path the status stays unchanged and OnStart does nothing
             // further.
             if (!pathObj || pathObj.paths.Count == 0) return;

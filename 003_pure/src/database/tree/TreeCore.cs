@@ -7,7 +7,7 @@ namespace pure.database.tree
     /// A node of a data tree read from a tree package. hierarchyId is the node's place in a
     /// depth-first walk from the root (the root is 0), which indexes the per-run work data.
     /// </summary>
-    public abstract class TreeCore
+    public abstract partial class TreeCore
     {
         public bool enabled = true;
 
@@ -16,7 +16,7 @@ namespace pure.database.tree
         /// <summary>
         /// The name of the tree this node was read from.
         /// </summary>
-        public string treeSourceKey { get; internal set; }
+        public string treeSourceKey { get; set; }
 
         public abstract int numChildren { get; }
 
@@ -40,7 +40,7 @@ namespace pure.database.tree
     /// <summary>
     /// A tree node whose children are of its own kind, kept in an array-backed list.
     /// </summary>
-    public abstract class RuntimeTreeArray<T> : TreeCore where T : RuntimeTreeArray<T>
+    public abstract partial class RuntimeTreeArray<T> : TreeCore where T : RuntimeTreeArray<T>
     {
         private readonly List<T> _children = new List<T>();
 

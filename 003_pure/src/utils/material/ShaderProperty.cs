@@ -6,7 +6,7 @@ namespace pure.utils.material
     /// <summary>
     /// The ids of the shader properties the code sets, and the shader keywords known by id.
     /// </summary>
-    public static class ShaderProperty
+    public static partial class ShaderProperty
     {
         public static readonly int Color = Shader.PropertyToID("_Color");
         public static readonly int TintColor = Shader.PropertyToID("_TintColor");

@@ -8,7 +8,7 @@ namespace pure.utils.mathTools
     /// bytes, written as 32 hex digits in byte order.
     /// </summary>
     [Serializable]
-    public struct HashCode : IEquatable<HashCode>
+    public partial struct HashCode : IEquatable<HashCode>
     {
         public uint m0;
         public uint m1;

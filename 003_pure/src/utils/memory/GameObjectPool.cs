@@ -8,7 +8,7 @@ namespace pure.utils.memory
     /// one, Back parks it again (inactive, under the pool root). Each prefab is pooled for a life:
     /// SceneLife pools are cleared when a scene goes, LongLife ones when asked.
     /// </summary>
-    public static class GameObjectPool
+    public static partial class GameObjectPool
     {
         private class Pool
         {

@@ -7,7 +7,7 @@ namespace pure.utils.task
     /// Runs work off the main thread. Run takes a pooled thread; RunClean a thread of its own, for
     /// work that blocks for long. The main thread is the one that first touches this class.
     /// </summary>
-    public static class ThreadSystem
+    public static partial class ThreadSystem
     {
         static readonly int s_mainThread = Thread.CurrentThread.ManagedThreadId;
 

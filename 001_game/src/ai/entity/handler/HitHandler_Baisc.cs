@@ -98,7 +98,7 @@ namespace game.ai.entity.handler {
         }
 
         private void set_dead_animator() {
-            _ = new AnimatorSpeedJob().Call(_self, 1.0f);
+            new AnimatorSpeedJob().Call(_self, 1.0f);
             _ = new AnimatorSetJob().SetInt(_self, AnimatorType.Block, 0)
                 .SetBool(_self, AnimatorType.IsDead, true);
         }
