@@ -1,4 +1,7 @@
 using pure.assetdb;
+using pure.cpp;
+using pure.database.tree;
+using HashCode = pure.utils.mathTools.HashCode;
 using pure.utils.fileTools;
 using pure.utils.task;
 using UnityEngine;
@@ -43,6 +46,40 @@ namespace tests.pure
             }
             finally
             {
+                AssetDB.SetInstance(old);
+            }
+        }
+
+        // job 6: a tree data asset is read from the cache and its trees found by name
+        [Fact]
+        public void TreeFileUtils_FindsTreeOfDataAsset()
+        {
+            PureTreeTests.Register();
+            var tree = PureTreeTests.TreeBytes(true);
+            var packed = CppZipper.Zip(tree, 6);
+            var main = new Asset_Tree { file = "tree/ai.bytes", storge = AssetStorge.Persist, hashCode = new HashCode(5, 6, 7, 8) };
+            var pair = new Asset_Tree { file = "tree/ai_packed.bytes", storge = AssetStorge.Persist, hashCode = new HashCode(1, 1, 1, 1) };
+            FileTools.WriteFile($"{FileTools.persistentCachePath}/{main.file}.{main.hashCode}",
+                CppZipper.Zip(PureTreeTests.Package("boss", packed.Length, tree.Length).ToBuffer(), 6));
+            FileTools.WriteFile($"{FileTools.persistentCachePath}/{pair.file}.{pair.hashCode}", packed);
+            var db = new AssetDB();
+            db.Add(AssetType.Tree, main);
+            db.Add(AssetType.Tree, pair);
+            var old = AssetDB.instance;
+            var mode = AssetDB.readMode;
+            AssetDB.SetInstance(db);
+            AssetDB.readMode = AssetReadMode.AssetBundle;
+            try
+            {
+                main.Read();
+                Assert.False(main.error);
+                Assert.True(TreeFileUtils.TryGet("ai/boss.tree", out PureTreeTests.Root root));
+                Assert.Equal(global::pure.behavior.BehaviorStatus.Success, PureTreeTests.Run(root, new PureTreeTests.Out()));
+                Assert.False(TreeFileUtils.TryGet("other", out TreeCore _));
+            }
+            finally
+            {
+                AssetDB.readMode = mode;
                 AssetDB.SetInstance(old);
             }
         }

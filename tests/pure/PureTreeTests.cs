@@ -60,7 +60,7 @@ namespace tests.pure
 
         const int ROOT = 9001, SEQ = 9002, LEAF = 9003;
 
-        static void Register()
+        internal static void Register()
         {
             TreeFactory.Register(ROOT, () => new Root(), null);
             TreeFactory.Register(SEQ, () => new Seq(), (ba, sp, t) => t.enabled = ba.ReadBool());
@@ -86,7 +86,7 @@ namespace tests.pure
 
         /// root -> sequence -> [a (2 frames, ok), b (1 frame, ok or failing)], written in the layout
         /// Bin2Tree reads, with the string table first.
-        static byte[] TreeBytes(bool secondOk)
+        internal static byte[] TreeBytes(bool secondOk)
         {
             var strings = new global::pure.database.ValuePool<string>();
             var nodes = new ByteWriter();
@@ -103,7 +103,7 @@ namespace tests.pure
             return all.ToBuffer();
         }
 
-        static BehaviorStatus Run(Root root, Out output)
+        internal static BehaviorStatus Run(Root root, Out output)
         {
             var input = new In { workData = root.GetWorkData() };
             var status = BehaviorStatus.Running;
@@ -130,6 +130,23 @@ namespace tests.pure
             Assert.Equal("fail b", output.log[^1]);
         }
 
+        /// A V1 package naming one tree whose page is the whole packed file.
+        internal static ByteWriter Package(string name, int size, int fullsize)
+        {
+            var pages = new ByteWriter();
+            pages.WriteInt(GUID.GetHashCode(name));
+            pages.WriteInt(0);
+            pages.WriteInt(size);
+            pages.WriteInt(fullsize);
+            var pkg = new ByteWriter();
+            pkg.WriteUint(0xAB3FF3BA);
+            pkg.WriteInt(1);
+            pkg.WriteInt(0);
+            pkg.WriteString("tree");
+            pkg.WriteChild(pages);
+            return pkg;
+        }
+
         // job 20: TreePackageV1 parses a package and reads a tree from its zipped page
         [Fact]
         public void TreePackageV1_ParsesPackageAndReadsTree()
@@ -137,17 +154,7 @@ namespace tests.pure
             Register();
             var tree = TreeBytes(true);
             var packed = CppZipper.Zip(tree, 6);
-            var pages = new ByteWriter();
-            pages.WriteInt(GUID.GetHashCode("boss"));
-            pages.WriteInt(0);
-            pages.WriteInt(packed.Length);
-            pages.WriteInt(tree.Length);
-            var pkg = new ByteWriter();
-            pkg.WriteUint(0xAB3FF3BA);
-            pkg.WriteInt(1);
-            pkg.WriteInt(0);
-            pkg.WriteString("tree");
-            pkg.WriteChild(pages);
+            var pkg = Package("boss", packed.Length, tree.Length);
 
             var mode = AssetDB.readMode;
             AssetDB.readMode = AssetReadMode.WebHttp;
