@@ -1,3 +1,6 @@
+using System;
+using pure.physic;
+using pure.refactor.serialize;
 using pure.scene.nav.edit;
 using pure.scene.nav.serialize;
 using pure.scene.nav.solver;
@@ -18,7 +21,9 @@ namespace tests.pure
                 g.AddVertics(new NavVertex(p));
             g.Trianglize();
             // the triangulation covers the hull; the notch between the arms is marked unwalkable
-            g.FindTriangleUnderPoint(new Vector3(6, 0, 6)).passable = false;
+            var notch = g.FindTriangleUnderPoint(new Vector3(6, 0, 6));
+            notch.terrainMode = 1;
+            notch.passable = false;
             return g;
         }
 
@@ -46,6 +51,69 @@ namespace tests.pure
             new NavMeshDecoder(back, bytes).Decode();
             Assert.Equal(g.numTriangles, back.numTriangles);
             Assert.Equal(g.numVertics, back.numVertics);
+        }
+
+        // job 14: the native nav library loads the encoded mesh and finds a path the pure side reads
+        [Fact]
+        public unsafe void NativeNav_LoadsMeshAndFindsPath()
+        {
+            var bytes = new NavMeshEncoder(Floor(), 0).Encode();
+            var rect = new Rect();
+            IntPtr nav;
+            fixed (byte* data = bytes)
+                nav = NavDll.nav_init_scene(data, bytes.Length, ref rect);
+            Assert.NotEqual(IntPtr.Zero, nav);
+            try
+            {
+                cpp_vector3 inside = new Vector3(2, 0, 2);
+                Assert.True(NavDll.nav_get_triangle_under_pos(nav, ref inside) >= 0);
+                Assert.Equal(0, NavDll.nav_get_passable(nav, new Vector3(6, 0, 6)));
+
+                var buffer = new byte[4096];
+                var len = buffer.Length;
+                int err;
+                var across = new cpp_pathfind_context { src = new Vector3(9, 0, 2), dst = new Vector3(6, 0, 6), radius = 0.1f };
+                fixed (byte* buf = buffer)
+                    err = NavDll.nav_find_path_buffer(nav, across, buf, ref len, null, 0);
+                Assert.NotEqual((int)NavError.OK, err);
+
+                var ctx = new cpp_pathfind_context { src = new Vector3(9, 0, 2), dst = new Vector3(1, 0, 2), radius = 0.1f };
+                len = buffer.Length;
+                fixed (byte* buf = buffer)
+                    err = NavDll.nav_find_path_buffer(nav, ctx, buf, ref len, null, 0);
+                Assert.Equal((int)NavError.OK, err);
+
+                var points = new System.Collections.Generic.List<PathPoint>();
+                fixed (byte* buf = buffer)
+                {
+                    var rd = new UnSafeByteReaderStruct(buf, 0, len);
+                    var count = rd.ReadInt();
+                    for (var j = 0; j < count; j++)
+                    {
+                        var rdj = rd.ReadStruct();
+                        rdj.ReadInt();
+                        rdj.ReadInt();
+                        rdj.ReadShort();
+                        rdj.ReadShort();
+                        var pc = rdj.ReadInt();
+                        for (var k = 0; k < pc; k++)
+                        {
+                            PathPoint point = default;
+                            point.Read(ref rdj);
+                            points.Add(point);
+                        }
+                    }
+                }
+
+                Assert.True(points.Count >= 2);
+                var last = points[^1].ToVec3();
+                Assert.Equal(1, last.x, 2);
+                Assert.Equal(2, last.z, 2);
+            }
+            finally
+            {
+                NavDll.nav_remove_scene(nav);
+            }
         }
     }
 }
