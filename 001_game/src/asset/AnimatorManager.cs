@@ -82,7 +82,7 @@ namespace game.asset {
                     return;
                 for (int i = 0; i < extras.Count; i++) {
                     var ptr = extras[i];
-                    var name = extras[i].file.GetFileName();
+                    var name = FileTools.GetFileName(extras[i].file);
                     if (!string.IsNullOrEmpty(name)) {
                         var key = AnimatorType.GetHash(name);
                         if (!_states.TryGetValue(key, out var state)) {

@@ -209,7 +209,7 @@ namespace game.lua
             {
                 // The colour arrives packed into one int and is unpacked by IntToColor before the
                 // buff is built.
-                var color = value.IntToColor();
+                var color = ColorUtils.IntToColor(value);
                 var contr = new AuxBuff_Color(buffId, due, color);
                 enti.Attach(contr);
             }
@@ -221,7 +221,7 @@ namespace game.lua
             var enti = id_to_entity(entityId);
             if (enti != null)
             {
-                var color = value.IntToColor();
+                var color = ColorUtils.IntToColor(value);
                 var contr = new AuxBuff_ForceColor(buffId, due, color);
                 enti.Attach(contr);
             }

@@ -50,7 +50,7 @@ namespace game.lua
 		IEnumerator process()
 		{
 			string path = null;
-			if (!_file.AddressToPath<GameObject>(ref path))
+			if (!AssetUtils.AddressToPath<GameObject>(_file, out path))
 			{
 				// Released directly because process never reached the shared cleanup path below.
 				SceneManager.RemoveLocker(this);

@@ -45,7 +45,7 @@ namespace game.tutor
             }
         }
 
-        class EventQueue : UpdateList<EventEntry>
+        class EventQueue : UpdateList<EventEntry, double>
         {
             internal EventQueue()
             {

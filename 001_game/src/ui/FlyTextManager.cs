@@ -167,8 +167,8 @@ namespace game.ui
             {
                 or = 360 * (float)GameTicker.systemRandom.NextDouble();
             }
-            op0 = op0.Rotate(or);
-            op1 = op1.Rotate(or);
+            op0 = VectorMath.Rotate(op0, or);
+            op1 = VectorMath.Rotate(op1, or);
             var start = _sideB.position + op0;
             var end = _sideB.position + op1;
             var st = Time.time;

@@ -19,6 +19,7 @@ namespace game.ui {
   using XLua;
   using pure.utils.events;
   using pure.utils.tween;
+  using pure.utils.tween.extension;
 
   /// <summary>
   /// Base for list cells driven by an IItemAction; the renderer is taken from GameObjectPool and

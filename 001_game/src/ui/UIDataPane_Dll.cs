@@ -232,7 +232,7 @@ namespace game.ui
         /// </summary>
         private void render_data_list()
         {
-            var viewport = CalcViewportRect(out var hasViewport);
+            var hasViewport = CalcViewportRect(out var viewport);
             for (int i = 0, l = dataProvider.Count; i < l; i++)
             {
                 var d = dataProvider[i];
@@ -252,7 +252,7 @@ namespace game.ui
         //update _contentSize
         private void update_content_size()
         {
-            var viewport = CalcViewportRect(out var hasViewport);
+            var hasViewport = CalcViewportRect(out var viewport);
             _layout.CalcContentSize(viewport, hasViewport, ref _contentSize);
             
                 content.sizeDelta = _contentSize;
@@ -269,7 +269,7 @@ namespace game.ui
         {
             using var scope = RecycleListVO<ISelectableItem>.Of(out var sortList);
             
-            var viewport = CalcViewportRect(out var hasViewport);
+            var hasViewport = CalcViewportRect(out var viewport);
           
             bool depthSensitive = _layout.depthSensitive;
             
@@ -630,7 +630,7 @@ namespace game.ui
         {
             if (index >= 0 && index < dataProvider.Count && clipRect)
             {
-                var viewport = CalcViewportRect(out var hasViewport);
+                var hasViewport = CalcViewportRect(out var viewport);
                 _layout.CalcContentSize(viewport,hasViewport , ref _contentSize);
 
                 var rect = _layout.CalcItemPos(index);

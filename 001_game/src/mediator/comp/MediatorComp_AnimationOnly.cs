@@ -44,7 +44,7 @@ namespace game.mediator.comp
         {
             if(phase == showPhase)
             {
-                _anim.StartCoroutine(play_animation(), LifeMode.SceneLife);
+                CoroutineTask.StartCoroutine(_anim, play_animation(), LifeMode.SceneLife);
             }
         }
 

@@ -207,7 +207,7 @@ namespace game.mono.avatar
                 // The merged material copies the first material's settings; only the atlas
                 // textures are replaced.
                 Material template_mat = materials[0];
-                this.material = template_mat.CreateMaterial();
+                this.material = RuntimeObject.CreateMaterial(template_mat);
                 for (int i = 0; i < list.Count; i++)
                 {
                     this.material.SetTexture(list[i], _textures[i]);

@@ -19,6 +19,23 @@ namespace pure.utils.mathTools
         }
 
         /// <summary>
+        /// The direction turned on the ground to the nearest of n evenly spread headings, its
+        /// length and height kept; 8 gives the multiples of 45 degrees.
+        /// </summary>
+        public static Vector3 IntDegree(this Vector3 v, int n)
+        {
+            var flat = new Vector2(v.x, v.z);
+            var len = flat.magnitude;
+            if (len < 1e-6f || n <= 0)
+            {
+                return v;
+            }
+            var step = 360f / n;
+            var angle = Mathf.Round(Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg / step) * step * Mathf.Deg2Rad;
+            return new Vector3(Mathf.Sin(angle) * len, v.y, Mathf.Cos(angle) * len);
+        }
+
+        /// <summary>
         /// The rect grown by x on the left and right and by y at the bottom and top.
         /// </summary>
         public static Rect Extend(this Rect r, float x, float y)
