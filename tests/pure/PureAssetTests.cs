@@ -1,0 +1,87 @@
+using pure.assetdb;
+using pure.cpp;
+using pure.database.tree;
+using HashCode = pure.utils.mathTools.HashCode;
+using pure.utils.fileTools;
+using pure.utils.task;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace tests.pure
+{
+    [Collection("pure")]
+    public class PureAssetTests
+    {
+        // job 5: an asset is read by its address out of its bundle; unused, it is unloaded
+        [Fact]
+        public void AssetUtils_ReadsPrefabFromItsBundleAndUnloadsIt()
+        {
+            var panel = new GameObject("panel");
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/ui.ab", panel);
+            var db = new AssetDB();
+            var bundle = new Asset_Bundle { file = "ui.ab", storge = AssetStorge.Local };
+            var prefab = new Asset_Prefab { file = "ui/panel.prefab", bundleName = "ui.ab" };
+            db.Add(AssetType.Bundle, bundle);
+            db.Add(AssetType.Prefab, prefab);
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                var task = AssetUtils.Read<GameObject>("ui/panel.prefab");
+                for (var i = 0; i < 10 && !task.isDone; i++) CoroutineTask.Update();
+                Assert.True(task.isDone);
+                Assert.False(task.error);
+                Assert.Same(panel, task.asset);
+                Assert.True(prefab.available);
+
+                prefab.Use();
+                prefab.UnloadIfNotUsed();
+                Assert.True(prefab.available);
+                prefab.Release();
+                AssetDB.UnloadUnusedAssets();
+                Assert.False(prefab.available);
+
+                Assert.ThrowsAny<System.Exception>(() => AssetUtils.Read<GameObject>("ui/none.prefab"));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+        }
+
+        // job 6: a tree data asset is read from the cache and its trees found by name
+        [Fact]
+        public void TreeFileUtils_FindsTreeOfDataAsset()
+        {
+            PureTreeTests.Register();
+            var tree = PureTreeTests.TreeBytes(true);
+            var packed = CppZipper.Zip(tree, 6);
+            var main = new Asset_Tree { file = "tree/ai.bytes", storge = AssetStorge.Persist, hashCode = new HashCode(5, 6, 7, 8) };
+            var pair = new Asset_Tree { file = "tree/ai_packed.bytes", storge = AssetStorge.Persist, hashCode = new HashCode(1, 1, 1, 1) };
+            FileTools.WriteFile($"{FileTools.persistentCachePath}/{main.file}.{main.hashCode}",
+                CppZipper.Zip(PureTreeTests.Package("boss", packed.Length, tree.Length).ToBuffer(), 6));
+            FileTools.WriteFile($"{FileTools.persistentCachePath}/{pair.file}.{pair.hashCode}", packed);
+            var db = new AssetDB();
+            db.Add(AssetType.Tree, main);
+            db.Add(AssetType.Tree, pair);
+            var old = AssetDB.instance;
+            var mode = AssetDB.readMode;
+            AssetDB.SetInstance(db);
+            AssetDB.readMode = AssetReadMode.AssetBundle;
+            try
+            {
+                main.Read();
+                Assert.False(main.error);
+                Assert.True(TreeFileUtils.TryGet("ai/boss.tree", out PureTreeTests.Root root));
+                Assert.Equal(global::pure.behavior.BehaviorStatus.Success, PureTreeTests.Run(root, new PureTreeTests.Out()));
+                Assert.False(TreeFileUtils.TryGet("other", out TreeCore _));
+            }
+            finally
+            {
+                AssetDB.readMode = mode;
+                AssetDB.SetInstance(old);
+            }
+        }
+    }
+}
