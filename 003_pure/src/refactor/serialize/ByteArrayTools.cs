@@ -26,6 +26,28 @@ namespace pure.refactor.serialize
             return index < 0 ? null : strings[index];
         }
 
+        public static UnityEngine.Vector2 ReadVec2(IByteReader ba) => new UnityEngine.Vector2(ba.ReadFloat(), ba.ReadFloat());
+
+        public static UnityEngine.Vector3 ReadVec3(IByteReader ba) => new UnityEngine.Vector3(ba.ReadFloat(), ba.ReadFloat(), ba.ReadFloat());
+
+        private static readonly System.Collections.Generic.Dictionary<System.Type, System.Delegate> s_readers =
+            new System.Collections.Generic.Dictionary<System.Type, System.Delegate>();
+
+        /// <summary>
+        /// Registers how a value of T is read from packed data, for Read.
+        /// </summary>
+        public static void Register<T>(System.Func<IByteReader, IList<string>, T> reader)
+        {
+            s_readers[typeof(T)] = reader;
+        }
+
+        public static T Read<T>(IByteReader ba, IList<string> strings)
+        {
+            if (!s_readers.TryGetValue(typeof(T), out var d))
+                throw new System.Exception(typeof(T).Name + " has no registered reader");
+            return ((System.Func<IByteReader, IList<string>, T>)d)(ba, strings);
+        }
+
         public static byte[] UnZip(byte[] data)
         {
             return CppZipper.Unzip(data);

@@ -43,6 +43,52 @@ namespace pure.utils.mathTools
             return Rect.MinMaxRect(xMin, yMin, xMax, yMax);
         }
 
+        /// <summary>
+        /// r grown by x on the left and right and by y at the top and bottom.
+        /// </summary>
+        public static Rect Extend(Rect r, float x, float y)
+        {
+            return Rect.MinMaxRect(r.xMin - x, r.yMin - y, r.xMax + x, r.yMax + y);
+        }
+
+        /// <summary>
+        /// The part of a convex or concave polygon inside rect (clipped edge by edge).
+        /// </summary>
+        public static Vector2[] PolygenIntersect(IList<Vector2> polygon, Rect rect)
+        {
+            var poly = new List<Vector2>(polygon);
+            poly = clip(poly, p => p.x >= rect.xMin, (a, b) => at_x(a, b, rect.xMin));
+            poly = clip(poly, p => p.x <= rect.xMax, (a, b) => at_x(a, b, rect.xMax));
+            poly = clip(poly, p => p.y >= rect.yMin, (a, b) => at_y(a, b, rect.yMin));
+            poly = clip(poly, p => p.y <= rect.yMax, (a, b) => at_y(a, b, rect.yMax));
+            return poly.ToArray();
+        }
+
+        private static Vector2 at_x(Vector2 a, Vector2 b, float x) => Vector2.Lerp(a, b, (x - a.x) / (b.x - a.x));
+
+        private static Vector2 at_y(Vector2 a, Vector2 b, float y) => Vector2.Lerp(a, b, (y - a.y) / (b.y - a.y));
+
+        private static List<Vector2> clip(List<Vector2> poly, System.Predicate<Vector2> inside, System.Func<Vector2, Vector2, Vector2> cross)
+        {
+            var ret = new List<Vector2>();
+            for (var i = 0; i < poly.Count; i++)
+            {
+                var cur = poly[i];
+                var prev = poly[(i + poly.Count - 1) % poly.Count];
+                if (inside(cur))
+                {
+                    if (!inside(prev)) ret.Add(cross(prev, cur));
+                    ret.Add(cur);
+                }
+                else if (inside(prev))
+                {
+                    ret.Add(cross(prev, cur));
+                }
+            }
+
+            return ret;
+        }
+
         public static Rect Union(Rect a, Rect b)
         {
             return Rect.MinMaxRect(Mathf.Min(a.xMin, b.xMin), Mathf.Min(a.yMin, b.yMin),

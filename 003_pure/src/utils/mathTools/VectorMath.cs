@@ -92,5 +92,37 @@ namespace pure.utils.mathTools
         }
 
         public static string ToStringF(this Vector3 v) => $"({v.x:F2},{v.y:F2},{v.z:F2})";
+
+        /// <summary>
+        /// The orientation (degrees about the up axis) that Rotate turns forward into dir.
+        /// </summary>
+        public static float CalcOrientation(Vector3 dir) => Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
+
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+
+        /// <summary>
+        /// v shortened to at most max long.
+        /// </summary>
+        public static Vector3 Truncate(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
+
+        public static bool IsNaN(ref Matrix4x4 m)
+        {
+            for (var i = 0; i < 16; i++)
+                if (float.IsNaN(m[i])) return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Whether p lies on the ground within radius of center and within halfAngle degrees of
+        /// the orientation orient.
+        /// </summary>
+        public static bool InSector(Vector3 p, ref Vector3 center, float orient, float halfAngle, float radius = float.MaxValue)
+        {
+            var d = ToVec2(p - center);
+            if (d.sqrMagnitude > radius * radius) return false;
+            if (d.sqrMagnitude < float.Epsilon) return true;
+            var delta = Mathf.Repeat(Mathf.Atan2(d.x, d.y) * Mathf.Rad2Deg - orient + 180f, 360f) - 180f;
+            return Mathf.Abs(delta) <= halfAngle;
+        }
     }
 }

@@ -31,6 +31,54 @@ namespace pure.utils.memory
             }
         }
 
+        private static GameObject s_sceneLife;
+
+        /// <summary>
+        /// A root object for things that go with the current scene; DestroySceneLifeObject ends it.
+        /// </summary>
+        public static GameObject sceneLifeObject
+        {
+            get
+            {
+                if (!s_sceneLife) s_sceneLife = new GameObject("[scene life]");
+                return s_sceneLife;
+            }
+        }
+
+        public static void DestroySceneLifeObject()
+        {
+            if (s_sceneLife) Object.Destroy(s_sceneLife);
+            s_sceneLife = null;
+        }
+
+        public static GameObject Instantiate(GameObject prefab)
+        {
+            return prefab ? Object.Instantiate(prefab) : null;
+        }
+
+        /// <summary>
+        /// The bounds of all renderers under go, or a zero box at its position when it has none.
+        /// </summary>
+        public static Bounds GetBounds(GameObject go)
+        {
+            var renderers = go.GetComponentsInChildren<Renderer>();
+            if (renderers.Length == 0) return new Bounds(go.transform.position, Vector3.zero);
+            var b = renderers[0].bounds;
+            for (var i = 1; i < renderers.Length; i++) b.Encapsulate(renderers[i].bounds);
+            return b;
+        }
+
+        /// <summary>
+        /// The T on the descendant of root named name, or null.
+        /// </summary>
+        public static T FindBone<T>(GameObject root, string name) where T : Component
+        {
+            if (!root) return null;
+            foreach (var t in root.GetComponentsInChildren<T>(true))
+                if (t.name == name) return t;
+            return null;
+        }
+
         /// <summary>
         /// Sets the active state only when it changes.
         /// </summary>
