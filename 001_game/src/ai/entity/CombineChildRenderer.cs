@@ -227,7 +227,7 @@ namespace game.ai.entity
 						while (e.MoveNext()) yield return null;
 						if (!loader.prefab) yield break;
 						p1 |= prefab_source.Load;
-						model = loader.prefab.Instantiate();
+						model = GameObjectUtils.Instantiate(loader.prefab);
 						rawInst = model.GetComponent<NpcInstance_Dll>();
 					}
 					else

@@ -167,10 +167,10 @@ namespace game.ai.firefx
             // 速度矢量
             var svec = tpos.normalized*maxSpeed;
             // 导向矢量 = 期望速度矢量 - 当前速度矢量
-            var fvec = (svec - ctx.velocity).Truncate(maxForce)/mass;
+            var fvec = VectorMath.Truncate(svec - ctx.velocity, maxForce)/mass;
 
             // 叠加导向矢量
-            ctx.velocity = (ctx.velocity + fvec).Truncate(maxSpeed);
+            ctx.velocity = VectorMath.Truncate(ctx.velocity + fvec, maxSpeed);
 
             // 计算新位移
             var spos = ctx.velocity*deltaTime;
@@ -193,7 +193,7 @@ namespace game.ai.firefx
             var tpos = target_position - ctx.position;
 
             // 速度矢量
-            ctx.velocity = tpos.Truncate(maxSpeed);
+            ctx.velocity = VectorMath.Truncate(tpos, maxSpeed);
 
             // 计算新位移
             var spos = ctx.velocity*deltaTime;

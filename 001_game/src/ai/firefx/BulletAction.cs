@@ -23,7 +23,7 @@ namespace game.ai.firefx
                 // In 2D mode only euler.y is added to the heading angle.
                 case OrientMode.Orient2D:
                 {
-                    ((IRotatable) bullet).orientation = dir.CalcOrientation() + euler.y;
+                    ((IRotatable) bullet).orientation = VectorMath.CalcOrientation(dir) + euler.y;
                     break;
                 }
                 case OrientMode.Orient3D:

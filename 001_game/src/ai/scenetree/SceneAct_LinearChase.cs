@@ -235,7 +235,7 @@ namespace game.ai.scenetree
                         break;
                     case OrientMode.Orient2D:
                     case OrientMode.Orient3D:
-                        ((IModelEntity) obj).orientation = dir.CalcOrientation();
+                        ((IModelEntity) obj).orientation = VectorMath.CalcOrientation(dir);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -250,7 +250,7 @@ namespace game.ai.scenetree
                     case OrientMode.None:
                         break;
                     case OrientMode.Orient2D:
-                        go.transform.rotation = Quaternion.Euler(0, dir.CalcOrientation(), 0);
+                        go.transform.rotation = Quaternion.Euler(0, VectorMath.CalcOrientation(dir), 0);
                         break;
                     case OrientMode.Orient3D:
                         go.transform.LookAt(go.transform.position + dir.normalized);

@@ -14,12 +14,7 @@ namespace pure.utils.mathTools
         public static Vector3 ToVec3(this Vector2 v) => new Vector3(v.x, 0, v.y);
 
         /// <summary>
-        /// The orientation that turns Vector3.forward toward dir on the ground plane, in (-180, 180].
-        /// </summary>
-        public static float CalcOrientation(this Vector3 dir) => Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
-
-        /// <summary>
-        /// The orientation of a plane vector (x, z), as CalcOrientation.
+        /// The orientation of a plane vector (x, z), as CalcOrientation gives for (x, 0, z).
         /// </summary>
         public static float CalcOrientV2(this Vector2 dir) => Mathf.Atan2(dir.x, dir.y) * Mathf.Rad2Deg;
 
@@ -47,26 +42,11 @@ namespace pure.utils.mathTools
             return Mathf.Round((angle - offset) / step) * step + offset;
         }
 
-        /// <summary>
-        /// Whether p lies on the ground plane within radius of center and within halfAngle degrees
-        /// of the orientation orient as seen from center. The center itself is inside.
-        /// </summary>
-        public static bool InSector(Vector3 p, ref Vector3 center, float orient, float halfAngle,
-            float radius = float.MaxValue)
-        {
-            var d = new Vector2(p.x - center.x, p.z - center.z);
-            var sqr = d.sqrMagnitude;
-            if (sqr > radius * radius) return false;
-            if (sqr < 1e-12f) return true;
-            return Mathf.Abs(Mathf.Repeat(CalcOrientV2(d) - orient + 180, 360) - 180) <= halfAngle;
-        }
+        public static bool IsNaN(this Vector3 v) => float.IsNaN(v.x) || float.IsNaN(v.y) || float.IsNaN(v.z);
 
         /// <summary>
-        /// v shortened to length max when it is longer.
+        /// IsNaN for a matrix read from a property, which cannot be passed by reference.
         /// </summary>
-        public static Vector3 Truncate(this Vector3 v, float max)
-        {
-            return v.sqrMagnitude > max * max ? v.normalized * max : v;
-        }
+        public static bool IsNaN(this Matrix4x4 m) => IsNaN(ref m);
     }
 }

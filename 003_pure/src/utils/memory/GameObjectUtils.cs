@@ -9,7 +9,7 @@ namespace pure.utils.memory
     /// Scene object helpers: the object that lives as long as the program, hierarchy paths, and
     /// the lookup of scene objects by the ids their scene's collections give them.
     /// </summary>
-    public static partial class GameObjectUtils
+    public static class GameObjectUtils
     {
         private static GameObject s_longLive;
         private static readonly List<InstanceIdCollection_Dll> s_collections = new List<InstanceIdCollection_Dll>();
