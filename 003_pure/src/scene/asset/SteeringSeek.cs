@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace game.ai.entity
+namespace pure.scene.asset
 {
 	/// <summary>
 	/// Moves a model after a moving point, as a pursuing child does: it speeds up toward the point
