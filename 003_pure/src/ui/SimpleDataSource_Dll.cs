@@ -6,16 +6,6 @@ using XLua;
 
 namespace pure.ui
 {
-    /// <summary>
-    /// Gives script code one way to drive a widget's main value; a widget that implements it twice
-    /// needs explicit implementations for all but one.
-    /// </summary>
-    public interface IValueField<T>
-    {
-        void SetValue(T val);
-        T GetValue();
-    }
-
     [Serializable]
     public class ProvideData
     {

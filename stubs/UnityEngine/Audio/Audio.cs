@@ -22,6 +22,7 @@ namespace UnityEngine
         private float m_End;
         public bool isPlaying => m_Playing && clip != null && (loop || Time.time < m_End);
         public void Play() { m_Playing = true; time = 0f; m_End = Time.time + (clip != null ? clip.length / System.Math.Max(System.Math.Abs(pitch), 0.01f) : 0f); }
+        public void Play(ulong delay) { Play(); m_End += delay / 44100f; }
         public void PlayDelayed(float delay) { Play(); m_End += delay; }
         public void Stop() { m_Playing = false; }
     }

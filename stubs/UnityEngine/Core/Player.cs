@@ -33,7 +33,7 @@ namespace UnityEngine.StandIn
             return b;
         }
 
-        // Runs one frame of deltaTime seconds: FixedUpdate, Start, Update, coroutines, LateUpdate, end of frame, Destroy.
+        // Runs one frame of deltaTime seconds: FixedUpdate, Start, Update, coroutines, LateUpdate, canvas rebuild, end of frame, Destroy.
         public static void RunFrame(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -54,6 +54,7 @@ namespace UnityEngine.StandIn
             foreach (AsyncOperation op in s_Watched.ToArray()) if (op.TryFire()) s_Watched.Remove(op);
             Coroutine.Tick(0);
             Lifecycle.RunUpdate("LateUpdate");
+            Canvas.ForceUpdateCanvases();
             Coroutine.Tick(2);
             Input.EndFrame();
             if (Application.s_QuitRequested && !quitRequested)

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
+    public interface IMeshModifier { void ModifyMesh(Mesh mesh); void ModifyMesh(VertexHelper verts); }
     public interface IMaterialModifier { Material GetModifiedMaterial(Material baseMaterial); }
 
     public abstract class Graphic : UIBehaviour, ICanvasElement
@@ -194,6 +194,7 @@ namespace UnityEngine.UI
         protected override void OnDisable() { if (graphic != null) graphic.SetVerticesDirty(); base.OnDisable(); }
         protected override void OnDidApplyAnimationProperties() { if (graphic != null) graphic.SetVerticesDirty(); base.OnDidApplyAnimationProperties(); }
         public abstract void ModifyMesh(VertexHelper vh);
+        public virtual void ModifyMesh(Mesh mesh) { using (var vh = new VertexHelper(mesh)) { ModifyMesh(vh); vh.FillMesh(mesh); } }
     }
 
     // adds a copy of every vertex, moved by effectDistance and tinted by effectColor, behind the original
