@@ -66,10 +66,15 @@ namespace pure.cpp
             cpp_free_memory(ptr);
         }
 
+        /// <summary>
+        /// Keeps the delegate handed to the native logger alive while native code holds it.
+        /// </summary>
+        static CppLogCallback s_logger;
+
         public static void Start()
         {
             // Passes the Log level as the threshold handed to the native logger.
-            cpp_set_logger(print_string, (int)pure.physic.CppLogType.Log);
+            cpp_set_logger(s_logger = print_string, (int)pure.physic.CppLogType.Log);
         }
 
         /// <summary>

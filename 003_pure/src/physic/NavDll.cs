@@ -214,6 +214,11 @@ namespace pure.physic
         static bool s_started;
 
         /// <summary>
+        /// Keeps the delegate handed to the native logger alive while native code holds it.
+        /// </summary>
+        static CppLogCallback s_logger;
+
+        /// <summary>
         /// Required for native callbacks on AOT builds such as IL2CPP. Without it, the callback
         /// into print_string is not generated.
         /// </summary>
@@ -269,7 +274,7 @@ namespace pure.physic
             if (!s_started)
             {
                 s_started = true;
-                nav_set_logger(logger, logLevel);
+                nav_set_logger(s_logger = logger, logLevel);
             }
         }
 
@@ -279,7 +284,7 @@ namespace pure.physic
         /// </summary>
         public static void SetLogLevel(int logLevel)
         {
-            nav_set_logger(print_string, logLevel);
+            nav_set_logger(s_logger = print_string, logLevel);
         }
 
 

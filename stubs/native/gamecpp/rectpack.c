@@ -20,7 +20,7 @@ typedef struct texture_area {
 
 #define AREA_DONE 1
 
-/* pure.utils.mathTools.IntRect */
+/* pure.utils.atlaspack.IntRect */
 typedef struct int_rect {
     int32_t x, y, width, height;
 } int_rect;
