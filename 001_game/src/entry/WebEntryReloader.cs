@@ -9,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using XLua;
+using pure.utils.task;
 
 namespace game.entry{
     public class WebEntryReloader : IEntryReloader , ITreeTask {

@@ -26,6 +26,7 @@ using System.Linq;
 using game.ai.machine;
 using game.ai.personality.message;
 using XLua;
+using pure.physic;
 
 namespace game.manager
 {

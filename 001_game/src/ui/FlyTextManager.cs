@@ -10,6 +10,7 @@ using pure.utils.debug;
 using pure.utils.mathTools;
 using pure.utils.memory;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
 using pure.refactor;

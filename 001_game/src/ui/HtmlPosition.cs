@@ -1,6 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
+using UnityEngine;
 
 namespace game.ui
 {

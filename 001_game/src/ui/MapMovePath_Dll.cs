@@ -9,6 +9,7 @@ using pure.utils.memory;
 using pure.utils.tween.calc;
 using UnityEngine;
 using UnityEngine.UI;
+using game.manager;
 
 namespace game.ui
 {

@@ -7,6 +7,7 @@ using pure.ui;
 using pure.utils.debug;
 using pure.utils.memory;
 using UnityEngine;
+using pure.utils.task;
 
 
 namespace game.ui

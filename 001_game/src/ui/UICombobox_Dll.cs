@@ -8,6 +8,7 @@ using pure.utils.events;
 using System.Linq;
 using UnityEngine.Events;
 using XLua;
+using pure.utils.task;
 
 namespace game.ui
 {
