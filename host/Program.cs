@@ -59,17 +59,15 @@ namespace host
                 return AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
             };
 
-            using var server = new StandIn.ConfigServer(Path.Combine(baseDir, "site"));
+            var server = new StandIn.ConfigServer(Path.Combine(baseDir, "site"));
             server.log = Console.WriteLine;
-            try
-            {
-                return run(mode, server.url, streaming);
-            }
-            finally
-            {
-                if (Directory.Exists(persistent))
-                    Directory.Delete(persistent, true);
-            }
+            var code = run(mode, server.url, streaming);
+            server.Dispose();
+            if (Directory.Exists(persistent))
+                Directory.Delete(persistent, true);
+            // the player quits: worker threads the game started end with it
+            Environment.Exit(code);
+            return code;
         }
 
         private static int run(string mode, string serverUrl, string streaming)
