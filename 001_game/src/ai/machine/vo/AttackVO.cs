@@ -67,7 +67,7 @@ namespace game.ai.machine.vo
         /// <summary>
         /// ok sets the starting ready state; a ready attack skips the locate data in Fetch.
         /// </summary>
-        public AttackVO(IAttackSource src, bool ok, AttackVoInfoType sm)
+        public AttackVO(IAttackSource src, bool ok = false, AttackVoInfoType sm = AttackVoInfoType.FullInfo)
         {
             uuid = src.uuid;
             smode = sm;
