@@ -23,6 +23,11 @@ namespace game.scene
         public SceneEntity previous { get; internal set; }
 
         /// <summary>
+        /// Set once the scene has finished loading and plays.
+        /// </summary>
+        public bool runing { get; set; }
+
+        /// <summary>
         /// The scene's work is done by its machine, which the loader sets on runtimeController.
         /// </summary>
         public override void Initialize()

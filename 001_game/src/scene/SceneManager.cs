@@ -36,6 +36,11 @@ namespace game.scene
         /// </summary>
         public static int currentSceneId => s_current != null ? s_current.placeId : -1;
 
+        /// <summary>
+        /// Whether the current scene has finished loading and plays.
+        /// </summary>
+        public static bool running => s_current != null && s_current.runing;
+
         public static SceneSpecialMode specialMode { get; set; }
 
         public static bool HasEnterScene(int sceneId)
