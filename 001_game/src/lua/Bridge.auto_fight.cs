@@ -54,12 +54,12 @@ namespace game.lua
 				if (!LuaManager.TryGet("auto_fight_bridge", out s_bridge))
 					throw new Exception("auto_fight_bridge.lua lost");
 
-				LuaManager.GetBridge(s_bridge, "getRange", ref auto_fight_range);
-				LuaManager.GetBridge(s_bridge, "setAutoMode", ref set_auto_mode);
-				LuaManager.GetBridge(s_bridge, "setAutoMode", ref set_auto_mode);
-				LuaManager.GetBridge(s_bridge, "getFightBack", ref get_fight_back);
-				LuaManager.GetBridge(s_bridge, "getShowBullet", ref get_draw_bullet);
-				LuaManager.GetBridge(s_bridge, "getAutoPickDrop", ref get_auto_pickdrop);
+				LuaManager.GetBridge(s_bridge, "getRange", out auto_fight_range);
+				LuaManager.GetBridge(s_bridge, "setAutoMode", out set_auto_mode);
+				LuaManager.GetBridge(s_bridge, "setAutoMode", out set_auto_mode);
+				LuaManager.GetBridge(s_bridge, "getFightBack", out get_fight_back);
+				LuaManager.GetBridge(s_bridge, "getShowBullet", out get_draw_bullet);
+				LuaManager.GetBridge(s_bridge, "getAutoPickDrop", out get_auto_pickdrop);
 			}
 		}
 

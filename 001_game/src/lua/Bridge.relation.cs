@@ -38,10 +38,10 @@ namespace game.lua
 				if (!LuaManager.TryGet("relation_bridge", out s_bridge))
 					throw new Exception("relation_bridge.lua lost");
 
-				LuaManager.GetBridge(s_bridge, "getPkMode", ref get_pk_mode);
-				LuaManager.GetBridge(s_bridge, "isTeamMember", ref is_team_member);
-				LuaManager.GetBridge(s_bridge, "isGuildMember", ref is_guild_member);
-				LuaManager.GetBridge(s_bridge, "isRedName", ref is_red_name);
+				LuaManager.GetBridge(s_bridge, "getPkMode", out get_pk_mode);
+				LuaManager.GetBridge(s_bridge, "isTeamMember", out is_team_member);
+				LuaManager.GetBridge(s_bridge, "isGuildMember", out is_guild_member);
+				LuaManager.GetBridge(s_bridge, "isRedName", out is_red_name);
 			}
 		}
 

@@ -44,37 +44,37 @@ namespace game.lua
 				if (!LuaManager.TryGet("skill_bridge", out s_bridge))
 					throw new Exception("skill_bridge.lua lost");
 
-				LuaManager.GetBridge(s_bridge, "tryGetSkill", ref tryget_skill);
-				LuaManager.GetBridge(s_bridge, "fetchContinueSkill", ref fetch_continueskill);
-				LuaManager.GetBridge(s_bridge, "tryOpAttackVo", ref try_op_attack_vo);
-				LuaManager.GetBridge(s_bridge, "tryOpSkill", ref try_op_skill);
-				LuaManager.GetBridge(s_bridge, "tryAutoSkill", ref try_auto_skill);
-				LuaManager.GetBridge(s_bridge, "getOrCreateTempSkill", ref get_or_create_temp_skill);
-				LuaManager.GetBridge(s_bridge, "createNextSkill", ref create_next_skill);
-				LuaManager.GetBridge(s_bridge, "startFire", ref start_fire);
-				LuaManager.GetBridge(s_bridge, "notifyFire", ref notify_fire);
-				LuaManager.GetBridge(s_bridge, "onFireDone", ref on_firedone);
-				LuaManager.GetBridge(s_bridge, "getAnimIndex", ref get_anim_index);
-				LuaManager.GetBridge(s_bridge, "getPrevFireTime", ref get_prev_fire_time);
-				LuaManager.GetBridge(s_bridge, "addTempBuff", ref add_temp_buff);
-				LuaManager.GetBridge(s_bridge, "addBuff", ref add_buff);
-				LuaManager.GetBridge(s_bridge, "executeBuff", ref execute_buff);
-				LuaManager.GetBridge(s_bridge, "fight", ref fight);
-				LuaManager.GetBridge(s_bridge, "calcAnimIndex", ref calc_anim_index);
-				LuaManager.GetBridge(s_bridge, "addRuntimeProperty", ref add_runtime_property);
-				LuaManager.GetBridge(s_bridge, "setRuntimeProperty", ref set_runtime_property);
-				LuaManager.GetBridge(s_bridge, "setCombo", ref set_combo);
-				LuaManager.GetBridge(s_bridge, "callBuff", ref call_buff);
-				LuaManager.GetBridge(s_bridge, "callFightEvent", ref call_fightevent);
-				LuaManager.GetBridge(s_bridge, "callBuildingBuff", ref call_building_buff);
-				LuaManager.GetBridge(s_bridge, "checkDodge", ref check_dodge);
-				LuaManager.GetBridge(s_bridge, "setShieldOn", ref set_shield_on);
-				LuaManager.GetBridge(s_bridge, "clearSkillCd", ref clear_skill_cd);
-				LuaManager.GetBridge(s_bridge, "clearSkillCdOnSlot", ref clear_skill_cd_on_slot);
-				LuaManager.GetBridge(s_bridge, "setExtraSkillCD", ref set_skill_extra_cd);
-				LuaManager.GetBridge(s_bridge, "removeBuff", ref remove_buff);
-				LuaManager.GetBridge(s_bridge, "notifyNoTarget", ref notify_notarget);
-				LuaManager.GetBridge(s_bridge, "mustTarget", ref must_target);
+				LuaManager.GetBridge(s_bridge, "tryGetSkill", out tryget_skill);
+				LuaManager.GetBridge(s_bridge, "fetchContinueSkill", out fetch_continueskill);
+				LuaManager.GetBridge(s_bridge, "tryOpAttackVo", out try_op_attack_vo);
+				LuaManager.GetBridge(s_bridge, "tryOpSkill", out try_op_skill);
+				LuaManager.GetBridge(s_bridge, "tryAutoSkill", out try_auto_skill);
+				LuaManager.GetBridge(s_bridge, "getOrCreateTempSkill", out get_or_create_temp_skill);
+				LuaManager.GetBridge(s_bridge, "createNextSkill", out create_next_skill);
+				LuaManager.GetBridge(s_bridge, "startFire", out start_fire);
+				LuaManager.GetBridge(s_bridge, "notifyFire", out notify_fire);
+				LuaManager.GetBridge(s_bridge, "onFireDone", out on_firedone);
+				LuaManager.GetBridge(s_bridge, "getAnimIndex", out get_anim_index);
+				LuaManager.GetBridge(s_bridge, "getPrevFireTime", out get_prev_fire_time);
+				LuaManager.GetBridge(s_bridge, "addTempBuff", out add_temp_buff);
+				LuaManager.GetBridge(s_bridge, "addBuff", out add_buff);
+				LuaManager.GetBridge(s_bridge, "executeBuff", out execute_buff);
+				LuaManager.GetBridge(s_bridge, "fight", out fight);
+				LuaManager.GetBridge(s_bridge, "calcAnimIndex", out calc_anim_index);
+				LuaManager.GetBridge(s_bridge, "addRuntimeProperty", out add_runtime_property);
+				LuaManager.GetBridge(s_bridge, "setRuntimeProperty", out set_runtime_property);
+				LuaManager.GetBridge(s_bridge, "setCombo", out set_combo);
+				LuaManager.GetBridge(s_bridge, "callBuff", out call_buff);
+				LuaManager.GetBridge(s_bridge, "callFightEvent", out call_fightevent);
+				LuaManager.GetBridge(s_bridge, "callBuildingBuff", out call_building_buff);
+				LuaManager.GetBridge(s_bridge, "checkDodge", out check_dodge);
+				LuaManager.GetBridge(s_bridge, "setShieldOn", out set_shield_on);
+				LuaManager.GetBridge(s_bridge, "clearSkillCd", out clear_skill_cd);
+				LuaManager.GetBridge(s_bridge, "clearSkillCdOnSlot", out clear_skill_cd_on_slot);
+				LuaManager.GetBridge(s_bridge, "setExtraSkillCD", out set_skill_extra_cd);
+				LuaManager.GetBridge(s_bridge, "removeBuff", out remove_buff);
+				LuaManager.GetBridge(s_bridge, "notifyNoTarget", out notify_notarget);
+				LuaManager.GetBridge(s_bridge, "mustTarget", out must_target);
 			}
 		}
 

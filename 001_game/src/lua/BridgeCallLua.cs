@@ -82,40 +82,40 @@ namespace game.lua
                     throw new Exception("BridgeCallLua lost");
                 }
 
-                LuaManager.GetBridge(s_bridge, "createNpc", ref create_npc);
-                LuaManager.GetBridge(s_bridge, "getMonsterType", ref get_monstertype);
-                LuaManager.GetBridge(s_bridge, "summonNpc", ref summon_npc);
-                LuaManager.GetBridge(s_bridge, "setSummonHost", ref set_summon_host);
-                LuaManager.GetBridge(s_bridge, "dispose", ref dispose);
-                LuaManager.GetBridge(s_bridge, "talkNpc", ref talk_npc);
-                LuaManager.GetBridge(s_bridge, "collect", ref call_collect);
-                LuaManager.GetBridge(s_bridge, "pathFinish", ref call_pathfinish);
-                LuaManager.GetBridge(s_bridge, "pickDrop", ref pick_drop);
-                LuaManager.GetBridge(s_bridge, "rebirth", ref rebirth);
-                LuaManager.GetBridge(s_bridge, "surroundNpc", ref surround_npc);
-                LuaManager.GetBridge(s_bridge, "setFocus", ref set_focus);
-                LuaManager.GetBridge(s_bridge, "enterRegion", ref enter_region);
-                LuaManager.GetBridge(s_bridge, "openDropBox", ref open_drop_box);
-                LuaManager.GetBridge(s_bridge, "callNpcFunc", ref call_npc_func);
+                LuaManager.GetBridge(s_bridge, "createNpc", out create_npc);
+                LuaManager.GetBridge(s_bridge, "getMonsterType", out get_monstertype);
+                LuaManager.GetBridge(s_bridge, "summonNpc", out summon_npc);
+                LuaManager.GetBridge(s_bridge, "setSummonHost", out set_summon_host);
+                LuaManager.GetBridge(s_bridge, "dispose", out dispose);
+                LuaManager.GetBridge(s_bridge, "talkNpc", out talk_npc);
+                LuaManager.GetBridge(s_bridge, "collect", out call_collect);
+                LuaManager.GetBridge(s_bridge, "pathFinish", out call_pathfinish);
+                LuaManager.GetBridge(s_bridge, "pickDrop", out pick_drop);
+                LuaManager.GetBridge(s_bridge, "rebirth", out rebirth);
+                LuaManager.GetBridge(s_bridge, "surroundNpc", out surround_npc);
+                LuaManager.GetBridge(s_bridge, "setFocus", out set_focus);
+                LuaManager.GetBridge(s_bridge, "enterRegion", out enter_region);
+                LuaManager.GetBridge(s_bridge, "openDropBox", out open_drop_box);
+                LuaManager.GetBridge(s_bridge, "callNpcFunc", out call_npc_func);
                 // The script-side name is spelled "makeInteactiveDrop"; renaming either side alone
                 // leaves this function unbound.
-                LuaManager.GetBridge(s_bridge, "makeInteactiveDrop", ref make_interactive_drop);
-                LuaManager.GetBridge(s_bridge, "activateStation", ref activate_station);
-                LuaManager.GetBridge(s_bridge, "changeActionMode", ref change_action_mode);
-                LuaManager.GetBridge(s_bridge, "partOff", ref part_off);
-                LuaManager.GetBridge(s_bridge, "activateMission", ref activate_mission);
-                LuaManager.GetBridge(s_bridge, "randomTeleport", ref random_teleport);
-                LuaManager.GetBridge(s_bridge, "getPickRangeAdd", ref get_pick_range_add);
-                LuaManager.GetBridge(s_bridge, "setOpMode", ref set_opmode);
+                LuaManager.GetBridge(s_bridge, "makeInteactiveDrop", out make_interactive_drop);
+                LuaManager.GetBridge(s_bridge, "activateStation", out activate_station);
+                LuaManager.GetBridge(s_bridge, "changeActionMode", out change_action_mode);
+                LuaManager.GetBridge(s_bridge, "partOff", out part_off);
+                LuaManager.GetBridge(s_bridge, "activateMission", out activate_mission);
+                LuaManager.GetBridge(s_bridge, "randomTeleport", out random_teleport);
+                LuaManager.GetBridge(s_bridge, "getPickRangeAdd", out get_pick_range_add);
+                LuaManager.GetBridge(s_bridge, "setOpMode", out set_opmode);
 
-                LuaManager.GetBridge(s_bridge, "get", ref get_func);
-                LuaManager.GetBridge(s_bridge, "getProperty", ref get_property);
-                LuaManager.GetBridge(s_bridge, "getThing", ref get_thing);
-                LuaManager.GetBridge(s_bridge, "setBatchProperties", ref set_batch_property);
-                LuaManager.GetBridge(s_bridge, "saveRecord", ref save_record);
-                LuaManager.GetBridge(s_bridge, "checkModule", ref check_module);
-                LuaManager.GetBridge(s_bridge, "checkBetPick", ref check_bet_pick);
-                LuaManager.GetBridge(s_bridge, "getSystemTime", ref get_system_time);
+                LuaManager.GetBridge(s_bridge, "get", out get_func);
+                LuaManager.GetBridge(s_bridge, "getProperty", out get_property);
+                LuaManager.GetBridge(s_bridge, "getThing", out get_thing);
+                LuaManager.GetBridge(s_bridge, "setBatchProperties", out set_batch_property);
+                LuaManager.GetBridge(s_bridge, "saveRecord", out save_record);
+                LuaManager.GetBridge(s_bridge, "checkModule", out check_module);
+                LuaManager.GetBridge(s_bridge, "checkBetPick", out check_bet_pick);
+                LuaManager.GetBridge(s_bridge, "getSystemTime", out get_system_time);
                 // Debug functions bind in the same pass so they follow the same reload cycle.
                 init_debuger(s_bridge);
             }
@@ -408,9 +408,9 @@ namespace game.lua
         /// </summary>
         static void init_debuger(XLua.LuaTable lua)
         {
-            LuaManager.GetBridge(lua,"createHost", ref create_host);
-            LuaManager.GetBridge(lua,"addDebugObject", ref add_debug_obj );	
-            LuaManager.GetBridge(lua, "createSceneNpc", ref create_scene_npc);
+            LuaManager.GetBridge(lua,"createHost", out create_host);
+            LuaManager.GetBridge(lua,"addDebugObject", out add_debug_obj );	
+            LuaManager.GetBridge(lua, "createSceneNpc", out create_scene_npc);
         }
         #endregion
     }

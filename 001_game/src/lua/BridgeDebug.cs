@@ -30,7 +30,7 @@ namespace game.lua
             {
                 if (LuaManager.TryGet("bridge_debug", out s_bridge))
                 {
-                    LuaManager.GetBridge(s_bridge, "logProperty", ref log_property);
+                    LuaManager.GetBridge(s_bridge, "logProperty", out log_property);
                 }
             }
         }

@@ -160,12 +160,12 @@ namespace game.lua
                 {
                     throw new Exception("mission_center.lua lost");
                 }
-                LuaManager.GetBridge(s_bridge, "hasMission", ref has_mission);
-                LuaManager.GetBridge(s_bridge, "entityHasMission", ref entity_has_mission);
-                LuaManager.GetBridge(s_bridge, "testMission", ref test_mission);
-                LuaManager.GetBridge(s_bridge, "printMission", ref print_mission);
-                LuaManager.GetBridge(s_bridge, "quick", ref quick_mission);
-                LuaManager.GetBridge(s_bridge, "getMissionList", ref get_mission_list);
+                LuaManager.GetBridge(s_bridge, "hasMission", out has_mission);
+                LuaManager.GetBridge(s_bridge, "entityHasMission", out entity_has_mission);
+                LuaManager.GetBridge(s_bridge, "testMission", out test_mission);
+                LuaManager.GetBridge(s_bridge, "printMission", out print_mission);
+                LuaManager.GetBridge(s_bridge, "quick", out quick_mission);
+                LuaManager.GetBridge(s_bridge, "getMissionList", out get_mission_list);
             }
         }
 

@@ -46,14 +46,14 @@ namespace game.lua
 			   if(!LuaManager.TryGet("bridge_notify", out s_bridge)){
 					throw new Exception("[bridge_notify.lua] lost");
 			   }	
-               LuaManager.GetBridge(s_bridge, "notify_transform", ref notify_transform);
-			   LuaManager.GetBridge(s_bridge, "notify_animator", ref notify_animator);
-               LuaManager.GetBridge(s_bridge, "notify_operation", ref notify_operation);
-               LuaManager.GetBridge(s_bridge, "notify_task", ref notify_task);
-               LuaManager.GetBridge(s_bridge, "notify_start", ref notify_start);
-               LuaManager.GetBridge(s_bridge, "notify_clickentity", ref notify_clickentity);
-               LuaManager.GetBridge(s_bridge, "notify_terrainlayer", ref notify_terrainlayer);
-               LuaManager.GetBridge(s_bridge, "notify_missing", ref notify_missing);
+               LuaManager.GetBridge(s_bridge, "notify_transform", out notify_transform);
+			   LuaManager.GetBridge(s_bridge, "notify_animator", out notify_animator);
+               LuaManager.GetBridge(s_bridge, "notify_operation", out notify_operation);
+               LuaManager.GetBridge(s_bridge, "notify_task", out notify_task);
+               LuaManager.GetBridge(s_bridge, "notify_start", out notify_start);
+               LuaManager.GetBridge(s_bridge, "notify_clickentity", out notify_clickentity);
+               LuaManager.GetBridge(s_bridge, "notify_terrainlayer", out notify_terrainlayer);
+               LuaManager.GetBridge(s_bridge, "notify_missing", out notify_missing);
 			}
 		}
 		public static void NotifyOperation(List<OperationVO> list, bool send)

@@ -13,7 +13,7 @@ namespace game.scene
             // Raises the Empty event, then the action succeeds at once.
             e.Invoke(SceneEventType.Empty);
             
-           GetContext(input).status = pure.database.tree.CompStatus.COMPLETE;
+           GetContext<RpxZero>(input).status = pure.database.tree.CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

@@ -14,7 +14,7 @@ namespace game.scene
             SceneManager.CallSceneLoaded();
             e.Invoke(SceneEventType.Loaded);
             
-            GetContext(input).status = pure.database.tree.CompStatus.COMPLETE;
+            GetContext<RpxZero>(input).status = pure.database.tree.CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

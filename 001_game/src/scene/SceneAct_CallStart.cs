@@ -13,7 +13,7 @@ namespace game.scene
             pure.lua.LuaManager.levelLoaded?.Action();
             SceneManager.CallSceneStart();
             game.lua.BridgeNotify.NotifyStart();
-            GetContext(input).status = pure.database.tree.CompStatus.COMPLETE;
+            GetContext<RpxZero>(input).status = pure.database.tree.CompStatus.COMPLETE;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {

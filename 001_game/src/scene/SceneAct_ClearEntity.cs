@@ -12,7 +12,7 @@ namespace game.scene
             manager.EntityManager.DisposeAllEntities();
             pure.ticker.GameTicker.mainThreadSceneLife.Clear();
             input.GetEntity<SceneEntity>().Print("SceneAct_ClearEntity OnStart");
-            GetContext(input).status = pure.database.tree.CompStatus.COMPLETE;
+            GetContext<RpxZero>(input).status = pure.database.tree.CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

@@ -12,7 +12,7 @@ namespace game.scene
             e.Print("SceneAct_ClearFinal OnStart");
             // Only marks the scene for disposal; the action ends at once.
             e.MarkWillDispose();
-            GetContext(input).status = pure.database.tree.CompStatus.COMPLETE;
+            GetContext<RpxZero>(input).status = pure.database.tree.CompStatus.COMPLETE;
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)

@@ -8,7 +8,7 @@ namespace game.tutor
     {
         public override TutorRegisterType registerType => TutorRegisterType.Button;
 
-        [TypeLimite(typeof(UIBehaviour), typeof(IUIClickable), typeof(IUIPressable))]
+        [TypeLimite(typeof(UIBehaviour), new[] { typeof(IUIClickable), typeof(IUIPressable) })]
         public UIBehaviour target = null;
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace game.tutor
     [RequireComponent(typeof(IDataPane))]
     public abstract class TutorRegPane_Dll : TutorRegister
     {
-        [TypeLimite(typeof(UICore), typeof(IDataPane))]
+        [TypeLimite(typeof(UICore), new[] { typeof(IDataPane) })]
         public Component target = null;
 
         public LuaScript script = null;

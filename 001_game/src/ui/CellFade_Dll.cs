@@ -14,7 +14,7 @@ namespace game.ui {
             Out,
         }
 
-        [TypeLimite(typeof(Component), typeof(IUIEffect))]
+        [TypeLimite(typeof(Component), new[] { typeof(IUIEffect) })]
         public Component[] compList = new Component[0];
         /// <summary>
         /// True when no effect is playing, which includes an empty list.

@@ -8,7 +8,7 @@ namespace game.ui {
     /// </summary>
     public abstract class ColorCache_Dll : MonoBehaviour {
         public Color color = Color.white;
-        [TypeLimite(typeof(Component), typeof(IValueField<Color>))]
+        [TypeLimite(typeof(Component), new[] { typeof(IValueField<Color>) })]
         public Component[] list = new Component[0];
 
         /// <summary>

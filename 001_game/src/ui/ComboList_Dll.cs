@@ -35,10 +35,10 @@ namespace game.ui
 
         private SimpleEvent<string, ListEvent> _listEvent = new SimpleEvent<string, ListEvent>();
         [SerializeField]
-        [TypeLimite(typeof(UIBehaviour), typeof(IDataPane))]
+        [TypeLimite(typeof(UIBehaviour), new[] { typeof(IDataPane) })]
         private UIBehaviour _pane;
         [SerializeField]
-        [TypeLimite(typeof(UIBehaviour), typeof(IUIClickable))]
+        [TypeLimite(typeof(UIBehaviour), new[] { typeof(IUIClickable) })]
         private UIBehaviour _button;
         public bool autoSize = true;
         public int rowCount = 10;

@@ -41,7 +41,7 @@ namespace game.ui
         [NonSerialized]
         private bool _centralized;
         private ICameraControl _ctrl;
-        [SerializeField, TypeLimite(typeof(UIBehaviour), typeof(IImage))]
+        [SerializeField, TypeLimite(typeof(UIBehaviour), new[] { typeof(IImage) })]
         private Component _image;
 
         private IMapCoordinatorRetriever _coordinator;

@@ -29,7 +29,7 @@ namespace game.ui
 
         public string firefx;
 
-        [TypeLimite(typeof(MonoBehaviour), typeof(TreeSource<FireFxRoot>))]
+        [TypeLimite(typeof(MonoBehaviour), new[] { typeof(TreeSource<FireFxRoot>) })]
         public Component source;
         public SimpleEvent onComplete { get; } = new SimpleEvent();
         [NonSerialized] public FireFxRoot fxRoot;
