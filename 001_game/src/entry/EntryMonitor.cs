@@ -145,7 +145,7 @@ namespace game.entry {
 
                 // Memory is sampled only on the stop line, when MEMORY is set.
                 if(!start && (policy & EntryLogPolicy.MEMORY) != 0)
-                    MemProfile.SampleMemory(h_builder);
+                    MemProfile.SampleMemory(h_builder, indent);
 
                 return h_builder.ToString();
             }

@@ -93,12 +93,12 @@ public static class EntityManager
                 {
                     if (s_undermouse != null)
                     {
-                        s_undermouse.mouseEvent.Invoke(TouchEventType.Exit);
+                        s_undermouse.mouseEvent.Invoke(TouchEventType.Out);
                     }
                     s_undermouse = value;
                     if (s_undermouse != null)
                     {
-                        s_undermouse.mouseEvent.Invoke(TouchEventType.Enter);
+                        s_undermouse.mouseEvent.Invoke(TouchEventType.Over);
                     }
                 }
             }

@@ -1,5 +1,4 @@
 using game.ai.entity;
-using game.ai.rvo;
 using game.manager;
 using pure.physic;
 using pure.refactor;

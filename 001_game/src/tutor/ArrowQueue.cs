@@ -228,14 +228,14 @@ namespace game.tutor
 
         private static void align_to(RectTransform target, RectTransform arrow)
         {
-            var r = target.GetBounds();
+            var r = target.GetBounds((RectTransform)arrow.parent);
             var center = r.center;
             arrow.anchoredPosition = center;
         }
 
         private static void align_size(RectTransform target, RectTransform trigger, Vector2 extend)
         {
-            var r = target.GetBounds();
+            var r = target.GetBounds((RectTransform)trigger.parent);
             var extended = RectMath2F.Extend(r, extend.x, extend.y);
             trigger.sizeDelta = extended.size;
         }

@@ -73,7 +73,7 @@ namespace game.ui
                     packer.Reset(w, h);
                     for (int i = 0; i < ti.Length; i++)
                     {
-                        ti[i].status = TextureArea.Status.Idle;
+                        ti[i].status = TextureArea.Status.Nothing;
                     }
 
                     if (count++>100)

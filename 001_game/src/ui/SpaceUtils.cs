@@ -23,7 +23,7 @@ namespace game.ui
 			float width = rt.width;
 			float height = rt.height;
 			Matrix4x4 proj = default;
-			Perspective_LH.ViewLH(data.fieldOfView, width / height, nearZ: data.nearClipPlane, farZ: data.farClipPlane, ref proj);
+			Perspective_LH.ViewLH(data.fieldOfView, width / height, near: data.nearClipPlane, far: data.farClipPlane, out proj);
 			//计算显示区域的大小
 			float width2 = data.size.width;
 			float height2 = data.size.height;
@@ -50,8 +50,8 @@ namespace game.ui
             float width = clipRect.width;
             float height = clipRect.height;
             Matrix4x4 proj = default;
-            Perspective_LH.ViewLH(data.fieldOfView, width / height, nearZ: data.nearClipPlane, farZ: data.farClipPlane,
-                ref proj);
+            Perspective_LH.ViewLH(data.fieldOfView, width / height, near: data.nearClipPlane, far: data.farClipPlane,
+                out proj);
             // clipRect equals screenArea here, so the first factor is always 1.
             float scale = (screenArea.height / height) * (viewport.height / data.size.height);
             proj.m00 *= scale;

@@ -190,7 +190,7 @@ namespace game.ui
 				{
 					// With the image flag off, the image stays visible only when its source is a
 					// sprite.
-					_image.enabled = _image.source==LangImage_Dll.Source.sprite;
+					_image.enabled = _image.source==LangImage_Dll.Source.Static;
 					_image = null;
 				}
 

@@ -138,11 +138,11 @@ namespace game.mediator.comp
             }
 
             // Only the first matching flag acts on each event.
-            if((_setting.policy & ClosePolicy.CloseAsPressOutSide) != 0 && evt.type == TouchEventType.Down)
+            if((_setting.policy & ClosePolicy.CloseAsPressOutSide) != 0 && evt.type == TouchEventType.Press)
             {
                 hit_test(evt.screen);
             }
-            else if((_setting.policy & ClosePolicy.CloseAsReleaseOutSide) != 0 && evt.type == TouchEventType.Up)
+            else if((_setting.policy & ClosePolicy.CloseAsReleaseOutSide) != 0 && evt.type == TouchEventType.Release)
             {
                 hit_test(evt.screen);
             }

@@ -1,4 +1,3 @@
-using game.ai.serverMachine;
 using pure.database;
 using pure.refactor;
 using pure.utils;

@@ -185,7 +185,7 @@ namespace game.mono.avatar
                     // Areas left Unknown after packing were not placed (for example, a material
                     // with no main texture), so their slot stays default.
                     TextureArea area = s_areas[m];
-                    if (area.status != TextureArea.Status.Unknown)
+                    if (area.status != TextureArea.Status.Nothing)
                     {
                         rect = new Rect(area.x, area.y, area.width, area.height);
                         for (int j = 0; j < list.Count; j++)
@@ -292,7 +292,7 @@ namespace game.mono.avatar
         {
             for (int i = 0; i < size; i++)
             {
-                list[i].status = TextureArea.Status.Unknown;
+                list[i].status = TextureArea.Status.Nothing;
             }
         }
 

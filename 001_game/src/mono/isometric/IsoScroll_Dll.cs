@@ -125,7 +125,7 @@ namespace game.mono.isometric
 
         private void read_assetbundle(string url)
         {
-            _asset = AssetDB.instance.SelectOne<Asset_Texture>(url: url);
+            _asset = AssetDB.instance.SelectOne<Asset_Texture>(AssetType.Texture, url);
         }
 
         /// <summary>

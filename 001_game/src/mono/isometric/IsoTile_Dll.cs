@@ -20,7 +20,7 @@ namespace game.mono.isometric
 
         private Asset_Texture find_asset()
         {
-            return _asset ?? (_asset = AssetDB.instance.SelectOne<Asset_Texture>(url: _textureURL));
+            return _asset ?? (_asset = AssetDB.instance.SelectOne<Asset_Texture>(AssetType.Texture, _textureURL));
         }
 
         internal IsoTile_Dll initset_FullTransparent(bool value)
@@ -279,7 +279,7 @@ namespace game.mono.isometric
             IAssetTask<Texture> t;
             if(_readTextureImmediatorly)
             {
-                t = asset.Read();
+                t = asset.Read(AssetLife.SceneLife);
                 while(!t.isDone)
                 {
                     yield return null;
@@ -289,7 +289,7 @@ namespace game.mono.isometric
             }
             else
             {
-                t = asset.Load();
+                t = asset.Load(AssetLife.SceneLife);
                 while(!t.isDone)
                 {
                     yield return null;
