@@ -703,8 +703,8 @@ namespace game.cam
                     Vector2  b=new Vector2();
                     b.x = -data.backward.z;
                     b.y = data.backward.y;
-                    var backward = Vector2.Lerp(_backward, b, data.restoreElaticity);
-                    _backward = backward;
+                    var back = Vector2.Lerp(_backward, b, data.restoreElaticity);
+                    _backward = back;
                 }
 
                 // Keeps the current horizontal bearing from target to camera; only the distance

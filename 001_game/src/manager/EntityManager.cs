@@ -420,7 +420,7 @@ public static class EntityManager
         {
             // Entities that are disposed, on another layer, physics-disabled, without an rvo, or
             // in the InActivate, Dead or Execute modes are left out of avoidance.
-            if(m.isDisposed || m.navLayer!=sc.layer || m.physicStatus == PhysicStatus.disabled ||
+            if(m.isDisposed || m.navLayer!=sc.layer || m.physicStatus == PhysicMode.None ||
                m.rvo==null  
                || m.mode == ActionMode.InActivate 
                || m.mode == ActionMode.Dead  

@@ -175,7 +175,7 @@ namespace game.mono.range
             // angle is the full cone width, so only half is passed on. Example: 60 accepts targets
             // within 30 degrees either side of the facing.
             var radius = sight.radius + a.radius + b.radius;
-            return VectorMath.InSector(b.pos, ref a.pos, a.orient + sight.rotate, angle * 0.5f, radius);
+            return VectorMath.InSector(b.pos, in a.pos, a.orient + sight.rotate, angle * 0.5f, radius);
         }
 
         private static bool detect_circle(in SightData sight, in SightAgent a, in SightAgent b)

@@ -5,6 +5,7 @@ using game.ai.entity;
 using game.manager;
 using game.physic;
 using pure.steer;
+using SteeringSeek = pure.steer.SteeringSeek;
 using pure.utils;
 using pure.utils.animation;
 using pure.utils.memory;
