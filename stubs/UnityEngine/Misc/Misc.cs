@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: TextAsset, the immediate-mode GUI (nothing is drawn, no button is ever clicked) and
+// Stand-in for the Unity engine: TextAsset, the immediate-mode GUI (nothing is drawn, no button is ever clicked), GUIUtility's clipboard and
 // GeometryUtility's frustum tests (real maths).
 using System.Text;
 
@@ -28,6 +28,12 @@ namespace UnityEngine
         public static void Box(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+    }
+
+    // the system clipboard: a text kept by the process
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer { get; set; } = "";
     }
 
     public static class GeometryUtility

@@ -11,6 +11,7 @@ namespace UnityEngine
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, RHalf = 15, R8 = 16 }
     public enum RenderTextureReadWrite { Default, Linear, sRGB }
+    [System.Flags] public enum RenderTextureMemoryless { None = 0, Color = 1, Depth = 2, MSAA = 4 }
 
     public struct CombineInstance
     {
@@ -290,6 +291,14 @@ namespace UnityEngine
                 var rt = s_Pool[i]; s_Pool.RemoveAt(i); return rt;
             }
         }
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing, RenderTextureMemoryless memorylessMode)
+        {
+            var rt = GetTemporary(width, height, depthBuffer, format);
+            rt.antiAliasing = antiAliasing;
+            rt.memorylessMode = memorylessMode;
+            return rt;
+        }
+        public RenderTextureMemoryless memorylessMode { get; set; }
         public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) lock (s_Pool) if (!s_Pool.Contains(temp)) s_Pool.Add(temp); }
     }
 

@@ -57,10 +57,13 @@ namespace pure.utils.memory
                 var go = p.parked.Pop();
                 if (!go) continue;
                 go.transform.SetParent(null, false);
+                var info = go.GetComponent<GameObjectPoolInfo>();
+                if (info && info.autoLayer) go.transform.SetLayerRecusive(prefab.layer);
                 return go;
             }
 
             var inst = Object.Instantiate(prefab);
+            if (!inst.GetComponent<GameObjectPoolInfo>()) inst.AddComponent<GameObjectPoolInfo>();
             s_byInstance[inst] = p;
             return inst;
         }
@@ -90,6 +93,7 @@ namespace pure.utils.memory
             for (var i = p.parked.Count; i < count; i++)
             {
                 var inst = Object.Instantiate(prefab, root, false);
+                if (!inst.GetComponent<GameObjectPoolInfo>()) inst.AddComponent<GameObjectPoolInfo>();
                 s_byInstance[inst] = p;
                 p.parked.Push(inst);
             }
