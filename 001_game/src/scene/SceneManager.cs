@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace game.scene
@@ -11,6 +12,10 @@ namespace game.scene
         private static readonly HashSet<object> s_lockers = new HashSet<object>();
         private static readonly HashSet<int> s_entered = new HashSet<int>();
         private static SceneEntity s_current;
+        /// <summary>
+        /// Starts at the best level (IsoRenderQueue_Dll.GraphicLevel.Good) until the settings lower it.
+        /// </summary>
+        private static int s_qualityLevel = 3;
 
         /// <summary>
         /// Setting a new scene keeps the old one as its previous and records its place as entered.
@@ -28,6 +33,7 @@ namespace game.scene
                 }
 
                 s_current = value;
+                allStarterFinished = false;
             }
         }
 
@@ -41,7 +47,36 @@ namespace game.scene
         /// </summary>
         public static bool running => s_current != null && s_current.runing;
 
+        /// <summary>
+        /// Whether there is a scene for the entities to live in.
+        /// </summary>
+        public static bool ready => s_current != null && !s_current.isDisposed;
+
+        /// <summary>
+        /// Set once the current scene has started everything it starts; cleared by a new scene.
+        /// </summary>
+        public static bool allStarterFinished { get; set; }
+
         public static SceneSpecialMode specialMode { get; set; }
+
+        /// <summary>
+        /// Told the new graphics quality level when it changes.
+        /// </summary>
+        public static event Action<int> onQualityLevelChange;
+
+        /// <summary>
+        /// The graphics quality level; scene parts of a higher graphics level are left out.
+        /// </summary>
+        public static int qualityLevel
+        {
+            get => s_qualityLevel;
+            set
+            {
+                if (s_qualityLevel == value) return;
+                s_qualityLevel = value;
+                onQualityLevelChange?.Invoke(value);
+            }
+        }
 
         public static bool HasEnterScene(int sceneId)
         {

@@ -124,7 +124,7 @@ namespace pure.utils.memory
     /// <summary>
     /// A list that gives its storage back (cleared) when disposed, to be filled again.
     /// </summary>
-    public class RecycleList<T> : List<T>, IDisposable
+    public partial class RecycleList<T> : List<T>, IDisposable
     {
         public RecycleList() { }
 
