@@ -811,7 +811,7 @@ namespace game.mediator
 		{
 			if (_culls is not null)
 			{
-				var list = _culls.list;
+				var list = _culls;
 				for (int i = 0; i < list.Count; i++)
 				{
 					list[i].cull = false;
@@ -829,7 +829,7 @@ namespace game.mediator
 			// Restores any earlier cull first so a renderer is never tracked twice.
 			stop_cull();
 			_culls ??= new RecycleList<CanvasRenderer>();
-			var list = _culls.list;
+			var list = _culls;
 			// GetComponentsInChildren fills the existing list, so the recycled list is reused.
 			transform.GetComponentsInChildren<CanvasRenderer>(list);
 			for (int i = 0; i < list.Count; i++)

@@ -8,7 +8,7 @@ namespace game.ui
 	/// Contract for a list of plain data objects that dispatches ListEvent notifications keyed by
 	/// string.
 	/// </summary>
-	public interface IDataList : IEventDispatcher<string, ListEvent>
+	public interface IDataList : IEventDispatcher<string, ListEvent>, ILuaEvent
 	{
         //=========================================================== 数据列表
 		object selectedData { get; set; }

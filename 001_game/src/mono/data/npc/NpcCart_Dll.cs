@@ -76,7 +76,7 @@ namespace game.mono.data.npc
             _animator = body.GetComponentInChildren<Animator>();
             
             // Renderers come from the whole cart hierarchy, not only from body.
-            GetComponentsInChildren(_renderers.list);
+            GetComponentsInChildren(_renderers);
 
             for (int i = 0; i < _renderers.Count; ++i)
             {
