@@ -4,6 +4,7 @@ using game.ai.entity;
 using game.ai.machine;
 using game.ai.machine.vo;
 using game.ai.scenetree;
+using game.ai.utils;
 using game.manager;
 using game.mono;
 using game.mono.ai;

@@ -11,7 +11,7 @@ namespace pure.assetdb
     /// Wraps one Unity object loaded from bundles; at most one load operation exists at a time,
     /// shared by every caller of Load and Read until it is released.
     /// </summary>
-    public abstract partial class UnityAsset<T> : AddressAsset, IReleasableAsset where T : Object
+    public abstract class UnityAsset<T> : AddressAsset, IReleasableAsset where T : Object
     {
         private async_operation _opt;
         private int _refcount;

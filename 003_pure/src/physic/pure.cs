@@ -154,7 +154,7 @@ namespace pure.physic {
     /// <summary>
     /// Wraps a PhysicMode bit set so that each flag can be read and written as a bool.
     /// </summary>
-    public partial struct PhysicStatus {
+    public struct PhysicStatus {
         PhysicMode _mode;
 
         #region define

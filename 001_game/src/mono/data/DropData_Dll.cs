@@ -6,7 +6,7 @@ namespace game.mono.data
     /// How a drop flies out: ranges picked at random per drop, curves over the flight time, and
     /// its spin.
     /// </summary>
-    public abstract class DropData_Dll : MonoBehaviour
+    public abstract partial class DropData_Dll : MonoBehaviour
     {
         public float flyDuration = 0.6f;
         public Vector2 horizontalRange = new Vector2(1, 2);
