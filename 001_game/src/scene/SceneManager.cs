@@ -1,5 +1,11 @@
 using System;
 using System.Collections.Generic;
+using pure.assetdb;
+using pure.lua;
+using pure.stateMachine.machine;
+using pure.ticker;
+using pure.utils.debug;
+using XLua;
 
 namespace game.scene
 {
@@ -7,9 +13,11 @@ namespace game.scene
     /// The scene being played, the places entered so far, the special modes the scene is in, and
     /// the lockers (plots, locked trees) that hold the scene until they are removed.
     /// </summary>
+    [LuaCallCSharp]
+    [LuaNameSpace]
     public static partial class SceneManager
     {
-        private static readonly HashSet<object> s_lockers = new HashSet<object>();
+        private static readonly HashSet<IControlBlocker> s_lockers = new HashSet<IControlBlocker>();
         private static readonly HashSet<int> s_entered = new HashSet<int>();
         private static SceneEntity s_current;
         /// <summary>
@@ -47,17 +55,39 @@ namespace game.scene
         /// </summary>
         public static bool running => s_current != null && s_current.runing;
 
+        private static bool s_loaded;
+
         /// <summary>
-        /// Whether there is a scene for the entities to live in.
+        /// Whether there is a scene for the entities to live in: false from the start of a switch
+        /// until the new scene is loaded.
         /// </summary>
-        public static bool ready => s_current != null && !s_current.isDisposed;
+        public static bool ready => s_loaded && s_current != null && !s_current.isDisposed;
+
+        /// <summary>
+        /// Lua's "scene_teleport" function is asked to go through the teleport.
+        /// </summary>
+        private const string lua_teleport = "scene_teleport";
 
         /// <summary>
         /// Set once the current scene has started everything it starts; cleared by a new scene.
         /// </summary>
         public static bool allStarterFinished { get; set; }
 
-        public static SceneSpecialMode specialMode { get; set; }
+        /// <summary>
+        /// The modes of all lockers that hold the scene.
+        /// </summary>
+        public static SceneSpecialMode specialMode
+        {
+            get
+            {
+                SceneSpecialMode mode = SceneSpecialMode.None;
+                foreach (var l in s_lockers)
+                {
+                    mode |= l.sceneMode;
+                }
+                return mode;
+            }
+        }
 
         /// <summary>
         /// Told the new graphics quality level when it changes.
@@ -78,6 +108,46 @@ namespace game.scene
             }
         }
 
+        /// <summary>
+        /// Starts a switch to the scene data names: the new scene runs the machine the data names
+        /// and disposes the previous one through it. Gives null when the machine is not found.
+        /// </summary>
+        public static SceneEntity Load(ISceneData data, Action<int> listener)
+        {
+            if (!MachineFileUtils.TryGet(data.machine, out CpxController source))
+            {
+                GlobalLogger.Error($"scene machine {data.machine} not found");
+                return null;
+            }
+            var scene = new SceneEntity(data) { listener = listener };
+            s_loaded = false;
+            current = scene;
+            data.id = scene.id;
+            scene.disposeEvent.AddListener(() => GameTicker.mainThreadTicker.Remove(scene));
+            GameTicker.mainThreadTicker.Add(scene);
+            scene.runtimeController.ChangeSource(source);
+            return scene;
+        }
+
+        public static void CallSceneLoaded()
+        {
+            s_loaded = true;
+        }
+
+        public static void CallSceneStart()
+        {
+            s_current?.Invoke(SceneEventType.Started);
+        }
+
+        public static void Teleport(int id)
+        {
+            var f = LuaManager.GetFunction(lua_teleport);
+            if (f != null)
+                f.Action(id);
+            else
+                GlobalLogger.Error(lua_teleport + " is nil");
+        }
+
         public static bool HasEnterScene(int sceneId)
         {
             return s_entered.Contains(sceneId);
@@ -86,12 +156,12 @@ namespace game.scene
         /// <summary>
         /// A locker counts once however often it is added.
         /// </summary>
-        public static void AddLocker(object locker)
+        public static void AddLocker(IControlBlocker locker)
         {
             s_lockers.Add(locker);
         }
 
-        public static void RemoveLocker(object locker)
+        public static void RemoveLocker(IControlBlocker locker)
         {
             s_lockers.Remove(locker);
         }
