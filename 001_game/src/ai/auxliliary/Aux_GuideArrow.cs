@@ -204,7 +204,7 @@ namespace game.ai.auxliliary
                 return false;
             }
             var angle = VectorMath.CalcOrientation(curr - this._prevpos);
-            if (VectorMath.InSector(this._next, ref curr, angle, this._angle))
+            if (VectorMath.InSector(this._next, in curr, angle, this._angle))
             {
                 return false;
             }

@@ -147,7 +147,7 @@ namespace game.ai.auxliliary
             // The sector opens from the second mark back toward the first, and leaving it means
             // the entity has turned away from the drawn line.
             var oz = VectorMath.CalcOrientation(v1 - v2);
-            return !VectorMath.InSector(newpos, ref v2, oz, _retryAngle, 100);
+            return !VectorMath.InSector(newpos, in v2, oz, _retryAngle, 100);
         }
 
         private IEnumerator findpath_process(double now)

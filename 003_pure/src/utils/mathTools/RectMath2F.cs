@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace pure.utils.mathTools
 {
-    public static class RectMath2F
+    public static partial class RectMath2F
     {
         /// <summary>
         /// The smallest rect holding every point; an empty list gives an empty rect at 0.
@@ -46,7 +46,7 @@ namespace pure.utils.mathTools
         /// <summary>
         /// r grown by x on the left and right and by y at the top and bottom.
         /// </summary>
-        public static Rect Extend(Rect r, float x, float y)
+        public static Rect Extend(this Rect r, float x, float y)
         {
             return Rect.MinMaxRect(r.xMin - x, r.yMin - y, r.xMax + x, r.yMax + y);
         }

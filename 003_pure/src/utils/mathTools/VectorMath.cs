@@ -116,7 +116,7 @@ namespace pure.utils.mathTools
         /// Whether p lies on the ground within radius of center and within halfAngle degrees of
         /// the orientation orient.
         /// </summary>
-        public static bool InSector(Vector3 p, ref Vector3 center, float orient, float halfAngle, float radius = float.MaxValue)
+        public static bool InSector(Vector3 p, in Vector3 center, float orient, float halfAngle, float radius = float.MaxValue)
         {
             var d = ToVec2(p - center);
             if (d.sqrMagnitude > radius * radius) return false;

@@ -234,7 +234,7 @@ namespace pure.utils.tween
     /// <summary>
     /// A tween between two values of T, handing each frame's value to its OnExecute callback.
     /// </summary>
-    public class TweenLite<T> : TweenCore, IPoolableTween
+    public partial class TweenLite<T> : TweenCore, IPoolableTween
     {
         private static readonly CachePool<TweenLite<T>> s_pool = new CachePool<TweenLite<T>>(0, 20);
 
