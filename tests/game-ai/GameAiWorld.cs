@@ -34,6 +34,10 @@ function M.setBuffMode(id, mode) M.log[#M.log + 1] = 'mode ' .. mode end
 function M.setSightMask(id, on) M.log[#M.log + 1] = 'mask ' .. tostring(on) end
 function M.setSlotLock(id, slots) M.log[#M.log + 1] = 'slots ' .. slots end
 return M",
+            // keeps the last operations the scene input handed on
+            ["bridge_notify"] = @"local M = {}
+function M.notify_operation(list, changed) M.last = list M.changed = changed end
+return M",
             // the Lua side of the entity bridge: property values kept per id, counting the reads
             ["BridgeCallLua"] = @"local M = { reads = 0, values = {}, npcs = {} }
 function M.getProperty(id, p) M.reads = M.reads + 1 return M.values[p] or 0 end

@@ -42,6 +42,19 @@ namespace pure.utils.mathTools
             return Mathf.Round((angle - offset) / step) * step + offset;
         }
 
+        /// <summary>
+        /// v turned on the ground plane to the nearest of n headings evenly spaced from 0 (facing
+        /// +Z); its ground length and its height are kept.
+        /// </summary>
+        public static Vector3 IntDegree(this Vector3 v, int n)
+        {
+            var ground = new Vector2(v.x, v.z);
+            var len = ground.magnitude;
+            if (n <= 0 || len < 1e-6f) return v;
+            var d = Rotate(Vector2.up, LimitAngle(CalcOrientV2(ground), 360f / n, 0)) * len;
+            return new Vector3(d.x, v.y, d.y);
+        }
+
         public static bool IsNaN(this Vector3 v) => float.IsNaN(v.x) || float.IsNaN(v.y) || float.IsNaN(v.z);
 
         /// <summary>

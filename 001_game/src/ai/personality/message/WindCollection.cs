@@ -8,21 +8,19 @@ namespace game.ai.personality.message
     /// </summary>
     public static class WindCollection
     {
-        /// <summary>
-        /// This list is never created here, so it must be assigned before Add, Remove or Empty is
-        /// called.
-        /// </summary>
-        static List<IWindUnit> s_units;
+        static List<IWindUnit> s_units = new List<IWindUnit>();
         public static Vector2 wind { get; private set; }
 
         public static void Add(IWindUnit unit)
         {
             s_units.Add(unit);
+            tick();
         }
 
         public static void Remove(IWindUnit unit)
         {
             s_units.Remove(unit);
+            tick();
         }
 
         public static bool Empty()

@@ -1,0 +1,94 @@
+using System.Threading;
+using game.ai.auxliliary;
+using game.ai.entity;
+using game.ai.runner;
+using game.lua;
+using game.mono.data;
+using game.physic;
+using pure.refactor.serialize;
+using UnityEngine;
+using Xunit;
+
+namespace tests.game_ai
+{
+    [Collection("pure")]
+    public class GameAiMoveTests
+    {
+        class TileNav : NavTile_Dll { }
+
+        /// Chases the target itself and arrives within half a metre of it.
+        class Goal : IDestinyCaculator, IArriveDeterminat
+        {
+            public IModelEntity self, target;
+            public Vector3 Caculate(ChaseRetry retry) => target.position;
+            public bool IsArrive() => (self.position - target.position).magnitude < 0.5f;
+            public void PathDestiniy(Vector3 dst) { }
+        }
+
+        /// A 5 x 5 grid of 1 m tiles with a wall on column 2 from row 0 to row 3, as the nav
+        /// baker writes it.
+        static GameObject WalledNav()
+        {
+            var wr = new ByteWriter();
+            wr.WriteUint(NavTile_Dll.MAGIC);
+            wr.WriteInt(NavTile_Dll.VERSION);
+            wr.WriteInt(5);
+            wr.WriteInt(5);
+            wr.WriteFloat(1);
+            wr.WriteInt(1);
+            wr.WriteFloat(1.414f);
+            var tiles = new ByteWriter();
+            tiles.WriteInt(25);
+            for (var i = 0; i < 25; i++)
+            {
+                tiles.WriteByte((byte) (i % 5 == 2 && i / 5 < 4 ? 1 : 0));
+                tiles.WriteInt(0);
+                tiles.WriteInt(0);
+                tiles.WriteFloat(1);
+            }
+            wr.WriteChild(tiles);
+            var go = new GameObject("nav");
+            go.SetActive(false);
+            go.AddComponent<TileNav>().storeData = wr.ToBuffer();
+            go.SetActive(true);
+            return go;
+        }
+
+        // job 38: a chasing NPC finds its way round a wall of the tile nav scene to its target
+        [Fact]
+        public void Chase_GoesRoundTheWallToTheTarget()
+        {
+            var nav = WalledNav();
+            GameObject body = null;
+            var npc = GameAiWorld.CreateNpc(0x7601, new Vector3(0.5f, 0, 0.5f), Relation.Enemy, n =>
+            {
+                body = n.gameObject;
+                n.physicData.speedData = new[] { new SpeedData { mode = ActionMode.Idle, speed = 4, weight = 1 } };
+            });
+            // the model the renderer shows carries the physics data
+            body.SetActive(true);
+            npc.GetAttach<Aux_Physic>().ChangeModel(body);
+            var target = GameAiWorld.Create(0x7602);
+            target.MoveTo(new Vector3(4.5f, 0, 0.5f));
+            var goal = new Goal { self = npc, target = target };
+            var run = ChaseRunner.Get().Set(npc, target).SetDestinyCalculator(goal).SetReachCheck(goal).Set(1, 1, false);
+            run.Enter();
+            var highest = 0f;
+            for (var i = 1; i < 200 && !run.Done; i++)
+            {
+                GameAiWorld.Frame(i * 0.05);
+                run.Tick(i * 0.05);
+                highest = Mathf.Max(highest, npc.position.z);
+                Thread.Sleep(1);
+            }
+
+            Assert.True(run.Done);
+            Assert.True(goal.IsArrive());
+            Assert.True(highest > 3.5f);
+            run.Exit();
+            BridgeCallEntity.Dispose(0x7601);
+            BridgeCallEntity.Dispose(0x7602);
+            Object.DestroyImmediate(nav);
+        }
+    }
+}
