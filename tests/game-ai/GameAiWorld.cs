@@ -70,7 +70,9 @@ return M",
         public static void EnsureScene()
         {
             Lua();
-            if (!SceneManager.ready) SceneManager.current = new SceneEntity(new SceneData());
+            if (SceneManager.ready) return;
+            if (SceneManager.current == null) SceneManager.current = new SceneEntity(new SceneData());
+            SceneManager.CallSceneLoaded();
         }
 
         /// One logic frame as HotfixTicker runs it: the main-thread heap, then the entities.
