@@ -10,11 +10,9 @@ namespace pure.utils.debug
     public static class GlobalLogger
     {
         static readonly object s_lock = new object();
-        static bool s_released;
 
         static void write(string level, object msg, object context)
         {
-            if (s_released) return;
             var text = msg == null ? "null" : msg.ToString();
             if (context != null) text = text + " (" + context + ")";
             lock (s_lock)
@@ -41,12 +39,11 @@ namespace pure.utils.debug
         public static void Error(bool fromScript, string msg) { write("E", msg, null); }
 
         /// <summary>
-        /// Stops logging; called when the program shuts down.
+        /// Flushes what was logged; GameTicker calls it at the end of every frame.
         /// </summary>
         public static void Release()
         {
             Console.Out.Flush();
-            s_released = true;
         }
 
         /// <summary>
