@@ -40,7 +40,7 @@ namespace game.entry {
             }
 
             Req_Bytes req = Req_Bytes.From(buf);
-            req = AssetDB.loader.Load(req);
+            req = AssetDB.loader.Load(req, true);
             while(!req.isDone)
                 yield return null;
 
@@ -63,7 +63,7 @@ namespace game.entry {
             }
 
             req = Req_Bytes.From(buf);
-            req = AssetDB.loader.Load(req);
+            req = AssetDB.loader.Load(req, true);
             while(!req.isDone)
                 yield return null;
 
