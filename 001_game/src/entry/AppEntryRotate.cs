@@ -597,7 +597,7 @@ namespace game.entry
             // Order: the current version first, then the version file, then the new index saved
             // with cache storage, and only then made the live index.
             GameHotConst.current = ctx.to;
-            ctx.to.Write();
+            ctx.to.Write(HotfixDll.currentVersionFile);
             ctx.nextDB.SetStorage(StoragePath.Persist).SetVersion(ctx.to).Write();
             AssetDB.SetInstance(ctx.nextDB);
         }

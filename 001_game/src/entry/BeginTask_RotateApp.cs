@@ -52,12 +52,12 @@ namespace game.entry {
             }
 
             // 如果版本与包内版本相同
-            if(vd == AssetDB.instance.version) {
+            if(vd.Equals(AssetDB.instance.version)) {
                 // 如果文件是完全的
                 if(!valid || HasFullLocalCatalog()) {
                     // With no rotation needed, the chosen version becomes current and is saved.
                     GameHotConst.current = vd;
-                    vd.Write();
+                    vd.Write(HotfixDll.currentVersionFile);
                     yield break;
                 }
             }
@@ -74,7 +74,7 @@ namespace game.entry {
                 pure.utils.debug.GlobalLogger.Error(rot.errmsg);
                 VersionData cvd = AssetDB.instance.version;
                 GameHotConst.current = cvd;
-                cvd.Write();
+                cvd.Write(HotfixDll.currentVersionFile);
                 yield break;
             }
         }

@@ -7,7 +7,7 @@ namespace game.entry {
             // vd is taken from the package version, so it always equals it and the rotator below
             // never runs.
             VersionData vd = AssetDB.instance.version;
-            if(vd == AssetDB.instance.version) {
+            if(vd.Equals(AssetDB.instance.version)) {
                 GameHotConst.current = vd;
                 yield break;
             }

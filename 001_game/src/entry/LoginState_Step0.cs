@@ -400,7 +400,7 @@ namespace game.entry
             yield return null;
             // In AssetDataBase read mode this returns at once; either way the task does no more
             // than wait one frame.
-            if (AssetDB.readMode == AssetDB.ReadMode.AssetDataBase)
+            if (AssetDB.readMode == AssetReadMode.AssetDataBase)
                 yield break;
         }
     }

@@ -21,7 +21,7 @@ namespace game.entry{
             if(GameHotConst.current.version == version)
                 return true;
             var v = new VersionData();
-            v = v.Parse(version);
+            v.version = version;
             EntryFactory.GetReloader(v, tb.ToJson()).Execute();
             return false;
         }

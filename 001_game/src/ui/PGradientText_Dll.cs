@@ -130,7 +130,7 @@ namespace game.ui
                     charQuad0[1] = vts[i + 1];
                     charQuad0[2] = vts[i + 2];
                     charQuad0[3] = vts[i + 3];
-                    Rect rect = RectMath2F.CaculateBoundary(charQuad0);
+                    Rect rect = charQuad0.CaculateBoundary();
                     Matrix4x4 matrix = MatrixUtils.BuildGradientBox(rect, _rotate);
                     CaculateColorArea(matrix, rect); //计算颜色面积
                     Matrix4x4 inv = matrix.inverse;
@@ -190,7 +190,7 @@ namespace game.ui
             // Fewer than four vertices is not a whole glyph, so nothing is drawn.
             if (verts.Count >= 4) //最少绘制一两个字符
             {
-                Rect rect = RectMath2F.CaculateBoundary(verts);
+                Rect rect = verts.CaculateBoundary();
                 Matrix4x4 matrix = MatrixUtils.BuildGradientBox(rect, _rotate);
                 Matrix4x4 inv = matrix.inverse;
 
@@ -222,7 +222,7 @@ namespace game.ui
                 }
 
                 // One boundary over all vertices, so every glyph samples the same gradient box.
-                Rect rect = RectMath2F.CaculateBoundary(vts);
+                Rect rect = vts.CaculateBoundary();
                 Matrix4x4 matrix = MatrixUtils.BuildGradientBox(rect, _rotate);
                 CaculateColorArea(matrix, rect); //计算颜色面积
                 Matrix4x4 inv = matrix.inverse;

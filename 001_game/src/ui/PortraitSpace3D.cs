@@ -9,7 +9,7 @@ namespace game.ui
     /// Per-portrait container object under the space manager's world that holds the models and
     /// actions shown in the portrait.
     /// </summary>
-    public class PortraitSpace3D
+    public partial class PortraitSpace3D
     {
         #region 字段
 

@@ -26,7 +26,7 @@ namespace game.ui {
 			get { return base.transform; }
 		}
 		
-		[UnityEngine.SerializeField, Asset(typeof(UnityEngine.GameObject))]
+		[UnityEngine.SerializeField, Asset(typeof(UnityEngine.GameObject), "prefab")]
 		private string _prefab;
 
 		[UnityEngine.SerializeField]

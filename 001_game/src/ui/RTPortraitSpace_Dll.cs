@@ -38,7 +38,7 @@ namespace game.ui
                 else
                 {
                     Perspective_LH.ViewLH(cameraSetting.fieldOfView, width / height, cameraSetting.nearClipPlane,
-                        cameraSetting.farClipPlane, ref rv);
+                        cameraSetting.farClipPlane, out rv);
                     scale = cameraSetting.viewPort.y / viewSize.height;
                 }
 

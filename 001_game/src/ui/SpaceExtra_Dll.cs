@@ -54,7 +54,7 @@ namespace game.ui
 			_inst = Object.Instantiate(l.prefab);
 			_inst.transform.SetParent(transform, worldPositionStays: false);
 			_inst.transform.localPosition = Vector3.zero;
-			GameObjectUtils.SetActive(_inst, val: true);
+			GameObjectUtils.SetActive(_inst, active: true);
 		}
 
 		public void Render()

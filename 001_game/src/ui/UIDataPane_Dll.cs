@@ -267,7 +267,8 @@ namespace game.ui
         //1. hide non-appears, 2 reposition visible, 3 render dirty
         private void draw_scroll()
         {
-            using var scope = RecycleListVO<ISelectableItem>.Of(out var sortList);
+            using var scope = new RecycleListVO<ISelectableItem>();
+            var sortList = scope.list;
             
             var hasViewport = CalcViewportRect(out var viewport);
           
@@ -491,7 +492,8 @@ namespace game.ui
         /// </summary>
         public GameObject[] GetInstantiatePrefabs()
         {
-            using var scope =RecycleListVO<GameObject>.Of(out var list);
+            using var scope = new RecycleListVO<GameObject>();
+            var list = scope.list;
             
             list.AddRange(_skinList);
             list.Add(prefab);

@@ -14,7 +14,7 @@ namespace game.ui
             set { }
         }
 
-        internal UIFireHero(GameObject obj, AvatarImage3D_Dll avatar)
+        internal UIFireHero(GameObject obj, AvatarImage3D_Dll avatar = null)
         {
             // navLayer -1 and client leading keep this preview off shared navigation and server
             // control.

@@ -977,18 +977,18 @@ namespace game.ui
         /// Success requires the component to also be an IUIElement. Otherwise the next candidate
         /// type is tried.
         /// </summary>
-        private static bool internal_add_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class, ILuaEvent
+        private static bool internal_add_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class
         {
             T _e = internal_getcomponent<T>(o, includeChild);
-            _e?.AddListener(call);
+            (_e as ILuaEvent)?.AddListener(call);
             t = _e as IUIElement;
             return t != null;
         }
        
-        private static bool internal_remove_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class, ILuaEvent
+        private static bool internal_remove_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class
         {
             T _e = internal_getcomponent<T>(o, includeChild);
-            _e?.RemoveListener(call);
+            (_e as ILuaEvent)?.RemoveListener(call);
             t = _e as IUIElement;
             return t != null;
         }

@@ -58,11 +58,12 @@ namespace UnityEngine
         public void GetUVs(int channel, List<Vector4> uvs) { uvs.Clear(); uvs.AddRange(m_UV[channel]); }
         public void SetTriangles(int[] triangles, int submesh) { SetIndices(triangles, MeshTopology.Triangles, submesh); }
         public void SetTriangles(List<int> triangles, int submesh) { SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh); }
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh)
+        public void SetIndices(int[] indices, MeshTopology topology, int submesh) { SetIndices(indices, topology, submesh, true); }
+        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds)
         {
             while (m_Indices.Count <= submesh) m_Indices.Add(new int[0]);
             m_Indices[submesh] = (int[])indices.Clone();
-            RecalculateBounds();
+            if (calculateBounds) RecalculateBounds();
         }
         public void SetIndices(List<int> indices, MeshTopology topology, int submesh) { SetIndices(indices.ToArray(), topology, submesh); }
         public int[] GetIndices(int submesh) => (int[])m_Indices[submesh].Clone();

@@ -25,7 +25,8 @@ namespace game.mono.fow
             eff.GetSize(out var size, out var mapSizeVector2, out var _);
             var num0 = mapSizeVector2.x / size.w;
             var num1 = mapSizeVector2.y / size.h;
-            using var holder = new RecycleListVO<int>(out var list);
+            using var holder = new RecycleListVO<int>();
+            var list = holder.list;
             var position = new Vector3();
             for (int i = 0; i < size.w; ++i)
             {

@@ -173,7 +173,7 @@ namespace game.mono.fx
                 // Starting speed is startVelocity on both x and z, then turned to a random
                 // heading.
                 _velocity = new Vector3(setting.startVelocity, 0, setting.startVelocity);
-                _velocity = _velocity.Rotate(Random.value * 360);
+                _velocity = VectorMath.Rotate(_velocity, Random.value * 360);
                 _position = Vector3.zero;
                 _player = playerObj;
             }

@@ -92,7 +92,7 @@ namespace game.mono.plant {
 
             // Visibility uses the area's rect extended by expend. With no area it is a zero rect,
             // and Tick does nothing.
-            _bounds = _area ? _area.bounds.Extend(expend, expend) : Rect.zero;
+            _bounds = _area ? RectMath2F.Extend(_area.bounds, expend, expend) : Rect.zero;
 
             _using_gpu = check_gpuinstancing_capability();
 
@@ -685,10 +685,10 @@ namespace game.mono.plant {
 
                 if (asyncCall) {
                     if (instancing) {
-                        ThreadSystem.Run(_area, build_gpu_instancing);
+                        ThreadSystem.Run(build_gpu_instancing);
                     }
                     else {
-                        ThreadSystem.Run(_area, build_none_gpu_instancing);
+                        ThreadSystem.Run(build_none_gpu_instancing);
                     }
                 }
                 else {
