@@ -38,6 +38,11 @@ return M",
             ["bridge_notify"] = @"local M = {}
 function M.notify_operation(list, changed) M.last = list M.changed = changed end
 return M",
+            // the Lua side of skills: notes the casts that start and end
+            ["skill_bridge"] = @"local M = {}
+function M.startFire(id, skill, time) M.started = id end
+function M.onFireDone(id, skill) M.done = id end
+return M",
             // the Lua side of the entity bridge: property values kept per id, counting the reads
             ["BridgeCallLua"] = @"local M = { reads = 0, values = {}, npcs = {} }
 function M.getProperty(id, p) M.reads = M.reads + 1 return M.values[p] or 0 end

@@ -501,7 +501,7 @@ namespace game.ai.machine
         /// <summary>
         /// Order matters: TryFindLocation returns the first active guide that yields a position.
         /// </summary>
-        static List<PathGuide> queue;
+        static List<PathGuide> queue = new List<PathGuide>();
 
         /// <summary>
         /// LUA直接增加：前往场景

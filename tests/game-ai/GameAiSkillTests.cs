@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using game.ai.entity;
+using game.ai.firefx;
+using game.ai.machine.vo;
+using game.ai.utils;
+using game.lua;
+using game.manager;
+using game.mono.range;
+using UnityEngine;
+using Xunit;
+using static tests.game_ai.GameAiTrees;
+
+namespace tests.game_ai
+{
+    [Collection("pure")]
+    public class GameAiSkillTests
+    {
+        /// A skill as the skill scripts describe it, naming its effect trees.
+        class Skill : IAttackSource
+        {
+            public long uuid => 77;
+            public object fxlist { get; set; }
+            public float minRange => 0;
+            public float maxRange => 5;
+            public float animSpeed => 1;
+            public float fireRangeMul => 1;
+            public int locateMode => 0;
+            public string locatePrefab => null;
+            public long skillId => 7;
+            public int typeSkillId => 7;
+            public int fireMode => 0;
+            public float cd => 0;
+            public float getBuffProperty(int type) => 0;
+            public int canBreak(IAttackSource other) => 0;
+            public void setStyle(int type, string style) { }
+        }
+
+        const int ROOT = 9301, TAUNT = 9302;
+
+        // job 36: a skill Lua forces on an NPC runs its effect tree, here a taunt that turns the
+        // enemies in sight on the caster, with Lua told when the cast starts and ends
+        [Fact]
+        public void ForcedSkill_RunsItsEffectTree()
+        {
+            Register<FireFxRoot>(ROOT);
+            Register<FireFxAct_Taunt>(TAUNT, (ba, n) =>
+            {
+                n.sight = new SightData(SightShape.Round, ba.ReadFloat(), 360, 1, default);
+                n.entityType = (EntityType) ba.ReadInt();
+                n.npcType = (NpcType) ba.ReadInt();
+                n.relate = (Relation) ba.ReadInt();
+            });
+            var aoi = SceneCenter.aoi;
+            SceneCenter.aoi = new AOI_QTree();
+            var caster = GameAiWorld.CreateNpc(0x7701, Vector3.zero, Relation.Ally);
+            var near = GameAiWorld.CreateNpc(0x7702, new Vector3(3, 0, 0), Relation.Enemy);
+            var far = GameAiWorld.CreateNpc(0x7703, new Vector3(30, 0, 0), Relation.Enemy);
+            var lua = GameAiWorld.Module("skill_bridge");
+            WithTreeAsset("fx_taunt", Bytes(N(ROOT, 1), N(TAUNT, 0, f =>
+            {
+                f.WriteFloat(10);
+                f.WriteInt((int) EntityType.Npc);
+                f.WriteInt((int) NpcType.Npc);
+                f.WriteInt((int) Relation.Enemy);
+            })), () =>
+            {
+                BridgeCallEntity.ForceSkill(0x7701, new Skill { fxlist = new List<string> { "fx_taunt" } });
+                for (var i = 1; i < 10 && caster.GetAttach<Aux_SkillChangeBody>() != null; i++)
+                    GameAiWorld.Frame(i * 0.1);
+            });
+            Assert.Same(caster, near.targets.Get(TargetType.Current));
+            Assert.Null(far.targets.Get(TargetType.Current));
+            Assert.Null(caster.GetAttach<Aux_SkillChangeBody>());
+            Assert.Equal(0x7701L, lua.Get<long>("started"));
+            Assert.Equal(0x7701L, lua.Get<long>("done"));
+            foreach (var id in new long[] { 0x7701, 0x7702, 0x7703 }) BridgeCallEntity.Dispose(id);
+            SceneCenter.aoi = aoi;
+        }
+    }
+}
