@@ -26,7 +26,7 @@ namespace game.ai.firefx
         /// Shared across all preloaders, so each effect source file has its animations gathered
         /// only once per process.
         /// </summary>
-        private static HashSet<string> preloadedSkill;
+        private static HashSet<string> preloadedSkill = new HashSet<string>();
 
         private IModelEntity _entity;
         private AttackVO _vo;
