@@ -186,7 +186,7 @@ namespace game.ui
                             default:
                                 // Non-round maps pull an outside point onto the rectangle edge
                                 // along the line from the centre.
-                                if (r.Interset(rc, pos, out var v))
+                                if (RectMath2F.Interset(r, rc, pos, out var v))
                                 {
                                     pos = v;
                                 } 

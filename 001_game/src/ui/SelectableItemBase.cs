@@ -332,7 +332,7 @@ namespace game.ui {
       if ( useTween && onInital == false ) {
         // Any running tween is released first so two tweens never fight over the position.
         if ( _tween != null ) _tween.Release();
-        _tween = (TweenLite<Vector2>) renderer.TweenMoveTo(this._position)
+        _tween = renderer.TweenMoveTo(this._position)
               .SetEaseType(easeType)
               .SetDuration(tweenDuration)
               .OnComplete(on_tween_complete);

@@ -977,18 +977,18 @@ namespace game.ui
         /// Success requires the component to also be an IUIElement. Otherwise the next candidate
         /// type is tried.
         /// </summary>
-        private static bool internal_add_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class
+        private static bool internal_add_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class, ILuaEvent
         {
             T _e = internal_getcomponent<T>(o, includeChild);
-            (_e as ILuaEvent)?.AddListener(call);
+            _e?.AddListener(call);
             t = _e as IUIElement;
             return t != null;
         }
        
-        private static bool internal_remove_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class
+        private static bool internal_remove_lualistener<T>(Transform o, LuaFunction call, bool includeChild, out IUIElement t) where T:class, ILuaEvent
         {
             T _e = internal_getcomponent<T>(o, includeChild);
-            (_e as ILuaEvent)?.RemoveListener(call);
+            _e?.RemoveListener(call);
             t = _e as IUIElement;
             return t != null;
         }

@@ -241,7 +241,7 @@ namespace game.mono.isometric {
                 if (_mesh)
                     UnityEngine.Object.DestroyImmediate(_mesh);
                 // The mesh is one unit larger than the render area.
-                var rect = RectMath2F.Extend(area, 1, 1);
+                var rect = area.Extend(1, 1);
                 _mesh = QuadGenerator.Generate(rect.width, rect.height, 16, 16, 0.002f);
                 this._filter.mesh = _mesh;
                 _meshSize = rect.size;

@@ -92,7 +92,7 @@ namespace game.mono.plant {
 
             // Visibility uses the area's rect extended by expend. With no area it is a zero rect,
             // and Tick does nothing.
-            _bounds = _area ? RectMath2F.Extend(_area.bounds, expend, expend) : Rect.zero;
+            _bounds = _area ? _area.bounds.Extend(expend, expend) : Rect.zero;
 
             _using_gpu = check_gpuinstancing_capability();
 

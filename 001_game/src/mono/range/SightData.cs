@@ -137,7 +137,7 @@ namespace game.mono.range
             // This is the bounding rect of the segment on x and z, widened by thickness. It only
             // narrows the scene query, and OnSegment makes the exact test.
             var area = new Rect(minX, minZ, maxX - minX, maxZ - minZ);
-            area = RectMath2F.Extend(area, thickness, thickness);
+            area = area.Extend(thickness, thickness);
             // The pooled list is used only inside this block and is handed back when it is
             // disposed.
             using (var recy = default(RecycleListVO<T>))
@@ -175,8 +175,7 @@ namespace game.mono.range
             // angle is the full cone width, so only half is passed on. Example: 60 accepts targets
             // within 30 degrees either side of the facing.
             var radius = sight.radius + a.radius + b.radius;
-            var center = a.pos;
-            return VectorMath.InSector(b.pos, ref center, a.orient + sight.rotate, angle * 0.5f, radius);
+            return VectorMath.InSector(b.pos, in a.pos, a.orient + sight.rotate, angle * 0.5f, radius);
         }
 
         private static bool detect_circle(in SightData sight, in SightAgent a, in SightAgent b)
@@ -357,7 +356,7 @@ namespace game.mono.range
             // larger.
             var rang = search.agent.radius + radius + 1;
             if (rang < search.searchRange) rang = search.searchRange;
-            temp = RectMath2F.Extend(temp, rang * 2, rang * 2);
+            temp = temp.Extend(rang * 2, rang * 2);
             using (var recy = default(RecycleListVO<T>))
             {
                 var list = recy.list;
@@ -374,7 +373,7 @@ namespace game.mono.range
             var temp = new Rect(search.agent.pos.ToVec2(), Vector2.zero);
             var rang = search.agent.radius + radius + 1;
             if (rang < search.searchRange) rang = search.searchRange;
-            temp = RectMath2F.Extend(temp, rang * 2, rang * 2);
+            temp = temp.Extend(rang * 2, rang * 2);
             using (var recy = default(RecycleListVO<IModelEntity>))
             {
                 var list = recy.list;
