@@ -71,7 +71,7 @@ return M",
         {
             Lua();
             if (SceneManager.ready) return;
-            SceneManager.current = new SceneEntity(new SceneData());
+            if (SceneManager.current == null) SceneManager.current = new SceneEntity(new SceneData());
             SceneManager.CallSceneLoaded();
         }
 
