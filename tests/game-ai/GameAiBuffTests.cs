@@ -5,7 +5,7 @@ using Xunit;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiBuffTests
     {
         // job 33: a relation buff Lua adds overrides the entity's own relation until its due time

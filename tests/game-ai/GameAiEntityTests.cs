@@ -10,7 +10,7 @@ using static tests.game_ai.GameAiTrees;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiEntityTests
     {
         // A property is read from Lua once and kept; a value set from Lua replaces it, a property

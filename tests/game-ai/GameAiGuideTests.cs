@@ -10,7 +10,7 @@ using Xunit;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiGuideTests
     {
         class Region : Region_Dll { }

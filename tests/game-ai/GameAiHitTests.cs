@@ -7,7 +7,7 @@ using Xunit;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiHitTests
     {
         // A light shield stops an enemy's bullet that comes at it from the front, not one from

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiInputTests
     {
         // job 32: on the desktop the host's scene input turns a held skill key into a fire

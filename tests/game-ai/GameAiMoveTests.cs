@@ -11,7 +11,7 @@ using Xunit;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiMoveTests
     {
         class TileNav : NavTile_Dll { }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiReplicationTests
     {
         // job 39: server actions reach the entity Lua created

@@ -12,7 +12,7 @@ using static tests.game_ai.GameAiTrees;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiSceneTreeTests
     {
         class ActData : SceneActData_Dll { }

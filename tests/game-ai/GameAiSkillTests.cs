@@ -12,7 +12,7 @@ using static tests.game_ai.GameAiTrees;
 
 namespace tests.game_ai
 {
-    [Collection("pure")]
+    [Collection("game-ai")]
     public class GameAiSkillTests
     {
         /// A skill as the skill scripts describe it, naming its effect trees.
