@@ -685,10 +685,10 @@ namespace game.mono.plant {
 
                 if (asyncCall) {
                     if (instancing) {
-                        ThreadSystem.Run(_area, build_gpu_instancing);
+                        ThreadSystem.Run(build_gpu_instancing);
                     }
                     else {
-                        ThreadSystem.Run(_area, build_none_gpu_instancing);
+                        ThreadSystem.Run(build_none_gpu_instancing);
                     }
                 }
                 else {
