@@ -139,7 +139,7 @@ namespace game.scene
             s_current?.Invoke(SceneEventType.Started);
         }
 
-        public static void Teleport(int id)
+        public static void Teleport(long id)
         {
             var f = LuaManager.GetFunction(lua_teleport);
             if (f != null)

@@ -10,6 +10,10 @@ namespace game.mono.mono
     /// </summary>
     public abstract class PathWayPoint_Dll : MonoBehaviour
     {
+        /// <summary>
+        /// The id the scripts know this path by (told to Lua when an NPC finishes it).
+        /// </summary>
+        public int id;
         public EasePathType type = EasePathType.LINE;
         public List<Vector3> paths = new List<Vector3>();
 
