@@ -11,7 +11,7 @@ namespace game.mono.mono
     public abstract class PathWayPoint_Dll : MonoBehaviour
     {
         /// <summary>
-        /// The id the scripts know the path by.
+        /// The id the scripts know this path by (told to Lua when an NPC finishes it).
         /// </summary>
         public int id;
         public EasePathType type = EasePathType.LINE;
