@@ -19,7 +19,7 @@ namespace dorlabex.UI
     /// to listeners. The flags in type pick which of these fire. One-argument listeners get the
     /// object name; two-argument listeners also get an event code or a pointer payload string.
     /// </summary>
-    public class ExtraClickable : Selectable, IPointerClickHandler, IPointerMoveHandler, IValueField<int>, IUIClickable<string>
+    public class ExtraClickable : Selectable, IPointerClickHandler, IPointerMoveHandler, IValueField<int>, IUIClickable<string>, IUIClickable, IUIElement
     {
         public sealed class Runtime : PClickable_Dll
         { }
@@ -246,11 +246,11 @@ namespace dorlabex.UI
         }
 
         /// <summary>
-        /// With ClickType.None a press is ignored entirely, so no press state or pressed visual.
+        /// With no type bit set a press is ignored entirely, so no press state or pressed visual.
         /// </summary>
         public override void OnPointerDown(PointerEventData eventData)
         {
-            if(type == ClickType.None)
+            if(type == 0)
                 return;
 
             base.OnPointerDown(eventData);

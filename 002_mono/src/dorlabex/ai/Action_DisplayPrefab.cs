@@ -44,7 +44,7 @@ namespace dorlabex.ai{
 		/// </summary>
 		IEnumerator load(){
 			var loader=new PrefabLoader();
-			var w=loader.Load(vo.prefab,AssetLife.Level);
+			var w=loader.Load(vo.prefab,AssetLife.SceneLife);
 			while(w.MoveNext()){ yield return null;}
 			// A failed load ends quietly with no object, and the auxiliary still detaches at
 			// duetime.

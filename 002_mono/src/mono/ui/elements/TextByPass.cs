@@ -12,7 +12,7 @@ namespace mono.ui.elements
     /// </summary>
     public class TextByPass : UIBehaviour, IUIElement, IValueField<string>
     {
-        [TypeLimite(typeof(Component), typeof(IValueField<string>))]
+        [TypeLimite(typeof(Component), new[] { typeof(IValueField<string>) })]
         public Component target;
 
         void IValueField<string>.SetValue(string val)
