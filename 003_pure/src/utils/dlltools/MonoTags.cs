@@ -20,7 +20,15 @@ namespace pure.utils.dlltools
 		/// <summary>
 		/// Both is Server | ServerLib: 0x1 | 0x2 = 0x3.
 		/// </summary>
-		Both = 0x3
+		Both = 0x3,
+
+		/// <summary>
+		/// What the component is, beside the sides that read it: a battlefield's setting, an area, a
+		/// root (mono.dll's components name these).
+		/// </summary>
+		Battlefield = 0x4,
+		area = 0x8,
+		root = 0x10
 	}
 
 	/// <summary>
