@@ -3,6 +3,7 @@ using game.mediator;
 using game.mediator.enums;
 using game.mediator.setting;
 using pure.assetdb;
+using game.ui;
 using pure.ui;
 using pure.utils.fileTools;
 using pure.utils.task;
@@ -48,23 +49,35 @@ namespace tests.game_rest
             for (var i = 0; i < n; i++) CoroutineTask.Update();
         }
 
+        /// A Base panel whose prefab (with a panel root) is in a bundle of the catalogue.
+        static void WithPanel(string name, GameObject prefab, Action<GameMediator> body)
+        {
+            Lay();
+            prefab.AddComponent<global::mono.ui.elements.Panel>();
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + $"/{name}.ab", prefab);
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = name + ".ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = $"ui/{name}.prefab", bundleName = name + ".ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                PanelManager.ParseRoot(Root(name, $"ui/{name}.prefab", MediatorType.Base));
+                body(PanelManager.Open(name));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+        }
+
         // job 41: the panel tree registers a panel; Open loads its prefab into its layer and Close
         // hides it again
         [Fact]
         public void OpenAndClose_ShowsAndHidesThePanelView()
         {
-            Lay();
-            var prefab = new GameObject("bag", typeof(RectTransform), typeof(global::mono.ui.elements.Panel));
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/ui_rest.ab", prefab);
-            var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "ui_rest.ab", storge = AssetStorge.Local });
-            db.Add(AssetType.Prefab, new Asset_Prefab { file = "ui/bag.prefab", bundleName = "ui_rest.ab" });
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
+            WithPanel("bag", new GameObject("bag", typeof(RectTransform)), med =>
             {
-                PanelManager.ParseRoot(Root("bag", "ui/bag.prefab", MediatorType.Base));
-                var med = PanelManager.Open("bag");
                 Frames(10);
                 Assert.True(PanelManager.IsPanelOpen("bag"));
                 Assert.Same(CanvasManager.uiGroup.GetLayerByName("Top").transform, med.transform.parent);
@@ -75,11 +88,31 @@ namespace tests.game_rest
                 Assert.False(PanelManager.IsPanelOpen("bag"));
                 Assert.NotSame(CanvasManager.uiGroup.GetLayerByName("Top").transform, med.transform.parent);
                 Assert.False(med.view.activeSelf);
-            }
-            finally
+            });
+        }
+
+        // job 42: a script listens through its panel to a change of a widget in the view; choosing
+        // another page shows that page alone and the script hears the widget's name
+        [Fact]
+        public void LuaListener_HearsWidgetChange()
+        {
+            var prefab = new GameObject("shop", typeof(RectTransform));
+            var tabs = new GameObject("tabs", typeof(RectTransform));
+            tabs.transform.SetParent(prefab.transform, false);
+            var group = tabs.AddComponent<global::mono.ui.elements.GroupIndexVisible>();
+            group.elements = new[] { new GameObject("weapons"), new GameObject("armour") };
+            WithPanel("shop", prefab, med =>
             {
-                AssetDB.SetInstance(old);
-            }
+                Frames(10);
+                var env = tests.game_ai.GameAiWorld.Lua();
+                env.DoString("function on_tabs(name) heard_tabs = name end");
+                var view = med.FindChild("tabs").GetComponent<GroupIndexVisible_Dll>();
+                Assert.Same(view, med.AddListener("tabs", 1, env.Global.Get<XLua.LuaFunction>("on_tabs")));
+                view.selectedIndex = 1;
+                Assert.Equal("tabs", env.Global.Get<string>("heard_tabs"));
+                Assert.False(view.elements[0].activeSelf);
+                Assert.True(view.elements[1].activeSelf);
+            });
         }
     }
 }
