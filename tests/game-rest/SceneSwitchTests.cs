@@ -126,7 +126,8 @@ namespace tests.game_rest
         {
             Register();
             GameAiWorld.Lua();
-            // a scene set up by other tests has no machine to dispose it with
+            // a scene set up by other tests has no machine to dispose it with: it comes back after
+            var before = SceneManager.current;
             SceneManager.current = null;
             var heard = new List<int>();
             SceneEntity a = null, b = null;
@@ -154,6 +155,7 @@ namespace tests.game_rest
             Assert.Equal(8, SceneManager.currentSceneId);
             Assert.True(SceneManager.HasEnterScene(7) && SceneManager.HasEnterScene(8));
             Assert.Equal(new[] { (int) SceneEventType.Loaded, (int) SceneEventType.Started }, heard);
+            SceneManager.current = before;
         }
 
         // a scene whose machine is not in the catalogue is not switched to

@@ -53,7 +53,7 @@ namespace game.ai.firefx
                     var rb = UseMainCamera.GetComponent<PostFx_RadiaBlur_Dll>();
                     if (!rb)
                     {
-                        rb = UseMainCamera.gameObject.AddComponent<PostFx_RadiaBlur_Dll>();
+                        rb = UseMainCamera.gameObject.AddComponent<RuntimeRadiaBlur>();
                         rb.blurCenter = Vector2.one * 0.5f;
                         rb.blurFactor = 0.02f;
                     }
