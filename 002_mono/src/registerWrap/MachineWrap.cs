@@ -188,7 +188,6 @@ namespace registerWrap
             pure.stateMachine.machine.CpxMachineFactory.Register((int)-1064393071,()=> { return new game.scene.SceneAct_UnloadScene();},__game_scene_sceneact_unloadscene__reader);
             pure.stateMachine.machine.CpxMachineFactory.Register((int)1514250310,()=> { return new game.scene.SceneAct_UnlockSound();},__game_scene_sceneact_unlocksound__reader);
             pure.stateMachine.machine.CpxMachineFactory.Register((int)-617299228,()=> { return new game.scene.SceneAct_WaitCharacter();},__game_scene_sceneact_waitcharacter__reader);
-            pure.stateMachine.machine.CpxMachineFactory.Register((int)997502624,()=> { return new game.scene.SceneAct_WaitPreShowTask();},__game_scene_sceneact_waitpreshowtask__reader);
             pure.stateMachine.machine.CpxMachineFactory.Register((int)924813944,()=> { return new game.scene.SceneAct_ClearMemory();},__game_scene_sceneact_clearmemory__reader);
             pure.stateMachine.machine.CpxMachineFactory.Register((int)-2004284999,()=> { return new game.scene.SceneAct_PurgeAssetBundle();},__game_scene_sceneact_purgeassetbundle__reader);
             pure.stateMachine.machine.CpxMachineFactory.Register((int)-735836399,()=> { return new game.scene.SceneAct_UnloadUnusedAsset();},__game_scene_sceneact_unloadunusedasset__reader);

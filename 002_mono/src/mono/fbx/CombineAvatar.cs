@@ -80,7 +80,7 @@ namespace mono.fbx
                             slot = new RenderSlot
                             {
                                 bone = RoleBone.Hash(info.smrName),
-                                color = (uint) variant
+                                variant = (int) variant
                             }
                         };
                         list.Add(part);
