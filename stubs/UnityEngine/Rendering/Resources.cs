@@ -52,6 +52,7 @@ namespace UnityEngine
         public void SetVertices(List<Vector3> inVertices) { m_Vertices = inVertices.ToArray(); }
         public void SetColors(List<Color> inColors) { m_Colors = inColors.ToArray(); }
         public void SetColors(List<Color32> inColors) { m_Colors = inColors.ConvertAll(c => (Color)c).ToArray(); }
+        public void SetColors(Color[] inColors) { colors = inColors; }
         public void SetUVs(int channel, List<Vector2> uvs) { m_UV[channel] = uvs.ConvertAll(v => (Vector4)v).ToArray(); }
         public void SetUVs(int channel, List<Vector3> uvs) { m_UV[channel] = uvs.ConvertAll(v => (Vector4)v).ToArray(); }
         public void SetUVs(int channel, List<Vector4> uvs) { m_UV[channel] = uvs.ToArray(); }
@@ -331,6 +332,8 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
+        // no sprite physics: the fallback shape is not made
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border, bool generateFallbackPhysicsShape) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, border);
         // pivot is given normalized (0..1) and kept in pixels, as the engine does
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {

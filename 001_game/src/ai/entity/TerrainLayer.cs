@@ -12,5 +12,6 @@ namespace game.ai.entity
 	{
 		None = 0x0,
 		Safe = 0x1,
+		Fly = 0x2,
 	}
 }

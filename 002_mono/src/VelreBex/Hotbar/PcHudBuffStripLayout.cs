@@ -130,15 +130,15 @@ namespace VelreBex.Hotbar
                 changed = true;
             }
 
-            if (legacyLayout.directionH != GridLayoutAlign_Dll.DirectionH.H_Left_Right)
+            if (legacyLayout.directionH != GridLayoutAlign_Dll.DirectionH.LeftToRight)
             {
-                legacyLayout.directionH = GridLayoutAlign_Dll.DirectionH.H_Left_Right;
+                legacyLayout.directionH = GridLayoutAlign_Dll.DirectionH.LeftToRight;
                 changed = true;
             }
 
-            if (legacyLayout.directionV != GridLayoutAlign_Dll.DirectionV.V_Top_Bottom)
+            if (legacyLayout.directionV != GridLayoutAlign_Dll.DirectionV.TopToBottom)
             {
-                legacyLayout.directionV = GridLayoutAlign_Dll.DirectionV.V_Top_Bottom;
+                legacyLayout.directionV = GridLayoutAlign_Dll.DirectionV.TopToBottom;
                 changed = true;
             }
 
@@ -176,9 +176,9 @@ namespace VelreBex.Hotbar
                 changed = true;
             }
 
-            if (legacyLayout.policy != GridPositionPolicy.Fill)
+            if (legacyLayout.policy != GridPositionPolicy.RowFirst)
             {
-                legacyLayout.policy = GridPositionPolicy.Fill;
+                legacyLayout.policy = GridPositionPolicy.RowFirst;
                 changed = true;
             }
 

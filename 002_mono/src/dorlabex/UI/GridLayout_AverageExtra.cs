@@ -15,7 +15,7 @@ namespace dorlabex.UI
         /// Not read anywhere in this class; cell count comes from pane.length instead.
         /// </summary>
         private int size = 1;
-        public GridPositionPolicy policy = GridPositionPolicy.HORIZONTAL; // 排布方式
+        public GridPositionPolicy policy = GridPositionPolicy.RowFirst; // 排布方式
         public Vector2 itemInterval = Vector2.zero; // 间距
 
         private Vector2 _cellSize = new Vector2(0, 0);
@@ -27,7 +27,7 @@ namespace dorlabex.UI
         /// </summary>
         private static void CalcItemRowColumn(GridLayout_AverageExtra layout, int index, out int col, out int row)
         {
-            if (layout.policy == GridPositionPolicy.HORIZONTAL)
+            if (layout.policy == GridPositionPolicy.RowFirst)
             {
                 col = index;
                 row = 0;
@@ -56,7 +56,7 @@ namespace dorlabex.UI
         {
             int count = pane.length;
             int totalC, totalR;
-            if (policy == GridPositionPolicy.HORIZONTAL)
+            if (policy == GridPositionPolicy.RowFirst)
             {
                 totalC = count;
                 totalR = 1;
@@ -95,7 +95,7 @@ namespace dorlabex.UI
                 var itemRt = item_2.GetComponent<RectTransform>();
                 // Only the axis being divided is forced; the other keeps the item's own size, so a
                 // horizontal row keeps each item's height.
-                if (policy == GridPositionPolicy.HORIZONTAL)
+                if (policy == GridPositionPolicy.RowFirst)
                 {
                     _cellSize.y = itemRt.sizeDelta.y;
                 }

@@ -26,7 +26,7 @@ namespace dorlabex.UI
             if (!_image) return null;
             // Duration grows with the distance travelled: _rate 1.5 and a fill change from 0.2 to
             // 0.8 gives 0.9 seconds. Returns null when there is no image.
-            return TweenLite<float>.Obtain().OnExecute(OnFillAmountUpdate).OnComplete(OnComplete).SetDuration(_rate * Mathf.Abs(from - to)).SetStartValue(from).SetEndValue(to).Play();
+            return (TweenLite<float>) TweenLite<float>.Obtain().OnExecute(OnFillAmountUpdate).OnComplete(OnComplete).SetDuration(_rate * Mathf.Abs(from - to)).SetStartValue(from).SetEndValue(to).Play();
         }
 
         private void OnFillAmountUpdate(float v)

@@ -52,11 +52,11 @@ namespace dorlabex.lua
 
 			// Functions are fetched only when the table is fetched, so all five refresh together
 			// after a reload.
-			LuaManager.GetBridge(s_bridge, "getSameSide", ref get_issameside);
-			LuaManager.GetBridge(s_bridge, "getArena3v3SameSide", ref  get_is3v3sameside);
-			LuaManager.GetBridge(s_bridge, "getEscortSameSide", ref get_isescortsameside);
-			LuaManager.GetBridge(s_bridge, "getEscortId", ref get_escortid);
-			LuaManager.GetBridge(s_bridge, "getOwnerId", ref get_ownerid);
+			LuaManager.GetBridge(s_bridge, "getSameSide", out get_issameside);
+			LuaManager.GetBridge(s_bridge, "getArena3v3SameSide", out get_is3v3sameside);
+			LuaManager.GetBridge(s_bridge, "getEscortSameSide", out get_isescortsameside);
+			LuaManager.GetBridge(s_bridge, "getEscortId", out get_escortid);
+			LuaManager.GetBridge(s_bridge, "getOwnerId", out get_ownerid);
 		}
 
 		// ------------------------------------

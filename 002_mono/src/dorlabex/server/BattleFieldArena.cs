@@ -39,11 +39,11 @@ namespace dorlabex.server
 
 		    if (now < _startTime)
 		    {
-			    relation = Relation.Neutral;
+			    relation = Relation.None;
 			    return true;
 		    }
 
-		    relation = Relation.Rival;
+		    relation = Relation.Enemy;
 		    return true;
 	    }
 

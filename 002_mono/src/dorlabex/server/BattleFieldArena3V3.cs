@@ -16,7 +16,7 @@ namespace dorlabex.server
 		/// </summary>
 		bool ISceneRelationModifier.GetRelation(IModelEntity a, IModelEntity b, out Relation relation)
 		{
-			relation = Relation.Neutral;
+			relation = Relation.None;
 
 			if (a != SceneCenter.followTarget)
 			{
@@ -40,7 +40,7 @@ namespace dorlabex.server
 				return true;
 			}
 
-			relation = Relation.Rival;
+			relation = Relation.Enemy;
 			return true;
 		}
 

@@ -87,7 +87,7 @@ namespace dorlabex.server
         /// </summary>
         bool ISceneRelationModifier.GetRelation(IModelEntity a, IModelEntity b, out Relation relation)
         {
-            relation = Relation.Neutral;
+            relation = Relation.None;
 
             if (a != SceneCenter.followTarget)
             {

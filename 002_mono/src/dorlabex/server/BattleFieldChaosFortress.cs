@@ -189,7 +189,7 @@ namespace dorlabex.server
 		{
 			var now = BridgeCallLua.GetSystemTime();
 			relation = Relation.None;
-			if ((mB.npcType & NpcType.Cart) != 0)
+			if ((mB.npcType & NpcType.Follow) != 0)
 			{
 				return false;
 			}

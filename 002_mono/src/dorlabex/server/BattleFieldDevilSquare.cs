@@ -38,11 +38,11 @@ namespace dorlabex.server
 				relation = Relation.Self;
 				return true;
 			}
-			else if (mB == null || mB.entityType != EntityType.Hero)
+			else if (mB == null || mB.entityType != EntityType.Player)
 			{
 				return false;
 			}
-			relation = Relation.Friend;
+			relation = Relation.Ally;
 			return true;
 		}
 	}

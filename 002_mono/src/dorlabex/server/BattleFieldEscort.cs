@@ -149,11 +149,11 @@ namespace dorlabex.server
 				relation = Relation.Self;
 				return true;
 			}
-			if ((mB.entityType & EntityType.Monster) != 0)
+			if ((mB.entityType & EntityType.Npc) != 0)
 			{
 				if (((IEntity) mB).id == _myCartId)
 				{
-					relation = Relation.Friend;
+					relation = Relation.Ally;
 					return true;
 				}
 				else if (EntityManager.Find<IModelEntity>(BridgeRelationExtra.GetNpcOwnerId(((IEntity) mB).id)) != null)
@@ -161,7 +161,7 @@ namespace dorlabex.server
 					return _pkSingle != null && ((ISceneRelationModifier) _pkSingle).GetRelation(mA, mB, out relation);
 				}
 			}
-			else if ((mB.entityType & EntityType.Hero) != 0)
+			else if ((mB.entityType & EntityType.Player) != 0)
 			{
 				return _pkSingle != null && ((ISceneRelationModifier) _pkSingle).GetRelation(mA, mB, out relation);
 			}

@@ -71,7 +71,7 @@ namespace dorlabex.server
 				relation = Relation.Self;
 				return true;
 			}
-			else if (mB == null || mB.entityType != EntityType.Hero)
+			else if (mB == null || mB.entityType != EntityType.Player)
 			{
 				return false;
 			}
@@ -86,7 +86,7 @@ namespace dorlabex.server
 			}
 			else if (BridgeRelationExtra.GetSameSide(((IEntity) mB).id))
 			{
-				relation = Relation.Friend;
+				relation = Relation.Ally;
 				return true;
 			}
 			relation = Relation.Enemy;

@@ -91,11 +91,11 @@ namespace dorlabex.server
 			{
 				return false;
 			}
-			if ((mB.entityType & EntityType.Hero) == 0)
+			if ((mB.entityType & EntityType.Player) == 0)
 			{
 				return false;
 			}
-			relation = Relation.Friend;
+			relation = Relation.Ally;
 			return true;
 		}
 	}

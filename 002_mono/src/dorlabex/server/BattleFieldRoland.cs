@@ -196,7 +196,7 @@ namespace dorlabex.server
 				relation = Relation.Self;
 				return true;
 			}
-			if (mB == null || mB.entityType != EntityType.Hero)
+			if (mB == null || mB.entityType != EntityType.Player)
 			{
 				return false;
 			}
@@ -224,7 +224,7 @@ namespace dorlabex.server
 					}
 					else
 					{
-						relation = Relation.Friend;
+						relation = Relation.Ally;
 					}
 					return true;
 				}

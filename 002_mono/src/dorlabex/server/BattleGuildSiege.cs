@@ -49,7 +49,7 @@ namespace dorlabex.server
 				relation = Relation.Self;
 				return true;
 			}
-			if (mB == null || mB.entityType != EntityType.Hero)
+			if (mB == null || mB.entityType != EntityType.Player)
 			{
 				return false;
 			}
@@ -76,7 +76,7 @@ namespace dorlabex.server
 					}
 					else
 					{
-						relation = Relation.Friend;
+						relation = Relation.Ally;
 					}
 					return true;
 				}

@@ -155,7 +155,7 @@ namespace dorlabex.server
 			bool IAOIPredicator<IModelEntity>.Check(IModelEntity obj)
 			{
 				var bTmp = obj.mode == ActionMode.Dead;
-				var bType = (obj.entityType == EntityType.Hero);
+				var bType = (obj.entityType == EntityType.Player);
 				if (bTmp || !bType)
 				{
 					return false;

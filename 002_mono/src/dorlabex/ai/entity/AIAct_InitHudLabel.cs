@@ -24,7 +24,7 @@ namespace dorlabex.ai.entity {
             }
 
             void IAuxiliary.Enter() {
-                _reader = AssetUtils.Load<UnityEngine.GameObject>(_def.prefab, AssetLife.Static);
+                _reader = AssetUtils.Load<UnityEngine.GameObject>(_def.prefab, AssetLife.Application);
             }
             void IAuxiliary.Exit() {}
             void ITicker.Tick(double now) {

@@ -48,7 +48,7 @@ namespace dorlabex.ai.entity {
                 return;
 
             // A material that has not loaded leaves no shadow; Tick tries again each frame.
-            var task = AssetUtils.Read<Material>(_asset, AssetLife.Static);
+            var task = AssetUtils.Read<Material>(_asset, AssetLife.Application);
             _material = task.asset;
             if (!_material)
                 return;

@@ -36,7 +36,7 @@ namespace dorlabex.ai.entity
             {
                 // Without a pinned centre there is nothing to return to, so the node fails rather
                 // than runs.
-                if (!BrigeAutoFight.GetAutoCener(self, ref _center))
+                if (!BrigeAutoFight.GetAutoCener(self, out _center))
                 {
                     status = CompStatus.FAILURE;
                     return;
@@ -81,7 +81,7 @@ namespace dorlabex.ai.entity
                 // An unfound or empty path ends with Success rather than Failure, so the behaviour
                 // does not retry the return on every tick.
                 if ((PathFoundResult
-                     .PATH_FOUND & this._model.navScene.FindPath(cxt, out NavCppPath[] paths)) == 0
+                     .Success & this._model.navScene.FindPath(cxt, out NavCppPath[] paths)) == 0
                     || paths.Length == 0)
                 {
                     status = CompStatus.COMPLETE;

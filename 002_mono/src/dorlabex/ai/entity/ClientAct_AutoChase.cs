@@ -42,7 +42,7 @@ namespace dorlabex.ai.entity
             {
                 _etype = def.target;
                 _model = input.GetEntity<IModelEntity>();
-                if (!BrigeAutoFight.GetAutoCener(_model,ref _pinCenter))
+                if (!BrigeAutoFight.GetAutoCener(_model, out _pinCenter))
                 {
                     this.status = CompStatus.FAILURE;
                     return;

@@ -92,7 +92,7 @@ namespace dorlabex.ai.entity
 				
                 // An unfound path ends with Success without picking the drop.
                 if ((PathFoundResult
-                     .PATH_FOUND & this._self.navScene.FindPath(cxt, out NavCppPath[] paths)) == 0
+                     .Success & this._self.navScene.FindPath(cxt, out NavCppPath[] paths)) == 0
                     || paths.Length == 0)
                 {
                     status = CompStatus.COMPLETE;

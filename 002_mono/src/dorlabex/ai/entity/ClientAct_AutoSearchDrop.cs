@@ -24,7 +24,7 @@ namespace dorlabex.ai.entity
         private static bool try_search(IModelEntity model, Aux_DropCollection collection)
         {
             Vector3 pos = default;
-            if (!BrigeAutoFight.GetAutoCener(model ,ref pos))
+            if (!BrigeAutoFight.GetAutoCener(model , out pos))
             {
                 return false;
             }
@@ -50,7 +50,7 @@ namespace dorlabex.ai.entity
                 rect.position = model.position.ToVec2() -extent;
                 rect.size = extent * 2;
                 var filter = new aoi_filter {
-                    sight = new SightData(SightShape.Circle, range, 60, 1, default(Vector3)),
+                    sight = new SightData(SightShape.Round, range, 60, 1, default(Vector3)),
                     collection = collection,
                     center = pos,
                 };
@@ -95,7 +95,7 @@ namespace dorlabex.ai.entity
             {
                 // Drops that are left to auto-pick are skipped, so the entity does not walk to
                 // them.
-                if (collection.autoPick && collection.Check(m, DropCheckMode.CheckAutoPick))
+                if (collection.autoPick && collection.Check(m, DropCheckMode.Auto))
                 {
                     return false;
                 }
@@ -103,8 +103,8 @@ namespace dorlabex.ai.entity
                 var sightAgent = new SightAgent {
                     pos = center,
                 };
-                return collection.Check(m, DropCheckMode.CheckWork) &&
-                       sight.InSight(ref sightAgent, m, SightWork.IgnoreDirection | SightWork.CheckRadius);
+                return collection.Check(m, DropCheckMode.Default) &&
+                       sight.InSight(ref sightAgent, m, SightWork.CanSee);
             }
         }
 

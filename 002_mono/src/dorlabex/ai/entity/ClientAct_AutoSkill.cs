@@ -64,14 +64,14 @@ namespace dorlabex.ai.entity
                 }
 
                 // Drops and rewards are never counted, even if they match the type mask.
-                if ((m.entityType & (EntityType.MaterialDrop | EntityType.Reward)) != 0)
+                if ((m.entityType & EntityType.Drop) != 0)
                 {
                     return false;
                 }
 
                     
                 if (!sight.InSight(ref agent, m,
-                        SightWork.IgnoreDirection | SightWork.CheckRadius))
+                        SightWork.CanSee))
                 {
                     return false;
                 }
@@ -79,14 +79,14 @@ namespace dorlabex.ai.entity
                 
                 var rel = me.GetRelationTo(m);
 
-                if ((rel & Relation.HostileEnemy) != 0)
+                if ((rel & Relation.Enemy) != 0)
                 {
                     enemy++;
                 }
 
                 // One entity can count as both enemy and ally if its relation has both kinds of
                 // bits.
-                if ((rel & (Relation.FriendlyAlly | Relation.Owner | Relation.Self)) != 0)
+                if ((rel & (Relation.Ally | Relation.Self)) != 0)
                 {
                     ally++;
                 }
@@ -102,12 +102,12 @@ namespace dorlabex.ai.entity
             if ((aoi) == null) return false;
 
             UnityEngine.Vector3 pos = default;
-            if (!BrigeAutoFight.GetAutoCener(self,ref pos))
+            if (!BrigeAutoFight.GetAutoCener(self, out pos))
             {
                 return false;
             }
             
-            var sight = new SightData(SightShape.Circle, BrigeAutoFight.GetRange(), 60, 1, default(UnityEngine.Vector3));
+            var sight = new SightData(SightShape.Round, BrigeAutoFight.GetRange(), 60, 1, default(UnityEngine.Vector3));
 
             filter = new aoi_filter {me = self, type = type, ntype = npcType, sight = sight};
             
@@ -136,7 +136,7 @@ namespace dorlabex.ai.entity
             var entity = input.GetEntity<IModelEntity>();
 
             // Flying entities never pick skills here.
-            if ((entity.terrain & Terrain.RT_Fly) != 0)
+            if ((entity.terrain & TerrainLayer.Fly) != 0)
             {
                 ctx.status = CompStatus.FAILURE;
                 return;
@@ -156,7 +156,7 @@ namespace dorlabex.ai.entity
             }
             
             AttackVO vo = default;
-            if (BridgeSkillUtils.TryAutoSkill(entity.id, filter.enemy, filter.ally,ref vo))
+            if (BridgeSkillUtils.TryAutoSkill(entity.id, filter.enemy, filter.ally, out vo))
             {
                 collection.Add( vo );
                 ctx.status = CompStatus.COMPLETE;

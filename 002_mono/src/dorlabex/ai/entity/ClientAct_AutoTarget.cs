@@ -47,10 +47,10 @@ namespace dorlabex.ai.entity{
                 if ((m.entityType & cpx.type) == 0) return false;
                 // The NPC subtype mask is applied only to NPCs; other entity types pass this check
                 // whatever their npcType.
-                if ((m.entityType & EntityType.NPC) != 0 && (m.npcType & cpx.npcType) == 0) return false;
-                if ((m.entityType & EntityType.Shop) != 0) return false;
+                if ((m.entityType & EntityType.Npc) != 0 && (m.npcType & cpx.npcType) == 0) return false;
+                if ((m.npcType & NpcType.SystemNpc) != 0) return false;
                 if ((me.GetRelationTo(m) & cpx.relation) == 0) return false;
-                return sight.InSight(ref agent, m, SightWork.ALL);
+                return sight.InSight(ref agent, m, SightWork.Hit | SightWork.CanSee);
             }
         }
 	public TargetType targetType;
@@ -73,18 +73,18 @@ namespace dorlabex.ai.entity{
 		{
 			return;
 		}
-		vo.type = FireLocation.MANUAL;
+		vo.type = FireLocation.AssignPosition;
 		vo.target = target;
 		vo.MarkReady();
 		switch (vo.locateMode)
 		{
-		case SkillLocateMode.SelfCircle:
+		case SkillLocateMode.FaceTo:
 			vo.position = self.position + ((Vector3)VectorMath.Rotate(Vector3.forward, self.orientation)) * Math.Max(vo.maxRange, 1f);
 			break;
-		case SkillLocateMode.TargetCircle:
+		case SkillLocateMode.AutoLock:
 			vo.position = target.position;
 			vo.target = target;
-			vo.type = FireLocation.SELF;
+			vo.type = FireLocation.Target;
 			break;
 		}
 	}
@@ -135,7 +135,7 @@ namespace dorlabex.ai.entity{
 			func.agent.pos = vector;
 			func.me = self;
 			func.cpx = this;
-			func.sight = new SightData(SightShape.Circle, num);
+			func.sight = new SightData(SightShape.Round, num);
 			iAoi.GetObjectInArea<IModelEntity, aoi_filter>(ref area, list, func);
 			IModelEntity modelEntity2 = null;
 			float num2 = float.PositiveInfinity;

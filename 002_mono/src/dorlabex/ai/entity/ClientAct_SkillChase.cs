@@ -52,7 +52,7 @@ namespace dorlabex.ai.entity{
                     base.status = CompStatus.FAILURE;
                     return;
                 }
-                if (_vo.locateMode != SkillLocateMode.TargetCircle)
+                if (_vo.locateMode != SkillLocateMode.AutoLock)
                 {
                     arrive();
                     return;

@@ -32,7 +32,7 @@ namespace dorlabex.ai.entity{
             {
                 _me = model;
                 _cpx = cpx;
-                _sight = new SightData(SightShape.Circle, max);
+                _sight = new SightData(SightShape.Round, max);
             }
 
             public bool Check(IModelEntity e)
@@ -53,7 +53,7 @@ namespace dorlabex.ai.entity{
                 {
                     return false;
                 }
-                if ((e.entityType & EntityType.NPC) != 0 && (e.npcType & _cpx.npcType) == 0)
+                if ((e.entityType & EntityType.Npc) != 0 && (e.npcType & _cpx.npcType) == 0)
                 {
                     return false;
                 }
@@ -68,7 +68,7 @@ namespace dorlabex.ai.entity{
                 {
                     return false;
                 }
-                return _sight.InSight(_me, e, SightWork.ALL);
+                return _sight.InSight(_me, e, SightWork.Hit | SightWork.CanSee);
             }
         }
 	public EntityType entityType;
@@ -86,7 +86,7 @@ namespace dorlabex.ai.entity{
 		{
 			return;
 		}
-		if (next.locateMode != SkillLocateMode.TargetCircle)
+		if (next.locateMode != SkillLocateMode.AutoLock)
 		{
 			return;
 		}
@@ -96,17 +96,17 @@ namespace dorlabex.ai.entity{
 		{
 			// With no target, the skill fires 5 units straight ahead and the stored attack target
 			// is cleared.
-			next.type = FireLocation.MANUAL;
+			next.type = FireLocation.AssignPosition;
 			next.position = ((Vector3)VectorMath.Rotate(Vector3.forward, self.orientation)) * 5f + self.position;
-			self.targets.Set(TargetType.Attack, null, now);
+			self.targets.Set(TargetType.Current, null, now);
 			lookAt = next.position;
 		}
 		else
 		{
 			next.target = modelEntity;
-			next.type = FireLocation.MANUAL;
+			next.type = FireLocation.AssignPosition;
 			next.position = modelEntity.position;
-			self.targets.Set(TargetType.Attack, modelEntity, now);
+			self.targets.Set(TargetType.Current, modelEntity, now);
 			lookAt = modelEntity.position;
 		}
 		self.LookAt(lookAt);

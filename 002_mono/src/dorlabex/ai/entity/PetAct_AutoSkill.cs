@@ -36,7 +36,7 @@ namespace dorlabex.ai.entity{
 		AttackVO vo;
 		if (BridgeSkillUtils.TryAutoSkill(entity.id, 1, 1, out vo))
 		{
-			vo.target = entity.targets.Get(TargetType.Focus);
+			vo.target = entity.targets.Get(TargetType.HostFocus);
 			attackCollection.Add(vo);
 			if (vo.target != null)
 			{

@@ -18,13 +18,13 @@ namespace dorlabex.ai.entity{
 	protected override void OnStart(CpxInput input, CpxOutput output)
 	{
 		RpxContext context = GetContext<RpxZero>(input);
-		IModelEntity modelEntity = input.GetEntity<IModelEntity>().targets.Get(TargetType.Host);
+		IModelEntity modelEntity = input.GetEntity<IModelEntity>().targets.Get(TargetType.Follow);
 		if (modelEntity == null)
 		{
 			context.status = CompStatus.FAILURE;
 			return;
 		}
-		bool flag = modelEntity.targets.Get(TargetType.Attack) != null;
+		bool flag = modelEntity.targets.Get(TargetType.Current) != null;
 		context.status = ((flag != value) ? CompStatus.FAILURE : CompStatus.COMPLETE);
 	}
 

@@ -48,14 +48,14 @@ namespace dorlabex.ai.lua {
                 return;
             }
             
-            LuaManager.GetBridge(tb, "enterRegion", ref enter_region);
-            LuaManager.GetBridge(tb, "exitRegion",  ref exit_region);
-            LuaManager.GetBridge(tb, "enterSecure", ref enter_secure);
-            LuaManager.GetBridge(tb, "exitSecure",  ref exit_secure);
-            LuaManager.GetBridge(tb, "enterBoss",  ref enter_boss);
-            LuaManager.GetBridge(tb, "exitBoss",   ref exit_boss);
-            LuaManager.GetBridge(tb, "guildSiegeCollect",   ref guild_siege_collect);
-            LuaManager.GetBridge(tb, "getGuildSiegeStatus",   ref guild_siege_getstatus);
+            LuaManager.GetBridge(tb, "enterRegion", out enter_region);
+            LuaManager.GetBridge(tb, "exitRegion", out exit_region);
+            LuaManager.GetBridge(tb, "enterSecure", out enter_secure);
+            LuaManager.GetBridge(tb, "exitSecure", out exit_secure);
+            LuaManager.GetBridge(tb, "enterBoss", out enter_boss);
+            LuaManager.GetBridge(tb, "exitBoss", out exit_boss);
+            LuaManager.GetBridge(tb, "guildSiegeCollect", out guild_siege_collect);
+            LuaManager.GetBridge(tb, "getGuildSiegeStatus", out guild_siege_getstatus);
         }
 
         public static void PlayerEnterRegion(long id) {

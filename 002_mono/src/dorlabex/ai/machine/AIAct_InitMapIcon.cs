@@ -39,7 +39,7 @@ namespace dorlabex.ai.machine
             {
                 // Loaded with static life, so the prefab stays resident after this helper goes
                 // away.
-                _reader = AssetUtils.Load<UnityEngine.GameObject>(_def.prefab, AssetLife.Static);
+                _reader = AssetUtils.Load<UnityEngine.GameObject>(_def.prefab, AssetLife.Application);
             }
 
             void IAuxiliary.Exit()
@@ -63,10 +63,10 @@ namespace dorlabex.ai.machine
                                 new MapStyle
                                 {
                                     prefab = prefab,
-                                    mapType = MapSize.Huge,
+                                    mapType = game.ui.MapSize.Big,
                                     range = new Range_Data
                                     {
-                                        mode = RangeMode.Cube,
+                                        mode = RangeMode.Round,
                                         radius = 9999,
                                     },
                         },

@@ -19,7 +19,7 @@ namespace dorlabex.ai.scene
         {
             var ctx = GetContext<DefaultContext>(input);
 
-            LogManager.Log(pool, content, prefab);
+            LogManager.Log(pool, content, prefab, null);
 
             ctx.status = CompStatus.COMPLETE;
         }

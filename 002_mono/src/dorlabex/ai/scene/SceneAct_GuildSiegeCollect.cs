@@ -52,8 +52,8 @@ namespace dorlabex.ai.scene
                 if (master != null)
                 {
                     game.ai.entity.OperationVO opt = default;
-                    if (master.operation.TryGet(game.ai.entity.OperationCode.Turn, ref opt)
-                        || master.operation.TryGet(game.ai.entity.OperationCode.Move, ref opt)
+                    if (master.operation.TryGet(game.ai.entity.OperationCode.Locate, out opt)
+                        || master.operation.TryGet(game.ai.entity.OperationCode.Move, out opt)
                         || master.mode == game.mono.data.ActionMode.Attack
                         || System.MathF.Abs(master.hitCollection.breakFrame - ((IComplexEntity)master).time.frame) <= 1)
                         context.status = CompStatus.COMPLETE;

@@ -30,7 +30,7 @@ namespace dorlabex.ai.scene
         protected override void OnStart(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            if (input.mode == ProcessMode.Editor)
+            if (input.mode == ProcessMode.Quick)
             {
                 ctx.status = CompStatus.COMPLETE;
                 return;
@@ -43,7 +43,7 @@ namespace dorlabex.ai.scene
         {
             var ctx = GetContext<Context>(input);
 
-            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Editor)
+            if (ctx.status == CompStatus.RUNING && input.mode == ProcessMode.Quick)
                 ctx.status = CompStatus.COMPLETE;
             else
             if (ctx.status == CompStatus.RUNING && input.now > ctx.dueTime)

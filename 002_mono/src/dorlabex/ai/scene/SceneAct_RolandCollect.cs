@@ -58,8 +58,8 @@ namespace dorlabex.ai.scene {
                 // 玩家有操作、处于特定动作或刚被打断时, 读条结束
                 if (game.manager.SceneCenter.followTarget is game.ai.entity.IModelEntity player) {
                     game.ai.entity.OperationVO operation = default;
-                    if (player.operation.TryGet(game.ai.entity.OperationCode.Move, ref operation) ||
-                        player.operation.TryGet(game.ai.entity.OperationCode.Skill, ref operation) ||
+                    if (player.operation.TryGet(game.ai.entity.OperationCode.Move, out operation) ||
+                        player.operation.TryGet(game.ai.entity.OperationCode.Fire, out operation) ||
                         player.mode == game.mono.data.ActionMode.Dead ||
                         System.MathF.Abs(player.hitCollection.breakFrame - player.time.frame) <= 1f) {
                         context.status = CompStatus.COMPLETE;

@@ -137,7 +137,7 @@ namespace dorlabex.entity.impl{
             var hidden = manualHide || tier == EntityVisualTier.Hidden;
             for(int i=0;i<s_hide_bone_ids.Length;i++){
                 var mask = hidden || tier == EntityVisualTier.Simplified && s_cosmetic_bones[i];
-                entity.shaderCollection.SetMask(s_hide_bone_ids[i], mask ? RenderMask.AlphaClip : RenderMask.Normal);
+                entity.shaderCollection.SetMask(s_hide_bone_ids[i], mask ? RenderMask.Masked : RenderMask.None);
             }
         }
         private static int apply_player_tier(IModelEntity entity, EntityVisualTier tier, bool force){
@@ -157,7 +157,7 @@ namespace dorlabex.entity.impl{
             int animators = AnimationBudgetManager.Apply(entity, applied);
             EntityVisualTier previous;
             if(force || !s_pet_tiers.TryGetValue(entity, out previous) || previous != applied){
-                entity.shaderCollection.mask = applied == EntityVisualTier.Hidden ? RenderMask.AlphaClip : RenderMask.Normal;
+                entity.shaderCollection.mask = applied == EntityVisualTier.Hidden ? RenderMask.Masked : RenderMask.None;
                 s_pet_tiers[entity] = applied;
             }
             return animators;
@@ -168,7 +168,7 @@ namespace dorlabex.entity.impl{
             int animators = AnimationBudgetManager.Apply(entity, applied);
             EntityVisualTier previous;
             if(force || !s_monster_tiers.TryGetValue(entity, out previous) || previous != applied){
-                entity.shaderCollection.mask = applied == EntityVisualTier.Hidden ? RenderMask.AlphaClip : RenderMask.Normal;
+                entity.shaderCollection.mask = applied == EntityVisualTier.Hidden ? RenderMask.Masked : RenderMask.None;
                 s_monster_tiers[entity] = applied;
             }
             return animators;
@@ -183,12 +183,12 @@ namespace dorlabex.entity.impl{
                 var modelentity = et as IModelEntity;if(modelentity == null) continue;
                 var type = modelentity.entityType;
                 if((type & EntityType.Player) != 0) s_players.Add(modelentity);
-                if((type & EntityType.NPC) != 0 && (modelentity.npcType & NpcType.Pet) != 0) s_pets.Add(modelentity);
-                if((type & EntityType.NPC) != 0 && (modelentity.npcType & NpcType.Monster) != 0) s_monsters.Add(modelentity);
+                if((type & EntityType.Npc) != 0 && (modelentity.npcType & NpcType.Pet) != 0) s_pets.Add(modelentity);
+                if((type & EntityType.Npc) != 0 && (modelentity.npcType & NpcType.Npc) != 0) s_monsters.Add(modelentity);
             }
             var host = SceneCenter.followTarget as IModelEntity;
             IModelEntity current_target = host == null ? null : host.targets.Get(TargetType.Current);
-            IModelEntity focus_target = host == null ? null : host.targets.Get(TargetType.Focus);
+            IModelEntity focus_target = host == null ? null : host.targets.Get(TargetType.HostFocus);
             Vector3 host_position = host == null ? Vector3.zero : host.position;
             long current_id = entity_id(current_target);
             long focus_id = entity_id(focus_target);
@@ -286,12 +286,12 @@ namespace dorlabex.entity.impl{
             if(LuaManager.inited){
                 try{ if(game.lua.BridgeRelation.IsTeamMember(player.id)) return true; }catch{}
             }
-            return (host.GetRelationTo(player) & RelationState.AtkAble) != 0;
+            return (host.GetRelationTo(player) & Relation.Enemy) != 0;
         }
         private static bool is_priority_pet(IModelEntity pet, IModelEntity host, IModelEntity currentTarget, IModelEntity focusTarget){
             if(host == null || pet == null || s_my_pets.Contains(pet.id) || pet == currentTarget || pet == focusTarget || pet == EntityManager.entityUnderMouse)
                 return true;
-            var owner = pet.targets.Get(TargetType.Host);
+            var owner = pet.targets.Get(TargetType.Follow);
             return owner != null && is_priority_player(owner, host, currentTarget, focusTarget);
         }
         private static bool is_priority_monster(IModelEntity monster, IModelEntity host, IModelEntity currentTarget, IModelEntity focusTarget){
@@ -300,7 +300,7 @@ namespace dorlabex.entity.impl{
             var aux = monster.data as Aux_Npc;if(aux == null) return false;
             try{
                 var t = aux.monsterType;
-                return t == MonsterType.Leader || t == MonsterType.Boss;
+                return t == MonsterType.Elite || t == MonsterType.Boss;
             }catch{ return false; }
         }
         private static float distance_squared(IModelEntity entity, Vector3 origin){
@@ -317,7 +317,7 @@ namespace dorlabex.entity.impl{
                         apply_player_masks(entity, EntityVisualTier.Full, false);
                         s_player_tiers.Remove(entity);
                     }else{
-                        if(entity != null)entity.shaderCollection.mask = RenderMask.Normal;
+                        if(entity != null)entity.shaderCollection.mask = RenderMask.None;
                         s_pet_tiers.Remove(entity);
                     }
                 }
@@ -327,7 +327,7 @@ namespace dorlabex.entity.impl{
             foreach(var entity in previous){
                 if(!current.Contains(entity)){
                     AnimationBudgetManager.Remove(entity);
-                    if(entity != null)entity.shaderCollection.mask = RenderMask.Normal;
+                    if(entity != null)entity.shaderCollection.mask = RenderMask.None;
                     s_monster_tiers.Remove(entity);
                 }
             }

@@ -19,7 +19,7 @@ namespace dorlabex.mono.pk
 		// ------------------------------------
 		bool ISceneRelationModifier.GetRelation(IModelEntity a, IModelEntity b, out Relation relation)
 		{
-			relation = Relation.Unknown;
+			relation = Relation.None;
 			// Only the followed entity's relations are decided here; false leaves the decision to
 			// other rules.
 			if (a != SceneCenter.followTarget)
@@ -43,8 +43,8 @@ namespace dorlabex.mono.pk
 				return false;
 			}
 
-			// In a safe area every player is reported as Unknown.
-			if ((a.terrain & Terrain.Safe) != 0)
+			// In a safe area every player is reported as None.
+			if ((a.terrain & TerrainLayer.Safe) != 0)
 			{
 				return true;
 			}
@@ -72,10 +72,10 @@ namespace dorlabex.mono.pk
 			var isGuild = BridgeRelation.IsGuildMember(b.id);
 			switch ((PkMode) pkMode)
 			{
-				case PkMode.Peace:
-					relation = isTeam ? Relation.Ally : Relation.Unknown;
+				case PkMode.PEACE:
+					relation = isTeam ? Relation.Ally : Relation.None;
 					return true;
-				case PkMode.SameGuild:
+				case PkMode.GUILD:
 					// Players outside the guild are enemies; guild members are allies only when
 					// also in the team.
 					if (!isGuild)
@@ -88,17 +88,17 @@ namespace dorlabex.mono.pk
 					}
 					else
 					{
-						relation = Relation.Unknown;
+						relation = Relation.None;
 					}
 
 					return true;
-				case PkMode.SameTeam:
+				case PkMode.TEAM:
 					relation = isTeam ? Relation.Ally : Relation.Enemy;
 					return true;
-				case PkMode.SameSide:
+				case PkMode.CAMP:
 					relation = Relation.Enemy;
 					return true;
-				case PkMode.Revenge:
+				case PkMode.ALL:
 					return true;
 				default: throw new ArgumentOutOfRangeException();
 			}

@@ -193,7 +193,7 @@ namespace dorlabex.mono.scene
 			}
 
 			// Polled once per frame until loading finishes; each OnEnable starts a fresh load.
-			var task = addr.Load<Sprite>();
+			var task = AssetUtils.Load<Sprite>(addr);
 			while (!task.isDone)
 			{
 				yield return null;

@@ -165,7 +165,7 @@ namespace dorlabex.server.escort
 			// Runs first so a disposed cart is dropped before the distance check and before the
 			// runner ticks.
 			maintain_cart();
-			if (_entity.opMode == OperateMode.Trigger)
+			if (_entity.opMode == OperateMode.Manual)
 			{
 				stop_follow();
 				return;
