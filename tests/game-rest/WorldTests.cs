@@ -1,5 +1,13 @@
+using System.Collections.Generic;
+using game.ai.entity;
+using game.ai.firefx;
+using game.ai.machine.vo;
+using game.lua;
+using game.manager;
 using game.mono.fx;
+using game.mono.screen;
 using pure.ticker;
+using tests.game_ai;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -63,6 +71,54 @@ namespace tests.game_rest
             finally
             {
                 SystemTime.useUnityLocalTime = clock;
+            }
+        }
+
+        class Skill : IAttackSource
+        {
+            public long uuid => 78;
+            public object fxlist { get; set; }
+            public float minRange => 0;
+            public float maxRange => 5;
+            public float animSpeed => 1;
+            public float fireRangeMul => 1;
+            public int locateMode => 0;
+            public string locatePrefab => null;
+            public long skillId => 8;
+            public int typeSkillId => 8;
+            public int fireMode => 0;
+            public float cd => 0;
+            public float getBuffProperty(int type) => 0;
+            public int canBreak(IAttackSource other) => 0;
+            public void setStyle(int type, string style) { }
+        }
+
+        // post effects: a skill's radial blur, cast while the scene camera has none, puts one on
+        // the camera at the blur's strength
+        [Fact]
+        public void SkillRadialBlur_PutsABlurOnTheCamera()
+        {
+            const int ROOT = 9311, BLUR = 9312;
+            GameAiTrees.Register<FireFxRoot>(ROOT);
+            GameAiTrees.Register<FireFxAct_RadialBlur>(BLUR, (ba, n) => n.blur = ba.ReadFloat());
+            var main = SceneCenter.mainCamera;
+            var cam = SceneCenter.mainCamera = new GameObject("camera").AddComponent<Camera>();
+            GameAiWorld.CreateNpc(0x7711, Vector3.zero, Relation.Ally);
+            try
+            {
+                GameAiTrees.WithTreeAsset("fx_blur", GameAiTrees.Bytes(GameAiTrees.N(ROOT, 1), GameAiTrees.N(BLUR, 0, f => f.WriteFloat(0.04f))), () =>
+                {
+                    BridgeCallEntity.ForceSkill(0x7711, new Skill { fxlist = new List<string> { "fx_blur" } });
+                    for (var i = 1; i < 5; i++) GameAiWorld.Frame(i * 0.1);
+                });
+                var blur = cam.GetComponent<PostFx_RadiaBlur_Dll>();
+                Assert.True(blur && blur.enabled);
+                Assert.Equal(0.04f, blur.lerpFactor);
+            }
+            finally
+            {
+                BridgeCallEntity.Dispose(0x7711);
+                SceneCenter.mainCamera = main;
             }
         }
     }
