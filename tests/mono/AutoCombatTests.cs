@@ -1,0 +1,74 @@
+using System.Reflection;
+using dorlabex.ai.entity;
+using game.ai.entity;
+using game.lua;
+using game.manager;
+using pure.assetdb;
+using pure.cpp;
+using pure.stateMachine.machine;
+using tests.game_ai;
+using UnityEngine;
+using Xunit;
+using HashCode = pure.utils.mathTools.HashCode;
+using static tests.game_ai.GameAiTrees;
+
+namespace tests.mono
+{
+    [Collection("game-ai")]
+    public class AutoCombatTests
+    {
+        const int AUTO_TARGET = 9811;
+        static bool s_registered;
+
+        /// The state readers (game-ai's test ones) and the auto-target action with the fields the
+        /// generated registry reads for it.
+        static void Register()
+        {
+            if (s_registered) return;
+            s_registered = true;
+            typeof(GameAiMachineTests).GetMethod("Register", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
+            CpxMachineFactory.Register(AUTO_TARGET, () => new ClientAct_AutoTarget(), (ba, sp, cpx) =>
+            {
+                var p = (ClientAct_AutoTarget) cpx;
+                p.priority = ba.ReadInt();
+                p.targetType = (TargetType) ba.ReadInt();
+                p.type = (EntityType) ba.ReadInt();
+                p.relation = (Relation) ba.ReadInt();
+                p.npcType = (NpcType) ba.ReadInt();
+            });
+        }
+
+        // job 49: an entity's auto-combat machine picks the nearest enemy within the auto-fight
+        // range Lua gives as its current target, passing over a nearer ally
+        [Fact]
+        public void AutoTarget_PicksTheNearestEnemy()
+        {
+            Register();
+            MonoLua.Serve("auto_fight_bridge", "return { getRange = function() return 10 end }");
+            var aoi = SceneCenter.aoi;
+            SceneCenter.aoi = new AOI_QTree();
+            var self = GameAiWorld.CreateNpc(0x7b01, Vector3.zero, Relation.Ally);
+            GameAiWorld.CreateNpc(0x7b02, new Vector3(1, 0, 0), Relation.Ally);
+            var near = GameAiWorld.CreateNpc(0x7b03, new Vector3(4, 0, 0), Relation.Enemy);
+            GameAiWorld.CreateNpc(0x7b04, new Vector3(-6, 0, 0), Relation.Enemy);
+            var bytes = Machine("auto_test", AUTO_TARGET, f =>
+            {
+                f.WriteInt(0);
+                f.WriteInt((int) TargetType.Current);
+                f.WriteInt((int) EntityType.Npc);
+                f.WriteInt((int) Relation.Enemy);
+                f.WriteInt((int) NpcType.Npc);
+            });
+            WithCatalogue(() =>
+            {
+                BridgeCallEntity.CreateMachine(0x7b01, "ai/auto_test.machine");
+                GameAiWorld.Frame(1);
+                GameAiWorld.Frame(2);
+            }, (AssetType.Machine, new Asset_Machine { file = "machine/auto_test.bytes", storge = AssetStorge.Persist, hashCode = new HashCode(9, 1, 8, 1) },
+                CppZipper.Zip(bytes, 6), true));
+            Assert.Same(near, self.targets.Get(TargetType.Current));
+            foreach (var id in new long[] { 0x7b01, 0x7b02, 0x7b03, 0x7b04 }) BridgeCallEntity.Dispose(id);
+            SceneCenter.aoi = aoi;
+        }
+    }
+}
