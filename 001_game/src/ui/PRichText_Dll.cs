@@ -12,9 +12,9 @@ namespace game.ui
     /// <summary>
     /// Text with inline tags (links, colours, icons, movies, prefabs): the tags are taken out of
     /// the text when it is set, their assets load, and they are drawn over the quads the text
-    /// leaves for them. A click on a link raises its href.
+    /// leaves for them. A click on a link raises the text's name and the link's href.
     /// </summary>
-    public abstract class PRichText_Dll : PText_Dll, IPointerClickHandler, IEventDispatcher<string>, ILuaEvent
+    public abstract class PRichText_Dll : PText_Dll, IPointerClickHandler, IEventDispatcher<string, string>, ILuaEvent
     {
         public GameObject talkIcon;
         public PSpriteGraphic_Dll spriteGraphic;
@@ -24,7 +24,7 @@ namespace game.ui
         private ITextTag[] _tags = Array.Empty<ITextTag>();
         private bool _movieFilled;
         private Coroutine _loading;
-        private readonly SimpleEvent<string> _events = new SimpleEvent<string>();
+        private readonly SimpleEvent<string, string> _events = new SimpleEvent<string, string>();
 
         /// <summary>
         /// The text as given, tags and all.
@@ -105,7 +105,7 @@ namespace game.ui
             {
                 if (t is HrefTag && t.HitTest(local))
                 {
-                    _events.Invoke(t.data);
+                    _events.Invoke(name, t.data);
                     return;
                 }
             }
@@ -135,12 +135,12 @@ namespace game.ui
             base.OnDestroy();
         }
 
-        public void AddListener(Action<string> action)
+        public void AddListener(Action<string, string> action)
         {
             _events.AddListener(action);
         }
 
-        public void RemoveListener(Action<string> action)
+        public void RemoveListener(Action<string, string> action)
         {
             _events.RemoveListener(action);
         }
@@ -152,12 +152,12 @@ namespace game.ui
 
         public void AddListener(LuaFunction call)
         {
-            _events.AddListener(call.Cast<Action<string>>());
+            _events.AddListener(call.Cast<Action<string, string>>());
         }
 
         public void RemoveListener(LuaFunction call)
         {
-            _events.RemoveListener(call.Cast<Action<string>>());
+            _events.RemoveListener(call.Cast<Action<string, string>>());
         }
     }
 }

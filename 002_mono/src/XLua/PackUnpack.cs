@@ -1083,7 +1083,7 @@ namespace XLua
             val = default(game.ai.entity.OperationVO);
             int top = LuaDLL.Lua.lua_gettop(L);
             if(Utils.LoadField(L, idx, "code"))
-                translator.Get(L, top + 1, out val.code);
+                translator.Get(L, top + 1, out val.opcode);
             LuaDLL.Lua.lua_pop(L, 1);
             if(Utils.LoadField(L, idx, "slot"))
                 translator.Get(L, top + 1, out val.slot);
@@ -1095,13 +1095,13 @@ namespace XLua
                 translator.Get(L, top + 1, out val.frame);
             LuaDLL.Lua.lua_pop(L, 1);
             if(Utils.LoadField(L, idx, "action"))
-                translator.Get(L, top + 1, out val.action);
+                translator.Get(L, top + 1, out val.io);
             LuaDLL.Lua.lua_pop(L, 1);
             if(Utils.LoadField(L, idx, "world"))
                 translator.Get(L, top + 1, out val.world);
             LuaDLL.Lua.lua_pop(L, 1);
             if(Utils.LoadField(L, idx, "source"))
-                translator.Get(L, top + 1, out val.source);
+                translator.Get(L, top + 1, out val.opsource);
             LuaDLL.Lua.lua_pop(L, 1);
         }
 
@@ -1126,7 +1126,7 @@ namespace XLua
             // and ends at +36.
             if (!Pack(cbv, buff, offset+24, field.world))
                 return false;
-            if (!cbv.Pack(buff, offset+36, field.source))
+            if (!cbv.Pack(buff, offset+36, (int)field.opsource))
                 return false;
 
             return true;
@@ -1138,26 +1138,29 @@ namespace XLua
         public static bool UnPack(this CopyByValue cbv, IntPtr buff, int offset, out game.ai.entity.OperationVO field)
         {
 			field = default(game.ai.entity.OperationVO);
-			if (!cbv.UnPack(buff, offset, out field.code))
+			if (!cbv.UnPack(buff, offset, out int code))
                 return false;
+            field.code = code;
 			if (!cbv.UnPack(buff, offset+4, out field.slot))
                 return false;
 			if (!cbv.UnPack(buff, offset+8, out field.slotSet))
                 return false;
 			if (!cbv.UnPack(buff, offset+12, out field.frame))
                 return false;
-			if (!cbv.UnPack(buff, offset+20, out field.action))
+			if (!cbv.UnPack(buff, offset+20, out int action))
                 return false;
+            field.io = (pure.utils.input.IOAction)action;
 			if (!UnPack(cbv, buff, offset+24, out field.world))
                 return false;
-            if (!cbv.UnPack(buff, offset+36, out field.source))
+            if (!cbv.UnPack(buff, offset+36, out int source))
                 return false;
+            field.opsource = (game.ai.entity.OperationSource)source;
             return true;
         }
         
         /// <summary>
-        /// Reads index, display, bone, color and prefab. color is read through the translator as it
-        /// stands, with no conversion to a Color record.
+        /// Reads index, display, bone, color and prefab. color is read through the translator into
+        /// the slot's variant.
         /// </summary>
         public static void UnPack(this CopyByValue cbv, ObjectTranslator translator, RealStatePtr L, int idx, out game.ai.entity.RenderSlot val)
         {
@@ -1173,7 +1176,7 @@ namespace XLua
                 translator.Get(L, top + 1, out val.bone);
             LuaDLL.Lua.lua_pop(L, 1);
             if(Utils.LoadField(L, idx, "color"))
-                translator.Get(L, top + 1, out val.color);
+                translator.Get(L, top + 1, out val.variant);
             LuaDLL.Lua.lua_pop(L, 1);
             if(Utils.LoadField(L, idx, "prefab"))
                 translator.Get(L, top + 1, out val.prefab);
@@ -1181,8 +1184,8 @@ namespace XLua
         }
 
 		/// <summary>
-		/// index, display, bone and color take 4 bytes each (+0 to +12). prefab gets the 16 bytes
-		/// from +16. color therefore packs into 4 bytes here, not the 16 a Color record would take.
+		/// index, display, bone and variant take 4 bytes each (+0 to +12). prefab gets the 16 bytes
+		/// from +16.
 		/// </summary>
 		public static bool Pack(this CopyByValue cbv, IntPtr buff, int offset, game.ai.entity.RenderSlot field)
         {
@@ -1192,7 +1195,7 @@ namespace XLua
                 return false;
             if (!cbv.Pack(buff, offset+8, field.bone))
                 return false;
-            if (!cbv.Pack(buff, offset+12, field.color))
+            if (!cbv.Pack(buff, offset+12, field.variant))
                 return false;
             // prefab is a nested record, written through the static overload.
             if (!Pack(cbv, buff, offset+16, field.prefab))
@@ -1213,7 +1216,7 @@ namespace XLua
                 return false;
 			if (!cbv.UnPack(buff, offset+8, out field.bone))
                 return false;
-			if (!cbv.UnPack(buff, offset+12, out field.color))
+			if (!cbv.UnPack(buff, offset+12, out field.variant))
                 return false;
 			if (!UnPack(cbv, buff, offset+16, out field.prefab))
                 return false;

@@ -34,7 +34,15 @@ namespace game.mono.fx
 
         protected void Update()
         {
-            if (_trail.Expire(GameTicker.GetTime().time, lifetime))
+            Tick(GameTicker.GetTime().time);
+        }
+
+        /// <summary>
+        /// Drops the quads older than lifetime at now.
+        /// </summary>
+        public void Tick(double now)
+        {
+            if (_trail.Expire(now, lifetime))
             {
                 rebuild();
             }

@@ -4,7 +4,7 @@ using game.mono.isometric;
 namespace mono.isometric
 {
     /// <summary>
-    /// Lowers raw background and water graphic levels to Low when the runtime quality switches are
+    /// Lowers raw background and water graphic levels to Fastest when the runtime quality switches are
     /// off, and restores the authored levels when they are on.
     /// </summary>
     public sealed class IsoRenderQueue : IsoRenderQueue_Dll
@@ -36,7 +36,7 @@ namespace mono.isometric
 
         private void Awake()
         {
-            // The authored levels must be captured before any budget is applied, or Low would be
+            // The authored levels must be captured before any budget is applied, or Fastest would be
             // saved as the authored level.
             CaptureAuthoredLevels();
             RuntimeQueues.Add(this);
@@ -76,8 +76,8 @@ namespace mono.isometric
         private void ApplyRenderBudget()
         {
             CaptureAuthoredLevels();
-            rawSetting.graphicLevel = runtimeRawBackgroundEnabled ? _authoredRawLevel : GraphicLevel.Low;
-            waterSetting.graphicLevel = runtimeWaterEnabled ? _authoredWaterLevel : GraphicLevel.Low;
+            rawSetting.graphicLevel = runtimeRawBackgroundEnabled ? _authoredRawLevel : GraphicLevel.Fastest;
+            waterSetting.graphicLevel = runtimeWaterEnabled ? _authoredWaterLevel : GraphicLevel.Fastest;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace mono.model
     public class FocusBaseEffect : MonoBehaviour, IRendererModifier
     {
         public GameObject prefab;
-        public EntitySelectMode mode = EntitySelectMode.SELECTED;
+        public EntitySelectMode mode = EntitySelectMode.Select;
         private IModelEntity _entity;
         private GameObject _go;
         private bool _focus;
@@ -70,10 +70,10 @@ namespace mono.model
 
             bool val = false;
 
-            if ((mode & EntitySelectMode.FOCUSED) != 0)
+            if ((mode & EntitySelectMode.Focus) != 0)
                 val |= focus;
 
-            if ((mode & EntitySelectMode.SELECTED) != 0)
+            if ((mode & EntitySelectMode.Select) != 0)
                 val |= selected;
 
             set_focus(val);

@@ -11,7 +11,7 @@ namespace mono.model
     /// </summary>
     public class FocusOutline : MonoBehaviour, IRendererModifier
     {
-        public EntitySelectMode mode = EntitySelectMode.FOCUSED;
+        public EntitySelectMode mode = EntitySelectMode.Focus;
         public Color color = Color.red;
         [Range(0, 1)]
         public float width = 0.08f;
@@ -137,10 +137,10 @@ namespace mono.model
 
             bool val = false;
 
-            if ((mode & EntitySelectMode.FOCUSED) != 0)
+            if ((mode & EntitySelectMode.Focus) != 0)
                 val |= focus;
 
-            if ((mode & EntitySelectMode.SELECTED) != 0)
+            if ((mode & EntitySelectMode.Select) != 0)
                 val |= s;
 
             set_focus(val, render);

@@ -83,7 +83,7 @@ namespace mono.ui
             if (string.IsNullOrEmpty(_iconId))
                 yield break;
             PrefabLoader l = new PrefabLoader();
-            var e = l.Load(_iconId, AssetLife.PERMANENT);
+            var e = l.Load(_iconId, AssetLife.Application);
             while (e.MoveNext())
                 yield return null;
             // The callback still fires on a load failure, so the Lua caller is not left waiting.

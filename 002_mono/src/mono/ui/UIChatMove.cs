@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using pure.ui;
 using pure.utils.tween;
+using pure.utils.tween.extension;
 using XLua;
 using UnityEngine.UI;
 using pure.utils.events;

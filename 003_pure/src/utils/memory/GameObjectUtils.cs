@@ -119,6 +119,15 @@ namespace pure.utils.memory
                 Object.Destroy(t.GetChild(i).gameObject);
         }
 
+        /// <summary>
+        /// An object made at run time for the editor's view only: it is never saved with the scene
+        /// or into a build.
+        /// </summary>
+        public static void MarkEditorTemp(this GameObject go)
+        {
+            go.hideFlags = HideFlags.DontSaveInEditor | HideFlags.DontSaveInBuild;
+        }
+
         public static void SetLayerRecusive(this Transform t, int layer)
         {
             t.gameObject.layer = layer;
