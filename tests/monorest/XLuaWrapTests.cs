@@ -43,5 +43,20 @@ namespace tests.monorest
             Assert.Equal(1.5f, skill.duration);
             Assert.Equal((1L << 40) + 3, skill.id);
         }
+
+        // StaticLuaCallbacksWrap's typed array access: an element goes out by copy, and one written from Lua
+        // (an element or a table of the struct's keys, "code" being the opcode) is read back into the array.
+        [Fact]
+        public void TypedArrayAccessCopiesElements()
+        {
+            using var env = Env();
+            var arr = new OperationVO[3];
+            arr[0] = new OperationVO { opcode = OperationCode.Move, world = new Vector3(7, 8, 9), slot = 2 };
+            env.Global.Set("arr", arr);
+            env.DoString("arr[1] = arr[0] arr[2] = { code = 2, slot = 6, world = arr[0].world }");
+            Assert.Equal(arr[0].world, arr[1].world);
+            Assert.Equal((OperationCode.Move, 2), (arr[1].opcode, arr[1].slot));
+            Assert.Equal((OperationCode.Fire, 6, new Vector3(7, 8, 9)), (arr[2].opcode, arr[2].slot, arr[2].world));
+        }
     }
 }
