@@ -31,6 +31,8 @@ namespace tests.monorest
             Assert.Empty(told);
             for (var i = 0; i < 5; i++) Player.RunFrame(0.25f);
             Assert.Equal(new[] { "chat" }, told);
+            Object.DestroyImmediate(chat.startobj);
+            Object.DestroyImmediate(chat.text.gameObject);
             Object.DestroyImmediate(go);
         }
     }
