@@ -151,6 +151,8 @@ namespace tests.registries
         public void Bind_MakesMachineAndTreeNodesByIdFromTheirBytes()
         {
             using var _ = new BoundRegistries();
+            // a later Init registers nothing again (the factory refuses a second reader for a key)
+            MachineWrap.Init();
             var stand = Node(HOST_STAND, 3, f => { f.WriteInt(7); Str(f, "idle"); f.WriteFloat(1.5f); f.WriteInt(2); f.WriteInt(4); f.WriteInt(6); });
             var ctl = CpxDecoder.DecodeSingle(Controller(State(10, "stand", true, 1, new[] { stand })));
             var state = (CpxState_Action) ctl.machines[0].enterState;
