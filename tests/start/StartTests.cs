@@ -24,25 +24,47 @@ namespace tests.start
             var err = p.StandardError.ReadToEndAsync();
             var output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
-            return output + err.Result;
+            output += err.Result;
+            Assert.True(p.ExitCode == 0, output);
+            return output;
         }
 
         [Fact]
-        public void HotUpdate_LoadsTheHigherServedVersion()
+        public void Start_RunsFromGameStartToStartLogin()
+        {
+            var output = run_host("app");
+            Assert.Contains("GameStart: AppAotLoader", output);
+            Assert.Contains("GameStart: main.GameActivity", output);
+            Assert.Contains("recv NativeForm_Start", output);
+            Assert.Contains("Wrapper Bind Done", output);
+            Assert.Contains("[BeginTask_RotateApp]", output);
+            Assert.Contains("[LoginState_Step3]", output);
+            Assert.Contains("LUA: Main.main:", output);
+            Assert.Contains("LUA: Main: startLogin", output);
+            // the served config turns hot assets off: the start asks the site for no version
+            Assert.DoesNotContain("version.ver", output);
+        }
+
+        [Fact]
+        public void HotUpdate_RotatesToTheHigherServedVersion()
         {
             var output = run_host("hot");
-            Assert.Contains("Pause: Before AppAot_LoadVersion", output);
             Assert.Contains("GET /win64/res/v2/bundle.ver 200", output);
             Assert.Contains("GET /win64/res/asm/hotfix/mono.bytes.", output);
+            Assert.Contains("[AppRotate_LoadAsset]", output);
+            Assert.Contains("LUA: Main: startLogin, version 2", output);
         }
 
-        [Fact]
-        public void WebStart_LoadsItsHotAssembliesFromTheSite()
+        [Theory]
+        [InlineData("web", "WebAotLoader")]
+        [InlineData("localweb", "AppAotLoader")]
+        public void WebStart_ReachesStartLogin(string mode, string loader)
         {
-            var output = run_host("web");
-            Assert.Contains("GameStart: WebAotLoader", output);
-            Assert.Contains("GET /win64/res/asm/hotfix/game.bytes.", output);
-            Assert.Contains("hotfix loaded", output);
+            var output = run_host(mode);
+            Assert.Contains("GameStart: " + loader, output);
+            Assert.Contains("[WebEntryStarter]", output);
+            Assert.Contains("[LoginNode_InitMediatorWeb]", output);
+            Assert.Contains("LUA: Main: startLogin", output);
         }
     }
 }
