@@ -46,10 +46,9 @@ namespace tests.game_ai
         [Fact]
         public void ThinkTreeBuff_OverridesItsPhaseWhileAttached()
         {
-            Register<PersonalityRoot>(9201);
             var e = GameAiWorld.Create(0x7202);
             var other = GameAiWorld.Create(0x7203);
-            WithTreeAsset("calm", Bytes(N(9201)), () =>
+            WithTreeAsset("calm", Bytes(N(-459799065)), () =>
             {
                 e.targets.Set(TargetType.Current, other);
                 Assert.False(e.thinkCollection.Contains(ThinkPhase.Flee));

@@ -17,15 +17,13 @@ namespace tests.game_ai
     {
         class ActData : SceneActData_Dll { }
 
-        const int ROOT = 9101, CHANGE_MODE = 9102;
+        const int ROOT = 2046374672, CHANGE_MODE = -218152671;
 
         // job 37: Lua plays an entity's action tree; the scene is locked while it runs and Lua
         // hears when it is done
         [Fact]
         public void PlaySceneAct_RunsTheActionTreeAndCallsBack()
         {
-            Register<SceneActRoot>(ROOT);
-            Register<SceneNpc_ChangeMode>(CHANGE_MODE, (ba, n) => n.mode = (ActionMode) ba.ReadInt());
             var e = GameAiWorld.Create(0x7301);
             var data = new GameObject("act").AddComponent<ActData>();
             data.SetData(Bytes(N(ROOT, 1), N(CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Dead))));

@@ -35,14 +35,13 @@ namespace tests.game_ai
             public void setStyle(int type, string style) { }
         }
 
-        const int ROOT = 9301, TAUNT = 9302;
+        const int ROOT = -471336310, TAUNT = 9302;
 
         // job 36: a skill Lua forces on an NPC runs its effect tree, here a taunt that turns the
         // enemies in sight on the caster, with Lua told when the cast starts and ends
         [Fact]
         public void ForcedSkill_RunsItsEffectTree()
         {
-            Register<FireFxRoot>(ROOT);
             Register<FireFxAct_Taunt>(TAUNT, (ba, n) =>
             {
                 n.sight = new SightData(SightShape.Round, ba.ReadFloat(), 360, 1, default);

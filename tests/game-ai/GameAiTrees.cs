@@ -4,14 +4,14 @@ using pure.cpp;
 using pure.database;
 using pure.database.tree;
 using pure.refactor.serialize;
-using pure.stateMachine.builtin;
+using pure.stateMachine.machine;
 using pure.utils.fileTools;
 using HashCode = pure.utils.mathTools.HashCode;
 
 namespace tests.game_ai
 {
     /// The project's trees in the layout Bin2Tree reads (string table, then the nodes depth-first),
-    /// with node types registered under test ids as the generated registry registers them.
+    /// each node in the layout its registered reader reads.
     static class GameAiTrees
     {
         public struct Node
@@ -21,16 +21,16 @@ namespace tests.game_ai
             public int children;
         }
 
-        /// Roots read no fields; other nodes read their enabled flag, then their own fields.
-        public static void Register<T>(int id, Action<IByteReader, T> read = null) where T : TreeCore, new()
+        /// A node type the generated registry does not list, under an id it doesn't use: it reads
+        /// its enabled flag, then its own fields.
+        public static void Register<T>(int id, Action<IByteReader, T> read) where T : TreeCore, new()
         {
-            TreeFactory.Register(id, () => new T(), read == null && typeof(T).Name.EndsWith("Root")
-                ? null
-                : (ba, sp, t) =>
-                {
-                    t.enabled = ba.ReadBool();
-                    read?.Invoke(ba, (T) t);
-                });
+            Registries.Bind();
+            TreeFactory.Register(id, () => new T(), (ba, sp, t) =>
+            {
+                t.enabled = ba.ReadBool();
+                read(ba, (T) t);
+            });
         }
 
         public static Node N(int id, int children = 0, Action<ByteWriter> fields = null) =>
@@ -75,63 +75,17 @@ namespace tests.game_ai
                     packed, false));
         }
 
-        /// A machine group as the machine baker writes it (string pool, then controllers): one
-        /// controller `id` whose machine has its any state and one entered action state running one
-        /// action once.
+        /// A machine file of one controller `id` whose entered state runs one action once.
         public static byte[] Machine(string id, int actionCode, Action<ByteWriter> actionFields)
         {
-            var pool = new ValuePool<string>();
-            var action = new ByteWriter();
-            action.WriteInt(actionCode);
-            action.WriteLong(3);
-            var af = new ByteWriter();
-            actionFields(af);
-            action.WriteChild(af);
-            var actions = new ByteWriter();
-            actions.WriteInt(1);
-            actions.WriteChild(action);
-            var state = new ByteWriter();
-            state.WriteInt(MachineKey.kStateAction);
-            state.WriteLong(2);
-            var sf = new ByteWriter();
-            sf.WriteBool(true);
-            sf.WriteInt(1);
-            state.WriteChild(sf);
-            state.WriteChild(actions);
-            var none = new ByteWriter();
-            none.WriteInt(0);
-            state.WriteChild(none);
-            var any = new ByteWriter();
-            any.WriteInt(MachineKey.kStateAny);
-            any.WriteLong(4);
-            any.WriteChild(new ByteWriter());
-            any.WriteChild(none);
-            var machine = new ByteWriter();
-            machine.WriteLong(1);
-            ByteArrayTools.WriteString(machine, "main", pool);
-            machine.WriteInt(2);
-            machine.WriteChild(any);
-            machine.WriteChild(state);
-            var machines = new ByteWriter();
-            machines.WriteInt(1);
-            machines.WriteChild(machine);
-            var ctl = new ByteWriter();
-            ByteArrayTools.WriteString(ctl, id, pool);
-            ByteArrayTools.WriteString(ctl, null, pool);
-            ctl.WriteChild(none);
-            ctl.WriteChild(machines);
-            var strings = new ByteWriter();
-            for (var i = 0; i < pool.Count; i++) strings.WriteString(pool[i]);
-            var ctls = new ByteWriter();
-            ctls.WriteChild(ctl);
-            var all = new ByteWriter();
-            all.WriteChild(strings);
-            all.WriteChild(ctls);
-            return all.ToBuffer();
+            var m = new MachineBytes();
+            return m.Bytes(m.Controller(id, "p", CpxParameterType.Float, m.State(2, "run", true, 1, new[] { m.Node(actionCode, 3, actionFields) })), true);
         }
 
+        /// Nodes by the ids the bound registries give them.
         public static byte[] Bytes(params Node[] nodes)
         {
+            Registries.Bind();
             var body = new ByteWriter();
             foreach (var n in nodes)
             {

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using game.scene;
 using pure.assetdb;
 using pure.cpp;
-using pure.database;
 using pure.refactor.serialize;
-using pure.stateMachine.builtin;
 using pure.stateMachine.machine;
 using pure.ticker;
 using tests.game_ai;
@@ -18,8 +15,8 @@ namespace tests.game_rest
     [Collection("pure")]
     public class SceneSwitchTests
     {
-        const int DISPOSE_PREV = 9501, LOADED = 9502, START = 9503, LAST = 9504, FINAL = 9505, ON_PARAM = 9506;
-        static bool s_registered;
+        const int DISPOSE_PREV = 1753806744, LOADED = -1240701347, START = 254505149, LAST = -1183834121, FINAL = 1321589169;
+        const int ON_PARAM = 1409768428;
 
         class Data : ISceneData
         {
@@ -31,87 +28,18 @@ namespace tests.game_rest
             public string machine { get; set; } = "scene_test";
         }
 
-        /// The scene steps and the readers of parameters, transitions and trigger conditions, as
-        /// the generated registry registers them (the state reader is game-ai's test one).
-        static void Register()
-        {
-            if (s_registered) return;
-            s_registered = true;
-            typeof(GameAiMachineTests).GetMethod("Register", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
-            CpxMachineFactory.CpxReader priority = (ba, sp, cpx) => ((CpxAction) cpx).priority = ba.ReadInt();
-            CpxMachineFactory.Register(DISPOSE_PREV, () => new SceneAct_DestroyPrev(), priority);
-            CpxMachineFactory.Register(LOADED, () => new SceneAct_CallLoaded(), priority);
-            CpxMachineFactory.Register(START, () => new SceneAct_CallStart(), priority);
-            CpxMachineFactory.Register(LAST, () => new SceneAct_LastLoadAction(), priority);
-            CpxMachineFactory.Register(FINAL, () => new SceneAct_ClearFinal(), priority);
-            CpxMachineFactory.Register(MachineKey.kParameter, (ba, sp, cpx) =>
-            {
-                var p = (CpxParameter) cpx;
-                p.name = ba.ReadString();
-                p.type = (CpxParameterType) ba.ReadInt();
-            });
-            CpxMachineFactory.Register(MachineKey.kTransition, (ba, sp, cpx) => ((CpxTransition) cpx).checkMode = (CpxTransition.CheckMode) ba.ReadInt());
-            CpxMachineFactory.Register(ON_PARAM, () => new CpxCondition_Parameter(), (ba, sp, cpx) => ((CpxCondition_Parameter) cpx).paramId = ba.ReadLong());
-        }
-
-        static ByteWriter Child(Action<ByteWriter> write)
-        {
-            var w = new ByteWriter();
-            write(w);
-            return w;
-        }
-
-        /// An action state running the actions in turn; its transitions follow.
-        static ByteWriter State(long uuid, bool enter, int[] actions, params ByteWriter[] transitions) => Child(s =>
-        {
-            s.WriteInt(MachineKey.kStateAction);
-            s.WriteLong(uuid);
-            s.WriteChild(Child(f => { f.WriteBool(enter); f.WriteInt(1); }));
-            s.WriteChild(Child(a =>
-            {
-                a.WriteInt(actions.Length);
-                foreach (var code in actions)
-                    a.WriteChild(Child(c => { c.WriteInt(code); c.WriteLong(100 + code); c.WriteChild(Child(f => f.WriteInt(0))); }));
-            }));
-            s.WriteChild(Child(t => { t.WriteInt(transitions.Length); foreach (var x in transitions) t.WriteChild(x); }));
-        });
-
         /// The scene machine: "load" disposes the previous scene, tells the scene loaded and started
         /// and keeps running; the "dispose" trigger takes it to "dispose", which ends the scene.
         static byte[] SceneMachine()
         {
-            var pool = new ValuePool<string>();
-            var toDispose = Child(t =>
-            {
-                t.WriteLong(30);
-                t.WriteLong(10);
-                t.WriteLong(20);
-                t.WriteChild(Child(f => f.WriteInt((int) CpxTransition.CheckMode.Run)));
-                t.WriteInt(1);
-                t.WriteChild(Child(c => { c.WriteInt(ON_PARAM); c.WriteLong(31); c.WriteChild(Child(f => f.WriteLong(40))); }));
-            });
-            var machine = Child(m =>
-            {
-                m.WriteLong(1);
-                ByteArrayTools.WriteString(m, "main", pool);
-                m.WriteInt(3);
-                m.WriteChild(Child(any => { any.WriteInt(MachineKey.kStateAny); any.WriteLong(5); any.WriteChild(new ByteWriter()); any.WriteChild(Child(t => t.WriteInt(0))); }));
-                m.WriteChild(State(10, true, new[] { DISPOSE_PREV, LOADED, START, LAST }, toDispose));
-                m.WriteChild(State(20, false, new[] { FINAL }));
-            });
-            var ctl = Child(c =>
-            {
-                ByteArrayTools.WriteString(c, "scene_test", pool);
-                ByteArrayTools.WriteString(c, null, pool);
-                c.WriteChild(Child(p =>
-                {
-                    p.WriteInt(1);
-                    p.WriteChild(Child(x => { x.WriteLong(40); x.WriteChild(Child(f => { f.WriteString("dispose"); f.WriteInt((int) CpxParameterType.Trigger); })); }));
-                }));
-                c.WriteChild(Child(ms => { ms.WriteInt(1); ms.WriteChild(machine); }));
-            });
-            var strings = Child(s => { for (var i = 0; i < pool.Count; i++) s.WriteString(pool[i]); });
-            return Child(a => { a.WriteChild(strings); a.WriteChild(Child(cs => cs.WriteChild(ctl))); }).ToBuffer();
+            var m = new MachineBytes();
+            var step = (Func<int, ByteWriter>) (code => m.Node(code, 100 + code, f => f.WriteInt(0)));
+            var last = m.Node(LAST, 100 + LAST, f => { f.WriteInt(0); f.WriteFloat(0); f.WriteInt(0); f.WriteInt(0); });
+            var toDispose = m.Transition(30, 10, 20, CpxTransition.CheckMode.Run,
+                m.Node(ON_PARAM, 31, f => { f.WriteBool(false); m.Str(f, null); f.WriteLong(40); f.WriteFloat(0); f.WriteInt(0); }));
+            return m.Bytes(m.Controller("scene_test", "dispose", CpxParameterType.Trigger,
+                m.State(10, "load", true, 1, new[] { step(DISPOSE_PREV), step(LOADED), step(START), last }, toDispose),
+                m.State(20, "dispose", false, 1, new[] { step(FINAL) })), true);
         }
 
         static void Frames(double from, int n)
@@ -124,7 +52,6 @@ namespace tests.game_rest
         [Fact]
         public void Load_SwitchesSceneThroughItsMachine()
         {
-            Register();
             GameAiWorld.Lua();
             // a scene set up by other tests has no machine to dispose it with: it comes back after
             var before = SceneManager.current;

@@ -98,8 +98,7 @@ namespace tests.game_rest
         [Fact]
         public void SkillRadialBlur_PutsABlurOnTheCamera()
         {
-            const int ROOT = 9311, BLUR = 9312;
-            GameAiTrees.Register<FireFxRoot>(ROOT);
+            const int ROOT = -471336310, BLUR = 9312;
             GameAiTrees.Register<FireFxAct_RadialBlur>(BLUR, (ba, n) => n.blur = ba.ReadFloat());
             var main = SceneCenter.mainCamera;
             var cam = SceneCenter.mainCamera = new GameObject("camera").AddComponent<Camera>();

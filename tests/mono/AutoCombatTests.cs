@@ -1,11 +1,9 @@
-using System.Reflection;
 using dorlabex.ai.entity;
 using game.ai.entity;
 using game.lua;
 using game.manager;
 using pure.assetdb;
 using pure.cpp;
-using pure.stateMachine.machine;
 using tests.game_ai;
 using UnityEngine;
 using Xunit;
@@ -17,33 +15,13 @@ namespace tests.mono
     [Collection("game-ai")]
     public class AutoCombatTests
     {
-        const int AUTO_TARGET = 9811;
-        static bool s_registered;
-
-        /// The state readers (game-ai's test ones) and the auto-target action with the fields the
-        /// generated registry reads for it.
-        static void Register()
-        {
-            if (s_registered) return;
-            s_registered = true;
-            typeof(GameAiMachineTests).GetMethod("Register", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
-            CpxMachineFactory.Register(AUTO_TARGET, () => new ClientAct_AutoTarget(), (ba, sp, cpx) =>
-            {
-                var p = (ClientAct_AutoTarget) cpx;
-                p.priority = ba.ReadInt();
-                p.targetType = (TargetType) ba.ReadInt();
-                p.type = (EntityType) ba.ReadInt();
-                p.relation = (Relation) ba.ReadInt();
-                p.npcType = (NpcType) ba.ReadInt();
-            });
-        }
+        const int AUTO_TARGET = 360190071;
 
         // job 49: an entity's auto-combat machine picks the nearest enemy within the auto-fight
         // range Lua gives as its current target, passing over a nearer ally
         [Fact]
         public void AutoTarget_PicksTheNearestEnemy()
         {
-            Register();
             MonoLua.Serve("auto_fight_bridge", "return { getRange = function() return 10 end }");
             var aoi = SceneCenter.aoi;
             SceneCenter.aoi = new AOI_QTree();
