@@ -1,0 +1,40 @@
+using game.ai.entity;
+using game.lua;
+using pure.refactor.serialize;
+using tests.game_ai;
+using UnityEngine;
+using Xunit;
+
+namespace tests.audit
+{
+    [Collection("game-ai")]
+    public class AuditTests
+    {
+        // an NPC placed with a MachineData component runs the machine its bytes hold (the component
+        // was no MachineSource, so NpcInstance_Dll.machineData could hold none)
+        [Fact]
+        public void Npc_RunsTheMachineOfItsMachineData()
+        {
+            var strings = new ByteWriter();
+            strings.WriteString("audit_npc");
+            var none = new ByteWriter();
+            none.WriteInt(0);
+            var ctl = new ByteWriter();
+            ctl.WriteInt(0);
+            ctl.WriteInt(-1);
+            ctl.WriteChild(none);
+            ctl.WriteChild(none);
+            var all = new ByteWriter();
+            all.WriteChild(strings);
+            all.WriteChild(ctl);
+            var npc = GameAiWorld.CreateNpc(0x7a01, Vector3.zero, Relation.Ally, n =>
+            {
+                var data = n.gameObject.AddComponent<global::mono.data.MachineData>();
+                data.SetData(all.ToBuffer());
+                n.machineData = data;
+            });
+            Assert.Equal("audit_npc", npc.runtimeController.source.id);
+            BridgeCallEntity.Dispose(0x7a01);
+        }
+    }
+}
