@@ -1,5 +1,6 @@
 using game.ai.entity;
 using game.lua;
+using pure.database.kv;
 using pure.refactor.serialize;
 using tests.game_ai;
 using UnityEngine;
@@ -35,6 +36,22 @@ namespace tests.audit
             });
             Assert.Equal("audit_npc", npc.runtimeController.source.id);
             BridgeCallEntity.Dispose(0x7a01);
+        }
+
+        // job 22: a key set again after an earlier key of its probe chain was removed keeps one
+        // entry, and removing it removes it
+        [Fact]
+        public void HashMap_SetAgainAfterARemovalKeepsOneEntry()
+        {
+            var map = new HashMap<int, int>(7);
+            var other = 1 + map.Capacity;
+            map.Add(1, 10);
+            map.Add(other, 20);
+            map.Remove(1);
+            map[other] = 21;
+            Assert.Equal((1, 21), (map.Count, map[other]));
+            map.Remove(other);
+            Assert.False(map.Contains(other));
         }
     }
 }

@@ -230,6 +230,14 @@ namespace pure.database.kv
         {
             lock (_root)
             {
+                // A key already held further along its probe chain than a removed slot is set
+                // there, not added again into the removed slot.
+                var loc = find_location(key);
+                if (loc != -1)
+                {
+                    _values[loc] = value;
+                    return loc;
+                }
                 ensure_capacity(_size + 1);
                 return add(key, value, _keys, _values, _indexer, Capacity, ref _size, _comparer);
             }
