@@ -1,0 +1,57 @@
+using game.ai.entity;
+using game.lua;
+using pure.database.kv;
+using pure.refactor.serialize;
+using tests.game_ai;
+using UnityEngine;
+using Xunit;
+
+namespace tests.audit
+{
+    [Collection("game-ai")]
+    public class AuditTests
+    {
+        // an NPC placed with a MachineData component runs the machine its bytes hold (the component
+        // was no MachineSource, so NpcInstance_Dll.machineData could hold none)
+        [Fact]
+        public void Npc_RunsTheMachineOfItsMachineData()
+        {
+            var strings = new ByteWriter();
+            strings.WriteString("audit_npc");
+            var none = new ByteWriter();
+            none.WriteInt(0);
+            var ctl = new ByteWriter();
+            ctl.WriteInt(0);
+            ctl.WriteInt(-1);
+            ctl.WriteChild(none);
+            ctl.WriteChild(none);
+            var all = new ByteWriter();
+            all.WriteChild(strings);
+            all.WriteChild(ctl);
+            var npc = GameAiWorld.CreateNpc(0x7a01, Vector3.zero, Relation.Ally, n =>
+            {
+                var data = n.gameObject.AddComponent<global::mono.data.MachineData>();
+                data.SetData(all.ToBuffer());
+                n.machineData = data;
+            });
+            Assert.Equal("audit_npc", npc.runtimeController.source.id);
+            BridgeCallEntity.Dispose(0x7a01);
+        }
+
+        // job 22: a key set again after an earlier key of its probe chain was removed keeps one
+        // entry, and removing it removes it
+        [Fact]
+        public void HashMap_SetAgainAfterARemovalKeepsOneEntry()
+        {
+            var map = new HashMap<int, int>(7);
+            var other = 1 + map.Capacity;
+            map.Add(1, 10);
+            map.Add(other, 20);
+            map.Remove(1);
+            map[other] = 21;
+            Assert.Equal((1, 21), (map.Count, map[other]));
+            map.Remove(other);
+            Assert.False(map.Contains(other));
+        }
+    }
+}
