@@ -2,6 +2,7 @@ using game.ai.entity;
 using game.lua;
 using pure.database.kv;
 using pure.refactor.serialize;
+using pure.utils;
 using tests.game_ai;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,13 @@ namespace tests.audit
             Assert.Equal((1, 21), (map.Count, map[other]));
             map.Remove(other);
             Assert.False(map.Contains(other));
+        }
+
+        // job 26: "%" is the remainder operator (Opt_Mod was never registered, so "%" did not parse)
+        [Fact]
+        public void Formular_TakesTheRemainder()
+        {
+            Assert.Equal(2d, System.Convert.ToDouble(Formular.Caculate("10%4")));
         }
     }
 }

@@ -126,6 +126,7 @@ namespace pure.utils
             m_factory.Add(@"-", new Opt_Substract());
             m_factory.Add(@"*", new Opt_Multiply());
             m_factory.Add(@"/", new Opt_Divide());
+            m_factory.Add(@"%", new Opt_Mod());
             m_factory.Add(@"pow", new Opt_Pow());
             m_factory.Add(@"^", new Opt_Pow());
             m_factory.Add(@"sqrt", new Opt_Sqrt());
