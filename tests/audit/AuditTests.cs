@@ -61,5 +61,22 @@ namespace tests.audit
         {
             Assert.Equal(2d, System.Convert.ToDouble(Formular.Caculate("10%4")));
         }
+
+        // job 40: a move Lua asks for to an entrance that has not started yet ends there once it
+        // starts (nothing raised the event the waiting move listens to)
+        [Fact]
+        public void MoveToEntrance_GoesOnWhenTheEntranceStarts()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7a02, Vector3.zero, Relation.Ally);
+            BridgeCallEntity.MoveToEntrance(0x7a02, 0x7a0e);
+            var go = new GameObject("entrance");
+            go.transform.position = new Vector3(5, 0, 7);
+            var entrance = go.AddComponent<global::mono.scene.Teleport>();
+            entrance.id = 0x7a0e;
+            entrance.OnSceneStart();
+            Assert.Equal(new Vector3(5, 0, 7), npc.position);
+            Object.DestroyImmediate(go);
+            BridgeCallEntity.Dispose(0x7a02);
+        }
     }
 }

@@ -155,6 +155,11 @@ namespace game.mono.mono {
                 teleports.Add(this);
             }
 
+            // A move that waited for this entrance goes on once the entrance is registered.
+            if (type == TeleportType.Entrance) {
+                delayEnter.Invoke(id, this);
+            }
+
             if (type == TeleportType.Teleport) {
                 make_entity();
             }
