@@ -1,6 +1,9 @@
 using game.ai.entity;
 using game.lua;
+using pure.assetdb;
 using pure.database.kv;
+using pure.net;
+using pure.utils.json;
 using pure.refactor.serialize;
 using pure.utils;
 using tests.game_ai;
@@ -77,6 +80,23 @@ namespace tests.audit
             Assert.Equal(new Vector3(5, 0, 7), npc.position);
             Object.DestroyImmediate(go);
             BridgeCallEntity.Dispose(0x7a02);
+        }
+    }
+
+    // the remote site settings are shared with tests/pure's net tests
+    [Collection("pure")]
+    public class AuditPureTests
+    {
+        // job 7: a data asset's download through the OSS storage names the object at its URL (the
+        // name lacked the platform/res prefix every other resource request gives it)
+        [Fact]
+        public void DataAssetDownload_NamesTheObjectAtItsUrl()
+        {
+            RemoteAssetSite.ParseConfigInfo(Json.Parse("{\"ResourceURL\":\"http://localhost:1/site\",\"oss\":{\"endpoint\":" +
+                "\"http://localhost:1\",\"bucketName\":\"site\",\"accessKeyId\":\"id\",\"accessKeySecret\":\"s\",\"byUrl\":0}}"));
+            var req = Req_Bytes.From(new Asset_Lua { file = "lua/Main.bytes", hashCode = new global::pure.utils.mathTools.HashCode(1, 2, 3, 4) });
+            Assert.Equal(req.url, RemoteAssetSite.SiteRoot + "/" + req.storage.GetUniqueId());
+            RemoteAssetSite.ParseConfigInfo(Json.Parse("{\"ResourceURL\":\"http://localhost:1/site\"}"));
         }
     }
 }

@@ -106,8 +106,8 @@ namespace pure.net
                 mode = LoadMode.LoadCache,
                 storage = RemoteAssetSite.GetStorage(),
             };
-            // This name has no ObjectName prefix, unlike Req_AssetFile and Req_File.
-            req.storage?.SetVersion(a.version).SetName(fs);
+            // The storage object name carries the platform/res prefix, matching the URL path.
+            req.storage?.SetVersion(a.version).SetName(RemoteAssetSite.ObjectName(fs));
             return req;
         }
     }
