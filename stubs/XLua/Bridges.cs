@@ -84,6 +84,7 @@ namespace XLua
         /// <summary>table[name] read as t.</summary>
         internal static object Field(LuaEnv env, int tableRef, string name, Type t)
         {
+            using var _ = env.luaLock.EnterScope();
             var l = env.state;
             IntPtr L = env.L;
             int oldTop = l.GetTop();
@@ -109,6 +110,7 @@ namespace XLua
         /// </summary>
         internal static object Call(LuaEnv env, int fnRef, string name, Type ret, object[] args)
         {
+            using var _ = env.luaLock.EnterScope();
             if (env.disposed)
                 throw new InvalidOperationException("the LuaEnv is disposed");
             var l = env.state;

@@ -25,6 +25,9 @@ namespace XLua
         internal const string CSFUNC_WRAP = "xlua.csfunc_wrap";
 
         public IntPtr L;
+        // Held while C# is in this env's Lua state, so work that other threads hand to Lua (the
+        // language set-up the start runs on a pooled thread) takes its turn with the frame loop.
+        internal readonly System.Threading.Lock luaLock = new System.Threading.Lock();
         public ObjectTranslator translator;
         public int errorFuncRef = -1;
         public UnsafeLoader unsafeLoader;
@@ -239,6 +242,7 @@ return H
         /// <summary>Runs chunk (optionally with env as its _ENV) and returns its results.</summary>
         public object[] DoString(string chunk, string chunkName = "chunk", LuaTable env = null)
         {
+            using var _ = luaLock.EnterScope();
             int oldTop = state.GetTop();
             int errFunc = LuaDLL.Lua.load_error_func(L, errorFuncRef);
             if (load_chunk(chunk, chunkName, env) != 0 || state.PCall(0, -1, errFunc) != LuaStatus.OK)
@@ -251,6 +255,7 @@ return H
         /// <summary>Runs chunk and returns its first result as T.</summary>
         public T DoString<T>(string chunk, string chunkName = "chunk", LuaTable env = null)
         {
+            using var _ = luaLock.EnterScope();
             int oldTop = state.GetTop();
             int errFunc = LuaDLL.Lua.load_error_func(L, errorFuncRef);
             if (load_chunk(chunk, chunkName, env) != 0 || state.PCall(0, 1, errFunc) != LuaStatus.OK)
@@ -269,6 +274,7 @@ return H
         /// <summary>Requires module through a chunk named chunkName (run with env when given) and returns it as T.</summary>
         public T Require<T>(string module, string chunkName = "chunk", LuaTable env = null)
         {
+            using var _ = luaLock.EnterScope();
             int oldTop = state.GetTop();
             int errFunc = LuaDLL.Lua.load_error_func(L, errorFuncRef);
             if (load_chunk("return require(...)", chunkName, env) != 0)
@@ -323,6 +329,7 @@ return H
         /// <summary>Releases the references of Lua objects collected on the C# side and steps the Lua collector.</summary>
         public void Tick()
         {
+            using var _ = luaLock.EnterScope();
             if (disposed)
                 return;
             lock (refQueue)
@@ -343,6 +350,7 @@ return H
 
         public void Dispose()
         {
+            using var _ = luaLock.EnterScope();
             if (disposed)
                 return;
             Tick();

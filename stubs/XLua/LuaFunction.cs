@@ -42,6 +42,7 @@ namespace XLua
 
         public void Action()
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             call(oldTop, errFunc, 0, 0);
@@ -50,6 +51,7 @@ namespace XLua
 
         public void Action<T>(T a1)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -59,6 +61,7 @@ namespace XLua
 
         public void Action<T1, T2>(T1 a1, T2 a2)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -69,6 +72,7 @@ namespace XLua
 
         public void Action<T1, T2, T3>(T1 a1, T2 a2, T3 a3)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -80,6 +84,7 @@ namespace XLua
 
         public void Action<T1, T2, T3, T4>(T1 a1, T2 a2, T3 a3, T4 a4)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -92,6 +97,7 @@ namespace XLua
 
         public void Action<T1, T2, T3, T4, T5>(T1 a1, T2 a2, T3 a3, T4 a4, T5 a5)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -105,6 +111,7 @@ namespace XLua
 
         public void Action<T1, T2, T3, T4, T5, T6>(T1 a1, T2 a2, T3 a3, T4 a4, T5 a5, T6 a6)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -119,6 +126,7 @@ namespace XLua
 
         public TResult Func<TResult>()
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             call(oldTop, errFunc, 0, 1);
@@ -127,6 +135,7 @@ namespace XLua
 
         public TResult Func<T, TResult>(T a1)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -136,6 +145,7 @@ namespace XLua
 
         public TResult Func<T1, T2, TResult>(T1 a1, T2 a2)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -146,6 +156,7 @@ namespace XLua
 
         public TResult Func<T1, T2, T3, TResult>(T1 a1, T2 a2, T3 a3)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);
@@ -157,6 +168,7 @@ namespace XLua
 
         public TResult Func<T1, T2, T3, T4, TResult>(T1 a1, T2 a2, T3 a3, T4 a4)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = begin(out int errFunc);
             luaEnv.translator.PushByType(L, a1);

@@ -22,6 +22,7 @@ namespace XLua
 
         public void Get<TKey, TValue>(TKey key, out TValue value)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = LuaDLL.Lua.lua_gettop(L);
             int errFunc = LuaDLL.Lua.load_error_func(L, luaEnv.errorFuncRef);
@@ -52,6 +53,7 @@ namespace XLua
         /// <summary>False when t[key] is nil or cannot be read as TValue; value is then default.</summary>
         public bool TryGet<TKey, TValue>(TKey key, out TValue value)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = LuaDLL.Lua.lua_gettop(L);
             int errFunc = LuaDLL.Lua.load_error_func(L, luaEnv.errorFuncRef);
@@ -74,6 +76,7 @@ namespace XLua
 
         public void Set<TKey, TValue>(TKey key, TValue value)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             int oldTop = LuaDLL.Lua.lua_gettop(L);
             int errFunc = LuaDLL.Lua.load_error_func(L, luaEnv.errorFuncRef);
@@ -102,6 +105,7 @@ namespace XLua
         /// <summary>Calls action for every pair whose key and value read as TKey and TValue.</summary>
         public void ForEach<TKey, TValue>(Action<TKey, TValue> action)
         {
+            using var _ = luaEnv.luaLock.EnterScope();
             IntPtr L = luaEnv.L;
             var l = luaEnv.state;
             var translator = luaEnv.translator;
