@@ -1,5 +1,4 @@
 using game.ai.entity;
-using game.ai.scenetree;
 using game.lua;
 using game.mono.ai;
 using game.mono.data;

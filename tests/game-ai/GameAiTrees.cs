@@ -1,7 +1,6 @@
 using System;
 using pure.assetdb;
 using pure.cpp;
-using pure.database;
 using pure.database.tree;
 using pure.refactor.serialize;
 using pure.stateMachine.machine;
