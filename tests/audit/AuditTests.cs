@@ -1,0 +1,102 @@
+using game.ai.entity;
+using game.lua;
+using pure.assetdb;
+using pure.database.kv;
+using pure.net;
+using pure.utils.json;
+using pure.refactor.serialize;
+using pure.utils;
+using tests.game_ai;
+using UnityEngine;
+using Xunit;
+
+namespace tests.audit
+{
+    [Collection("game-ai")]
+    public class AuditTests
+    {
+        // an NPC placed with a MachineData component runs the machine its bytes hold (the component
+        // was no MachineSource, so NpcInstance_Dll.machineData could hold none)
+        [Fact]
+        public void Npc_RunsTheMachineOfItsMachineData()
+        {
+            var strings = new ByteWriter();
+            strings.WriteString("audit_npc");
+            var none = new ByteWriter();
+            none.WriteInt(0);
+            var ctl = new ByteWriter();
+            ctl.WriteInt(0);
+            ctl.WriteInt(-1);
+            ctl.WriteChild(none);
+            ctl.WriteChild(none);
+            var all = new ByteWriter();
+            all.WriteChild(strings);
+            all.WriteChild(ctl);
+            var npc = GameAiWorld.CreateNpc(0x7a01, Vector3.zero, Relation.Ally, n =>
+            {
+                var data = n.gameObject.AddComponent<global::mono.data.MachineData>();
+                data.SetData(all.ToBuffer());
+                n.machineData = data;
+            });
+            Assert.Equal("audit_npc", npc.runtimeController.source.id);
+            BridgeCallEntity.Dispose(0x7a01);
+        }
+
+        // job 22: a key set again after an earlier key of its probe chain was removed keeps one
+        // entry, and removing it removes it
+        [Fact]
+        public void HashMap_SetAgainAfterARemovalKeepsOneEntry()
+        {
+            var map = new HashMap<int, int>(7);
+            var other = 1 + map.Capacity;
+            map.Add(1, 10);
+            map.Add(other, 20);
+            map.Remove(1);
+            map[other] = 21;
+            Assert.Equal((1, 21), (map.Count, map[other]));
+            map.Remove(other);
+            Assert.False(map.Contains(other));
+        }
+
+        // job 26: "%" is the remainder operator (Opt_Mod was never registered, so "%" did not parse)
+        [Fact]
+        public void Formular_TakesTheRemainder()
+        {
+            Assert.Equal(2d, System.Convert.ToDouble(Formular.Caculate("10%4")));
+        }
+
+        // job 40: a move Lua asks for to an entrance that has not started yet ends there once it
+        // starts (nothing raised the event the waiting move listens to)
+        [Fact]
+        public void MoveToEntrance_GoesOnWhenTheEntranceStarts()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7a02, Vector3.zero, Relation.Ally);
+            BridgeCallEntity.MoveToEntrance(0x7a02, 0x7a0e);
+            var go = new GameObject("entrance");
+            go.transform.position = new Vector3(5, 0, 7);
+            var entrance = go.AddComponent<global::mono.scene.Teleport>();
+            entrance.id = 0x7a0e;
+            entrance.OnSceneStart();
+            Assert.Equal(new Vector3(5, 0, 7), npc.position);
+            Object.DestroyImmediate(go);
+            BridgeCallEntity.Dispose(0x7a02);
+        }
+    }
+
+    // the remote site settings are shared with tests/pure's net tests
+    [Collection("pure")]
+    public class AuditPureTests
+    {
+        // job 7: a data asset's download through the OSS storage names the object at its URL (the
+        // name lacked the platform/res prefix every other resource request gives it)
+        [Fact]
+        public void DataAssetDownload_NamesTheObjectAtItsUrl()
+        {
+            RemoteAssetSite.ParseConfigInfo(Json.Parse("{\"ResourceURL\":\"http://localhost:1/site\",\"oss\":{\"endpoint\":" +
+                "\"http://localhost:1\",\"bucketName\":\"site\",\"accessKeyId\":\"id\",\"accessKeySecret\":\"s\",\"byUrl\":0}}"));
+            var req = Req_Bytes.From(new Asset_Lua { file = "lua/Main.bytes", hashCode = new global::pure.utils.mathTools.HashCode(1, 2, 3, 4) });
+            Assert.Equal(req.url, RemoteAssetSite.SiteRoot + "/" + req.storage.GetUniqueId());
+            RemoteAssetSite.ParseConfigInfo(Json.Parse("{\"ResourceURL\":\"http://localhost:1/site\"}"));
+        }
+    }
+}
