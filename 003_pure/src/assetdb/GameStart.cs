@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Reflection;
+using pure.cpp;
 using pure.native;
 using pure.ticker;
 using UnityEngine;
@@ -28,6 +29,7 @@ namespace pure.assetdb
             NativeManager.debugConfigHttp = args.GetConfigURL();
             if (!args.root)
                 args.root = gameObject;
+            GameCppDll.Start();
             GameTicker.Start();
 
             var loader = AotLoaderFactory.GetLoader();
