@@ -1,67 +1,15 @@
-using pure.ticker;
-using UnityEngine;
-
 namespace game.mono.fx
 {
     /// <summary>
-    /// Foot prints an entity leaves: one quad per step, each fading out after its lifetime.
-    /// running says the trail still takes poses; once it is off and Empty, the owner lets it go.
+    /// Foot prints an entity leaves: one quad per step.
     /// </summary>
-    public abstract class FootPrint_Dll : MonoBehaviour
+    public abstract class FootPrint_Dll : FxTrailBase
     {
-        public bool running;
-        public float step = 0.6f;
-        public float lifetime = 3;
-        public float width = 0.3f;
-        public float length = 0.5f;
-        public MeshFilter filter;
-
-        private readonly FxTrail _trail = new FxTrail();
-        private Mesh _mesh;
-
-        public void AddPoint(double now, Vector3 position, float orientation)
+        protected FootPrint_Dll()
         {
-            if (_trail.Add(now, position, orientation, step))
-            {
-                rebuild();
-            }
-        }
-
-        public bool Empty()
-        {
-            return _trail.points.Count == 0;
-        }
-
-        protected void Update()
-        {
-            if (_trail.Expire(GameTicker.GetTime().time, lifetime))
-            {
-                rebuild();
-            }
-        }
-
-        protected void OnDisable()
-        {
-            _trail.points.Clear();
-            running = false;
-        }
-
-        private void rebuild()
-        {
-            if (!filter)
-            {
-                filter = GetComponent<MeshFilter>();
-            }
-            if (!filter)
-            {
-                return;
-            }
-            if (!_mesh)
-            {
-                _mesh = new Mesh { name = name + "_trail" };
-                filter.sharedMesh = _mesh;
-            }
-            _trail.BuildQuads(_mesh, transform, width, length);
+            step = 0.6f;
+            width = 0.3f;
+            length = 0.5f;
         }
     }
 }
