@@ -20,40 +20,13 @@ namespace game.entry
         internal WebEntryRotator ctx;
     }
 
-    internal class WebRotate_CleanUp : WebRotateTask
+    /// <summary>
+    /// The app's clean-up, which reads nothing of its rotator; ctx only takes the web rotator the
+    /// task list hands every step.
+    /// </summary>
+    internal class WebRotate_CleanUp : AppRotate_CleanUp
     {
-        protected override IEnumerator Run()
-        {
-            // No load may finish against the assets about to be destroyed.
-            while (Asset.loadingCount > 0)
-            {
-                yield return null;
-            }
-
-            if (entity.entrance)
-            {
-                Object.DestroyImmediate(entity.entrance);
-                entity.entrance = null;
-            }
-
-            AssetUtils.ResetAddressBook();
-            PanelManager.Clear();
-            LogManager.ClearPool();
-            GameObjectPool.ClearPool(LifeMode.SceneLife);
-            GameObjectPool.ClearPool(LifeMode.LongLife);
-            ShaderCollection.Clear();
-            AssetDB.instance.DestoryAssets();
-
-            MemoryResourcePrint.unloading = true;
-            var opt = Resources.UnloadUnusedAssets();
-            while (!opt.isDone)
-            {
-                yield return null;
-            }
-            MemoryResourcePrint.unloading = false;
-            RuntimeObject.Destory();
-            isDone = true;
-        }
+        internal new WebEntryRotator ctx;
     }
 
     internal class WebRotate_Init : WebRotateTask
