@@ -5,7 +5,6 @@ using game.ai.runner;
 using game.lua;
 using game.mono.data;
 using game.physic;
-using pure.refactor.serialize;
 using UnityEngine;
 using Xunit;
 
@@ -29,27 +28,9 @@ namespace tests.game_ai
         /// baker writes it.
         static GameObject WalledNav()
         {
-            var wr = new ByteWriter();
-            wr.WriteUint(NavTile_Dll.MAGIC);
-            wr.WriteInt(NavTile_Dll.VERSION);
-            wr.WriteInt(5);
-            wr.WriteInt(5);
-            wr.WriteFloat(1);
-            wr.WriteInt(1);
-            wr.WriteFloat(1.414f);
-            var tiles = new ByteWriter();
-            tiles.WriteInt(25);
-            for (var i = 0; i < 25; i++)
-            {
-                tiles.WriteByte((byte) (i % 5 == 2 && i / 5 < 4 ? 1 : 0));
-                tiles.WriteInt(0);
-                tiles.WriteInt(0);
-                tiles.WriteFloat(1);
-            }
-            wr.WriteChild(tiles);
             var go = new GameObject("nav");
             go.SetActive(false);
-            go.AddComponent<TileNav>().storeData = wr.ToBuffer();
+            go.AddComponent<TileNav>().storeData = tests.native.NativeLibraryTests.WalledGrid();
             go.SetActive(true);
             return go;
         }

@@ -127,7 +127,7 @@ namespace tests.native
         }
 
         // a 5 x 5 grid of 1 m tiles with a wall on column 2 from row 0 to row 3
-        static byte[] WalledGrid()
+        internal static byte[] WalledGrid()
         {
             var wr = new ByteWriter();
             wr.WriteUint(0xFABCCBAF);
