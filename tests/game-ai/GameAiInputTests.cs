@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using game.ai.entity;
 using game.lua;
+using pure.utils.input;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -35,6 +36,39 @@ namespace tests.game_ai
                 SceneIO.locked = false;
                 InputFeed.SetKey(KeyCode.Alpha3, false);
                 BridgeCallEntity.Dispose(0x7501);
+            }
+        }
+
+        // job 32: on a phone a finger pressed, moved and lifted where it last was reaches the
+        // scene input's listeners as Push, Drag with the move's delta, Release and Click
+        [Fact]
+        public void PhoneInput_TouchGivesPushDragReleaseClick()
+        {
+            Player.SetPlatform(RuntimePlatform.Android);
+            var host = GameAiWorld.Create(0x7502);
+            SceneIO.Init(host, SceneIOType.Default);
+            Assert.IsType<AuxIO_Phone>(host.io);
+            var seen = new List<(TouchEventType, Vector2)>();
+            System.Action<TouchInfo> listener = e => seen.Add((e.type, e.screenDelta));
+            SceneIO.events.AddListener(listener);
+            try
+            {
+                InputFeed.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(100, 100) });
+                GameAiWorld.Frame(1);
+                InputFeed.SetTouches(new Touch { phase = TouchPhase.Moved, position = new Vector2(130, 110) });
+                GameAiWorld.Frame(2);
+                InputFeed.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(130, 110) });
+                GameAiWorld.Frame(3);
+                Assert.Equal(new[] {TouchEventType.Push, TouchEventType.Drag, TouchEventType.Release, TouchEventType.Click},
+                    seen.ConvertAll(s => s.Item1));
+                Assert.Equal(new Vector2(30, 10), seen[1].Item2);
+            }
+            finally
+            {
+                SceneIO.events.RemoveListener(listener);
+                InputFeed.SetTouches();
+                Player.SetPlatform(RuntimePlatform.LinuxPlayer);
+                BridgeCallEntity.Dispose(0x7502);
             }
         }
     }

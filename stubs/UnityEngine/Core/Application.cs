@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application (its folders are set by the host through UnityEngine.StandIn.Player.SetFolders),
+// Stand-in for the Unity engine: Application (its folders and platform are set through UnityEngine.StandIn.Player.SetFolders and SetPlatform),
 // RuntimePlatform and SystemLanguage.
 using System;
 using System.IO;
@@ -57,7 +57,7 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static bool isFocused { get; internal set; } = true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
 

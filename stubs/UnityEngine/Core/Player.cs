@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop. Stand-in-only entry points for a host program and tests:
-// Player.RunFrame runs one frame; Player.SetFolders sets the folders Application reports.
+// Player.RunFrame runs one frame; Player.SetFolders and SetPlatform set the folders and platform Application reports.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,6 +18,9 @@ namespace UnityEngine.StandIn
             Application.s_PersistentDataPath = persistentDataPath;
             Application.s_StreamingAssetsPath = streamingAssetsPath;
         }
+
+        // Sets the platform Application.platform reports (a test plays a phone with it).
+        public static void SetPlatform(RuntimePlatform platform) => Application.platform = platform;
 
         // True once Application.Quit was called and the frame that called it has ended: the host stops running frames.
         public static bool quitRequested { get; private set; }

@@ -73,6 +73,8 @@ namespace game.ai.entity
         internal AuxIO_Phone(TouchEvent evt)
         {
             _events = evt;
+            // A finger not down is stored as Ended, so its first Began is seen as a change.
+            for (int i = 0; i < MAX_TOUCH; ++i) _fingers[i].phase = TouchPhase.Ended;
         }
 
         private readonly OperationNotify _notify = new OperationNotify();
@@ -126,7 +128,7 @@ namespace game.ai.entity
 
             // Events fire only on a phase change, except Move, which fires every frame the finger
             // moves.
-            if (old.phase != t.phase)
+            if (old.phase != t.phase && t.phase != TouchPhase.Moved)
             {
                 switch (t.phase)
                 {
