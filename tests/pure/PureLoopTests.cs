@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Threading;
 using pure.ticker;
+using pure.utils.memory;
 using pure.utils.task;
 using UnityEngine.StandIn;
 using Xunit;
@@ -81,6 +83,24 @@ namespace tests.pure
             task.Cancel();
             CoroutineTask.Update();
             Assert.Equal(seen, steps);
+        }
+
+        // job 28: ThreadSystem.Run works on a worker of the pool component on the long-lived object;
+        // destroying that component stops the thread system
+        [Fact]
+        public void ThreadSystem_RunsOnThePoolComponentUntilItIsDestroyed()
+        {
+            using var done = new ManualResetEventSlim();
+            string worker = null;
+            ThreadSystem.Run(() => { worker = Thread.CurrentThread.Name; done.Set(); });
+            Assert.True(done.Wait(5000));
+            Assert.StartsWith("_background_thread_", worker);
+            var poolType = typeof(ThreadSystem).Assembly.GetType("pure.utils.task.MonoThreadPool");
+            var pool = GameObjectUtils.longLiveObject.GetComponent(poolType);
+            Assert.NotNull(pool);
+            Assert.True(ThreadSystem.isRunning);
+            UnityEngine.Object.DestroyImmediate(pool);
+            Assert.False(ThreadSystem.isRunning);
         }
     }
 }

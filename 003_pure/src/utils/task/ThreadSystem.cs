@@ -1,19 +1,25 @@
 using System;
 using System.Threading;
+using pure.utils.memory;
 
 namespace pure.utils.task
 {
     /// <summary>
-    /// Runs work off the main thread. Run takes a pooled thread; RunClean a thread of its own, for
-    /// work that blocks for long. The main thread is the one that first touches this class.
+    /// Runs work off the main thread. Run hands it to the workers of a MonoThreadPool component on
+    /// the long-lived object, made on first use (and again once destroyed); RunClean gives it a
+    /// thread of its own, for work that blocks for long. The main thread is the one that first
+    /// touches this class.
     /// </summary>
     public static partial class ThreadSystem
     {
         static readonly int s_mainThread = Thread.CurrentThread.ManagedThreadId;
+        static readonly ThreadPoolType s_poolType = ThreadPoolType.Queue;
+        static readonly object s_locker = new object();
+        static MonoThreadPool s_pool;
 
         /// <summary>
         /// Cleared when the thread pool component is destroyed, so running work can see that its
-        /// owner has gone.
+        /// owner has gone; set again when Run makes a new one.
         /// </summary>
         public static bool isRunning { get; set; } = true;
 
@@ -21,7 +27,31 @@ namespace pure.utils.task
 
         public static void Run(Action action)
         {
-            ThreadPool.QueueUserWorkItem(_ => guard(action));
+            pool().AddTask(new task(action));
+        }
+
+        static MonoThreadPool pool()
+        {
+            lock (s_locker)
+            {
+                if (!s_pool)
+                {
+                    var go = GameObjectUtils.longLiveObject;
+                    s_pool = s_poolType == ThreadPoolType.Array
+                        ? (MonoThreadPool)go.AddComponent<MonoThreadTaskArray>()
+                        : go.AddComponent<MonoThreadTaskQueue>();
+                    s_pool.Work(Environment.ProcessorCount);
+                    isRunning = true;
+                }
+                return s_pool;
+            }
+        }
+
+        class task : IThreadTask
+        {
+            readonly Action _action;
+            internal task(Action a) { _action = a; }
+            public void Call() => guard(_action);
         }
 
         public static void RunClean(Action action)
