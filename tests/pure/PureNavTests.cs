@@ -1,4 +1,6 @@
 using System;
+using game.physic;
+using mono.scene;
 using pure.physic;
 using pure.refactor.serialize;
 using pure.scene.nav.edit;
@@ -113,6 +115,34 @@ namespace tests.pure
             finally
             {
                 NavDll.nav_remove_scene(nav);
+            }
+        }
+
+        // job 14: a mono.scene.NaviMesh of the L-shaped floor answers a path round the inner corner,
+        // turning at it, and Failure for a destination off the mesh
+        [Fact]
+        public void NavScene_PathGoesRoundTheInnerCorner()
+        {
+            var go = new GameObject("navmesh");
+            go.SetActive(false);
+            go.AddComponent<NaviMesh>().storeData = new NavMeshEncoder(Floor(), 0).Encode();
+            go.SetActive(true);
+            try
+            {
+                IPhysicScene scene = go.GetComponent<NaviMesh>().navScene;
+                var ctx = new PathFindContext { source = new Vector3(9, 0, 2), destiny = new Vector3(2, 0, 9), radius = 0.1f };
+                Assert.Equal(PathFoundResult.Success, scene.FindPath(ctx, out var paths));
+                var points = paths[0].GetWaypoints();
+                Assert.Equal(3, points.Length);
+                Assert.True((points[1] - new Vector3(4, 0, 4)).magnitude < 1e-3f, "turns at the corner");
+                Assert.True((points[2] - new Vector3(2, 0, 9)).magnitude < 1e-3f);
+
+                ctx.destiny = new Vector3(12, 0, 2);
+                Assert.Equal(PathFoundResult.Failure, scene.FindPath(ctx, out _));
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(go);
             }
         }
     }

@@ -4,9 +4,10 @@
  * scenes (read from the layout that 003_pure/src/scene/nav/serialize/NavMeshEncoder.cs writes:
  * magic 0xAB6886BA, compress flag, version, layer, pmode, then child blocks of vertices, triangles,
  * edges, jump paths, obstacles, bounds and an optional height map), finds the triangle and height
- * under a point, and answers straight paths: a path is the line from source to destination when
- * that line stays on passable triangles, else none. It does not route around obstacles, keeps no
- * jump paths and does no crowd avoidance.
+ * under a point, and finds paths: A* over passable triangles across their shared edges (the edge
+ * block links each triangle to its neighbours), from the triangle under the source to the one under
+ * the destination, then a funnel pass over the shared edges to the corner points. It keeps no jump
+ * paths and does no crowd avoidance.
  */
 #include "nav.h"
 
@@ -20,6 +21,7 @@
 
 typedef struct mesh_tri {
     int32_t v[3];
+    int32_t nb[3]; /* the triangle across edge v[k]-v[k+1], or -1 */
     uint8_t mode;
     uint8_t layer;
 } mesh_tri;
@@ -166,6 +168,19 @@ static void scene_free(nav_scene *s)
     free(s);
 }
 
+/* Triangle t's neighbour across its edge a-b becomes other. */
+static void link_tri(nav_scene *s, int32_t t, int32_t a, int32_t b, int32_t other)
+{
+    int k;
+    if (t < 0 || t >= s->nt || other < 0 || other >= s->nt)
+        return;
+    for (k = 0; k < 3; k++) {
+        int32_t p = s->tris[t].v[k], q = s->tris[t].v[(k + 1) % 3];
+        if ((p == a && q == b) || (p == b && q == a))
+            s->tris[t].nb[k] = other;
+    }
+}
+
 static nav_scene *scene_read(const uint8_t *data, int length)
 {
     nav_reader r = nav_reader_of(data, length), b;
@@ -217,7 +232,16 @@ static nav_scene *scene_read(const uint8_t *data, int length)
         scene_free(s);
         return NULL;
     }
-    nav_read_child(&r); /* edges */
+    for (i = 0; i < s->nt; i++)
+        s->tris[i].nb[0] = s->tris[i].nb[1] = s->tris[i].nb[2] = -1;
+    b = nav_read_child(&r); /* edges: start and end vertex, left and right triangle */
+    for (i = nav_read_int(&b); i > 0 && !b.bad; i--) {
+        int32_t e[4];
+        for (k = 0; k < 4; k++)
+            e[k] = nav_read_short(&b);
+        link_tri(s, e[2], e[0], e[1], e[3]);
+        link_tri(s, e[3], e[0], e[1], e[2]);
+    }
     nav_read_child(&r); /* jump paths */
     if (r.pos < r.len)
         nav_read_child(&r); /* obstacles */
@@ -304,54 +328,239 @@ static void put_int(uint8_t *p, int32_t *at, int32_t v) { memcpy(p + *at, &v, 4)
 static void put_short(uint8_t *p, int32_t *at, int16_t v) { memcpy(p + *at, &v, 2); *at += 2; }
 static void put_float(uint8_t *p, int32_t *at, float v) { memcpy(p + *at, &v, 4); *at += 4; }
 
-static void put_point(uint8_t *p, int32_t *at, cpp_vector3 v)
+static void put_point(uint8_t *p, int32_t *at, const float *v)
 {
-    put_float(p, at, v.x);
-    put_float(p, at, v.y);
-    put_float(p, at, v.z);
+    put_float(p, at, v[0]);
+    put_float(p, at, v[1]);
+    put_float(p, at, v[2]);
     p[(*at)++] = 0; /* no animation set */
+}
+
+typedef struct mesh_open {
+    float f;
+    int32_t t;
+} mesh_open;
+
+typedef struct mesh_search {
+    const nav_scene *s;
+    float *g, *px, *pz;   /* cost so far and the point where the way enters each triangle */
+    int32_t *parent;
+    uint8_t *state;      /* 0 unseen, 1 open, 2 closed, 3 excluded */
+    mesh_open *heap;     /* at most 3 pushes per closed triangle, and the first */
+    int32_t heap_count;
+} mesh_search;
+
+static void open_push(mesh_search *q, float f, int32_t t)
+{
+    int32_t i = q->heap_count++;
+    while (i > 0 && q->heap[(i - 1) / 2].f > f) {
+        q->heap[i] = q->heap[(i - 1) / 2];
+        i = (i - 1) / 2;
+    }
+    q->heap[i].f = f;
+    q->heap[i].t = t;
+}
+
+static int32_t open_pop(mesh_search *q)
+{
+    int32_t top = q->heap[0].t, i = 0, c;
+    mesh_open last = q->heap[--q->heap_count];
+    while ((c = 2 * i + 1) < q->heap_count) {
+        if (c + 1 < q->heap_count && q->heap[c + 1].f < q->heap[c].f)
+            c++;
+        if (last.f <= q->heap[c].f)
+            break;
+        q->heap[i] = q->heap[c];
+        i = c;
+    }
+    q->heap[i] = last;
+    return top;
+}
+
+/* A* from triangle `from` (holding src) to `to` (holding dst) across shared edges of passable,
+ * not excluded triangles; a step costs the way from where it entered a triangle to the middle of
+ * the edge it leaves by. 1 if `to` is reached; parent[] leads back to `from`. */
+static int mesh_astar(mesh_search *q, const float *src, int32_t from, const float *dst, int32_t to)
+{
+    const nav_scene *s = q->s;
+    q->g[from] = 0;
+    q->px[from] = src[0];
+    q->pz[from] = src[2];
+    q->parent[from] = -1;
+    q->state[from] = 1;
+    open_push(q, 0, from);
+    while (q->heap_count > 0) {
+        int32_t cur = open_pop(q), k;
+        if (q->state[cur] == 2)
+            continue;
+        q->state[cur] = 2;
+        if (cur == to)
+            return 1;
+        for (k = 0; k < 3; k++) {
+            int32_t n = s->tris[cur].nb[k];
+            const float *a = vtx(s, s->tris[cur].v[k]), *b = vtx(s, s->tris[cur].v[(k + 1) % 3]);
+            float mx = (a[0] + b[0]) / 2, mz = (a[2] + b[2]) / 2, g;
+            if (n < 0 || q->state[n] >= 2 || s->tris[n].mode == TERRAIN_BLOCK)
+                continue;
+            g = q->g[cur] + hypotf(mx - q->px[cur], mz - q->pz[cur]);
+            if (q->state[n] == 1 && g >= q->g[n])
+                continue;
+            q->g[n] = g;
+            q->px[n] = mx;
+            q->pz[n] = mz;
+            q->parent[n] = cur;
+            q->state[n] = 1;
+            open_push(q, g + hypotf(dst[0] - mx, dst[2] - mz), n);
+        }
+    }
+    return 0;
+}
+
+/* Twice the signed area of a, b, c in x/z; its sign tells the side of a-b that c lies on. */
+static float area2(const float *a, const float *b, const float *c)
+{
+    return (c[0] - a[0]) * (b[2] - a[2]) - (b[0] - a[0]) * (c[2] - a[2]);
+}
+
+static int same_point(const float *a, const float *b)
+{
+    return (a[0] - b[0]) * (a[0] - b[0]) + (a[2] - b[2]) * (a[2] - b[2]) < 1e-6f;
+}
+
+/* Simple stupid funnel over the portals left[i]/right[i] (0 the source, np - 1 the destination):
+ * the corner points of the shortest way through them into out (room for np); their count. */
+static int32_t funnel(const float **left, const float **right, int32_t np, const float **out)
+{
+    const float *apex = left[0], *pl = left[0], *pr = right[0];
+    int32_t ai = 0, li = 0, ri = 0, n = 0, i;
+    out[n++] = apex;
+    for (i = 1; i < np; i++) {
+        if (area2(apex, pr, right[i]) <= 0) {
+            if (same_point(apex, pr) || area2(apex, pl, right[i]) > 0) {
+                pr = right[i];
+                ri = i;
+            } else { /* right crosses left: the left point is a corner */
+                apex = pr = pl;
+                ai = ri = li;
+                if (!same_point(out[n - 1], apex))
+                    out[n++] = apex;
+                i = ai;
+                continue;
+            }
+        }
+        if (area2(apex, pl, left[i]) >= 0) {
+            if (same_point(apex, pl) || area2(apex, pr, left[i]) < 0) {
+                pl = left[i];
+                li = i;
+            } else { /* left crosses right: the right point is a corner */
+                apex = pl = pr;
+                ai = li = ri;
+                if (!same_point(out[n - 1], apex))
+                    out[n++] = apex;
+                i = ai;
+                continue;
+            }
+        }
+    }
+    if (!same_point(out[n - 1], left[np - 1]) || n == 1)
+        out[n++] = left[np - 1];
+    return n;
 }
 
 NAV_API int nav_find_path_buffer(void *ptr, cpp_pathfind_context ctx, uint8_t *buffer, int *size,
                                  const int32_t *ex_list, int ex_size)
 {
     nav_scene *s = ptr;
-    const int32_t need = 4 + 4 + 4 + 4 + 2 + 2 + 4 + 2 * 13;
-    float dx, dz, len, d, step, y;
-    int32_t at = 0, tri, i, src_tri, dst_tri;
-    cpp_vector3 src = ctx.src, dst = ctx.dst;
+    mesh_search q;
+    int32_t at = 0, i, n = 0, np, count, src_tri, dst_tri, *chain = NULL;
+    const float **left = NULL, **right = NULL, **out = NULL;
+    float src[3], dst[3];
+    int ret;
 
     if (s == NULL || buffer == NULL || size == NULL)
         return NAV_ERR_NULL_PTR;
-    src_tri = find_tri(s, src.x, src.z, &src.y);
-    dst_tri = find_tri(s, dst.x, dst.z, &dst.y);
+    src_tri = find_tri(s, ctx.src.x, ctx.src.z, &src[1]);
+    dst_tri = find_tri(s, ctx.dst.x, ctx.dst.z, &dst[1]);
     if (src_tri < 0 || dst_tri < 0 || s->tris[dst_tri].mode == TERRAIN_BLOCK)
         return NAV_ERR_NO_TARGET_FOUND;
-    dx = dst.x - src.x;
-    dz = dst.z - src.z;
-    len = sqrtf(dx * dx + dz * dz);
-    step = fmaxf(0.1f, len / 4096);
-    for (d = step; d < len; d += step) {
-        tri = find_tri(s, src.x + dx * d / len, src.z + dz * d / len, &y);
-        if (tri < 0 || s->tris[tri].mode == TERRAIN_BLOCK)
-            return NAV_ERR_PATH_FIND_FAIL;
-        for (i = 0; ex_list != NULL && i < ex_size; i++)
-            if (ex_list[i] == tri)
-                return NAV_ERR_PATH_FIND_FAIL;
+    src[0] = ctx.src.x;
+    src[2] = ctx.src.z;
+    dst[0] = ctx.dst.x;
+    dst[2] = ctx.dst.z;
+    memset(&q, 0, sizeof(q));
+    q.s = s;
+    q.g = malloc(sizeof(float) * 3 * (size_t)s->nt);
+    q.parent = malloc(sizeof(int32_t) * (size_t)s->nt);
+    q.state = calloc((size_t)s->nt, 1);
+    q.heap = malloc(sizeof(mesh_open) * (3 * (size_t)s->nt + 1));
+    if (q.g == NULL || q.parent == NULL || q.state == NULL || q.heap == NULL) {
+        ret = NAV_ERR_OUT_MEM;
+        goto done;
     }
-    if (*size < need)
-        return NAV_ERR_INSUFFICENT_BUF;
-    put_int(buffer, &at, 1);          /* one path */
-    put_int(buffer, &at, need - 8);   /* its block */
-    put_int(buffer, &at, -1);         /* no jump */
-    put_int(buffer, &at, 0);          /* type */
+    q.px = q.g + s->nt;
+    q.pz = q.px + s->nt;
+    for (i = 0; ex_list != NULL && i < ex_size; i++)
+        if (ex_list[i] >= 0 && ex_list[i] < s->nt)
+            q.state[ex_list[i]] = 3;
+    q.state[src_tri] = 0; /* the search may start on a blocked triangle, e.g. an agent at a wall */
+    if (!mesh_astar(&q, src, src_tri, dst, dst_tri)) {
+        ret = NAV_ERR_PATH_FIND_FAIL;
+        goto done;
+    }
+    for (i = dst_tri; i != -1; i = q.parent[i])
+        n++;
+    np = n + 1;
+    chain = malloc(sizeof(int32_t) * (size_t)n);
+    left = malloc(sizeof(float *) * 3 * (size_t)np);
+    if (chain == NULL || left == NULL) {
+        ret = NAV_ERR_OUT_MEM;
+        goto done;
+    }
+    right = left + np;
+    out = right + np;
+    for (i = dst_tri, at = n - 1; i != -1; i = q.parent[i])
+        chain[at--] = i;
+
+    /* portals: the source, the edges shared along the chain (left and right as seen from inside
+     * the triangle before it, whatever the triangles' winding), the destination */
+    left[0] = right[0] = src;
+    left[n] = right[n] = dst;
+    for (i = 0; i < n - 1; i++) {
+        const mesh_tri *t = &s->tris[chain[i]];
+        const float *a = vtx(s, t->v[0]), *b = vtx(s, t->v[1]), *c = vtx(s, t->v[2]);
+        float mid[3] = {(a[0] + b[0] + c[0]) / 3, 0, (a[2] + b[2] + c[2]) / 3};
+        int k = t->nb[0] == chain[i + 1] ? 0 : t->nb[1] == chain[i + 1] ? 1 : 2;
+        const float *p = vtx(s, t->v[k]), *o = vtx(s, t->v[(k + 1) % 3]);
+        int flip = area2(mid, p, o) < 0;
+        right[i + 1] = flip ? p : o;
+        left[i + 1] = flip ? o : p;
+    }
+    count = funnel(left, right, np, out);
+
+    at = 0;
+    if (*size < 4 + 4 + 4 + 4 + 2 + 2 + 4 + count * 13) {
+        ret = NAV_ERR_INSUFFICENT_BUF;
+        goto done;
+    }
+    put_int(buffer, &at, 1);                                /* one path */
+    put_int(buffer, &at, 4 + 4 + 2 + 2 + 4 + count * 13);  /* its block */
+    put_int(buffer, &at, -1);                               /* no jump */
+    put_int(buffer, &at, 0);                                /* type */
     put_short(buffer, &at, s->tris[src_tri].layer);
     put_short(buffer, &at, s->tris[dst_tri].layer);
-    put_int(buffer, &at, 2);
-    put_point(buffer, &at, src);
-    put_point(buffer, &at, dst);
+    put_int(buffer, &at, count);
+    for (i = 0; i < count; i++)
+        put_point(buffer, &at, out[i]);
     *size = at;
-    return NAV_OK;
+    ret = NAV_OK;
+done:
+    free(q.g);
+    free(q.parent);
+    free(q.state);
+    free(q.heap);
+    free(chain);
+    free(left);
+    return ret;
 }
 
 NAV_API int nav_find_jump_path_buffer(void *ptr, cpp_vector3 position, int *prevPath, int *prevDir,
