@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using pure.assetdb;
@@ -8,6 +9,7 @@ using pure.net;
 using pure.utils.json;
 using pure.utils.task;
 using Xunit;
+using HashCode = pure.utils.mathTools.HashCode;
 
 namespace tests.pure
 {
@@ -16,6 +18,8 @@ namespace tests.pure
     {
         private readonly HttpListener _http = new HttpListener();
         private readonly string _root;
+        private const string HotBody = "hot update bytes";
+        private static readonly HashCode HotHash = (HashCode)MD5.HashData(Encoding.UTF8.GetBytes(HotBody));
 
         public PureNetTests()
         {
@@ -29,7 +33,7 @@ namespace tests.pure
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        // Serves /cfg.json and /bucket/win64/res/obj.json; anything else is 404.
+        // Serves /cfg.json, /bucket/win64/res/obj.json and /site/win64/res/hot/data.bytes.{HotHash}; anything else is 404.
         private void Serve()
         {
             while (_http.IsListening)
@@ -37,7 +41,7 @@ namespace tests.pure
                 HttpListenerContext ctx;
                 try { ctx = _http.GetContext(); } catch { return; }
                 var path = ctx.Request.Url.AbsolutePath;
-                var body = path == "/cfg.json" ? "{\"k\":\"v\",\"n\":3}" : path == "/bucket/win64/res/obj.json" ? "{\"from\":\"oss\"}" : null;
+                var body = path == "/cfg.json" ? "{\"k\":\"v\",\"n\":3}" : path == "/bucket/win64/res/obj.json" ? "{\"from\":\"oss\"}" : path == "/site/win64/res/hot/data.bytes." + HotHash ? HotBody : null;
                 ctx.Response.StatusCode = body == null ? 404 : 200;
                 var bytes = Encoding.UTF8.GetBytes(body ?? "missing");
                 ctx.Response.ContentLength64 = bytes.Length;
@@ -79,6 +83,23 @@ namespace tests.pure
             var missing = Fetch(new Req_Json { url = _root + "/none.json", method = HttpMethod.Get }, r => { });
             Assert.True(missing.isDone);
             Assert.True(missing.error);
+        }
+
+        // job 7: a hot-update file download is checked against its asset's hash and accepted at the first try
+        [Fact]
+        public void ReqFile_DownloadCheckedAgainstAssetHash()
+        {
+            RemoteAssetSite.ParseConfigInfo(Json.Parse("{\"ResourceURL\":\"" + _root + "/site\"}"));
+            var asset = new Asset_Tree { file = "hot/data.bytes", fileSize = HotBody.Length, hashCode = HotHash };
+            var req = new Req_File(asset);
+            if (System.IO.File.Exists(req.saveFile)) System.IO.File.Delete(req.saveFile);
+            var loader = req.DirectLoader();
+            var done = false;
+            loader.SetProgress((n, end) => done |= end);
+            loader.Load();
+            for (var i = 0; i < 1000 && !done; i++) Thread.Sleep(5);
+            Assert.Equal(0, loader.errno);
+            Assert.Equal(HotBody, System.IO.File.ReadAllText(req.saveFile));
         }
 
         // job 8: the remote site config sets the roots and the OSS storage, which then serves requests

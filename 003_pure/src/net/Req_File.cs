@@ -40,6 +40,7 @@ namespace pure.net
                 //服务器端存储
             url = RemoteAssetSite.ResourceRoot +"/"+ fs;
             fileSize = a.fileSize;
+            fileHashCode = a.hashCode;
 
             storage = RemoteAssetSite.GetStorage();
             storage?.SetVersion(a.version).SetName(RemoteAssetSite.ObjectName(fs));
