@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using pure.assetdb;
 using pure.database;
 using pure.utils.fileTools;
 using pure.utils.task;
 using pure.utils.tween;
+using pure.utils.tween.extension;
+using UnityEngine;
 using Xunit;
 using HashCode = pure.utils.mathTools.HashCode;
 
@@ -104,6 +107,25 @@ namespace tests.pure
                 manager.Tick(t);
             Assert.Equal(new[] { "a", "b" }, order);
             Assert.True(done);
+        }
+
+        // job 27: on the game ticker's clock (seconds since 1970) a ShakePosition starts after its delay and changes direction
+        [Fact]
+        public void TweenShake_StartsAfterDelayAndChangesDirection()
+        {
+            var manager = new TweenManager();
+            const double t0 = 1_700_000_000;
+            manager.Tick(t0);
+            var rect = new GameObject("shake", typeof(RectTransform)).GetComponent<RectTransform>();
+            rect.ShakePosition().SetDelay(0.5f).Play();
+            var xs = new List<float>();
+            for (var i = 1; i <= 15; i++)
+            {
+                manager.Tick(t0 + i * 0.1);
+                xs.Add(rect.anchoredPosition.x);
+            }
+            Assert.All(xs.Take(4), x => Assert.Equal(0f, x));
+            Assert.Contains(Enumerable.Range(6, 9), i => (xs[i] - xs[i - 1]) * (xs[i - 1] - xs[i - 2]) < 0);
         }
     }
 }

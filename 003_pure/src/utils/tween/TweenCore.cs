@@ -19,6 +19,7 @@ namespace pure.utils.tween
         public bool isTimeScaleIndependent = true;
 
         protected double startTime;
+        private double _clockStart;
         protected float currentTime;
         protected int loopCount = -1;
         protected TweenWrapMode loopType = TweenWrapMode.None;
@@ -31,7 +32,15 @@ namespace pure.utils.tween
 
         public bool isPlaying => state == TweenState.PLAYING || state == TweenState.STARTED;
 
-        protected double GetCurrentTime() => TweenManager.currentTime;
+        /// <summary>
+        /// Seconds on the manager's clock since this tween first read it after a tick, so the
+        /// time stays small enough for a float (the game ticker counts from 1970).
+        /// </summary>
+        protected double GetCurrentTime()
+        {
+            if (_clockStart <= 0) _clockStart = TweenManager.currentTime;
+            return TweenManager.currentTime - _clockStart;
+        }
 
         protected float GetDeltaTime() =>
             isTimeScaleIndependent ? TweenManager.delta : TweenManager.delta * TimeScalar.timeScale;
@@ -108,6 +117,7 @@ namespace pure.utils.tween
             autoCleanUp = false;
             isTimeScaleIndependent = true;
             startTime = 0;
+            _clockStart = 0;
             currentTime = 0;
             loopCount = -1;
             loopType = TweenWrapMode.None;
