@@ -8,6 +8,7 @@ using pure.ui;
 using pure.utils.fileTools;
 using pure.utils.task;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -113,6 +114,30 @@ namespace tests.game_rest
                 Assert.False(view.elements[0].activeSelf);
                 Assert.True(view.elements[1].activeSelf);
             });
+        }
+
+        // job 42: a click on a link of a rich text, found by the event system's raycast, hands the
+        // text's name and the link's href to its listener
+        [Fact]
+        public void RichTextLink_ClickRaisesNameAndHref()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas), typeof(EventSystem));
+            var rich = new GameObject("chat", typeof(RectTransform)).AddComponent<global::mono.ui.elements.RichText>();
+            rich.transform.SetParent(canvas.transform, false);
+            rich.rectTransform.sizeDelta = new Vector2(200, 40);
+            rich.text = "go <a href=shop>here</a>";
+            (string, string) heard = default;
+            rich.AddListener((n, href) => heard = (n, href));
+            Player.RunFrame(0.1f);
+
+            // the text's rect is (-100, -20)-(100, 20); "here" is its 4th to 7th characters, 7 wide each
+            var es = canvas.GetComponent<EventSystem>();
+            var click = new PointerEventData(es) { position = new Vector2(-70, 10) };
+            var hits = new System.Collections.Generic.List<RaycastResult>();
+            es.RaycastAll(click, hits);
+            hits[0].gameObject.GetComponent<IPointerClickHandler>().OnPointerClick(click);
+            Assert.Equal(("chat", "shop"), heard);
+            UnityEngine.Object.Destroy(canvas);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace tests.pure
                 for (var i = 0; i < 10 && !task.isDone; i++) CoroutineTask.Update();
                 Assert.True(task.isDone);
                 Assert.False(task.error);
-                Assert.Same(panel, task.asset);
+                Assert.Equal(panel.name, task.asset.name);
                 Assert.True(prefab.available);
 
                 prefab.Use();
@@ -43,6 +43,35 @@ namespace tests.pure
                 Assert.False(prefab.available);
 
                 Assert.ThrowsAny<System.Exception>(() => AssetUtils.Read<GameObject>("ui/none.prefab"));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+        }
+
+        // job 5: an asset freed on a scene switch, its bundle unloaded, reads again as a live object
+        [Fact]
+        public void AssetUtils_ReadsPrefabAgainAfterItsBundleWasUnloaded()
+        {
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/hud.ab", new GameObject("hud"));
+            var db = new AssetDB();
+            var bundle = new Asset_Bundle { file = "hud.ab", storge = AssetStorge.Local };
+            db.Add(AssetType.Bundle, bundle);
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "ui/hud.prefab", bundleName = "hud.ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                for (var n = 0; n < 2; n++)
+                {
+                    var task = AssetUtils.Read<GameObject>("ui/hud.prefab");
+                    for (var i = 0; i < 10 && !task.isDone; i++) CoroutineTask.Update();
+                    Assert.False(task.error);
+                    Assert.Equal("hud", task.asset.name);
+                    AssetDB.FreeMemory(AssetLife.SceneLife);
+                    Assert.False(bundle.available);
+                }
             }
             finally
             {

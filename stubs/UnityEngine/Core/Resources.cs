@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Resources and AssetBundle, loading only what the host registered through
-// UnityEngine.StandIn.Player.AddResource / AddAssetBundle, and their requests (AsyncOperations that are done at once).
+// UnityEngine.StandIn.Player.AddResource / AddAssetBundle (a bundle hands out copies of it, new at each open), and
+// their requests (AsyncOperations that are done at once).
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -70,9 +71,10 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, AssetBundle> s_Registered = new Dictionary<string, AssetBundle>();
         private static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+        private readonly List<Object> m_Content = new List<Object>();
         private readonly List<Object> m_Assets = new List<Object>();
 
-        internal AssetBundle(IEnumerable<Object> assets) { m_Assets.AddRange(assets); }
+        internal AssetBundle(IEnumerable<Object> assets) { m_Content.AddRange(assets); }
 
         public bool isStreamedSceneAssetBundle => false;
 
@@ -89,6 +91,15 @@ namespace UnityEngine
                 return null;
             }
             b.m_Destroyed = false;
+            // each open hands out its own copies of the registered content, kept through scene loads like assets
+            b.m_Assets.Clear();
+            foreach (Object o in b.m_Content)
+            {
+                Object c = Instantiate(o);
+                c.name = o.name;
+                DontDestroyOnLoad(c);
+                b.m_Assets.Add(c);
+            }
             s_Loaded.Add(b);
             return b;
         }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UI Text and its text generator. There is no font rasteriser: the generator lays text
 // out with a fixed advance (half the font size, a whole font size for wide CJK characters) and a line height of
-// fontSize * lineSpacing, wrapping words where the settings ask for it.
+// fontSize * lineSpacing, wrapping words where the settings ask for it; Text draws a quad per laid character.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -34,6 +34,8 @@ namespace UnityEngine
     {
         private static readonly Regex s_Tags = new Regex(@"</?(b|i|size|color|material|quad)(=[^>]*)?>");
         private readonly List<float> m_LineWidths = new List<float>();
+        // each character's box, laid from the top left (y down), as Text draws its quads
+        internal readonly List<Rect> m_Quads = new List<Rect>();
         public int lineCount => m_LineWidths.Count;
         public int characterCount { get; private set; }
 
@@ -61,9 +63,11 @@ namespace UnityEngine
         private void Layout(string str, TextGenerationSettings settings, bool wrap)
         {
             m_LineWidths.Clear();
+            m_Quads.Clear();
             str ??= "";
             if (settings.richText) str = s_Tags.Replace(str, "");
             characterCount = str.Length;
+            float h = settings.fontSize * (settings.lineSpacing > 0 ? settings.lineSpacing : 1f);
             float max = wrap && settings.horizontalOverflow == HorizontalWrapMode.Wrap && settings.generationExtents.x > 0 ? settings.generationExtents.x : float.MaxValue;
             foreach (var para in str.Split('\n'))
             {
@@ -72,15 +76,21 @@ namespace UnityEngine
                 for (int i = 0; i < para.Length; i++)
                 {
                     float a = Advance(para[i], settings.fontSize);
-                    if (para[i] == ' ') { line += word + a; word = 0; wordStart = i + 1; continue; }
+                    if (para[i] == ' ') { m_Quads.Add(new Rect(line + word, m_LineWidths.Count * h, a, h)); line += word + a; word = 0; wordStart = i + 1; continue; }
                     if (line + word + a > max && line + word > 0)
                     {
-                        // break before the word if it fits on a line alone, else inside it
-                        if (line > 0 && word + a <= max) { m_LineWidths.Add(line); line = 0; }
-                        else { m_LineWidths.Add(line + word); line = 0; word = 0; }
+                        // break before the word if it fits on a line alone (its boxes move down), else inside it
+                        if (line > 0 && word + a <= max)
+                        {
+                            for (int k = m_Quads.Count - (i - wordStart); k < m_Quads.Count; k++) m_Quads[k] = new Rect(m_Quads[k].x - line, m_Quads[k].y + h, m_Quads[k].width, h);
+                            m_LineWidths.Add(line); line = 0;
+                        }
+                        else { m_LineWidths.Add(line + word); line = 0; word = 0; wordStart = i; }
                     }
+                    m_Quads.Add(new Rect(line + word, m_LineWidths.Count * h, a, h));
                     word += a;
                 }
+                if (m_Quads.Count < characterCount) m_Quads.Add(new Rect(line + word, m_LineWidths.Count * h, 0, h));
                 m_LineWidths.Add(line + word);
             }
         }
@@ -138,6 +148,26 @@ namespace UnityEngine.UI
                 verticalOverflow = verticalOverflow, horizontalOverflow = horizontalOverflow,
                 pivot = rectTransform != null ? rectTransform.pivot : new Vector2(0.5f, 0.5f),
             };
+        }
+
+        // one quad a character, in the text's colour, from the rect's top left
+        protected override void OnPopulateMesh(VertexHelper toFill)
+        {
+            var r = GetPixelAdjustedRect();
+            cachedTextGeneratorForLayout.Populate(m_Text, GetGenerationSettings(r.size));
+            Color32 c = color;
+            toFill.Clear();
+            foreach (var q in cachedTextGeneratorForLayout.m_Quads)
+            {
+                int n = toFill.currentVertCount;
+                float x = r.xMin + q.x, y = r.yMax - q.y;
+                toFill.AddVert(new Vector3(x, y - q.height), c, new Vector2(0f, 0f));
+                toFill.AddVert(new Vector3(x, y), c, new Vector2(0f, 1f));
+                toFill.AddVert(new Vector3(x + q.width, y), c, new Vector2(1f, 1f));
+                toFill.AddVert(new Vector3(x + q.width, y - q.height), c, new Vector2(1f, 0f));
+                toFill.AddTriangle(n, n + 1, n + 2);
+                toFill.AddTriangle(n + 2, n + 3, n);
+            }
         }
 
         public virtual void CalculateLayoutInputHorizontal() { }
