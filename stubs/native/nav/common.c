@@ -225,3 +225,36 @@ int nav_move_agents(const nav_ground *g, cpp_rvo rvo, cpp_agent *a, int ca, cpp_
     }
     return 0;
 }
+
+void nav_heap_push(nav_heap *h, float f, int32_t id)
+{
+    int32_t i = h->count++;
+    while (i > 0) {
+        int32_t up = (i - 1) / 2;
+        if (h->items[up].f <= f)
+            break;
+        h->items[i] = h->items[up];
+        i = up;
+    }
+    h->items[i].f = f;
+    h->items[i].id = id;
+}
+
+int32_t nav_heap_pop(nav_heap *h)
+{
+    int32_t top = h->items[0].id, i = 0;
+    nav_heap_item last = h->items[--h->count];
+    for (;;) {
+        int32_t c = 2 * i + 1;
+        if (c >= h->count)
+            break;
+        if (c + 1 < h->count && h->items[c + 1].f < h->items[c].f)
+            c++;
+        if (last.f <= h->items[c].f)
+            break;
+        h->items[i] = h->items[c];
+        i = c;
+    }
+    h->items[i] = last;
+    return top;
+}

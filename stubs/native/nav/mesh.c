@@ -336,46 +336,13 @@ static void put_point(uint8_t *p, int32_t *at, const float *v)
     p[(*at)++] = 0; /* no animation set */
 }
 
-typedef struct mesh_open {
-    float f;
-    int32_t t;
-} mesh_open;
-
 typedef struct mesh_search {
     const nav_scene *s;
     float *g, *px, *pz;   /* cost so far and the point where the way enters each triangle */
     int32_t *parent;
     uint8_t *state;      /* 0 unseen, 1 open, 2 closed, 3 excluded */
-    mesh_open *heap;     /* at most 3 pushes per closed triangle, and the first */
-    int32_t heap_count;
+    nav_heap heap;       /* at most 3 pushes per closed triangle, and the first */
 } mesh_search;
-
-static void open_push(mesh_search *q, float f, int32_t t)
-{
-    int32_t i = q->heap_count++;
-    while (i > 0 && q->heap[(i - 1) / 2].f > f) {
-        q->heap[i] = q->heap[(i - 1) / 2];
-        i = (i - 1) / 2;
-    }
-    q->heap[i].f = f;
-    q->heap[i].t = t;
-}
-
-static int32_t open_pop(mesh_search *q)
-{
-    int32_t top = q->heap[0].t, i = 0, c;
-    mesh_open last = q->heap[--q->heap_count];
-    while ((c = 2 * i + 1) < q->heap_count) {
-        if (c + 1 < q->heap_count && q->heap[c + 1].f < q->heap[c].f)
-            c++;
-        if (last.f <= q->heap[c].f)
-            break;
-        q->heap[i] = q->heap[c];
-        i = c;
-    }
-    q->heap[i] = last;
-    return top;
-}
 
 /* A* from triangle `from` (holding src) to `to` (holding dst) across shared edges of passable,
  * not excluded triangles; a step costs the way from where it entered a triangle to the middle of
@@ -388,9 +355,9 @@ static int mesh_astar(mesh_search *q, const float *src, int32_t from, const floa
     q->pz[from] = src[2];
     q->parent[from] = -1;
     q->state[from] = 1;
-    open_push(q, 0, from);
-    while (q->heap_count > 0) {
-        int32_t cur = open_pop(q), k;
+    nav_heap_push(&q->heap, 0, from);
+    while (q->heap.count > 0) {
+        int32_t cur = nav_heap_pop(&q->heap), k;
         if (q->state[cur] == 2)
             continue;
         q->state[cur] = 2;
@@ -410,7 +377,7 @@ static int mesh_astar(mesh_search *q, const float *src, int32_t from, const floa
             q->pz[n] = mz;
             q->parent[n] = cur;
             q->state[n] = 1;
-            open_push(q, g + hypotf(dst[0] - mx, dst[2] - mz), n);
+            nav_heap_push(&q->heap, g + hypotf(dst[0] - mx, dst[2] - mz), n);
         }
     }
     return 0;
@@ -492,8 +459,8 @@ NAV_API int nav_find_path_buffer(void *ptr, cpp_pathfind_context ctx, uint8_t *b
     q.g = malloc(sizeof(float) * 3 * (size_t)s->nt);
     q.parent = malloc(sizeof(int32_t) * (size_t)s->nt);
     q.state = calloc((size_t)s->nt, 1);
-    q.heap = malloc(sizeof(mesh_open) * (3 * (size_t)s->nt + 1));
-    if (q.g == NULL || q.parent == NULL || q.state == NULL || q.heap == NULL) {
+    q.heap.items = malloc(sizeof(nav_heap_item) * (3 * (size_t)s->nt + 1));
+    if (q.g == NULL || q.parent == NULL || q.state == NULL || q.heap.items == NULL) {
         ret = NAV_ERR_OUT_MEM;
         goto done;
     }
@@ -557,7 +524,7 @@ done:
     free(q.g);
     free(q.parent);
     free(q.state);
-    free(q.heap);
+    free(q.heap.items);
     free(chain);
     free(left);
     return ret;

@@ -130,6 +130,21 @@ uint8_t nav_read_byte(nav_reader *r);
 float nav_read_float(nav_reader *r);
 nav_reader nav_read_child(nav_reader *r);
 
+/* The open list of the A* searches (tile.c, mesh.c): a min-heap of ids by f, with room the caller
+ * allocates. */
+typedef struct nav_heap_item {
+    float f;
+    int32_t id;
+} nav_heap_item;
+
+typedef struct nav_heap {
+    nav_heap_item *items;
+    int32_t count;
+} nav_heap;
+
+void nav_heap_push(nav_heap *h, float f, int32_t id);
+int32_t nav_heap_pop(nav_heap *h);
+
 /* A scene as the shared agent and probe code sees it: the ground under a point. */
 typedef struct nav_ground {
     void *scene;

@@ -167,52 +167,13 @@ NAV_API int tile_map_info(void *ptr, tile_info *info)
 /* ---------------------------------------------------------------------------------------------
  * A* */
 
-typedef struct heap_item {
-    float f;
-    int32_t id;
-} heap_item;
-
 typedef struct search {
     const tile_scene *s;
     float *g;
     int32_t *parent;
     uint8_t *state; /* 0 new, 1 open, 2 closed, 3 excluded */
-    heap_item *heap;
-    int32_t heap_count;
+    nav_heap heap;
 } search;
-
-static void heap_push(search *q, float f, int32_t id)
-{
-    int32_t i = q->heap_count++;
-    while (i > 0) {
-        int32_t up = (i - 1) / 2;
-        if (q->heap[up].f <= f)
-            break;
-        q->heap[i] = q->heap[up];
-        i = up;
-    }
-    q->heap[i].f = f;
-    q->heap[i].id = id;
-}
-
-static int32_t heap_pop(search *q)
-{
-    int32_t top = q->heap[0].id, i = 0;
-    heap_item last = q->heap[--q->heap_count];
-    for (;;) {
-        int32_t c = 2 * i + 1;
-        if (c >= q->heap_count)
-            break;
-        if (c + 1 < q->heap_count && q->heap[c + 1].f < q->heap[c].f)
-            c++;
-        if (last.f <= q->heap[c].f)
-            break;
-        q->heap[i] = q->heap[c];
-        i = c;
-    }
-    q->heap[i] = last;
-    return top;
-}
 
 static int walkable(const search *q, int32_t id)
 {
@@ -234,9 +195,9 @@ static int astar(search *q, int32_t from, int32_t to, int32_t max_loop)
     q->g[from] = 0;
     q->parent[from] = -1;
     q->state[from] = 1;
-    heap_push(q, heuristic(s, from, to), from);
-    while (q->heap_count > 0) {
-        int32_t cur = heap_pop(q), r, c, dr, dc;
+    nav_heap_push(&q->heap, heuristic(s, from, to), from);
+    while (q->heap.count > 0) {
+        int32_t cur = nav_heap_pop(&q->heap), r, c, dr, dc;
         if (q->state[cur] == 2)
             continue;
         q->state[cur] = 2;
@@ -264,7 +225,7 @@ static int astar(search *q, int32_t from, int32_t to, int32_t max_loop)
                 q->g[n] = g;
                 q->parent[n] = cur;
                 q->state[n] = 1;
-                heap_push(q, g + heuristic(s, n, to), n);
+                nav_heap_push(&q->heap, g + heuristic(s, n, to), n);
             }
         }
     }
@@ -327,8 +288,8 @@ NAV_API int tile_find_path_buffer(void *ptr, cpp_pathfind_context ctx, uint8_t *
     q.g = malloc(sizeof(float) * (size_t)count);
     q.parent = malloc(sizeof(int32_t) * (size_t)count);
     q.state = calloc((size_t)count, 1);
-    q.heap = malloc(sizeof(heap_item) * (size_t)count * 8 + sizeof(heap_item));
-    if (q.g == NULL || q.parent == NULL || q.state == NULL || q.heap == NULL) {
+    q.heap.items = malloc(sizeof(nav_heap_item) * (size_t)count * 8 + sizeof(nav_heap_item));
+    if (q.g == NULL || q.parent == NULL || q.state == NULL || q.heap.items == NULL) {
         ret = NAV_ERR_OUT_MEM;
         goto done;
     }
@@ -401,7 +362,7 @@ done:
     free(q.g);
     free(q.parent);
     free(q.state);
-    free(q.heap);
+    free(q.heap.items);
     return ret;
 }
 
