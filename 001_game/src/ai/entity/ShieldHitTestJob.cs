@@ -1,7 +1,7 @@
-using System.Collections.Generic;
 using game.manager;
 using game.mono.data;
 using pure.utils.mathTools;
+using pure.utils.memory;
 using UnityEngine;
 
 namespace game.ai.entity
@@ -49,7 +49,8 @@ namespace game.ai.entity
 			var minZ = Mathf.Min(_from.z, _to.z) - margin;
 			var maxX = Mathf.Max(_from.x, _to.x) + margin;
 			var maxZ = Mathf.Max(_from.z, _to.z) + margin;
-			var list = new List<ILightShield>();
+			using var pooled = new RecycleListVO<ILightShield>();
+			var list = pooled.list;
 			aoi.GetObjectInArea(new Rect(minX, minZ, maxX - minX, maxZ - minZ), list);
 			foreach (var shield in list)
 			{
