@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using game.physic;
+using pure.utils.polygen;
 using UnityEngine;
 
 namespace game.mono.area
@@ -97,7 +98,7 @@ namespace game.mono.area
 
         /// <summary>
         /// Fills mesh with the flat polygon in local space (y 0), cut into triangles by ear
-        /// clipping, with uv the local x/z.
+        /// clipping (MeshTrianglator) facing up, with uv the local x/z.
         /// </summary>
         public Mesh CreateMesh(Mesh mesh)
         {
@@ -115,76 +116,14 @@ namespace game.mono.area
 
             mesh.vertices = verts;
             mesh.uv = uvs;
-            mesh.triangles = triangulate();
+            var tris = new List<int>();
+            new MeshTrianglator(points).Triangulate(tris);
+            // counter-clockwise on x/z, each turned clockwise from above so it faces up
+            for (var i = 0; i < tris.Count; i += 3) (tris[i + 1], tris[i + 2]) = (tris[i + 2], tris[i + 1]);
+            mesh.triangles = tris.ToArray();
             mesh.RecalculateNormals();
             mesh.RecalculateBounds();
             return mesh;
-        }
-
-        private static float cross(Vector2 o, Vector2 a, Vector2 b)
-        {
-            return (a.x - o.x) * (b.y - o.y) - (a.y - o.y) * (b.x - o.x);
-        }
-
-        /// <summary>
-        /// Ear clipping over the points; triangles face up (clockwise seen from above).
-        /// </summary>
-        private int[] triangulate()
-        {
-            var idx = new List<int>();
-            for (var i = 0; i < points.Length; i++) idx.Add(i);
-            var area = 0f;
-            for (var i = 0; i < points.Length; i++)
-            {
-                var a = points[i];
-                var b = points[(i + 1) % points.Length];
-                area += a.x * b.y - b.x * a.y;
-            }
-
-            // Works on a counter-clockwise list.
-            if (area < 0) idx.Reverse();
-            var tris = new List<int>();
-            var guard = 0;
-            while (idx.Count > 3 && guard++ < 10000)
-            {
-                var cut = false;
-                for (var i = 0; i < idx.Count; i++)
-                {
-                    int i0 = idx[(i + idx.Count - 1) % idx.Count], i1 = idx[i], i2 = idx[(i + 1) % idx.Count];
-                    Vector2 p0 = points[i0], p1 = points[i1], p2 = points[i2];
-                    if (cross(p0, p1, p2) <= 0) continue;
-                    var ear = true;
-                    foreach (var j in idx)
-                    {
-                        if (j == i0 || j == i1 || j == i2) continue;
-                        var q = points[j];
-                        if (cross(p0, p1, q) >= 0 && cross(p1, p2, q) >= 0 && cross(p2, p0, q) >= 0)
-                        {
-                            ear = false;
-                            break;
-                        }
-                    }
-
-                    if (!ear) continue;
-                    tris.Add(i0);
-                    tris.Add(i2);
-                    tris.Add(i1);
-                    idx.RemoveAt(i);
-                    cut = true;
-                    break;
-                }
-
-                if (!cut) break;
-            }
-
-            if (idx.Count == 3)
-            {
-                tris.Add(idx[0]);
-                tris.Add(idx[2]);
-                tris.Add(idx[1]);
-            }
-
-            return tris.ToArray();
         }
     }
 }

@@ -5,7 +5,7 @@ namespace pure.utils.polygen
 {
     /// <summary>
     /// Cuts a simple polygon into triangles by ear clipping; the indices refer to the polygon's
-    /// points and keep its winding.
+    /// points, each triangle counter-clockwise whatever the polygon's winding.
     /// </summary>
     public class MeshTrianglator
     {
