@@ -146,7 +146,7 @@ namespace game.ui
             if (!IsActive() || !IsInteractable() || _list || !_template) return;
             var item = GetItemRect();
             var content = GetContent();
-            if (!item || !content || !is_under(content, _template)) return;
+            if (!item || !content || !content.IsChildOf(_template)) return;
             var itemPath = path_of(item, _template);
             var textPath = path_of(_itemText.transform, item);
 
@@ -181,14 +181,6 @@ namespace game.ui
         {
             Hide();
             value = index;
-        }
-
-        private static bool is_under(Transform t, Transform root)
-        {
-            for (; t; t = t.parent)
-                if (t == root)
-                    return true;
-            return false;
         }
 
         /// <summary>
