@@ -16,7 +16,7 @@ namespace tests.game_ai
     public class GameAiSkillTests
     {
         /// A skill as the skill scripts describe it, naming its effect trees.
-        class Skill : IAttackSource
+        internal class Skill : IAttackSource
         {
             public long uuid => 77;
             public object fxlist { get; set; }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using game.ai.entity;
 using game.ai.firefx;
-using game.ai.machine.vo;
 using game.lua;
 using game.manager;
 using game.mono.fx;
@@ -74,25 +73,6 @@ namespace tests.game_rest
             }
         }
 
-        class Skill : IAttackSource
-        {
-            public long uuid => 78;
-            public object fxlist { get; set; }
-            public float minRange => 0;
-            public float maxRange => 5;
-            public float animSpeed => 1;
-            public float fireRangeMul => 1;
-            public int locateMode => 0;
-            public string locatePrefab => null;
-            public long skillId => 8;
-            public int typeSkillId => 8;
-            public int fireMode => 0;
-            public float cd => 0;
-            public float getBuffProperty(int type) => 0;
-            public int canBreak(IAttackSource other) => 0;
-            public void setStyle(int type, string style) { }
-        }
-
         // post effects: a skill's radial blur, cast while the scene camera has none, puts one on
         // the camera at the blur's strength
         [Fact]
@@ -107,7 +87,7 @@ namespace tests.game_rest
             {
                 GameAiTrees.WithTreeAsset("fx_blur", GameAiTrees.Bytes(GameAiTrees.N(ROOT, 1), GameAiTrees.N(BLUR, 0, f => f.WriteFloat(0.04f))), () =>
                 {
-                    BridgeCallEntity.ForceSkill(0x7711, new Skill { fxlist = new List<string> { "fx_blur" } });
+                    BridgeCallEntity.ForceSkill(0x7711, new GameAiSkillTests.Skill { fxlist = new List<string> { "fx_blur" } });
                     for (var i = 1; i < 5; i++) GameAiWorld.Frame(i * 0.1);
                 });
                 var blur = cam.GetComponent<PostFx_RadiaBlur_Dll>();
