@@ -1,4 +1,5 @@
 using System;
+using game.lua;
 using pure.assetdb;
 using pure.cpp;
 using pure.database.tree;
@@ -74,11 +75,19 @@ namespace tests.game_ai
                     packed, false));
         }
 
-        /// A machine file of one controller `id` whose entered state runs one action once.
-        public static byte[] Machine(string id, int actionCode, Action<ByteWriter> actionFields)
+        /// Lua gives entity `entity` the machine "ai/{id}.machine" of a machine data asset holding one controller
+        /// `id` whose entered state runs one action once; two frames run it.
+        public static void RunMachine(long entity, string id, int actionCode, Action<ByteWriter> actionFields)
         {
             var m = new MachineBytes();
-            return m.Bytes(m.Controller(id, "p", CpxParameterType.Float, m.State(2, "run", true, 1, new[] { m.Node(actionCode, 3, actionFields) })), true);
+            var bytes = m.Bytes(m.Controller(id, "p", CpxParameterType.Float, m.State(2, "run", true, 1, new[] { m.Node(actionCode, 3, actionFields) })), true);
+            WithCatalogue(() =>
+            {
+                BridgeCallEntity.CreateMachine(entity, $"ai/{id}.machine");
+                GameAiWorld.Frame(1);
+                GameAiWorld.Frame(2);
+            }, (AssetType.Machine, new Asset_Machine { file = $"machine/{id}.bytes", storge = AssetStorge.Persist, hashCode = new HashCode(9, 1, 0, 3) },
+                CppZipper.Zip(bytes, 6), true));
         }
 
         /// Nodes by the ids the bound registries give them.

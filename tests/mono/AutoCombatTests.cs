@@ -2,12 +2,9 @@ using dorlabex.ai.entity;
 using game.ai.entity;
 using game.lua;
 using game.manager;
-using pure.assetdb;
-using pure.cpp;
 using tests.game_ai;
 using UnityEngine;
 using Xunit;
-using HashCode = pure.utils.mathTools.HashCode;
 using static tests.game_ai.GameAiTrees;
 
 namespace tests.mono
@@ -29,7 +26,7 @@ namespace tests.mono
             GameAiWorld.CreateNpc(0x7b02, new Vector3(1, 0, 0), Relation.Ally);
             var near = GameAiWorld.CreateNpc(0x7b03, new Vector3(4, 0, 0), Relation.Enemy);
             GameAiWorld.CreateNpc(0x7b04, new Vector3(-6, 0, 0), Relation.Enemy);
-            var bytes = Machine("auto_test", AUTO_TARGET, f =>
+            RunMachine(0x7b01, "auto_test", AUTO_TARGET, f =>
             {
                 f.WriteInt(0);
                 f.WriteInt((int) TargetType.Current);
@@ -37,13 +34,6 @@ namespace tests.mono
                 f.WriteInt((int) Relation.Enemy);
                 f.WriteInt((int) NpcType.Npc);
             });
-            WithCatalogue(() =>
-            {
-                BridgeCallEntity.CreateMachine(0x7b01, "ai/auto_test.machine");
-                GameAiWorld.Frame(1);
-                GameAiWorld.Frame(2);
-            }, (AssetType.Machine, new Asset_Machine { file = "machine/auto_test.bytes", storge = AssetStorge.Persist, hashCode = new HashCode(9, 1, 8, 1) },
-                CppZipper.Zip(bytes, 6), true));
             Assert.Same(near, self.targets.Get(TargetType.Current));
             foreach (var id in new long[] { 0x7b01, 0x7b02, 0x7b03, 0x7b04 }) BridgeCallEntity.Dispose(id);
             SceneCenter.aoi = aoi;
