@@ -70,6 +70,9 @@ return M",
             return env;
         }
 
+        /// One more module served beside these.
+        public static void Serve(string name, string code) => s_modules[name] = code;
+
         /// A module the bridges required, as C# sees it.
         public static LuaTable Module(string name)
         {

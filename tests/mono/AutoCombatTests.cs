@@ -19,7 +19,7 @@ namespace tests.mono
         [Fact]
         public void AutoTarget_PicksTheNearestEnemy()
         {
-            MonoLua.Serve("auto_fight_bridge", "return { getRange = function() return 10 end }");
+            GameAiWorld.Serve("auto_fight_bridge", "return { getRange = function() return 10 end }");
             var aoi = SceneCenter.aoi;
             SceneCenter.aoi = new AOI_QTree();
             var self = GameAiWorld.CreateNpc(0x7b01, Vector3.zero, Relation.Ally);

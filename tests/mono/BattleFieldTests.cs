@@ -17,7 +17,7 @@ namespace tests.mono
         [Fact]
         public void Arena3V3_AsksLuaWhoIsOnTheSameSide()
         {
-            MonoLua.Serve("relation_bridge", @"local M = {}
+            GameAiWorld.Serve("relation_bridge", @"local M = {}
 function M.getArena3v3SameSide(id) return id == 0x7a12 end
 return M");
             var host = GameAiWorld.Create(0x7a11);
