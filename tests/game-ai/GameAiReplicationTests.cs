@@ -1,7 +1,6 @@
 using game.ai.client;
 using game.ai.entity;
 using game.lua;
-using game.manager;
 using pure.utils.material;
 using Xunit;
 
@@ -14,8 +13,7 @@ namespace tests.game_ai
         [Fact]
         public void ServerActions_ChangeTheEntity()
         {
-            BridgeCallEntity.Create(0x7001);
-            var e = EntityManager.Find<IModelEntity>(0x7001);
+            var e = GameAiWorld.Create(0x7001);
             Assert.True(e.visible);
             new Action_ShaderSlot { id = 0x7001, property = ShaderProperty.KEY_VISIBLE, value = 0 }.Execute();
             Assert.False(e.visible);

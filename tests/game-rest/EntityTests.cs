@@ -15,9 +15,7 @@ namespace tests.game_rest
         [Fact]
         public void Create_RegistersTheEntityUntilDisposed()
         {
-            GameAiWorld.EnsureScene();
-            BridgeCallEntity.Create(0x5101);
-            var e = EntityManager.Find<IModelEntity>(0x5101);
+            var e = GameAiWorld.Create(0x5101);
             Assert.IsAssignableFrom<ModelEntity>(e);
             Assert.True(EntityManager.TryFind(0x5101, out var found) && found == e);
 
