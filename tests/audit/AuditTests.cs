@@ -4,7 +4,7 @@ using pure.assetdb;
 using pure.database.kv;
 using pure.net;
 using pure.utils.json;
-using pure.refactor.serialize;
+using pure.stateMachine.machine;
 using pure.utils;
 using tests.game_ai;
 using UnityEngine;
@@ -20,22 +20,12 @@ namespace tests.audit
         [Fact]
         public void Npc_RunsTheMachineOfItsMachineData()
         {
-            var strings = new ByteWriter();
-            strings.WriteString("audit_npc");
-            var none = new ByteWriter();
-            none.WriteInt(0);
-            var ctl = new ByteWriter();
-            ctl.WriteInt(0);
-            ctl.WriteInt(-1);
-            ctl.WriteChild(none);
-            ctl.WriteChild(none);
-            var all = new ByteWriter();
-            all.WriteChild(strings);
-            all.WriteChild(ctl);
+            var m = new MachineBytes();
+            var bytes = m.Bytes(m.Controller("audit_npc", "p", CpxParameterType.Float));
             var npc = GameAiWorld.CreateNpc(0x7a01, Vector3.zero, Relation.Ally, n =>
             {
                 var data = n.gameObject.AddComponent<global::mono.data.MachineData>();
-                data.SetData(all.ToBuffer());
+                data.SetData(bytes);
                 n.machineData = data;
             });
             Assert.Equal("audit_npc", npc.runtimeController.source.id);
