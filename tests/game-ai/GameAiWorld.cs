@@ -12,11 +12,6 @@ using XLua;
 
 namespace tests.game_ai
 {
-    /// The engine stand-in, LuaManager and the entity registry are shared statics: these tests run
-    /// on their own, after the parallel ones.
-    [Xunit.CollectionDefinition("game-ai", DisableParallelization = true)]
-    public class GameAiCollection { }
-
     /// A scene for the entities to live in, as Lua's scene data gives it, entities made the way Lua
     /// makes them, and the script modules the bridges require, served to LuaManager's env.
     static class GameAiWorld
