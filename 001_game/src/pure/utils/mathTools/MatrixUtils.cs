@@ -5,20 +5,19 @@ namespace pure.utils.mathTools
     public static class MatrixUtils
     {
         /// <summary>
-        /// Maps the gradient's unit box (u along the gradient, v across, both 0..1) onto the rect,
-        /// the gradient turned by rotate degrees clockwise from left-to-right, so that the box just
-        /// covers the rect.
+        /// Turns the rect by rotate degrees clockwise about its centre and stretches it along its own
+        /// axes just enough to cover the rect, all in the rect's own coordinates, so that rotate 0
+        /// gives the identity; a rect of zero width or height counts as 1e-6 wide or high.
         /// </summary>
         public static Matrix4x4 BuildGradientBox(Rect rect, float rotate)
         {
             var a = rotate * Mathf.Deg2Rad;
             float c = Mathf.Abs(Mathf.Cos(a)), s = Mathf.Abs(Mathf.Sin(a));
-            var along = rect.width * c + rect.height * s;
-            var across = rect.width * s + rect.height * c;
+            float w = Mathf.Max(rect.width, 1e-6f), h = Mathf.Max(rect.height, 1e-6f);
             return Matrix4x4.Translate(rect.center)
                    * Matrix4x4.Rotate(Quaternion.Euler(0, 0, -rotate))
-                   * Matrix4x4.Scale(new Vector3(along, across, 1))
-                   * Matrix4x4.Translate(new Vector3(-0.5f, -0.5f, 0));
+                   * Matrix4x4.Scale(new Vector3((w * c + h * s) / w, (w * s + h * c) / h, 1))
+                   * Matrix4x4.Translate(-rect.center);
         }
 
         /// <summary>
