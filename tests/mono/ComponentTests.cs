@@ -1,7 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
+using game.ai.machine;
 using mono.ui.elements;
+using mono.ui.map;
+using pure.physic;
 using pure.ui;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace tests.mono
@@ -54,6 +59,29 @@ namespace tests.mono
             var group = Group(true, out var elements);
             group.selectedIndex = 5;
             Assert.Equal(new[] { true, false, true }, new[] { elements[0].activeSelf, elements[1].activeSelf, elements[2].activeSelf });
+        }
+
+        // issue 18: a route dot is a dotSize square centred on its point. With no camera control
+        // the map point is zero, so the dot sits at the pivot of the 200 x 100 rect, (100, 50).
+        [Fact]
+        public void MapMovePathDotIsDotSizeWideAroundItsPoint()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            var path = new GameObject("path", typeof(RectTransform)).AddComponent<MapMovePath>();
+            path.transform.SetParent(canvas.transform, false);
+            path.rectTransform.sizeDelta = new Vector2(200, 100);
+            path.control = canvas.AddComponent<MapControl>();
+            path.sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+            path.dotSize = 10;
+            HostTaskManager.GotoPosition(Vector3.zero);
+            HostTaskManager.Peek().paths = new[] { new NavCppPath { paths = new[] { new PathPoint(), new PathPoint { x = 1 } } } };
+            path.Tick(0);
+            Player.RunFrame(0.1f);
+            HostTaskManager.ClearTask();
+
+            var xs = path.canvasRenderer.mesh.vertices.Select(v => v.x).ToArray();
+            Assert.Equal((95f, 105f), (xs.Min(), xs.Max()));
+            Object.Destroy(canvas);
         }
     }
 }

@@ -44,11 +44,11 @@ namespace pure.utils.mathTools
         }
 
         /// <summary>
-        /// r grown by x on the left and right and by y at the top and bottom.
+        /// r grown by x in width and y in height, half on each side, keeping its center.
         /// </summary>
         public static Rect Extend(this Rect r, float x, float y)
         {
-            return Rect.MinMaxRect(r.xMin - x, r.yMin - y, r.xMax + x, r.yMax + y);
+            return Rect.MinMaxRect(r.xMin - x / 2, r.yMin - y / 2, r.xMax + x / 2, r.yMax + y / 2);
         }
 
         /// <summary>
