@@ -116,6 +116,53 @@ namespace tests.game_rest
             });
         }
 
+        // job 42: a bar stretched over a 100 wide container at 0.3 covers the container's first 30%
+        [Fact]
+        public void Bar_AtRatio_CoversThatShareOfTheContainer()
+        {
+            var go = new GameObject("hp", typeof(RectTransform));
+            go.SetActive(false);
+            var container = new GameObject("bg", typeof(RectTransform)).GetComponent<RectTransform>();
+            container.SetParent(go.transform, false);
+            container.sizeDelta = new Vector2(100, 20);
+            var over = new GameObject("over", typeof(RectTransform)).GetComponent<RectTransform>();
+            over.SetParent(container, false);
+            over.sizeDelta = Vector2.zero;
+            var bar = go.AddComponent<global::mono.ui.elements.Bar>();
+            bar.overRect = over;
+            go.SetActive(true);
+            bar.SetValue(0.3f);
+            var corners = new Vector3[4];
+            over.GetWorldCorners(corners);
+            Assert.Equal(-50, corners[0].x, 3);
+            Assert.Equal(-20, corners[2].x, 3);
+        }
+
+        // job 42: a list pane without a scroll rect lays its first cell at the pane's top-left corner
+        [Fact]
+        public void DataPane_FirstCellAtTopLeft()
+        {
+            var go = new GameObject("list", typeof(RectTransform));
+            go.SetActive(false);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(200, 100);
+            var pane = go.AddComponent<global::mono.ui.controls.UIDataPane>();
+            pane.prefab = new GameObject("look", typeof(RectTransform));
+            var layout = go.AddComponent<global::mono.ui.grid.GridLayout_Align>();
+            layout.columnWidth = 50;
+            layout.rowHeight = 20;
+            var cell = new GameObject("cell", typeof(RectTransform)).GetComponent<RectTransform>();
+            cell.anchorMin = cell.anchorMax = cell.pivot = Vector2.up;
+            cell.sizeDelta = new Vector2(50, 20);
+            typeof(UIDataPane_Dll).GetField("_skinList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pane, new[] { cell.gameObject });
+            go.SetActive(true);
+            pane.SetList(new object[] { "a", "b" });
+            pane.DrawNow();
+            var corners = new Vector3[4];
+            ((RectTransform)go.transform.Find("Content").GetChild(0)).GetWorldCorners(corners);
+            Assert.Equal(-100, corners[1].x, 3);
+            Assert.Equal(50, corners[1].y, 3);
+        }
+
         // job 42: a click on a link of a rich text, found by the event system's raycast, hands the
         // text's name and the link's href to its listener
         [Fact]

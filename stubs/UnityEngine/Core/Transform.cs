@@ -131,7 +131,7 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         // ---- local space
-        public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
+        public virtual Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
         public Quaternion localRotation { get => m_LocalRotation; set { m_LocalRotation = Quaternion.Normalize(value); hasChanged = true; } }
         public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; hasChanged = true; } }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
@@ -141,7 +141,7 @@ namespace UnityEngine
         {
             get
             {
-                Matrix4x4 m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
+                Matrix4x4 m = Matrix4x4.TRS(localPosition, m_LocalRotation, m_LocalScale);
                 return m_Parent != null ? m_Parent.localToWorldMatrix * m : m;
             }
         }
@@ -149,7 +149,7 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => m_Parent != null ? m_Parent.TransformPoint(m_LocalPosition) : m_LocalPosition;
+            get => m_Parent != null ? m_Parent.TransformPoint(localPosition) : localPosition;
             set => localPosition = m_Parent != null ? m_Parent.InverseTransformPoint(value) : value;
         }
         public Quaternion rotation
@@ -220,6 +220,7 @@ namespace UnityEngine
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_SizeDelta = new Vector2(100f, 100f);
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+        private Vector2 m_AnchoredPosition;
 
         internal override void CopyFrom(Transform o)
         {
@@ -238,7 +239,9 @@ namespace UnityEngine
             if (o is RectTransform r)
             {
                 m_AnchorMin = r.m_AnchorMin; m_AnchorMax = r.m_AnchorMax; m_SizeDelta = r.m_SizeDelta; m_Pivot = r.m_Pivot;
+                m_AnchoredPosition = r.m_AnchoredPosition;
             }
+            else m_AnchoredPosition = (Vector2)o.localPosition - AnchorReference();
         }
 
         public Vector2 anchorMin { get => m_AnchorMin; set => Set(ref m_AnchorMin, value); }
@@ -260,11 +263,13 @@ namespace UnityEngine
             foreach (Transform c in t.m_Children.ToArray()) if (c is RectTransform) DimensionsChanged(c);
         }
 
-        // the anchored position is the local position offset from the anchor reference point
-        public Vector2 anchoredPosition
+        // the anchored position is kept, as the engine keeps it when the anchors, the pivot, the parent or the parent's
+        // rect change; the local position follows from it and the anchor reference point
+        public Vector2 anchoredPosition { get => m_AnchoredPosition; set { m_AnchoredPosition = value; hasChanged = true; } }
+        public override Vector3 localPosition
         {
-            get => (Vector2)localPosition - AnchorReference();
-            set { Vector2 p = value + AnchorReference(); localPosition = new Vector3(p.x, p.y, localPosition.z); }
+            get { Vector2 p = m_AnchoredPosition + AnchorReference(); return new Vector3(p.x, p.y, base.localPosition.z); }
+            set { m_AnchoredPosition = (Vector2)value - AnchorReference(); base.localPosition = value; }
         }
         public Vector2 offsetMin
         {
