@@ -233,7 +233,9 @@ namespace game.ai
 
             // A report file is written before the error is set, so each failed local load leaves a
             // record in the hotfix cache.
-            File.WriteAllText(HotfixDll.cacheRoot + "/" + _asset.filePath + "_bad.report", sb.ToString());
+            var report = HotfixDll.cacheRoot + "/" + _asset.filePath + "_bad.report";
+            Directory.CreateDirectory(Path.GetDirectoryName(report));
+            File.WriteAllText(report, sb.ToString());
             _err = load_error.kFileCorrupted;
         }
 
