@@ -111,6 +111,8 @@ namespace game.ai.auxliliary
             {
                 _destiny = v;
                 _targetPos = Vector3.zero;
+                _findproc = findpath_process(now);
+                return;
             }
 
             if (_findproc == null && require_newpath(now))
