@@ -24,12 +24,13 @@ namespace game.ai.auxliliary
             {
                 _callBack = callback.Cast<Action<bool>>();
             }
-            // Only the Lua constructor adds the locker, while completion always removes it.
+            // Each constructor adds the locker, and completion removes it.
             SceneManager.AddLocker(this);
         }
         public Aux_QuickMove(QuickMoveAction act, Action<bool> callback) : base(act.root)
         {
             _callBack = callback;
+            SceneManager.AddLocker(this);
         }
         protected override void OnActComplete()
         {
