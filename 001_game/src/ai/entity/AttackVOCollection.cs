@@ -98,6 +98,7 @@ namespace game.ai.entity
         {
             // When aborting, a finished locate reports a zero position.
             if(aborting && done) pos = Vector3.zero;
+            var cb = _cb;
             if (next != null && next.skillId == info.skillId)
             {
                 next.position = pos;
@@ -119,10 +120,10 @@ namespace game.ai.entity
                 }
             }
 
-            if (done && _cb != null)
+            if (done && cb != null)
             {
                 // The callback fires once and is then dropped.
-                _cb.Action(info, pos);
+                cb.Action(info, pos);
                 _cb = null;
             }
 
