@@ -56,6 +56,7 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
         public static bool isEditor => false;
+        public static bool isMobilePlatform => platform == RuntimePlatform.IPhonePlayer || platform == RuntimePlatform.Android;
         public static bool isFocused { get; internal set; } = true;
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage => SystemLanguage.English;

@@ -90,12 +90,12 @@ namespace game.ai.entity
         }
 
         /// <summary>
-        /// In play mode the mouse button is read as a touch: held means Began and released means
+        /// Off mobile platforms the mouse button is read as a touch: held means Began and released means
         /// Ended, so Ended is reported every frame the button is up.
         /// </summary>
         private Touch get_touch(int pointerid)
         {
-            if (Application.isPlaying)
+            if (!Application.isMobilePlatform)
             {
                 var t = new Touch();
                 if (Input.GetMouseButton(pointerid))
@@ -124,9 +124,9 @@ namespace game.ai.entity
             _currentFrame = _entity.time.frame;
             var c = Input.touchCount;
                 
-            if (Application.isPlaying)
+            if (!Application.isMobilePlatform)
             {
-                // In play mode, three mouse buttons are polled no matter how many touches there
+                // Off mobile platforms, three mouse buttons are polled no matter how many touches there
                 // are.
                 c = 3;
             }
@@ -228,7 +228,7 @@ namespace game.ai.entity
                     over = over ? TouchOver.Mediator : TouchOver.Scene,
                     fingerId = pointerId,
                     phase = TouchPhase.Began,
-                    screen = Input.mousePosition,
+                    screen = t.position,
                     touchId = pointerId,
                     type = TouchEventType.Push,
                     world = world
@@ -236,7 +236,7 @@ namespace game.ai.entity
                 _events.Invoke(touch);
             }
 
-            // Because of the play-mode mapping, an End event fires every frame the button is up,
+            // Because of the mouse mapping, an End event fires every frame the button is up,
             // but up and click flags only after a real hold.
             if (!ended) return;
             get_world(t, out var w);
@@ -245,7 +245,7 @@ namespace game.ai.entity
                 over = over ? TouchOver.Mediator : TouchOver.Scene,
                 fingerId = pointerId,
                 phase = TouchPhase.Ended,
-                screen = Input.mousePosition,
+                screen = t.position,
                 touchId = pointerId,
                 type = TouchEventType.Release,
                 world = w
