@@ -208,7 +208,8 @@ namespace game.ai.entity {
                 // Process Firing Keys (Single Shot)
                 for (int i = 0; i < _slots.Length; i++) {
                     if (_keyDown[i] == _currentFrame) {
-                        fire_regular_slot(i, opt, OperationCode.LocateEnd);
+                        if (_slots[i].slot == locationInfo.slot) fire_slot(locationInfo.slot, slotSet, opt, OperationCode.LocateEnd);
+                        else fire_regular_slot(i, opt, OperationCode.LocateEnd);
                         return;
                     }
                 }
