@@ -36,6 +36,7 @@ namespace game.ai.entity
         {
             rendering = entity.isRendering;
             _usage = 0;
+            _exit = false;
             OnEnter();
         }
         public void Lock()
