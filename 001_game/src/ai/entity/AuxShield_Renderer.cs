@@ -48,6 +48,7 @@ namespace game.ai.entity
         {
             if(_go)
                 GameObjectPool.Back(_go);
+            _go = null;
             var loader = new PrefabLoader();
             var e = loader.Read(asset, AssetLife.SceneLife);
             while (e.MoveNext()) yield return null;
