@@ -665,7 +665,8 @@ namespace game.ui
             if (_auxilary.Count > 0) {
                 // Only parts not yet loaded are fetched. One failure stops the whole build before
                 // anything is merged.
-                foreach (var avatarPart in _auxilary.Values.Where(avatarPart => !avatarPart.prefab)) {
+                AvatarPart avatarPart;
+                while ((avatarPart = _auxilary.Values.FirstOrDefault(o => !o.prefab)) != null) {
                     e = instantLoad ? loader.Read(avatarPart.slot.prefab, AssetLife.SceneLife) : loader.Load(avatarPart.slot.prefab, AssetLife.SceneLife);
                     while (e.MoveNext()) yield return null;
 

@@ -159,7 +159,8 @@ namespace game.ai.entity
             }
             IEnumerator e2;
             // Only parts whose prefab is still null are loaded; parts already loaded are reused.
-            foreach (AvatarPart part in _auxilary.Values.Where(avatarPart => avatarPart.prefab == null))
+            AvatarPart part;
+            while ((part = _auxilary.Values.FirstOrDefault(avatarPart => avatarPart.prefab == null)) != null)
             {
                 e2 = loader.Load(part.slot.prefab, AssetLife.SceneLife);
                 while (e2.MoveNext()) yield return null;
