@@ -119,7 +119,8 @@ namespace game.ai.entity
                 var loader = new pure.assetdb.PrefabLoader();
                 if (_auxilary.Count > 0)
                 {
-                    foreach (var bonePart in _auxilary.Values.Where(o => !o.prefab))
+                    BonePart bonePart;
+                    while ((bonePart = _auxilary.Values.FirstOrDefault(o => !o.prefab)) != null)
                     {
                         var it = loader.Load(bonePart.file.prefab);
                         while (it.MoveNext()) yield return null;
