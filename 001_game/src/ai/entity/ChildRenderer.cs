@@ -148,6 +148,7 @@ namespace game.ai.entity
                     GlobalLogger.Error($"NpcInstance {id} has been Destoryed");
                     yield break;
                 }
+                RemoveModel();
                 // The body object is preferred over the instance's own object when it exists.
                 model = inst.body ? inst.body : inst.gameObject;
                 parent.name = model.gameObject.name;
