@@ -143,8 +143,8 @@ namespace game.ai.entity
                     this._supportBone = _supportRenderer.visible ? _supportRenderer.FindBone(requireBone) : null;
                     // The Unity-object test also drops a bone whose object has been destroyed.
                     this._supportBoneTransform = _supportBone != null && _supportBone ? _supportBone.transform : null;
-                    AttachToBone();
                 }
+                AttachToBone();
             }
         }
 
