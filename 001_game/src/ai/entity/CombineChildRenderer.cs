@@ -181,7 +181,7 @@ namespace game.ai.entity
 			var rebuildMain = i.Contains(InvalidateType.Prefab);
 			var r1 = _renderer;
 			var smr = r1 as SkinnedMeshRenderer;
-			prefab_source p1 = 0;
+			prefab_source p1 = rebuildMain ? default(prefab_source) : _psource;
 			NpcInstance_Dll rawInst = null;
 
 			var loader = new PrefabLoader();
