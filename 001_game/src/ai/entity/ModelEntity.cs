@@ -471,10 +471,8 @@ namespace game.ai.entity
         private Quaternion get_local_rotate(Quaternion val)
         {
             if (!_usingDynamicSpace) return val;
-            var euler = val.eulerAngles;
-            // The Euler angles are transformed as a vector, not as a rotation.
-            euler = navScene.worldToLocal.MultiplyVector(euler);
-            return Quaternion.Euler(euler);
+            // The rotation is rebased into the nav scene's space as a rotation.
+            return navScene.worldToLocal.rotation * val;
         }
     }
 }
