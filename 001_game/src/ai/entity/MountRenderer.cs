@@ -80,8 +80,8 @@ namespace game.ai.entity
         }
 
         /// <summary>
-        /// The old mount is always removed first; loading gives up if the loader needs more than
-        /// one step or visibility was lost meanwhile.
+        /// The old mount is always removed first; loading gives up if visibility was lost
+        /// meanwhile.
         /// </summary>
         private IEnumerator build()
         {
@@ -93,8 +93,8 @@ namespace game.ai.entity
                 yield break;
             var prefabLoader = new PrefabLoader();
             e = prefabLoader.Load(_main.prefab, AssetLife.Application);
-            if (e.MoveNext())
-                yield break;
+            while (e.MoveNext())
+                yield return null;
             if (!prefabLoader.prefab || !mountVisible)
                 yield break;
             prefab = prefabLoader.prefab;
@@ -142,7 +142,7 @@ namespace game.ai.entity
 
         private void remove_mount()
         {
-            _materials = null;
+            _renderer = null;
             model = null;
             _animator = null;
             _materials = null;
