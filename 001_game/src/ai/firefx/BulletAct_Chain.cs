@@ -32,7 +32,7 @@ namespace game.ai.firefx
             // The launcher must itself be a bullet; its position becomes the fixed origin of the
             // chain.
             ctx.target = input.launcher as IBullet;
-            if (ctx.prefab && ctx.target != null)
+            if (ctx.reader != null && ctx.target != null)
             {
                 ctx.position = ctx.target.position;
                 ctx.container = new GameObject("bulletChain").transform;
