@@ -25,9 +25,9 @@ namespace game.ai.firefx
             var srcPos = ctx.position;
             var destPos = bullet.destinty;
             ctx.position = srcPos;
-            // The direction points from the destination toward the start, for example start
-            // (0,10,0) and destination (0,0,0) give direction up with threshold 10.
-            ctx.dir = srcPos - destPos;
+            // The direction points from the start toward the destination, for example start
+            // (0,10,0) and destination (0,0,0) give direction down with threshold 10.
+            ctx.dir = destPos - srcPos;
             ctx.threshhold = ctx.dir.magnitude;
             ctx.dir = ctx.dir.normalized;
 
