@@ -56,9 +56,8 @@ namespace game.ai.firefx
 
             var dist = useMaxDistance ? maxDistance : dir.magnitude;
             dir = dir.normalized;
-            // The end is always measured from the bullet position, even when the start is the
-            // destination.
-            ctx.end = srcPos + dir * dist;
+            // The end is always measured from the start position, whichever end that is.
+            ctx.end = ctx.start + dir * dist;
             
             // A speed of zero gives infinite duration, so pct stays at 0 and the bullet never
             // moves.
