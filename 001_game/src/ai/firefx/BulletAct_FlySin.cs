@@ -47,7 +47,7 @@ namespace game.ai.firefx
 
             var dist = useMaxDistance ? maxDistance : dir.magnitude;
             dir = dir.normalized;
-            ctx.end = startPos + dir * dist;
+            ctx.end = ctx.start + dir * dist;
 
             ctx.duration = dist / speed;
             
