@@ -93,11 +93,11 @@ namespace game.ai.firefx
             if (updatePosition)
             {
                 var curpos = bullet.position;
-                // The length comes from the same position twice, so it is always zero and the
-                // bullet stays where it is.
-                Vector3 len = bullet.position - curpos;
+                // The bullet keeps its current distance from the host and is placed along the
+                // facing direction around the host.
+                Vector3 len = curpos - origin;
                 dir = dir.normalized * len.magnitude;
-                bullet.MoveTo(curpos + dir);
+                bullet.MoveTo(origin + dir);
             }
         }
 
