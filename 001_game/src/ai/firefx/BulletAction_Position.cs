@@ -163,7 +163,7 @@ namespace game.ai.firefx {
                     break;
                 case BulletRingRadiusMode.InOut: {
                         // step: start from minRadius progressing with ring count
-                        float step = (float)bullet.index / numBulletPerRing;
+                        float step = Mathf.Floor((float)bullet.index / numBulletPerRing);
                         var start = minRadius + step * bandWidth;
                         var end = start + bandWidth;
                         radius = Mathf.Lerp(start, end, host.nextRandom);
