@@ -26,7 +26,7 @@ namespace game.ai.firefx
             if (movable)
                 bullet.MoveTo(ps + (delta * bullet.index));
             if (destinable)
-                bullet.destinty = ps + (delta * (movable ? 1 : (bullet.index + 1)));
+                bullet.destinty = ps + (delta * (bullet.index + 1));
             var ctx = GetContext<DefaultContext>(input);
             ctx.status = CompStatus.COMPLETE;
         }
