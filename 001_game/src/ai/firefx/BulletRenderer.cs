@@ -101,7 +101,7 @@ namespace game.ai.firefx {
             if (_bullet.playing && gameObject && !_played) {
                 _played = true;
                 this.update_transform();
-                GameObjectUtils.SetActive(gameObject, true);
+                GameObjectUtils.SetActive(gameObject, _visible);
                 if (_fx) {
                     this.update_timescale();
                     _fx.Play();
@@ -155,6 +155,7 @@ namespace game.ai.firefx {
                     scale.z = -scale.z;
                     _transform.localScale = Vector3.one;
                     scale = _transform.worldToLocalMatrix.MultiplyVector(scale);
+                    _transform.localScale = scale;
                 }
             }
             if (_scale != scale) {
