@@ -52,15 +52,16 @@ namespace game.ai.firefx
 
             Vector3 o = entity.position;
             paths.Add(o);
+            Vector3 distance;
             do
             {
-                var distance = random_vector(phSc, entity, radius) - o;
+                distance = random_vector(phSc, entity, radius) - o;
                 // Each leg is clamped to the length left, so the summed legs stop exactly at len.
                 distance = Vector3.ClampMagnitude(distance, len - p);
                 p += distance.magnitude;
                 o += distance;
                 paths.Add(o);
-            } while (p < len);
+            } while (p < len && distance != Vector3.zero);
 
             context.interpolate.waypoints = paths;
         }
