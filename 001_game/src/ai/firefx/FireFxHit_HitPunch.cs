@@ -101,8 +101,8 @@ namespace game.ai.firefx
         /// </summary>
         private static float get_weight(IModelEntity target, FireFxInput input)
         {
-            // Reads target before any null check, so a null currentTarget fails here before
-            // get_powerlength can reject it.
+            // Reads target without a null check; the caller skips this for a null currentTarget
+            // so get_powerlength can reject it.
             float weight = target.physic.weight + target.antiHit.Get();
 
             var vo = input.fxSource;
@@ -130,7 +130,7 @@ namespace game.ai.firefx
 
             // 计算打破抗性后，需要的冲量（能量）
             float power = get_power(input, output, ground);
-            float weight = get_weight(en, input);
+            float weight = en != null ? get_weight(en, input) : 0;
 
             // 用能量计算需要跑多远
             float need = get_powerlength(en, power, weight);
