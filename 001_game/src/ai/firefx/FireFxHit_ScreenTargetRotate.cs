@@ -93,7 +93,7 @@ namespace game.ai.firefx
             var info = new HitSearchArea()
             {
                 position = host.position,
-                sight    = sight,
+                sight    = sd,
                 orient   = host.orientation + offset
             };
             input.CheckHitProof(con, mode, info);   // 命中防御驱散
