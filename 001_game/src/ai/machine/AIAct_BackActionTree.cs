@@ -77,8 +77,8 @@ namespace game.ai.machine
         }
 
         /// <summary>
-        /// On a failed search the error is logged and finding stays set, so the coroutine ends and
-        /// move_next clears it; status then stays Running with no runner.
+        /// On a failed search the error is logged, status is set to Failure and finding stays set,
+        /// so the coroutine ends and move_next clears it.
         /// </summary>
         static System.Collections.IEnumerator find_path(IModelEntity model, Context ctx, UnityEngine.Vector3 to)
         {
@@ -89,6 +89,7 @@ namespace game.ai.machine
             if (hd.error)
             {
                 hd.Log();
+                ctx.status = CompStatus.FAILURE;
             }
             else
             {
