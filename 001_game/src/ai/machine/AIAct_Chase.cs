@@ -214,7 +214,7 @@ namespace game.ai.machine
                 // than 4 tries on one side it switches.
                 if (_tryCount == 0)
                 {
-                    _tryDir = fsf_leftC > fsf_rightC ? TryDirection.Left : TryDirection.Right;
+                    _tryDir = fsf_leftC > fsf_rightC ? TryDirection.Right : TryDirection.Left;
                 }
                 else if (_dirCount > 4)
                 {
