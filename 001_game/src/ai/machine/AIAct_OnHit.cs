@@ -40,7 +40,7 @@ namespace game.ai.machine
             var frame = hit.breakFrame;
             // Unlocks only within one frame of the break frame. At frame 100, a break frame of 99
             // passes and 98 does not.
-            if (model.time.frame - frame <= 1)
+            if (model.time.frame - frame <= 1 && frame - model.time.frame <= 1)
             {
                 ctx.status = CompStatus.COMPLETE;
                 // Resets the Block animator value on unlock.
