@@ -24,7 +24,7 @@ namespace game.ai.machine
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            return BehaviorStatus.Failure;
+            return BehaviorStatus.Success;
         }
     }
 }
