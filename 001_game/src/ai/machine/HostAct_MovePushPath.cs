@@ -76,10 +76,10 @@ namespace game.ai.machine
 				var amount=_source.Calculate()*(float)(now-_prevtime);
 				if(amount>dir.magnitude)
 				    amount=dir.magnitude;
-				// Steps under 0.01 end the move; _prevtime is not advanced, so a short frame
-				// cannot stall here.
+				// Steps under 0.01 wait while the destination is still beyond 0.5 units; _prevtime
+				// is not advanced, so a short frame cannot stall here.
 				if(amount<0.01f)
-					return false;
+					return dir.magnitude>0.5f;
 				_prevtime=now;
 			
 				Vector3 vector;
