@@ -67,8 +67,10 @@ namespace game.ai.machine
 			}
 			ctx.time = cur;
 			float rand = me.nextRandom;
+			float sum = 0;
 			for (int i = 0; i < _floatWeights.Length; i++) {
-				if (rand<weights[i]) {
+				sum += _floatWeights[i];
+				if (rand<sum) {
 					new AnimatorSetJob().SetInt( me, AnimatorType.RandomMode, i );
 					break;
 				}
