@@ -58,6 +58,7 @@ namespace game.ai.machine
 			} else {
 				var rtask = task as HostTask_GoRegion;
 				if (null == rtask) {
+					task = null;
 					return false;
 				}
 				if (!rtask.GetPosition(out pos)) {
