@@ -31,9 +31,11 @@ namespace game.ai.machine.condition.core
         {
             if (!(ctx.entity is IModelEntity model)) return false;
             var _iar = check_jump_point(model, ctx.control.blackboard);
-            // triggerChange is never reset here, so once it is set the check stays true while a
-            // pathfinder exists.
-            return _iar != null && _iar.triggerChange && _iar.pathfinder != null;
+            // triggerChange is cleared once it has been read, so the check is true once per
+            // change while a pathfinder exists.
+            var result = _iar != null && _iar.triggerChange && _iar.pathfinder != null;
+            if (result) _iar.triggerChange = false;
+            return result;
         }
 
         private jump_vo check_jump_point(IModelEntity model, Blackboard bb)
