@@ -35,8 +35,8 @@ namespace game.ai.machine.condition.core
                 mode == ActionMode.Dead ||
                 mode == ActionMode.Dead) return false;
 
-            // A target being executed counts only for the entity that is its executor.
-            if (mode == ActionMode.Execute &&
+            // Unless includeExecute is set, a target being executed counts only for the entity that is its executor.
+            if (mode == ActionMode.Execute && !includeExecute &&
                 findTarget.targets.GetSlot(TargetType.Executor) != model.id)
                 return false;
 
