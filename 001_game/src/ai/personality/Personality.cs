@@ -48,6 +48,7 @@ namespace game.ai.personality
                 case "duty"       : return duty      ;                               // 职责值         
                 case "seekHelp"   : return seekHelp  ;                               // 求助值         
                 case "help"       : return help      ;                               // 帮助值         
+                case "survival"   :
                 case "survivial"  : return survival  ;                               // 逃脱值
                 case "honor" : return honor;
                 default: return 0;
