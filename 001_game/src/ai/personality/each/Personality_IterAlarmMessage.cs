@@ -33,8 +33,7 @@ namespace game.ai.personality.each
                 var list = holder.list;
                 MessageManager.ToList(list, input.extraMessage);
 
-                // Sorting is skipped for zero or one message. The comparer needs every caller to
-                // be non-null.
+                // Sorting is skipped for zero or one message. The comparer puts null callers last.
                 if (list.Count > 1)
                 {
                     s_compare.pos = input.host.position;
@@ -84,6 +83,10 @@ namespace game.ai.personality.each
             internal UnityEngine.Vector3 pos;
             protected override int CompareUnit(Message_Alarm x, Message_Alarm y)
             {
+                if (x.caller == null)
+                    return 1;
+                if (y.caller == null)
+                    return -1;
                 if ((x.caller.position - pos).sqrMagnitude < (y.caller.position - pos).sqrMagnitude)
                     return -1;
                 return 1;
