@@ -89,6 +89,10 @@ namespace game.ai.personality.each
             internal UnityEngine.Vector3 pos;
             protected override int CompareUnit(Message_Help x, Message_Help y)
             {
+                if (x.caller == null)
+                    return y.caller == null ? 0 : 1;
+                if (y.caller == null)
+                    return -1;
                 if ((x.caller.position - pos).sqrMagnitude < (y.caller.position - pos).sqrMagnitude)
                     return -1;
                 return 1;
