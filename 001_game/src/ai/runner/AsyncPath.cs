@@ -26,7 +26,7 @@ namespace game.ai.runner
         {
             if (_handler != null)
             {
-                Handler.pool.Release(_handler);
+                Handler.Back(_handler);
             }
 
             _handler = null;
