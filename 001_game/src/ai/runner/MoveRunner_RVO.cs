@@ -91,6 +91,8 @@ public class MoveRunner_RVO : MoveRunner_Path {
 
             lastPoint =  destiny;
             TurnPoint();
+            pathDst   = (destiny - start).ToVec2();
+            pathDir   = pathDst.normalized;
             moveDst -= vecLen;
         }
 
