@@ -193,6 +193,8 @@ public class PatrolRuner_Area : IRunner {
         remove_runner();
         _entity       = null;
         _data         = null;
+        _excludes     = null;
+        isOnce        = false;
         RunnerPool<PatrolRuner_Area>.Release(this);
     }
 
