@@ -245,10 +245,10 @@ public class PushMoveRunner {
                 fOther = 0.5f;
             } else {
                 var sum = badness + other;
-                // For example, level 6 against an other level of 2 gives 0.75 to this entity and
-                // 0.25 to the other.
-                fBase  = badness / sum;
-                fOther = other / sum;    
+                // For example, level 6 against an other level of 2 moves this entity 0.25 of the
+                // overlap and the other 0.75.
+                fBase  = other / sum;
+                fOther = badness / sum;    
             }
             
             // This entity moves back along the push direction, away from the neighbor, while the
