@@ -271,7 +271,7 @@ namespace game.ai.runner
                 {
                     // A pushed entity moves by the whole step plus its own radius. Example: step
                     // 0.3, radius 0.5 moves it 0.8 along the direction.
-                    var pos = item.position + (to - from) + dir_norm * item.radius;
+                    var pos = item.position + dir + dir_norm * item.radius;
                     item.MoveTo(pos);
                 }
                 return false;
