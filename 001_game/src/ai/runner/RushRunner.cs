@@ -246,6 +246,7 @@ namespace game.ai.runner
                 }                
                 var block = false;
                 var out_point = Vector2.zero;
+                var best = float.MaxValue;
                 for (var i = 0; i < list.Count; i++)
                 {
                     var item = list[i];
@@ -280,7 +281,12 @@ namespace game.ai.runner
                             // Of the two circle crossings, the one on the mover's side of the
                             // obstacle is taken as the contact point.
                             var point = VectorMath.Dot(this_dir, hit_dir.normalized) > 0 ? out_p1 : out_p2;
-                            out_point = point;
+                            var along = VectorMath.Dot(point - p2, p1);
+                            if (along < best)
+                            {
+                                best = along;
+                                out_point = point;
+                            }
                         }
                     }
                 }
