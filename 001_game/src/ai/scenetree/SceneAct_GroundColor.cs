@@ -76,6 +76,7 @@ namespace game.ai.scenetree
             else
             {
                 ctx.tween
+                    .SetStartValue(layer.color)
                     .SetEndValue(color)
                     .SetDuration(duration)
                     .SetEaseType(easeType)
