@@ -27,9 +27,8 @@ namespace game.ai.scenetree
             public Vector3 Get()
             {
                 var go = target as GameObject;
-                // The cast to object skips Unity's destroyed-object equality, so a destroyed
-                // GameObject still reads its transform here.
-                if ((object) go != null) return go.transform.position;
+                // A destroyed GameObject keeps the last known position.
+                if ((object) go != null) return go != null ? go.transform.position : position;
                 var movable = target as IMovable;
                 return movable != null ? movable.position : Vector3.zero;
             }
