@@ -59,7 +59,7 @@ namespace game.ai.scenetree
       var ctx = GetContext<Context>(input);
       // Steps the loader once per update and drops it once it has finished.
       if (ctx.loading != null && !ctx.loading.MoveNext()) ctx.loading = null;
-      if (ctx.loading != null) return BehaviorStatus.Success;
+      if (ctx.loading != null) return BehaviorStatus.Running;
 
       // If the host goes inactive while attached, the reference is released early.
       if (ctx.status == CompStatus.RUNING && !input.host.active)
