@@ -78,7 +78,7 @@ namespace game.ai.scenetree
                         LuaManager.TryGet("BridgeDataManager", out LuaTable table);
                         SceneNpcCon_MagicBox.call = table.Get<LuaFunction>("callRedpoint");
                     }
-                    if (SceneNpcCon_MagicBox.call != null)
+                    if ((SceneNpcCon_MagicBox.call != null) && (this._box != null))
                     {
                         flag = SceneNpcCon_MagicBox.call.Func<string, string, int, bool>(RP_MAGIC_BOX, CAN_OPEN, this._box.type);
                         if (flag != this._canOpen)
