@@ -22,9 +22,11 @@ namespace game.ai.scenetree
     protected override void OnStart(SceneInput input, SceneOutput output)
     {
       var ctx = GetContext<DefaultContext>(input);
-      // The result of TryGet is ignored; a missing panel table makes the next line throw.
-      LuaManager.TryGet(panel, out var lt);
-      lt.Get<XLua.LuaFunction>("show").Action(get_station_id(input.host));
+      // An unknown panel name is logged and the act ends without showing anything.
+      if (LuaManager.TryGet(panel, out var lt))
+        lt.Get<XLua.LuaFunction>("show").Action(get_station_id(input.host));
+      else
+        Debug.LogError($"Lua table {panel} not found");
       ctx.status = CompStatus.FAILURE;
     }
 

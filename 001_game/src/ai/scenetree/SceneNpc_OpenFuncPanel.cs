@@ -42,8 +42,12 @@ namespace game.ai.scenetree {
 
 		protected override void OnStart(SceneInput input, SceneOutput output) {
 			var c = GetContext<Context>(input);
-			// The result of TryGet is not checked; an unknown panel name leaves tb unset.
-			LuaManager.TryGet(panel, out var tb);
+			// An unknown panel name is logged and the node completes without showing anything.
+			if (!LuaManager.TryGet(panel, out var tb)) {
+				UnityEngine.Debug.LogError($"Lua table {panel} not found");
+				c.status = CompStatus.COMPLETE;
+				return;
+			}
 			var func = tb.Get<LuaFunction>("show");
 			if (waitClose) {
 				// With waitClose, show must return the panel name so that its mediator can be
