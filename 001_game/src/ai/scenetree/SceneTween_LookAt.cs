@@ -193,7 +193,7 @@ namespace game.ai.scenetree
             /// </summary>
             private void clear()
             {
-                if (_physic != null)
+                if (_physic != null && !_paused)
                 {
                     _physic.orientIntepolateLockCount--;
                 }
@@ -201,6 +201,7 @@ namespace game.ai.scenetree
                 this.tween.Reset();
                 this._target = null;
                 _physic = null;
+                _paused = false;
             }
 
             internal void Stop()
