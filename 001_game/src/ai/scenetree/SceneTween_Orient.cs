@@ -157,14 +157,15 @@ namespace game.ai.scenetree
             }
 
             /// <summary>
-            /// This clear does not touch the lock count; Stop releases the lock itself before
-            /// calling it.
+            /// This clear does not touch the lock count; Stop and Clean release the lock
+            /// themselves before calling it.
             /// </summary>
             private void clear()
             {
                 this.tween.Reset();
                 this._target = null;
                 _physic = null;
+                _paused = false;
             }
 
             internal void Stop()
@@ -185,6 +186,10 @@ namespace game.ai.scenetree
             protected override void Clean()
             {
                 base.Clean();
+                if (_physic != null && this._paused == false)
+                {
+                    _physic.orientIntepolateLockCount--;
+                }
                 this.clear();
             }
         }
