@@ -55,6 +55,7 @@ namespace game.ai.scenetree
 
         protected override void OnEnter()
         {
+            base.OnEnter();
             if (_isLocker)
             {
                 // Adds the lock only when built with isLock, and OnExit removes it under the same
