@@ -777,13 +777,15 @@ namespace game.cam
                 {
                     return false;
                 }
+                Vector3 sumOffset = Vector3.zero;
+                float sumSize = 0;
                 foreach (var camCeoff in _ceoffs)
                 {
-                    offset += camCeoff.offset;
-                    cameraSize += camCeoff.size;
+                    sumOffset += camCeoff.offset;
+                    sumSize += camCeoff.size;
                 }
-                offset /= _ceoffs.Count;
-                cameraSize /= _ceoffs.Count;
+                offset += sumOffset / _ceoffs.Count;
+                cameraSize += sumSize / _ceoffs.Count;
                 return true;
             }
         }
