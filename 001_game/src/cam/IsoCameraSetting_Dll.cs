@@ -75,7 +75,7 @@ namespace game.cam
         {
             _transform = base.transform;
 
-            // Must run before elaticity is read, since ensure_camera reads data and would fail if
+            // Must run before elaticity is read; ensure_camera skips the setup that needs data when
             // data is null.
             ensure_camera();
 
@@ -92,10 +92,11 @@ namespace game.cam
             _camera = GetComponent<Camera>();
             _camera.depthTextureMode = depthMode;
             var cullingMask = _camera.cullingMask;
-            cullingMask &= ~data.ignoreLayers;
+            if (data) cullingMask &= ~data.ignoreLayers;
             _camera.cullingMask = cullingMask;
             rawOrthsize = _camera.orthographicSize; //基本尺寸，出地图时用的
             this._currentSize = _camera.orthographicSize;
+            if (!data) return;
 
             // Places the camera at the origin and faces it at its look point, so forward is valid
             // before the first follow.
