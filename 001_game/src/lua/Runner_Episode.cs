@@ -44,6 +44,8 @@ namespace game.lua
 
 		internal void Start()
 		{
+			if (!_source.precast)
+				SceneManager.AddLocker(this);
 			CoroutineTask.StartCoroutine(process());
 		}
 
