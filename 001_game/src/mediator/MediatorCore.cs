@@ -253,8 +253,9 @@ namespace game.mediator
 				var child = setting.GetChildAt(i);
 				if (child is PanelSetting_Lua lua)
 				{
-					// The TryGet result is not checked; a missing Lua file leaves json unset.
+					// A missing Lua file leaves json unset, and the panel then counts as related.
 					LuaManager.TryGet(lua.luaFile, out var json);
+					if (json == null) break;
 					json.TryGet("isRelatedToScene", out LuaFunction func);
 					if (func != null)
 					{
@@ -381,6 +382,7 @@ namespace game.mediator
 			// Loading is set first so a Show() arriving while the prefab loads only records its
 			// intent instead of starting a second load.
 			_status = MediatorStatus.Loading;
+			error = false;
 			// Releases components, view and asset from any earlier run before loading again; does
 			// nothing when the mediator is not available.
 			Dispose();
@@ -389,8 +391,8 @@ namespace game.mediator
 			// asynchronous load.
 			IEnumerator e = setting.loadInstant ? l.Read() : l.Load();
 			while (e.MoveNext()) yield return null;
-			// A missing prefab sets error so show_process stops without creating components or
-			// changing status.
+			// A missing prefab sets error so show_process stops without creating components and
+			// returns the status to UnActive.
 			if (!l.view)
 			{
 				GlobalLogger.Error($"{setting.mediatorName} has no prefab {setting.prefab}");
@@ -524,6 +526,7 @@ namespace game.mediator
 				//to reject the main bug
 				if (error)
 				{
+					_status = MediatorStatus.UnActive;
 					_enter = null;
 					yield break;
 				}
@@ -550,6 +553,7 @@ namespace game.mediator
 			// Status becomes Active before the components' BeforeFade call, so they already see
 			// the mediator as running.
 			_status = MediatorStatus.Active;
+			stop_cull();
 			addto_renderlist();
 			comp_on_show(_intent, _intentposition, ShowHidePhase.BeforeFade);
 			invoke_event(MediatorEventType.OnShow);
@@ -902,8 +906,8 @@ namespace game.mediator
 		/// <returns></returns>
 		T get_mediatorcomponent<T>()
 		{
-			// _components is null before init and after Dispose, so this lookup throws then.
-			// GetMediatorComponent checks for null.
+			// _components is null before init and after Dispose; the lookup then gives default.
+			if (_components == null) return default(T);
 			for (int i = 0; i < _components.Length; i++)
 			{
 				var c = _components[i];
