@@ -45,7 +45,7 @@ namespace game.mediator.child
         {
             // When the panel does not close on an empty stack, the last child is never popped by
             // the back button.
-            if (_closeAsStackEmpty || _stack.Count > 1)
+            if ((_closeAsStackEmpty && _stack.Count > 0) || _stack.Count > 1)
             {
                 _stack.Peek().Hide(null);
                 update_backbutton();
