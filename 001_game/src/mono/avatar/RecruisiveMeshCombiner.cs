@@ -179,6 +179,10 @@ namespace game.mono.avatar
                     };
                     // Each per-material mesh becomes its own submesh.
                     _mesh.CombineMeshes(cList.ToArray(), false, false);
+                    foreach (Mesh tmp in mList)
+                    {
+                        UnityEngine.Object.DestroyImmediate(tmp);
+                    }
                 }
 
                 smr.sharedMesh = _mesh;
