@@ -346,6 +346,7 @@ namespace game.mono.data.npc
             {
                 GlobalLogger.Warn(name + " disposed");
             }
+            m_npc_list.Remove(this);
         }
     }
 }
