@@ -40,6 +40,7 @@ namespace UnityEngine
         public int vertexCount => m_Vertices.Length;
         public int subMeshCount => m_Indices.Count;
         public Bounds bounds { get; set; }
+        public Rendering.IndexFormat indexFormat { get; set; }
 
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)

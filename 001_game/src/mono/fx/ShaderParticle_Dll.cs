@@ -26,14 +26,17 @@ namespace game.mono.fx
 
         /// <summary>
         /// Example: count 10 gives 1000 particles, 4000 vertices and 6000 indices, well under the
-        /// 16-bit index limit even at count 30 (108000 vertices would not be, so the Range cap
-        /// matters).
+        /// 16-bit index limit; counts whose vertices exceed it (e.g. 30 gives 108000) switch the
+        /// mesh to 32-bit indices.
         /// </summary>
         Mesh generate_mesh()
         {
             Mesh mesh = new Mesh
             {
-                name = name + "_particls"
+                name = name + "_particls",
+                indexFormat = count * count * count * 4 > 65535
+                    ? UnityEngine.Rendering.IndexFormat.UInt32
+                    : UnityEngine.Rendering.IndexFormat.UInt16
             };
 
             //顶点数量
