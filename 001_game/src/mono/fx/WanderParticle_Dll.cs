@@ -96,7 +96,8 @@ namespace game.mono.fx
         {
             if (_entries != null)
                 foreach (var entry in _entries)
-                    entry.Tick();
+                    if (entry.setting != null)
+                        entry.Tick();
         }
 
         protected void OnDisable()
