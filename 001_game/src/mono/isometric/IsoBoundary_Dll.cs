@@ -58,22 +58,22 @@ namespace game.mono.isometric
                 var y = tmp2 * (boundary.height - size.y) + boundary.y;
                 var rt = new Rect(new Vector2(x, y), size);
 
-                // The result is clamped into the projected rect on each side.
-                if(rt.x <= rect.x)
+                // The result is clamped into the boundary rect on each side.
+                if(rt.x <= boundary.x)
                 {
-                    rt.x = rect.x;
+                    rt.x = boundary.x;
                 }
-                if(rt.xMax >= rect.xMax)
+                if(rt.xMax >= boundary.xMax)
                 {
-                    rt.xMax = rect.xMax;
+                    rt.xMax = boundary.xMax;
                 }
-                if(rt.y <= rect.y)
+                if(rt.y <= boundary.y)
                 {
-                    rt.y = rect.y;
+                    rt.y = boundary.y;
                 }
-                if(rt.yMax >= rect.yMax)
+                if(rt.yMax >= boundary.yMax)
                 {
-                    rt.yMax = rect.yMax;
+                    rt.yMax = boundary.yMax;
                 }
 
                 var targetPos = wtv.MultiplyPoint(rt.position);
