@@ -128,10 +128,12 @@ namespace game.mono.isometric
                 size.y *= scalez;
 
                 Vector2 proportion = Vector2.zero;
-                // Fraction of the region the view has travelled across. This divides by zero when
+                // Fraction of the region the view has travelled across. It is taken as zero when
                 // the view is as wide or tall as the region.
-                proportion.x = (area.x - region.x) / (region.width - area.width);
-                proportion.y = (area.y - region.y) / (region.height - area.height);
+                float slackX = region.width - area.width;
+                float slackY = region.height - area.height;
+                proportion.x = slackX != 0f ? (area.x - region.x) / slackX : 0f;
+                proportion.y = slackY != 0f ? (area.y - region.y) / slackY : 0f;
                 // Moves the image by that same fraction of its own slack. For example, a region 20
                 // wide, a view 10 wide and an image 15 wide with the view at x = 5 gives 0.5, so
                 // the image x is 5 - 0.5 * 5 = 2.5.
