@@ -206,6 +206,8 @@ namespace game.mono.isometric {
             }
 
             _tiles = null;
+            _rendering.Clear();
+            _range = default(IntRange);
         }
 
         /// <summary>
