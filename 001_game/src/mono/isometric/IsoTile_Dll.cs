@@ -352,8 +352,14 @@ namespace game.mono.isometric
         /// </summary>
         protected void OnDestroy()
         {
-            destroy_material();
             StopAllCoroutines();
+            if(_texture || _loadingProcess != null)
+            {
+                _texture = null;
+                _loadingProcess = null;
+                _asset?.DestroyImmediate();
+            }
+            destroy_material();
         }
     }
 }
