@@ -110,11 +110,11 @@ namespace game.mono.mono
         }
 
         /// <summary>
-        /// ambientEquatorColor is not written here or in CollectInfo, so that field never reaches
-        /// RenderSettings.
+        /// ambientEquatorColor is written here and captured in CollectInfo like the other fields.
         /// </summary>
         private void private_setup()
         {
+            RenderSettings.ambientEquatorColor = ambientEquatorColor;
             RenderSettings.ambientGroundColor = ambientGroundColor;
             RenderSettings.ambientIntensity = ambientIntensity;
             RenderSettings.ambientLight = ambientLight;
@@ -156,6 +156,7 @@ namespace game.mono.mono
         /// </summary>
         public void CollectInfo()
         {
+            ambientEquatorColor = RenderSettings.ambientEquatorColor;
             ambientGroundColor = RenderSettings.ambientGroundColor;
             ambientIntensity = RenderSettings.ambientIntensity;
             ambientLight = RenderSettings.ambientLight;
