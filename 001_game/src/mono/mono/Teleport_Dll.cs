@@ -121,24 +121,20 @@ namespace game.mono.mono {
         /// </summary>
         public static void MoveToEntrance(IModelEntity en, long entranceId) {
             if (tryfind_entrance(entranceId, out Teleport_Dll entrancemd)) {
-                enter_event(en, entranceId, entranceId, entrancemd);
+                enter_posit(en, entrancemd);
                 return;
             }
-            // Each waiting call adds a listener, and any event clears all of them, so a pending
-            // request is dropped when another entrance fires first.
-            delayEnter.AddListener((a, c) => enter_event(en, entranceId, a, c));
+            // Each waiting call adds a listener that acts once, on its own entrance id, and then
+            // removes itself, so other pending requests stay.
+            System.Action<long, Teleport_Dll> wait = null;
+            wait = (a, c) => {
+                if (a == entranceId) {
+                    delayEnter.RemoveListener(wait);
+                    enter_posit(en, c);
+                }
+            };
+            delayEnter.AddListener(wait);
 
-        }
-
-        /// <summary>
-        /// Moves only on an id match, but clears every listener either way.
-        /// </summary>
-        static void enter_event(IModelEntity en, long entranceId, long a, Teleport_Dll c) {
-            if (a == entranceId) {
-                enter_posit(en, c);
-            }
-
-            delayEnter.RemoveAllListeners();
         }
         
         private static void enter_posit(IModelEntity en, Teleport_Dll c) {
