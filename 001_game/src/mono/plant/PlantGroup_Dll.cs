@@ -668,16 +668,18 @@ namespace game.mono.plant {
                 isDone = false;
                 for (int i = 0; i < _samples.Length; i++) _samples[i].collect_meshinfo(instancing);
 
-                // Only the first sample's vertex count is used for the cap. With no samples, or an
+                // The largest sample's vertex count is used for the cap. With no samples, or an
                 // empty first mesh, no plants are built.
                 var vertiesCount = _samples.Length != 0 ? _samples[0].vertexCount : 0;
                 if (vertiesCount == 0) _count = 0;
+                var maxVertiesCount = vertiesCount;
+                for (int i = 0; i < _samples.Length; i++) maxVertiesCount = Mathf.Max(maxVertiesCount, _samples[i].vertexCount);
 
                 // A merged CPU mesh is kept under 65500 vertices so it fits a 16-bit index buffer.
                 // For example, 120 vertices per plant and a count of 1000 gives 120000, so the
                 // count drops to 545. Instancing draws the sample mesh itself and has no such cap.
-                if (vertiesCount * _count > 65500 && !instancing) {
-                    _count = (int) (65500f / vertiesCount);
+                if (maxVertiesCount * _count > 65500 && !instancing) {
+                    _count = (int) (65500f / maxVertiesCount);
                     Debug.LogWarning("cpu mode max count : " + _count);
                 }
 
@@ -781,7 +783,7 @@ namespace game.mono.plant {
                     _uv0.Add(r);
 
                     var wind = (Vector4) offset;
-                    wind.w = colors[i].r;
+                    wind.w = i < colors.Length ? colors[i].r : Color.white.r;
                     _uv1.Add(wind);
 
                     var tmp = Vector4.zero;
