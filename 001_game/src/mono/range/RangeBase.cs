@@ -28,7 +28,7 @@ namespace game.mono.range {
         }
 
         public Rect GetQTreeDetectRect(Vector3 center) {
-            if (mode == RangeMode.Area) {
+            if (mode == RangeMode.Area && area) {
                 return area.bounds;
             }
 
