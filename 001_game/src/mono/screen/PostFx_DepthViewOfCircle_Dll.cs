@@ -56,7 +56,7 @@ namespace game.mono.screen {
       Graphics.Blit(buffer0, buffer1, mat, 0);
       mat.SetVector(property.offset, new Vector4(0, sampleScale, 0, 0));
       Graphics.Blit(buffer1, buffer0, mat, 0);
-      mat.SetTexture(property.blurTex, buffer1);
+      mat.SetTexture(property.blurTex, buffer0);
       mat.SetFloat(property.lerpFactor, lerpFactor);
       mat.SetFloat(property.nearFactor, nearFactor);
       float camF = transform.forward.y;
