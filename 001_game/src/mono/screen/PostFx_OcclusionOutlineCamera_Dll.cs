@@ -113,10 +113,10 @@ namespace game.mono.screen
                 RenderTexture rtdown = RenderTexture.GetTemporary(width, height, 0,
                     RenderTextureFormat.ARGB32);
                 // First vertical then horizontal pass; each loop iteration adds one more pair.
-                material.SetVector("_offset",
+                material.SetVector("_offsets",
                     new Vector4(0f, sampleScale, 0f, 0f));
                 Graphics.Blit(_renderTexture, rtup, material, 0);
-                material.SetVector("_offset",
+                material.SetVector("_offsets",
                     new Vector4(sampleScale, 0, 0f));
                 Graphics.Blit(rtup, rtdown, material, 0);
                 for (int i = 0; i < iteration; i++)
