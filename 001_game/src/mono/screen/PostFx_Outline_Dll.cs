@@ -99,6 +99,7 @@ namespace game.mono.screen
             _cmd.GetTemporaryRT(tmp, -1, -1, 16, FilterMode.Bilinear, RenderTextureFormat.RHalf);
             _cmd.Blit(BuiltinRenderTextureType.Depth, tmp);
             _cmd.SetGlobalTexture("__decp", BuiltinRenderTextureType.Depth);
+            _cmd.SetRenderTarget(_rt);
             foreach (var id in identifier)
             {
                 // Draws each submesh up to id.submesh with the flat-colour outline material.
