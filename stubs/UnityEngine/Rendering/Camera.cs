@@ -135,5 +135,6 @@ namespace UnityEngine
         public void Render() { }
         public void RenderWithShader(Shader shader, string replacementTag) { }
         public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { m_Buffers.Add((evt, buffer)); }
+        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer) { m_Buffers.Remove((evt, buffer)); }
     }
 }

@@ -133,7 +133,8 @@ namespace game.mono.screen
                         _outlineCommand.DrawRenderer(id.renderer, _outlineMaterial, i);
                 }
             }
-            // Adds the buffer on every new target.
+            // Attaches the buffer once, replacing any earlier attachment.
+            _camera.RemoveCommandBuffer(CameraEvent.AfterForwardOpaque, _outlineCommand);
             _camera.AddCommandBuffer(CameraEvent.AfterForwardOpaque, _outlineCommand);
         }
     }
