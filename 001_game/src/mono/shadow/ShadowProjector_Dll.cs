@@ -79,8 +79,10 @@ namespace game.mono.shadow {
           _projector.material = _mat;
         }
         var mat = _projector.material;
-        mat.SetFloat("_BlurWidth", blur);
-        mat.SetFloat("_ShadowFactor", factor);
+        if (mat) {
+          mat.SetFloat("_BlurWidth", blur);
+          mat.SetFloat("_ShadowFactor", factor);
+        }
       }
     }
 
@@ -98,7 +100,7 @@ namespace game.mono.shadow {
           _rrt.filterMode = FilterMode.Bilinear;
           _rrt.wrapMode = TextureWrapMode.Clamp;
           _camera.targetTexture = _rrt;
-          _projector.material.SetTexture("_ShadowTex", _rrt);
+          if (_projector.material) _projector.material.SetTexture("_ShadowTex", _rrt);
         }
       }
     }
@@ -154,7 +156,8 @@ namespace game.mono.shadow {
         if (vs[i].y > y) y = vs[i].y;
         if (vs[i].z > f) {
           f = vs[i].z;
-        } else if (vs[i].z < n) {
+        }
+        if (vs[i].z < n) {
           n = vs[i].z;
         }
       }
