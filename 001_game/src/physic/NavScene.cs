@@ -436,9 +436,13 @@ namespace game.physic
                     ret = this._world_to_local.MultiplyPoint(ret);
                 }
 
-                // On failure, a dynamic scene returns the local-space value, not the original
-                // world position.
-                if (try_get_surface(this._ptr, ref ret) && this.dynamic)
+                // On failure, the original world position is returned.
+                if (!try_get_surface(this._ptr, ref ret))
+                {
+                    return pos;
+                }
+
+                if (this.dynamic)
                 {
                     ret = this._local_to_world.MultiplyPoint(ret);
                 }
@@ -462,11 +466,15 @@ namespace game.physic
                     ret = this._world_to_local.MultiplyPoint(ret);
                 }
 
-                // Same pattern as GetSurface: on a native miss, a dynamic scene returns the
-                // local-space input point.
-                if (try_get_normal(this._ptr, ref ret) && this.dynamic)
+                // On a native miss, the default up direction is returned.
+                if (!try_get_normal(this._ptr, ref ret))
                 {
-                    ret = this._local_to_world.MultiplyPoint(ret);
+                    return Vector3.up;
+                }
+
+                if (this.dynamic)
+                {
+                    ret = this._local_to_world.MultiplyVector(ret);
                 }
 
                 return ret;
@@ -728,7 +736,11 @@ namespace game.physic
                     result = this._local_to_world.MultiplyPoint(result);
                 }
 
-                pos = result;
+                if (ret)
+                {
+                    pos = result;
+                }
+
                 return ret;
             }
         }
@@ -1019,8 +1031,8 @@ namespace game.physic
         }
 
         /// <summary>
-        /// Increments before checking the handle. On throw, the constructor exits without Dispose,
-        /// so the count stays raised.
+        /// Increments before checking the handle. On throw, the constructor lowers the count again
+        /// before exiting, since Dispose is not called.
         /// </summary>
         private struct Locker : IDisposable
         {
@@ -1032,6 +1044,7 @@ namespace game.physic
                 System.Threading.Interlocked.Increment(ref this._scene._cntlock);
                 if (sc._ptr == IntPtr.Zero)
                 {
+                    System.Threading.Interlocked.Decrement(ref this._scene._cntlock);
                     throw new Exception("Nav Scene CPP is nil");
                 }
             }
