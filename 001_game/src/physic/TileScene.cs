@@ -1110,7 +1110,7 @@ namespace game.physic
                 triangle = cpos.t;
                 return true;
             }
-            return true;
+            return false;
         }
         private static  unsafe PathFoundResult find_path(IntPtr ptr,
             PathFindContext ctx, 
