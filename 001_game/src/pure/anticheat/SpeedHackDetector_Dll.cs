@@ -69,17 +69,17 @@ namespace pure.anticheat
             if (!LuaManager.inited) return;
             var nowAt = get_reliable_tick();
             var diff = nowAt - _prevticks;
-            // A backwards step or a gap over one second (a pause or suspend) starts a new window
-            // instead of counting as a cheat.
-            if (diff < 0 || diff > TICKS_PER_SECOND)
+            // Interval in seconds to 100 ns ticks, e.g. 1 s gives 10,000,000, so checks run at
+            // most once per interval.
+            long interval_cpp = (long) (interval * 1e7f);
+            // A backwards step or a gap over one second past the interval (a pause or suspend)
+            // starts a new window instead of counting as a cheat.
+            if (diff < 0 || diff > interval_cpp + TICKS_PER_SECOND)
             {
                 reset_detector();
                 return;
             }
 
-            // Interval in seconds to 100 ns ticks, e.g. 1 s gives 10,000,000, so checks run at
-            // most once per interval.
-            long interval_cpp = (long) (interval * 1e7f);
             if (diff < interval_cpp) return;
             if (check_tick(nowAt) || check_time(nowAt))
             {
