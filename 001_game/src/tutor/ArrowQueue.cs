@@ -270,6 +270,10 @@ namespace game.tutor
                 {
                     status = Status.Failure;
                     GameObjectUtils.SetActive(_go, false);
+                    if (_arrow.forcePause)
+                    {
+                        GameTicker.Resume();
+                    }
                 }
 
                 return;
@@ -412,6 +416,11 @@ namespace game.tutor
 
         public void Stop()
         {
+            if (_arrow && _arrow.forcePause && status == Status.Running && _historyRendered)
+            {
+                GameTicker.Resume();
+            }
+
             if (_go)
             {
                 GameObjectPool.Back(_go);
