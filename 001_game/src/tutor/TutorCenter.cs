@@ -110,10 +110,12 @@ namespace game.tutor
         [LuaNameSpace]
         public static void Register(string key, TutorRegister comp)
         {
-            // The first register for a key wins; later ones are ignored and fire no event.
-            if (!m_cache.ContainsKey(key))
+            // The first live register for a key wins; later ones are ignored and fire no event
+            // until the held one has been destroyed.
+            TutorRegister old;
+            if (!m_cache.TryGetValue(key, out old) || old == null)
             {
-                m_cache.Add(key, comp);
+                m_cache[key] = comp;
                 // Listeners run on each new key, so anything waiting on a register can look again.
                 invoke_events();
             }
