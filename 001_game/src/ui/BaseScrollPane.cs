@@ -122,7 +122,7 @@ namespace game.ui {
                 foreach (var raycaster in clipRect.GetComponents<Graphic>()) {
                     raycaster.raycastTarget = raycast;
                 }
-            } else {
+            } else if (content == null || content.parent != transform) {
                 content = new GameObject("Content", new System.Type[] { typeof(RectTransform) }).GetComponent<RectTransform>();
                 content.anchorMin = Vector2.up;
                 content.anchorMax = Vector2.up;
@@ -157,7 +157,7 @@ namespace game.ui {
                 vec.x = val;
             }
             if (_scrollSetting.useVertical) {
-                vec.y = val;
+                vec.y = 1 - val;
             }
             scrollPreset = vec;
             // Only stored here. It reaches the ScrollRect once a Position redraw runs
