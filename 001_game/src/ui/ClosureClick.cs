@@ -55,12 +55,13 @@ namespace game.ui {
             }
 
             var func = arg as LuaFunction;
-            // A path that is already bound gets its function replaced. A null function unbinds it,
-            // but the click listener stays attached.
+            // A path that is already bound gets its function replaced. A null function unbinds it
+            // and detaches its click listener.
             for (int i = 0; i < _list.Count; i++) {
                 closure c = _list[i];
                 if (c.path == path) {
                     if (func == null) {
+                        c.behavior?.RemoveListener(on_click);
                         _list.RemoveAt(i);
                     } else {
                         c.call = func;
@@ -70,7 +71,7 @@ namespace game.ui {
             }
 
             // Only a new path reaches here. Its listener is added once and only removed on
-            // dispose.
+            // unbind or dispose.
             ck.AddListener(on_click);
 
             _list.Add(new closure(path, ck, func));
@@ -174,6 +175,7 @@ namespace game.ui {
                 closure c = _list[i];
                 if (c.path == path) {
                     if (func == null) {
+                        c.behavior?.RemoveListener(on_click);
                         _list.RemoveAt(i);
                     } else {
                         c.call = func;
@@ -200,7 +202,7 @@ namespace game.ui {
                     if (c.name == n) {
                         // Calls the bound function directly with the item, its data, the function
                         // and the value, instead of going through itemAction.
-                        c.call.Action<ISelectableItem, object, LuaFunction, T>(_item, _item.data, c.call, v);
+                        c.call?.Action<ISelectableItem, object, LuaFunction, T>(_item, _item.data, c.call, v);
                         return;
                     }
                 }
