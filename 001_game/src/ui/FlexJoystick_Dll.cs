@@ -114,6 +114,7 @@ namespace game.ui
             Vector2 localPos;
             if (RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, evt.position, _canvasCamera, out localPos))
             {
+                if (_releasing) notify_stop();
                 _io = get_io();
                 // Registering with the heap is what starts Tick; without an io the stick still
                 // moves but no Move is sent.
