@@ -161,7 +161,7 @@ namespace game.ui
             
             var text = put_value(ly);
             if (!text) yield break;
-            var o = text.gameObject;
+            var o = _container.go;
             text.CalcOffset(_sideB.height, out var op0, out var op1);
             var or = VectorMath.CalcOrientation(_sideB.position - _sideA.position);
             if (float.IsNaN(or))
