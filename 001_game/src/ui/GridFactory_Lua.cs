@@ -48,9 +48,11 @@ namespace game.ui
 
         public static bool operator ==(GridFactory_Lua lhs, GridFactory_Lua rhs)
         {
-            // Two factories are equal when they wrap the same Lua table; a null operand on either
-            // side makes the result false.
-            return (object)lhs != null && (object)rhs != null && lhs._lua == rhs._lua;
+            // Two factories are equal when they wrap the same Lua table; a null operand equals
+            // only another null.
+            if ((object)lhs == null || (object)rhs == null)
+                return (object)lhs == (object)rhs;
+            return lhs._lua == rhs._lua;
         }
 
         public static bool operator !=(GridFactory_Lua lhs, GridFactory_Lua rhs)
