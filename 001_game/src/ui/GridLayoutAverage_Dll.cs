@@ -71,8 +71,9 @@ namespace game.ui
 
             // With 12 items and size 5, rest is 2 and there are 3 rows. Columns 0 and 1 hold 3
             // items and the others hold 2, and the last row holds 2 columns.
-            var rowNm = item.column < rest ? row : row - 1;
-            var colNm = item.row == row - 1 ? rest : size;
+            // Column-first swaps the roles: row then counts columns and rest is the last column's item count.
+            var rowNm = policy == GridPositionPolicy.RowFirst ? (item.column < rest ? row : row - 1) : (item.column == row - 1 ? rest : size);
+            var colNm = policy == GridPositionPolicy.RowFirst ? (item.row == row - 1 ? rest : size) : (item.row < rest ? row : row - 1);
 
             //计算出外边框
             var rect = _rectTransoform.rect;
