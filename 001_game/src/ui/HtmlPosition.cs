@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
 using UnityEngine;
@@ -41,7 +42,7 @@ namespace game.ui
 		{
 			v = 0;
 			var m = reg.Match(str);
-			return m.Success && float.TryParse(m.Groups[1].Value, out v);
+			return m.Success && float.TryParse(m.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 		}
 
 		public static HtmlPosition Read(string str)
@@ -76,8 +77,8 @@ namespace game.ui
 			var index = pos*4;
 			vbo.PopulateUIVertex(ref vertex, index);
 
-			var min = UnityEngine.Vector2.one * 1000;
-			var max = UnityEngine.Vector2.one * -1000;
+			var min = UnityEngine.Vector2.one * float.MaxValue;
+			var max = UnityEngine.Vector2.one * float.MinValue;
 
 			//计算区域
 			for (int i = 0; i < 4; i++)

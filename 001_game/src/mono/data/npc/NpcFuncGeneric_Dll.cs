@@ -33,7 +33,7 @@ namespace game.mono.data.npc
                         _ret[kv.name] = int.TryParse(kv.value, out var _tmp) ? _tmp : 0;
                         break;
                     case pure.database.kv.UnionType.Float:
-                        _ret[kv.name] = float.TryParse(kv.value, out var _float) ? _float : 0;
+                        _ret[kv.name] = float.TryParse(kv.value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var _float) ? _float : 0;
                         break;
                     case pure.database.kv.UnionType.String:
                         _ret[kv.name] = kv.value;
