@@ -54,6 +54,12 @@ namespace game.ui
         {
             pools.Clear();
         }
+
+        [BlackList]
+        internal static void UnregisterPool(LogPool pool)
+        {
+            pools.Remove(pool);
+        }
         
         private static LogPool get_pool(int id)
         {
@@ -353,8 +359,8 @@ namespace game.ui
     }
 
     /// <summary>
-    /// Scene-side pool definition, registered on enable; enabling twice without clearing the pools
-    /// throws because the id is already taken.
+    /// Scene-side pool definition, registered on its first enable and removed on destroy; enabling
+    /// throws when another pool with the same id is already registered.
     /// </summary>
     public abstract class LogSetting_Dll : MonoBehaviour
     {
@@ -369,15 +375,28 @@ namespace game.ui
         public float interval=0.5f;
         [Range(1,50)]
         public int max=1;
+        private LogPool _pool;
         protected void OnEnable()
         {
+            if (_pool != null) return;
             if (mode==Mode.ByTime)
             {
-                LogManager.RegisterPool(new LogPool_Time(id, GetComponent<RectTransform>(), interval, max)); 
+                _pool = new LogPool_Time(id, GetComponent<RectTransform>(), interval, max);
             }
             else
             {
-                LogManager.RegisterPool(new LogPool_One(id, GetComponent<RectTransform>(), interval, max)); 
+                _pool = new LogPool_One(id, GetComponent<RectTransform>(), interval, max);
+            }
+            LogManager.RegisterPool(_pool);
+        }
+
+        protected void OnDestroy()
+        {
+            if (_pool != null)
+            {
+                _pool.Clear();
+                LogManager.UnregisterPool(_pool);
+                _pool = null;
             }
         }
     }
