@@ -205,7 +205,7 @@ namespace game.ui
                         pos -= _offset;
                         var anchorMin = rr.rectTransform.anchorMin;
                         var ofs = Vector2.Scale(size, anchorMin);
-                        pos += ofs;
+                        pos -= ofs;
                         rr.rectTransform.anchoredPosition = pos;
                     }
                 }
