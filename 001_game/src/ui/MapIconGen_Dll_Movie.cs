@@ -54,7 +54,7 @@ namespace game.ui
             {
                 // A shown mission symbol keeps the icon visible even before its module is
                 // unlocked; the base image still follows the unlock state.
-                var flag = (_index >= 0 || moduleOpen) && is_visible(host);
+                var flag = ((_movie && entity.missionSymbol >= 0) || moduleOpen) && is_visible(host);
                 // Assignment, not comparison: this stores the flag in active and then tests it.
                 if (active = flag)
                 {
