@@ -28,9 +28,12 @@ namespace game.ui
                 // The Lua callbacks are optional; with an empty table name the icon is never
                 // visible, because get_visible needs onUpdate.
                 LuaManager.TryCreateInstance(tb, out _lua, "new");
-                _lua.TryGet("onEnter", out _on_enter);
-                _lua.TryGet("onExit", out _on_exit);
-                _lua.TryGet("onUpdate", out _on_update);
+                if (_lua != null)
+                {
+                    _lua.TryGet("onEnter", out _on_enter);
+                    _lua.TryGet("onExit", out _on_exit);
+                    _lua.TryGet("onUpdate", out _on_update);
+                }
             }
 
             var go = GameObjectPool.Get(st.prefab, LifeMode.LongLife);
