@@ -79,6 +79,7 @@ namespace game.ui
             // triangles until Tick or OnEnable marks the mesh dirty again.
             this._isDirty = false;
             this._uvVertices.Clear();
+            this._triangles.Clear();
             using (pure.utils.memory.RecycleListVO<UnityEngine.Vector2> to1 = new pure.utils.memory.RecycleListVO<UnityEngine.Vector2>())
             using (pure.utils.memory.RecycleListVO<UnityEngine.Vector2> to2 = new pure.utils.memory.RecycleListVO<UnityEngine.Vector2>())
             using (pure.utils.memory.RecycleListVO<UnityEngine.Vector2> to3 = new pure.utils.memory.RecycleListVO<UnityEngine.Vector2>())
