@@ -243,6 +243,8 @@ namespace game.ui
 
         private void draw_no_tween()
         {
+            // A running tween would keep redrawing one bar toward the ratio it was started for.
+            this._tweener.StopTween();
             this.ensure_reference();
             var ratio = this.normalizedValue;
             update_graphic(this._overContainerRect, this._overRect, this._overImage, ratio, this.reverseValue, this.axis);
