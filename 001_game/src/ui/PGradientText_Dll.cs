@@ -328,6 +328,10 @@ namespace game.ui
                 area.y = rect.y + rect.height * key0.time;
                 area.height = (key1.time - key0.time) * rect.height;
                 _colorAreas[i].rect = area;
+                // The first and last bands' polygons reach the box edges, where they keep their end
+                // colour, so no part of a glyph is left without a band.
+                if (i == 0) area.yMin = rect.y;
+                if (i == num - 2) area.yMax = rect.yMax;
                 Vector2[] contours = _colorAreas[i].contours;
                 // Band corners are moved through the gradient box matrix so the clip polygons
                 // follow the rotation.
