@@ -45,7 +45,9 @@ namespace game.ui
             ValidateToggleIsInGroup(toggle);
             // The index is read before the others are switched off, so a toggle that is already
             // the selected one and reports itself again does not fire the event.
-            var old_v = get_value();
+            var old_v = _toggles.FindIndex(x => x != toggle && x.isOn);
+            if (old_v < 0)
+                old_v = get_value();
             for (var i = 0; i < _toggles.Count; i++)
                 if (_toggles[i] != toggle)
                     _toggles[i].isOn = false;
