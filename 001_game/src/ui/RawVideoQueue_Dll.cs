@@ -228,6 +228,7 @@ namespace game.ui
         [BlackList]
         public void Play()
         {
+            StopAllCoroutines();
             StartCoroutine(play());
         }
     }
