@@ -149,6 +149,12 @@ namespace game.ui
             }
 
             _material = null;
+            if (_camera)
+            {
+                Object.Destroy(_camera.gameObject);
+            }
+
+            _camera = null;
         }
     }
 }
