@@ -38,12 +38,13 @@ namespace game.ui {
     }
 
     /// <summary>
-    /// Both triggers are hidden and the current one cleared on disable, so reset_trigger always
-    /// re-activates the matching one.
+    /// Both triggers are hidden and the current one cleared, so reset_trigger always re-activates
+    /// the matching one, even when the mode changed while disabled.
     /// </summary>
     protected override void OnEnable() {
       set_active(joystick, false);
       set_active(presser, false);
+      _trigger = null;
       reset_trigger();
     }
 
