@@ -35,6 +35,8 @@ namespace game.ui
         
         private AudioSource _audio;
 
+        private Coroutine _printing;
+
         public string text
         {
             get { return _text; }
@@ -76,7 +78,11 @@ namespace game.ui
         {
             //文本打印
             if (isActiveAndEnabled)
-                StartCoroutine(DoPrint());
+            {
+                if (_printing != null)
+                    StopCoroutine(_printing);
+                _printing = StartCoroutine(DoPrint());
+            }
         }
 
 
