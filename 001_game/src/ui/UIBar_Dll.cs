@@ -196,6 +196,9 @@ namespace game.ui
 
 		    if (_bar)
 		    {
+			    _bar.maxValue = maxValue;
+			    _bar.minValue = minValue;
+			    _bar.wholeNumber = wholeNumber;
 			    _bar.direction = _direction;
 			    _bar.tweenMode = tweenMode;
 			    _bar.tweenDuraton = _tweenDuration;
