@@ -154,8 +154,8 @@ namespace game.ui
 
 
 				// Height = offset + rowCount rows; e.g. offset 10, row height 30, 3 rows gives
-				// 100. Width is doubled from the current sizeDelta on each layout draw.
-				dropDown.sizeDelta =new Vector2((dropDown.sizeDelta*2).x , localPos.y + rect2.height*_rowCount);
+				// 100. Width is kept from the current sizeDelta on each layout draw.
+				dropDown.sizeDelta =new Vector2(dropDown.sizeDelta.x , localPos.y + rect2.height*_rowCount);
 			}
 			
 		}
