@@ -643,12 +643,14 @@ namespace game.ui
                 {
                     // Example: item at x 300 in content 1000 wide with a 400-wide viewport gives
                     // 300/600 = 0.5.
-                    scrollPos.x = rect.x / ( _contentSize.x - viewport.width);
+                    var extentX = _contentSize.x - viewport.width;
+                    scrollPos.x = extentX > 0 ? rect.x / extentX : 0f;
                 }
 
                 if (clipRect.vertical)
                 {
-                    scrollPos.y = rect.y / ( _contentSize.y - viewport.height);
+                    var extentY = _contentSize.y - viewport.height;
+                    scrollPos.y = extentY > 0 ? rect.y / extentY : 0f;
                 }
 
                 base.OnScrollChanged(scrollPos);
