@@ -98,6 +98,12 @@ namespace game.ui
                 }
 
                 playing = true;
+                StopAllCoroutines();
+                if (_fx)
+                {
+                    GameObjectPool.Back(_fx);
+                    _fx = null;
+                }
                 StartCoroutine(play_fx());
             }
         }
