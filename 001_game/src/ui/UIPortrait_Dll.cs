@@ -147,6 +147,7 @@ namespace game.ui
 
         public void OnDrag(PointerEventData evt)
         {
+            if (!_dragable) return;
             // Dragging left turns positively: 100 px at speed 1 from a yaw of 30 gives 130
             // degrees, wrapped by % 360.
             float offset = (_startDrag.x - evt.position.x) * dragSpeed;
@@ -156,7 +157,7 @@ namespace game.ui
 
         public void OnPointerClick(PointerEventData evt)
         {
-            if (evt.button == PointerEventData.InputButton.Left)
+            if (_clickable && evt.button == PointerEventData.InputButton.Left)
             {
                 clickEvent.Invoke();
             }
