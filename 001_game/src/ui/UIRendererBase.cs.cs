@@ -44,12 +44,12 @@ namespace game.ui
         [XLua.BlackList]
         public T GetComponent<T>() where T : UnityEngine.Component
         {
-            return renderRoot.GetComponent<T>();
+            return renderRoot ? renderRoot.GetComponent<T>() : null;
         }
         
         public T[] GetComponentsInChildren<T>() where T : Component
         {
-            return renderRoot.GetComponentsInChildren<T>();
+            return renderRoot ? renderRoot.GetComponentsInChildren<T>() : null;
         }
         
         /// <summary>
