@@ -636,7 +636,7 @@ namespace game.ui
             }
             else
             {
-                var labelCount = _labels.Length;
+                var labelCount = actSize;
                 // Average mode splits the bar evenly: width 200, four labels and interval 4 give
                 // (200 - 12) / 4 = 47 each.
                 rto = (rto - _interval * (labelCount - 1)) / labelCount;
