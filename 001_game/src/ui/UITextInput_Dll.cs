@@ -177,6 +177,7 @@ namespace game.ui
             else
             {
                 _text.color = normalColor;
+                _field.contentType = contentType;
                 _field.text = _currentText;
                 if (_caretDirty)
                 {
@@ -211,8 +212,8 @@ namespace game.ui
                 // The shared static builder is cleared before and after use, so no text carries
                 // over between inputs.
                 helpBuilder.Length = 0;
-                var s = _field.selectionFocusPosition;
-                var e = _field.selectionFocusPosition;
+                var s = Mathf.Min(_field.selectionFocusPosition, _currentText.Length);
+                var e = s;
                 if (!_isFoucs)
                 {
                     s = e = _currentText.Length;
