@@ -235,14 +235,14 @@ namespace dorlabex.UI
             if(!type.HasFlag(ClickType.Click))
                 return;    
 
-            Click((PointerEventData)(evt));
+            Click(evt as PointerEventData);
             DoStateTransition(SelectionState.Pressed, false);
         }
 
 
         void play_sound(PointerEventData eventData)
         {
-            _ = eventData.button;
+            _ = eventData?.button;
         }
 
         /// <summary>
