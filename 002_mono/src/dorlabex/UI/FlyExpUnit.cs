@@ -47,7 +47,7 @@ namespace dorlabex.UI
     
         static void update_rotate(GameObject go, Vector3 lastPos)
         {
-            var dir = go.transform.position - lastPos;
+            var dir = lastPos - go.transform.position;
 
             Quaternion rotation = Quaternion.FromToRotation(Vector3.forward, dir);
             go.transform.rotation = rotation;
