@@ -14,6 +14,8 @@ namespace dorlabex.UI
 
         public Material grayMaterial;
 
+        Material m_grayCopy;
+
         public override void SetValue(bool val)
         {
             // The image is looked up only here. Until SetValue runs, GetModifiedMaterial passes
@@ -35,7 +37,14 @@ namespace dorlabex.UI
 
             // The copy keeps the base material's properties and takes only its shader from
             // grayMaterial.
-            var final_material = new Material(baseMaterial);
+            if (m_grayCopy == null)
+                m_grayCopy = new Material(baseMaterial);
+            else
+            {
+                m_grayCopy.shader = baseMaterial.shader;
+                m_grayCopy.CopyPropertiesFromMaterial(baseMaterial);
+            }
+            var final_material = m_grayCopy;
             final_material.shader = grayMaterial.shader;
             baseMaterial = GetValue() ? baseMaterial : final_material;
             return baseMaterial;
