@@ -13,6 +13,8 @@ namespace dorlabex.UI
 
         public Material grayMaterial;
 
+        Material m_finalMaterial;
+
         public override void SetValue(bool val)
         {
             // The text is looked up only here. Until SetValue runs, GetModifiedMaterial passes the
@@ -34,8 +36,11 @@ namespace dorlabex.UI
 
             // The copy keeps the base material's properties and takes only its shader from
             // grayMaterial.
+            if (m_finalMaterial != null)
+                Destroy(m_finalMaterial);
             var final_material = new Material(baseMaterial);
             final_material.shader = grayMaterial.shader;
+            m_finalMaterial = final_material;
             baseMaterial = GetValue() ? baseMaterial : final_material;
             return baseMaterial;
         }
