@@ -199,9 +199,10 @@ namespace dorlabex.UI
                 int _dataLen_2 = centerStart ? _dataLen - 1 : _dataLen;
                 // Rotation stops once the rounded angle lands on a multiple of the item spacing,
                 // e.g. every 90 degrees with 4 items. Until then speed is held at 50 degrees per
-                // second so the ring keeps moving to the next slot. Integer division makes the
-                // spacing 0 when there are more than 360 items.
-                if (System.Math.Round(Normalize(euler.z)) % (360 / _dataLen_2) == 0)
+                // second so the ring keeps moving to the next slot. The spacing is at least 1
+                // degree, and with no ring items the rotation stops at once.
+                int _spacing = _dataLen_2 > 0 ? Mathf.Max(1, 360 / _dataLen_2) : 1;
+                if (System.Math.Round(Normalize(euler.z)) % _spacing == 0)
                 {
                     _rotateVelocity = 0;
                 }
