@@ -16,6 +16,7 @@ namespace dorlabex.UI
         [SerializeField]
         private float _rate = 1.5f; // 动画插值速度
         private TweenLite<float> _tween;
+        private bool _resumeOnEnable;
         private float _start;
         private float _end;
 
@@ -72,10 +73,22 @@ namespace dorlabex.UI
             _tween = null;
         }
 
+        private void OnEnable()
+        {
+            if (!_resumeOnEnable) return;
+            _resumeOnEnable = false;
+            if (!_image || isPlaying) return;
+            _tween = GetTweem(_image.fillAmount, _end);
+        }
+
         private void OnDisable()
         {
-            // Only the reference is dropped; the tween is not stopped here, so its callbacks may
-            // still run.
+            // A running tween is stopped here and continues from the current fill on enable.
+            if (_tween != null)
+            {
+                _resumeOnEnable = true;
+                _tween.Stop();
+            }
             _tween = null;
         }
     }
