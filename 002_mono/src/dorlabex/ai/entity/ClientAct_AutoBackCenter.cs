@@ -107,9 +107,8 @@ namespace dorlabex.ai.entity
                     _runner.Tick( now );
                     if (_runner.Done)
                     {
-                        // Reaching the end of one runner finishes the whole node; later path
-                        // segments are not walked from here.
-                        on_arrive();
+                        // The end of a runner starts the next segment; arrival follows the last one.
+                        process_next(now);
                     }
                 }
             }

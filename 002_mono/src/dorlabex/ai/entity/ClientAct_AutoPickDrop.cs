@@ -155,8 +155,8 @@ namespace dorlabex.ai.entity
                     _runner.Tick( now );
                     if (_runner.Done)
                     {
-                        // The end of any runner counts as arrival and triggers the pick.
-                        on_arrive();
+                        // The end of a runner starts the next segment; the pick follows the last one.
+                        process_next(now);
                     }
                 }
             }
