@@ -43,11 +43,11 @@ namespace dorlabex.ai.entity
                     
                 var rect = new Rect();
 
-                // The query square is 1.5 times the range on each side, with the entity at its
-                // centre; the circle check around the pinned centre does the exact filtering. For
+                // The query square is 1.5 times the range on each side, with the pinned centre at
+                // its centre; the circle check around the pinned centre does the exact filtering. For
                 // range 10, the square is 30 by 30.
                 var extent = Vector2.one * (range * 1.5f);
-                rect.position = model.position.ToVec2() -extent;
+                rect.position = pos.ToVec2() -extent;
                 rect.size = extent * 2;
                 var filter = new aoi_filter {
                     sight = new SightData(SightShape.Round, range, 60, 1, default(Vector3)),
