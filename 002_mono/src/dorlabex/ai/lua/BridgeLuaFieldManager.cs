@@ -92,7 +92,8 @@ namespace dorlabex.ai.lua {
         }
         
         public static int GetGuildSigeStatus() {
-            // Unlike the other calls, this one does not bind the Lua table first.
+            // Like the other calls, this one binds the Lua table first.
+            ensure_manager();
             return guild_siege_getstatus.Func<int>();
         }
     }
