@@ -73,7 +73,8 @@ namespace dorlabex.ai.scene
                 var now = SystemTime.GetTime();
                 while (SystemTime.GetTime() - now <= duration)
                     yield return null;
-                _sg.AnimationState.SetEmptyAnimation(0, 0);
+                if (_sg)
+                    _sg.AnimationState.SetEmptyAnimation(0, 0);
                 
                 ctx.status = CompStatus.COMPLETE;
             }
@@ -108,11 +109,13 @@ namespace dorlabex.ai.scene
 
         void try_play_animation(GameObject o)
         {
-            _sg = _sg ?? o.GetComponent<SkeletonGraphic>();
+            if (_sg)
+                _sg.AnimationState.Complete -= this.animationCompelete;
+            _sg = o.GetComponent<SkeletonGraphic>();
             if (!_sg)
                 return;
 
-            // Removing before adding stops a second subscription when the cached _sg is reused.
+            // Removing before adding stops a second subscription when a pooled instance comes back.
             _sg.AnimationState.Complete -= this.animationCompelete;
             _sg.AnimationState.Complete += this.animationCompelete;
             this._sg.AnimationState.SetAnimation(0, this.animName, true);
