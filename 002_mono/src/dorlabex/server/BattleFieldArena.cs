@@ -71,7 +71,10 @@ namespace dorlabex.server
 		        SceneCenter.relationModifier = null;
 	        }
 	        
-	        BridgeFieldArena.instance = null;
+	        if (BridgeFieldArena.instance == this)
+	        {
+		        BridgeFieldArena.instance = null;
+	        }
         }
     }
 }

@@ -71,7 +71,10 @@ namespace dorlabex.server
 
         protected void OnDestroy()
         {
-            s_instance = null;
+            if (s_instance == this)
+            {
+                s_instance = null;
+            }
 
             var m = (ISceneRelationModifier) this;
 

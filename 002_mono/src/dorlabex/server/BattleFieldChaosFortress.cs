@@ -215,7 +215,10 @@ namespace dorlabex.server
 
 		protected void OnDestroy()
 		{
-			instance = null;
+			if (instance == this)
+			{
+				instance = null;
+			}
 			var target = (ISceneRelationModifier) this;
 			if (SceneCenter.relationModifier == target)
 			{

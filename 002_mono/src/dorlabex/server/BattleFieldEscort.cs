@@ -185,7 +185,10 @@ namespace dorlabex.server
 			// Detaches auto-escort from the followed entity through the static reference to this
 			// instance.
 			BridgeFieldEscort.instance.StopField();
-			BridgeFieldEscort.instance = null;
+			if (BridgeFieldEscort.instance == this)
+			{
+				BridgeFieldEscort.instance = null;
+			}
 		}
 
 		public PKSingle _pkSingle;

@@ -106,7 +106,10 @@ namespace dorlabex.server
 			{
 				SceneCenter.relationModifier = null;
 			}
-			s_instance = null;
+			if (s_instance == this)
+			{
+				s_instance = null;
+			}
 		}
 	}
 }

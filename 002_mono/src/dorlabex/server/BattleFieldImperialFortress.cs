@@ -73,7 +73,10 @@ namespace dorlabex.server
 
 		protected void OnDestroy()
 		{
-			s_instance = null;
+			if (s_instance == this)
+			{
+				s_instance = null;
+			}
 			var target = (ISceneRelationModifier) this;
 			if (SceneCenter.relationModifier == target)
 			{

@@ -264,7 +264,10 @@ namespace dorlabex.server
 			{
 				SceneCenter.relationModifier = null;
 			}
-			BattleFieldRolandBridge.instance = null;
+			if (BattleFieldRolandBridge.instance == this)
+			{
+				BattleFieldRolandBridge.instance = null;
+			}
 			// Wipes the guild map, so Lua must send SetInfo again for the next scene.
 			BattleFieldRolandBridge.Clear();
 		}

@@ -180,7 +180,10 @@ namespace dorlabex.server
 
 		private void OnDestroy()
 		{
-			RolandThroneBridge.instance = null;
+			if (RolandThroneBridge.instance == this)
+			{
+				RolandThroneBridge.instance = null;
+			}
 			this.entityL = null;
 			this.entityR = null;
 			this.ownerGuildId = 0;
