@@ -202,7 +202,10 @@ namespace dorlabex.server
 			{
 				if (SceneCenter.followTarget is IModelEntity entity)
 				{
-					entity.Attach(new Aux_AutoEscort(this));
+					if (entity.GetAttach<Aux_AutoEscort>() == null)
+					{
+						entity.Attach(new Aux_AutoEscort(this));
+					}
 					break;
 				}
 				yield return null;
