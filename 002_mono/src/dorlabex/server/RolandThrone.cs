@@ -76,7 +76,7 @@ namespace dorlabex.server
 
 		private float length = 2f;
 		/// <summary>
-		/// Rects use size times 2, so 4 by 4, placed from the organ's position as their corner; the
+		/// Rects use size times 2, so 4 by 4, centred on the organ's position; the
 		/// filter then keeps only heroes within length, 2 units, of either organ.
 		/// </summary>
 		private Vector2 size = Vector2.one * 2f;
@@ -97,8 +97,8 @@ namespace dorlabex.server
 				return;
 			}
 
-			rectL = new Rect(VectorMath.ToVec2(organL.transform.position), size * 2f);
-			rectR = new Rect(VectorMath.ToVec2(organR.transform.position), size * 2f);
+			rectL = new Rect(VectorMath.ToVec2(organL.transform.position) - size, size * 2f);
+			rectR = new Rect(VectorMath.ToVec2(organR.transform.position) - size, size * 2f);
 
 			filter = new aoi_filter
 			{
