@@ -776,9 +776,9 @@ namespace game.ui
                     _startrotate = image.rotate;
                 }
                 // For example, 300 pixels to the left at 0.1 gives an extra 30 degrees. The modulo
-                // keeps the offset between -540 and 540.
+                // keeps the offset between -360 and 360.
                 var offset = (_startx - eventData.position.x) * flexiblity;
-                offset = offset % 540.0f;
+                offset = offset % 360.0f;
                 image.rotate = offset + _startrotate;
             }
         }

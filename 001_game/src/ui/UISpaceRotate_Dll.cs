@@ -66,10 +66,10 @@ namespace game.ui
                 }
 
                 // With flexibility 0.1, a 300-pixel drag to the right turns the model -30 degrees;
-                // the % 540 keeps the drag part within ±540 degrees.
+                // the % 360 keeps the drag part within ±360 degrees.
                 var rotx = eventData.position.x - _startx;
                 rotx = -(rotx * _flexbility);
-                rotx = rotx % 540;
+                rotx = rotx % 360;
                 _target.localEulerAngles = new Vector3(0, rotx + _startrotate, 0);
             }
         }

@@ -28,9 +28,9 @@ namespace mono.fbx
             if (_press)
             {
                 var diff = Input.mousePosition.x - _startx;
-                // The remainder keeps the sign, so the drag offset stays within -540 to 540 before
+                // The remainder keeps the sign, so the drag offset stays within -360 to 360 before
                 // the start yaw is added.
-                diff %= 540;
+                diff %= 360;
                 transform.localEulerAngles = new Vector3(0, diff + _startrotate, 0);
             }
         }

@@ -39,9 +39,9 @@ namespace dorlabex.mono.ui
                 _startrotate = _go.transform.localEulerAngles;
             }
             // Dragging left gives a positive angle. With flexiblity 0.5, a 100 px drag gives 50
-            // degrees; the remainder keeps the offset inside ±540.
+            // degrees; the remainder keeps the offset inside ±360.
             var temp = (_startx - eventData.position.x) * flexiblity;
-            temp = temp % 540;
+            temp = temp % 360;
             _go.transform.localEulerAngles = _startrotate + Vector3.up * temp;
         }
 
