@@ -52,10 +52,10 @@ namespace mono.model
             public void Tick(double now)
             {
                 // Shifting by half a stride centres each sector on its direction; with 8
-                // directions, 22.5 to 67.5 degrees gives 1, and 350 degrees gives 7.
+                // directions, 22.5 to 67.5 degrees gives 1, and 350 degrees gives 0.
                 var stride = 360f / _max;
                 var half = stride * 0.5f;
-                var idir = (int) (Mathf.Repeat(_entity.orientation - half, 360) / stride) + _offset;
+                var idir = (int) (Mathf.Repeat(_entity.orientation + half, 360) / stride) + _offset;
                 // The offset can push the index past maxDir, so it is wrapped again into 0 to
                 // maxDir-1.
                 idir = (int) Mathf.Repeat(idir, _max);
