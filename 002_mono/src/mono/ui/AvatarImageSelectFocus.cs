@@ -57,6 +57,17 @@ namespace mono.ui
             _go = null;
         }
 
+        /// <summary>
+        /// A selection kept over a disable shows its object again.
+        /// </summary>
+        protected override void OnEnable()
+        {
+            if (!_selected || _go != null)
+                return;
+            _selected = false;
+            set_selected(true);
+        }
+
         protected override void OnDisable()
         {
             remove_obj();
