@@ -172,9 +172,10 @@ namespace mono.ui.elements
             rectTransform.sizeDelta = new Vector2(0f, ExpandedHeaderHeight);
             rectTransform.localScale = Vector3.one;
             rectTransform.localRotation = Quaternion.identity;
-            // Taking the title's sibling index moves the strip just before it, so it draws behind
-            // the text.
-            rectTransform.SetSiblingIndex(_title.transform.GetSiblingIndex());
+            // Taking the title's sibling index (less one when the strip already sits earlier) moves
+            // the strip just before it, so it draws behind the text.
+            var titleIndex = _title.transform.GetSiblingIndex();
+            rectTransform.SetSiblingIndex(rectTransform.GetSiblingIndex() < titleIndex ? titleIndex - 1 : titleIndex);
         }
 
         private void ApplyBackgroundTexture()
