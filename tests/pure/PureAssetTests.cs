@@ -79,6 +79,29 @@ namespace tests.pure
             }
         }
 
+        // job 5: a local bundle whose file is missing reports an error to its listeners, not a load
+        [Fact]
+        public void AssetBundle_MissingFileReportsError()
+        {
+            var hot = AssetUtils.isHotloadSupported;
+            AssetUtils.isHotloadSupported = false;
+            try
+            {
+                var bundle = new Asset_Bundle { file = "lost.ab", storge = AssetStorge.Local };
+                var results = new System.Collections.Generic.List<global::pure.net.LoadResult>();
+                bundle.Read();
+                bundle.AddListener((b, r) => results.Add(r));
+                bundle.Load(true);
+                for (var i = 0; i < 100 && results.Count == 0; i++) { Player.RunFrame(0.1f); CoroutineTask.Update(); }
+                Assert.Equal(global::pure.net.LoadResult.Error, results[0]);
+                Assert.False(bundle.available);
+            }
+            finally
+            {
+                AssetUtils.isHotloadSupported = hot;
+            }
+        }
+
         // job 6: a tree data asset is read from the cache and its trees found by name
         [Fact]
         public void TreeFileUtils_FindsTreeOfDataAsset()

@@ -309,8 +309,8 @@ namespace pure.assetdb
 
         /// <summary>
         /// Remote bundles load asynchronously. Local and Persist bundles load synchronously, and
-        /// Persist uses the hash-suffixed path. The result is marked Loaded without checking that
-        /// LoadFromFile succeeded.
+        /// Persist uses the hash-suffixed path. The result is marked Loaded only if LoadFromFile
+        /// succeeded; otherwise the status is left for Load to fetch or report the bundle.
         /// </summary>
         public void Read()
         {
@@ -334,8 +334,11 @@ namespace pure.assetdb
                     path = $"{path}.{hashCode}";
                 }
                 nativeBundle = AssetBundle.LoadFromFile(path);
-                _status      = Status.Loaded;
-                _events.Invoke(this, LoadResult.OK);
+                if (nativeBundle)
+                {
+                    _status      = Status.Loaded;
+                    _events.Invoke(this, LoadResult.OK);
+                }
             }
         }
 
