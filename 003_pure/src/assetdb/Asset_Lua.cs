@@ -27,7 +27,7 @@ namespace pure.assetdb
         {
             get
             {
-                if (Environment.Is64BitOperatingSystem)
+                if (Environment.Is64BitProcess)
                 {
                     return "meta64.bytes";
                 }
