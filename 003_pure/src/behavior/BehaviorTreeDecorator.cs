@@ -24,6 +24,14 @@ namespace pure.behavior
 
         protected override BehaviorStatus OnUpdate(T1 input, T2 output)
         {
+            for (int i = 0; i < numChildren; ++i)
+            {
+                var child = GetChildAt(i);
+                if (child.enabled)
+                {
+                    child.Update(input, output);
+                }
+            }
             return BehaviorStatus.Running;
         }
 
