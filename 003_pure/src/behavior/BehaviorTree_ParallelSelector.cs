@@ -69,9 +69,10 @@ namespace pure.behavior
                 }
 
             }
-            // Unlike the success path, the failure path leaves context.status unchanged.
+            // Like the success path, the failure path records its result in context.status.
             if (!hasRun)
             {
+                context.status = CompStatus.FAILURE;
                 return BehaviorStatus.Failure;
             }
 
