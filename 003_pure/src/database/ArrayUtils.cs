@@ -16,7 +16,7 @@ namespace pure.database
             int count = list.Count;
             for (int i = 0, total = count; i < total; i++)
             {
-                var ro = (int)(count * u3d.Random.value);
+                var ro = u3d.Random.Range(i, count);
                 T temp = list[i];
                 list[i] = list[ro];
                 list[ro] = temp;
@@ -32,7 +32,7 @@ namespace pure.database
             for (int i = 0, total = count; i < total; i++)
             {
                 // NextDouble is below 1, so ro always stays under count.
-                var ro = (int)(count * random.NextDouble());
+                var ro = i + (int)((count - i) * random.NextDouble());
                 T temp = list[i];
                 list[i] = list[ro];
                 list[ro] = temp;
