@@ -29,8 +29,9 @@ namespace pure.lua
         private static readonly string[] supports = { IF, ELSE, ELIF, ENDIF };
         class Scope
         {
-            public bool Contains(string x) => name.Contains(x);
+            public bool Contains(string x) => name == x;
             public bool inScope; public string name;
+            public bool taken;
         }
         public CodeMacroDefine Add(string define) { _defines.Add(define); return this; }
         public CodeMacroDefine Prefix(string prefix) { _prefix = prefix; return this; }
@@ -44,7 +45,8 @@ namespace pure.lua
                 return true;
             }
             Scope scope = _scopes.Peek();
-            // A scope is active when its name contains any defined symbol; inScope is true for
+            if (scope.taken || _scopes.Skip(1).Any(s => !Active(s))) return false;
+            // A scope is active when its name equals any defined symbol; inScope is true for
             // "#if X" and false for "#if !X", and #else flips it.
             foreach (var define in _defines)
             {
@@ -55,6 +57,16 @@ namespace pure.lua
             }
             // No define matched: "#if X" drops the block, "#if !X" keeps it.
             return !scope.inScope;
+        }
+
+        private bool Active(Scope s)
+        {
+            if (s.taken) return false;
+            foreach (var define in _defines)
+            {
+                if (s.Contains(define)) return s.inScope;
+            }
+            return !s.inScope;
         }
 
         bool is_define_line(in string line)
@@ -158,6 +170,7 @@ namespace pure.lua
                         }
                         else
                         {
+                            _scopes.Peek().taken = _scopes.Peek().taken || Active(_scopes.Peek());
                             _scopes.Peek().inScope = !_scopes.Peek().inScope;
                         }
                     }
@@ -171,6 +184,7 @@ namespace pure.lua
                         // #elif replaces the top scope's symbol rather than pushing a new one, so
                         // one #endif still closes the chain.
                         var scope = _scopes.Peek();
+                        scope.taken = scope.taken || Active(scope);
                         scope.name = define;
                         scope.inScope = true;
                     }
