@@ -143,6 +143,10 @@ namespace pure.lua
         {
             foreach (var dir in LuaConst.CodeDirectories)
             {
+                if (!Directory.Exists(dir))
+                {
+                    continue;
+                }
                 foreach (var file in Directory.GetFiles(dir, "*.lua", SearchOption.AllDirectories))
                 {
                     string name = Path.GetFileNameWithoutExtension(file);
