@@ -130,7 +130,7 @@ namespace pure.net {
                 }
                 //如果文件完成直接返回
                 byteLoaded = 0;
-                if (byteLoaded >= byteTotal) {
+                if (byteTotal > 0 && byteLoaded >= byteTotal) {
                     return;
                 }
 
@@ -172,9 +172,12 @@ namespace pure.net {
                             _progress?.Invoke(count, false);
 
                             // A change in the thread system ends the download without computing
-                            // the hash, while errno is still 0.
-                            if (check_main_thread != ThreadSystem.isRunning)
+                            // the hash, and the attempt is marked as failed.
+                            if (check_main_thread != ThreadSystem.isRunning) {
+                                errno = -1;
+                                errmsg = "Thread system changed";
                                 return;
+                            }
                         }
                         md5.TransformFinalBlock(buffer, 0, 0);
                         var md5_value = (HashCode)md5.Hash;
