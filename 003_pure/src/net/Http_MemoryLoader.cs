@@ -160,9 +160,10 @@ namespace pure.net {
                         throw new Exception("Respsonce Stream is null");
                     }
 
-                    // ContentLength is -1 when the server sends no length, so the loop is skipped
-                    // and the size check below throws.
+                    // ContentLength is -1 when the server sends no length, so the stream is read
+                    // to its end and the total is taken from the bytes read.
                     byteTotal = responseRes.ContentLength;
+                    bool lengthKnown = byteTotal >= 0;
                     _contentType = responseRes.ContentType;
 
                     byteLoaded = 0;
@@ -172,7 +173,7 @@ namespace pure.net {
 
                     var W = Stopwatch.StartNew();
                     var vs = new MemoryStream();
-                    while (byteLoaded < byteTotal) {
+                    while (!lengthKnown || byteLoaded < byteTotal) {
                         if (_cancel) {
                             return;
                         }
@@ -192,6 +193,9 @@ namespace pure.net {
 
                         W.Reset();
                         W.Start();
+                    }
+                    if (!lengthKnown) {
+                        byteTotal = byteLoaded;
                     }
                     // A stream that ends early is an error, e.g. 'want:1000, got:600'.
                     if (byteLoaded != byteTotal) {
