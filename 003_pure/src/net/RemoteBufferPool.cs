@@ -42,8 +42,11 @@ namespace pure.net
         {
             lock(locker){
                 if(buffer != null){
-                    // Release after Clear would find the pool null, since only Obtain creates it
-                    // again.
+                    // Release after Clear may find the pool null, so it is created again here
+                    // as in Obtain.
+                    if(s_buff_pool == null){
+                        s_buff_pool = new Stack<byte[]>();
+                    }
                     s_buff_pool.Push(buffer);
                 }
             }
