@@ -17,7 +17,7 @@ namespace pure.net
     public static class ServerTools
     {
         private const string IP_REG =
-            @"(\d+).(\d+).(\d+).(\d+)";
+            @"^(\d+\.\d+\.\d+\.\d+)(:\d+)?$";
 
         public const string HttpProto = "http://";
 
@@ -46,11 +46,12 @@ namespace pure.net
                 ip = ip.Substring(0, i);
             }
 
-            // A dotted-quad match is parsed directly and never reported as IPv6; the unescaped
-            // dots also match any character between digit runs.
-            if (Regex.IsMatch(ip, IP_REG))
+            // A dotted-quad match, with or without a port, is parsed directly and never reported
+            // as IPv6; the pattern must match the whole string.
+            var m = Regex.Match(ip, IP_REG);
+            if (m.Success)
             {
-                address = new [] {IPAddress.Parse(ip)};
+                address = new [] {IPAddress.Parse(m.Groups[1].Value)};
                 return false;
             }
 
@@ -324,7 +325,9 @@ namespace pure.net
                         throw new Exception(string.Format("{0} require JsonObject , now is {1}", _req.url, _req.form));
 
                     var body = json.ToString();
-                    return UnityWebRequest.Post(url, body);
+                    var request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(body)));
+                    request.SetRequestHeader("Content-Type", "application/json");
+                    return request;
             }
 
             throw new Exception(_req.url + " has no post data");

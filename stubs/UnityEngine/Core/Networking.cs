@@ -34,6 +34,18 @@ namespace UnityEngine.Networking
     {
     }
 
+    public class UploadHandler : IDisposable
+    {
+        internal byte[] m_Data;
+        public byte[] data => m_Data;
+        public void Dispose() { }
+    }
+
+    public sealed class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) => m_Data = data;
+    }
+
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
         internal string m_Url;
@@ -87,6 +99,14 @@ namespace UnityEngine.Networking
             this.method = method;
         }
 
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
+        {
+            this.downloadHandler = downloadHandler;
+            m_Body = uploadHandler?.data;
+        }
+
+        public const string kHttpVerbPOST = "POST";
+
         public string url { get; set; }
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
@@ -112,12 +132,15 @@ namespace UnityEngine.Networking
             var r = new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer(), m_Body = formData.data };
             foreach (KeyValuePair<string, string> h in formData.headers)
             {
-                if (h.Key == "Content-Type") r.m_ContentType = h.Value; else r.SetRequestHeader(h.Key, h.Value);
+                r.SetRequestHeader(h.Key, h.Value);
             }
             return r;
         }
 
-        public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
+        public void SetRequestHeader(string name, string value)
+        {
+            if (name == "Content-Type") m_ContentType = value; else m_Headers[name] = value;
+        }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
