@@ -251,6 +251,7 @@ namespace pure.scene
 			// Flush before stopping coroutines so a pending delayed flush is not lost.
 			flush_queue();
 			StopAllCoroutines();
+			_delay = null;
 		}
 
 		private class Slot
