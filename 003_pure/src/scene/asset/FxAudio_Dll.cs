@@ -10,7 +10,7 @@ namespace pure.scene.asset {
         public void Play() {
             if (audioSource && audioSource.clip) {
                 // Delay in seconds turned into samples, e.g. 0.5 s at 44100 Hz gives 22050.
-                var d = (delay * audioSource.clip.frequency);
+                var d = (delay * 44100);
                 audioSource.Play((ulong)d);
                 _playing = true;
             }
