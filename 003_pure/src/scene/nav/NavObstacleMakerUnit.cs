@@ -221,8 +221,9 @@ internal class NavObstacleMakerUnit
                 }
 
                 // Putting the last edge back while others remain lets the next outline start from
-                // where this one ended.
-                if (last != null && edges.Count != 0)
+                // where this one ended, unless this outline closed on itself.
+                var closing = last != null ? get_next(last) : null;
+                if (last != null && edges.Count != 0 && (closing == null || !close.ContainsKey(closing)))
                 {
                     edges.Add(last);
                 }
