@@ -71,5 +71,34 @@ namespace tests.game_ai
                 BridgeCallEntity.Dispose(0x7502);
             }
         }
+
+        // job 32: on a phone whose scene is clicked, each finger that touches down reaches the
+        // scene input's listeners as a Push at its own place
+        [Fact]
+        public void PhoneSceneClick_EachFingerGivesItsPush()
+        {
+            Player.SetPlatform(RuntimePlatform.Android);
+            var host = GameAiWorld.Create(0x7503);
+            SceneIO.Init(host, SceneIOType.ClickScene);
+            Assert.IsType<AuxIO_PhoneSceneClick>(host.io);
+            var seen = new List<(TouchEventType, int, Vector2)>();
+            System.Action<TouchInfo> listener = e => seen.Add((e.type, e.fingerId, e.screen));
+            SceneIO.events.AddListener(listener);
+            try
+            {
+                InputFeed.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(100, 100) },
+                    new Touch { fingerId = 1, phase = TouchPhase.Began, position = new Vector2(300, 100) });
+                GameAiWorld.Frame(1);
+                Assert.Equal(new[] {(TouchEventType.Push, 0, new Vector2(100, 100)), (TouchEventType.Push, 1, new Vector2(300, 100))},
+                    seen);
+            }
+            finally
+            {
+                SceneIO.events.RemoveListener(listener);
+                InputFeed.SetTouches();
+                Player.SetPlatform(RuntimePlatform.LinuxPlayer);
+                BridgeCallEntity.Dispose(0x7503);
+            }
+        }
     }
 }

@@ -5,6 +5,9 @@ using game.ai.runner;
 using game.lua;
 using game.mono.data;
 using game.physic;
+using mono.scene;
+using pure.scene.nav.edit;
+using pure.scene.nav.serialize;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +73,37 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7601);
             BridgeCallEntity.Dispose(0x7602);
             Object.DestroyImmediate(nav);
+        }
+
+        // job 31: on a dynamic nav scene turned a quarter round, an entity's orientation is kept
+        // in the scene's own space, as the scene turns orientations
+        [Fact]
+        public void DynamicNavScene_TurnsTheOrientationIntoItsSpace()
+        {
+            var g = new NavGeometry();
+            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 10), new Vector3(0, 0, 10) })
+                g.AddVertics(new NavVertex(p));
+            g.Trianglize();
+            var go = new GameObject("deck");
+            go.SetActive(false);
+            go.transform.rotation = Quaternion.Euler(0, 90, 0);
+            var mesh = go.AddComponent<NaviMesh>();
+            mesh.layer = 9;
+            mesh.type = NavType.Dynamic;
+            mesh.storeData = new NavMeshEncoder(g, 0).Encode();
+            go.SetActive(true);
+            var e = GameAiWorld.Create(0x7603);
+            try
+            {
+                e.navLayer = 9;
+                e.orientation = 90;
+                Assert.True(Mathf.Abs(Mathf.Repeat(e.localOrient - mesh.navScene.WorldToLocalOrient(90) + 180, 360) - 180) < 0.01f);
+            }
+            finally
+            {
+                BridgeCallEntity.Dispose(0x7603);
+                Object.DestroyImmediate(go);
+            }
         }
     }
 }

@@ -75,5 +75,23 @@ namespace tests.game_ai
             foreach (var id in new long[] { 0x7701, 0x7702, 0x7703 }) BridgeCallEntity.Dispose(id);
             SceneCenter.aoi = aoi;
         }
+
+        // job 36: a skill location cancelled while its attack waits still tells Lua's callback
+        // that the location ended
+        [Fact]
+        public void CancelledLocate_StillCallsTheScriptBack()
+        {
+            var lua = GameAiWorld.Lua().DoString<XLua.LuaTable>(
+                "local r = { calls = 0 } r.call = function(info, pos) r.calls = r.calls + 1 end return r", "locate", null);
+            var attacks = new AttackVOCollection();
+            attacks.Add(new AttackVO(new Skill(), false, AttackVoInfoType.SimpleInfo));
+            var info = attacks.GetLocationInfo();
+            info.prefab = new global::pure.utils.mathTools.HashCode(1, 0, 0, 0);
+            attacks.SetLocateAction(info, lua.Get<XLua.LuaFunction>("call"));
+            attacks.aborting = true;
+            attacks.SetLocationInfo(info, new Vector3(3, 0, 0), true);
+            Assert.Null(attacks.next);
+            Assert.Equal(1, lua.Get<int>("calls"));
+        }
     }
 }
