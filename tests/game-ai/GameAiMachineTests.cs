@@ -1,6 +1,10 @@
 using game.ai.entity;
 using game.mono.data;
 using game.lua;
+using game.ai.machine;
+using game.ai.machine.condition.core;
+using pure.behavior;
+using pure.stateMachine.machine;
 using Xunit;
 using static tests.game_ai.GameAiTrees;
 
@@ -24,6 +28,30 @@ namespace tests.game_ai
             });
             Assert.Equal(ActionMode.Attack, e.mode);
             BridgeCallEntity.Dispose(0x7901);
+        }
+
+        // The clear-all-tasks action succeeds once it has cleared the tasks, so the actions after
+        // it still run
+        [Fact]
+        public void ClearAllTask_Succeeds()
+        {
+            var input = new CpxInput { workData = new BtWorkData(1) };
+            Assert.Equal(BehaviorStatus.Success, new HostAct_ClearTask().Update(input, new CpxOutput()));
+        }
+
+        // With includeExecute set, a target that another entity is executing still counts
+        [Fact]
+        public void HasTarget_IncludeExecuteCountsATargetExecutedByAnother()
+        {
+            var me = GameAiWorld.Create(0x7902);
+            var target = GameAiWorld.CreateNpc(0x7903, UnityEngine.Vector3.zero, Relation.Enemy);
+            var executor = GameAiWorld.Create(0x7904);
+            me.targets.Set(TargetType.Current, target);
+            target.targets.Set(TargetType.Executor, executor);
+            target.mode = ActionMode.Execute;
+            var con = new AICon_HasTarget { compare = true, type = TargetType.Current, entityType = EntityType.Npc, includeExecute = true };
+            Assert.True(con.IsValidate(new TransitionContext { entity = me }));
+            foreach (var id in new long[] { 0x7902, 0x7903, 0x7904 }) BridgeCallEntity.Dispose(id);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System.Threading;
 using game.ai.auxliliary;
+using System.Threading.Tasks;
 using game.ai.entity;
+using game.ai.firefx;
 using game.ai.runner;
 using game.lua;
 using game.mono.data;
@@ -8,6 +10,7 @@ using game.physic;
 using mono.scene;
 using pure.scene.nav.edit;
 using pure.scene.nav.serialize;
+using pure.behavior;
 using UnityEngine;
 using Xunit;
 
@@ -104,6 +107,38 @@ namespace tests.game_ai
                 BridgeCallEntity.Dispose(0x7603);
                 Object.DestroyImmediate(go);
             }
+        }
+
+        /// The first update of a skill node for the host, as the skill runner gives it.
+        static BehaviorStatus Start(FirefxAction node, IModelEntity host) =>
+            node.Update(new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) }, new FireFxOutput());
+
+        // A random curve for a host standing in the wall, where every ray stops at once, still
+        // ends its path instead of looping forever
+        [Fact]
+        public void RandomCurve_EndsForAHostBoxedIn()
+        {
+            var nav = WalledNav();
+            var npc = GameAiWorld.CreateNpc(0x7603, new Vector3(2.5f, 0, 1.5f), Relation.Enemy);
+            var curve = new FireFxAct_RandomCurve { duration = 1, speed = 2, radius = 3 };
+            try
+            {
+                Assert.True(Task.Run(() => Start(curve, npc)).Wait(5000));
+            }
+            finally
+            {
+                BridgeCallEntity.Dispose(0x7603);
+                Object.DestroyImmediate(nav);
+            }
+        }
+
+        // The move watcher keeps waiting while the host has no move operation
+        [Fact]
+        public void IOMoveWatcher_WaitsForAMove()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7604, Vector3.zero, Relation.Enemy);
+            Assert.Equal(BehaviorStatus.Running, Start(new FireFxAct_IOMoveWatcher(), npc));
+            BridgeCallEntity.Dispose(0x7604);
         }
     }
 }
