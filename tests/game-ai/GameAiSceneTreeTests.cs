@@ -1,9 +1,15 @@
+using System.Collections.Generic;
 using game.ai.entity;
+using game.ai.personality.core;
+using game.ai.personality.each;
+using game.ai.personality.message;
+using game.ai.scenetree;
 using game.lua;
 using game.mono.ai;
 using game.mono.data;
 using game.scene;
 using game.manager;
+using pure.behavior;
 using UnityEngine;
 using XLua;
 using Xunit;
@@ -39,6 +45,53 @@ namespace tests.game_ai
             Assert.True(done.Get<bool>("ok"));
             Assert.Equal(locks, SceneManager.GetLockerCount());
             BridgeCallEntity.Dispose(0x7301);
+        }
+
+        // job 37: alarms and help calls from a caller that is gone are passed over, the others
+        // still get their answer
+        [Fact]
+        public void Messages_WithoutCaller_AreSkipped()
+        {
+            var host = GameAiWorld.Create(0x7303);
+            var caller = GameAiWorld.CreateNpc(0x7304, Vector3.one, Relation.Enemy);
+            var alarm = new Message_Alarm { caller = caller, receiver = host };
+            var input = new PersonalityInput { workData = new BtWorkData(1) }.Set(host);
+            input.extraMessage = new List<MessageEvent> { new Message_Alarm { receiver = host }, alarm };
+            Assert.Equal(BehaviorStatus.Failure, new Personality_IterAlarmMessage().Update(input, new PersonalityOutput()));
+            Assert.Equal(MessageEvent.Status.Deny, alarm.status);
+
+            var help = new Message_Help { caller = caller, receiver = host };
+            input.workData = new BtWorkData(1);
+            input.extraMessage = new List<MessageEvent> { new Message_Help { receiver = host }, help };
+            Assert.Equal(BehaviorStatus.Failure, new Personality_IterHelpMessage().Update(input, new PersonalityOutput()));
+            Assert.Equal(MessageEvent.Status.Deny, help.status);
+            BridgeCallEntity.Dispose(0x7303);
+            BridgeCallEntity.Dispose(0x7304);
+        }
+
+        // job 37: an instant turn holds the entity's orientation lock while it runs and gives
+        // back only its own hold when the tree stops it, running or paused
+        [Fact]
+        public void InstantTurns_GiveTheOrientLockBackWhenStopped()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7302, Vector3.zero, Relation.Enemy);
+            var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+            var output = new SceneOutput();
+            // another holder's lock
+            npc.physic.orientIntepolateLockCount = 1;
+            var look = new SceneTween_LookAt { target = new TargetObject { mode = TargetMode.Self }, duration = 1, instant = true };
+            look.Update(input, output);
+            look.Pause(input, output);
+            look.Stop(input, output);
+            Assert.Equal(1, npc.physic.orientIntepolateLockCount);
+
+            input.workData = new BtWorkData(1);
+            var orient = new SceneTween_Orient { duration = 1, orient = 90, instant = true };
+            Assert.Equal(BehaviorStatus.Running, orient.Update(input, output));
+            Assert.Equal(2, npc.physic.orientIntepolateLockCount);
+            orient.Stop(input, output);
+            Assert.Equal(1, npc.physic.orientIntepolateLockCount);
+            BridgeCallEntity.Dispose(0x7302);
         }
     }
 }
