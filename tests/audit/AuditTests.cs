@@ -71,6 +71,31 @@ namespace tests.audit
             Object.DestroyImmediate(go);
             BridgeCallEntity.Dispose(0x7a02);
         }
+
+        // two moves wait for different entrances; the one whose entrance starts later still ends
+        // there (the first entrance to start dropped every waiting move)
+        [Fact]
+        public void MoveToEntrance_TwoWaitingMovesEachGoOn()
+        {
+            var a = GameAiWorld.CreateNpc(0x7a03, Vector3.zero, Relation.Ally);
+            var b = GameAiWorld.CreateNpc(0x7a04, Vector3.zero, Relation.Ally);
+            BridgeCallEntity.MoveToEntrance(0x7a03, 0x7a1e);
+            BridgeCallEntity.MoveToEntrance(0x7a04, 0x7a2e);
+            var gos = new GameObject[2];
+            for (var i = 1; i >= 0; i--)
+            {
+                gos[i] = new GameObject("entrance" + i);
+                gos[i].transform.position = new Vector3(5 + i, 0, 7);
+                var entrance = gos[i].AddComponent<global::mono.scene.Teleport>();
+                entrance.id = i == 0 ? 0x7a1e : 0x7a2e;
+                entrance.OnSceneStart();
+            }
+            Assert.Equal(new Vector3(5, 0, 7), a.position);
+            Assert.Equal(new Vector3(6, 0, 7), b.position);
+            foreach (var go in gos) Object.DestroyImmediate(go);
+            BridgeCallEntity.Dispose(0x7a03);
+            BridgeCallEntity.Dispose(0x7a04);
+        }
     }
 
     // the remote site settings are shared with tests/pure's net tests

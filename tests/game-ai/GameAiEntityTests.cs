@@ -97,5 +97,17 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7204);
             BridgeCallEntity.Dispose(0x7205);
         }
+
+        // An NPC destroyed with its scene leaves the registry, so lookups by its id no longer find
+        // it.
+        [Fact]
+        public void Npc_DestroyedIsNoLongerFound()
+        {
+            GameAiWorld.CreateNpc(0x7206, Vector3.zero, Relation.Ally);
+            Assert.True(game.mono.data.npc.NpcInstance_Dll.TryGetInstance(0x7206, out var npc));
+            BridgeCallEntity.Dispose(0x7206);
+            Object.DestroyImmediate(npc.gameObject);
+            Assert.False(game.mono.data.npc.NpcInstance_Dll.TryGetInstance(0x7206, out _));
+        }
     }
 }

@@ -92,6 +92,33 @@ namespace tests.game_rest
             });
         }
 
+        // a panel whose prefab was missing at its first open opens when asked again once the
+        // prefab is there (the failed load was kept and every later open stopped)
+        [Fact]
+        public void Open_AfterAFailedLoad_ShowsThePanelOnceItsPrefabIsThere()
+        {
+            Lay();
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(new AssetDB());
+            try
+            {
+                PanelManager.ParseRoot(Root("mail", "ui/mail.prefab", MediatorType.Base));
+                PanelManager.Open("mail");
+                Frames(10);
+                Assert.False(PanelManager.IsPanelOpen("mail"));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+            WithPanel("mail", new GameObject("mail", typeof(RectTransform)), med =>
+            {
+                Frames(10);
+                Assert.True(PanelManager.IsPanelOpen("mail"));
+                Assert.True(med.view.activeSelf);
+            });
+        }
+
         // job 42: a script listens through its panel to a change of a widget in the view; choosing
         // another page shows that page alone and the script hears the widget's name
         [Fact]

@@ -145,5 +145,34 @@ namespace tests.pure
                 UnityEngine.Object.DestroyImmediate(go);
             }
         }
+
+        // a dynamic NaviMesh moved off the origin answers in world space: a surface or nearest
+        // point lookup off the mesh leaves the world point, and the floor's normal stays up
+        [Fact]
+        public void NavScene_DynamicAnswersInWorldSpace()
+        {
+            var go = new GameObject("navmesh");
+            go.SetActive(false);
+            go.transform.position = new Vector3(100, 0, 0);
+            var mesh = go.AddComponent<NaviMesh>();
+            mesh.type = NavType.Dynamic;
+            mesh.storeData = new NavMeshEncoder(Floor(), 0).Encode();
+            go.SetActive(true);
+            try
+            {
+                IPhysicScene scene = mesh.navScene;
+                var off = new Vector3(150, 0, 50);
+                Assert.Equal(off, scene.GetSurface(off));
+                var pos = off;
+                var tri = 0;
+                Assert.False(scene.TryGetNearestPassablePosition(ref pos, ref tri, 1));
+                Assert.Equal(off, pos);
+                Assert.True((scene.GetNormal(new Vector3(102, 0, 2)) - Vector3.up).magnitude < 1e-3f);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(go);
+            }
+        }
     }
 }
