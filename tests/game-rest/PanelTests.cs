@@ -165,6 +165,110 @@ namespace tests.game_rest
             Assert.Equal(-20, corners[2].x, 3);
         }
 
+        // job 42: a bar set at once while a tween from an earlier rise still runs stays where it was set
+        [Fact]
+        public void Bar_SetDuringTween_StaysAtTheSetValue()
+        {
+            var go = new GameObject("mp", typeof(RectTransform));
+            go.SetActive(false);
+            var container = new GameObject("bg", typeof(RectTransform)).GetComponent<RectTransform>();
+            container.SetParent(go.transform, false);
+            var over = new GameObject("over", typeof(RectTransform)).GetComponent<RectTransform>();
+            over.SetParent(container, false);
+            var bar = go.AddComponent<global::mono.ui.elements.Bar>();
+            bar.overRect = over;
+            bar.tweenMode = PBar_Dll.TweenMode.Increase;
+            go.SetActive(true);
+            bar.value = 0.8f;
+            bar.SetValue(0.2f);
+            for (var i = 0; i < 10; i++) Player.RunFrame(0.1f);
+            Assert.Equal(0.2f, over.anchorMax.x, 3);
+            UnityEngine.Object.Destroy(go);
+        }
+
+        // job 42: a log setting switched off and on again, as UI toggling does, keeps its pool
+        // without an error
+        [Fact]
+        public void LogSetting_OffAndOnAgain_RegistersWithoutError()
+        {
+            var canvas = new GameObject("logs", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("log", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var errors = new System.Collections.Generic.List<string>();
+            Application.LogCallback seen = (m, st, t) => { if (m.Contains("pool 7701")) errors.Add(m); };
+            Application.logMessageReceived += seen;
+            try
+            {
+                go.SetActive(false);
+                go.AddComponent<global::mono.log.LogSetting>().id = 7701;
+                go.SetActive(true);
+                go.SetActive(false);
+                go.SetActive(true);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= seen;
+                UnityEngine.Object.DestroyImmediate(canvas);
+            }
+        }
+
+        // job 42: the offsets of a rich text's image tag read alike on a device whose locale writes a
+        // decimal comma
+        [Fact]
+        public void HtmlPosition_ReadsFractionsUnderADecimalCommaLocale()
+        {
+            var old = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            try
+            {
+                var hp = HtmlPosition.Read("x=0.5 y=-1.25");
+                Assert.Equal(0.5f, hp.x);
+                Assert.Equal(-1.25f, hp.y);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = old;
+            }
+        }
+
+        // job 42: a stick lifted and pressed again before the next tick stays on the followed
+        // entity's input, so the drag that follows still steers it
+        [Fact]
+        public void Joystick_PressedAgainBeforeTheTick_StaysOnTheEntity()
+        {
+            var host = tests.game_ai.GameAiWorld.Create(0x7601);
+            game.ai.entity.SceneIO.Init(host, game.ai.entity.SceneIOType.Default);
+            var follow = game.manager.SceneCenter.followTarget;
+            game.manager.SceneCenter.followTarget = host;
+            var canvas = new GameObject("hud", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("stick", typeof(RectTransform));
+            go.SetActive(false);
+            go.transform.SetParent(canvas.transform, false);
+            var stick = go.AddComponent<global::mono.ui.joystick.FlexJoystick>();
+            typeof(FlexJoystick_Dll).GetField("_controller", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(stick, new GameObject("ctrl", typeof(RectTransform)));
+            go.SetActive(true);
+            try
+            {
+                var press = new PointerEventData(null) { position = Vector2.zero };
+                ((IPointerDownHandler)stick).OnPointerDown(press);
+                ((IPointerUpHandler)stick).OnPointerUp(press);
+                ((IPointerDownHandler)stick).OnPointerDown(press);
+                tests.game_ai.GameAiWorld.Frame(1);
+                Assert.True(host.io.heap.Contains(stick));
+            }
+            finally
+            {
+                game.manager.SceneCenter.followTarget = follow;
+                UnityEngine.Object.DestroyImmediate(canvas);
+                game.lua.BridgeCallEntity.Dispose(0x7601);
+            }
+        }
+
         // job 42: a list pane without a scroll rect lays its first cell at the pane's top-left corner
         [Fact]
         public void DataPane_FirstCellAtTopLeft()
