@@ -317,5 +317,103 @@ namespace tests.game_rest
             Assert.Equal(("chat", "shop"), heard);
             UnityEngine.Object.Destroy(canvas);
         }
+
+        // job 42: a skill button whose locate mode is set while it is hidden shows its trigger again
+        // when it is shown
+        [Fact]
+        public void SkillControl_ModeSetWhileHidden_ShowsTriggerOnEnable()
+        {
+            var go = new GameObject("skill", typeof(RectTransform));
+            go.SetActive(false);
+            var presser = new GameObject("presser", typeof(RectTransform)).AddComponent<global::mono.ui.joystick.SkillTrigger_Normal>();
+            presser.transform.SetParent(go.transform, false);
+            var control = go.AddComponent<global::mono.ui.joystick.SkillControl>();
+            control.presser = presser;
+            go.SetActive(true);
+            go.SetActive(false);
+            ((IValueField<int>)control).SetValue((int)game.ai.machine.vo.SkillLocateMode.AutoLock);
+            go.SetActive(true);
+            Assert.True(presser.gameObject.activeSelf);
+        }
+
+        // job 42: a typing text given a shorter text while it still types types the new text and
+        // tells its end once
+        [Fact]
+        public void TextPrint_ShorterTextWhilePrinting_EndsOnce()
+        {
+            var go = new GameObject("say", typeof(RectTransform));
+            var label = new GameObject("label", typeof(RectTransform)).AddComponent<global::mono.ui.elements.PText>();
+            label.transform.SetParent(go.transform, false);
+            var print = go.AddComponent<global::mono.ui.elements.TextPrint>();
+            var ends = 0;
+            print.AddListener(_ => ends++);
+            print.text = "hello";
+            Player.RunFrame(0.2f);
+            print.text = "ok";
+            for (var i = 0; i < 10; i++) Player.RunFrame(0.2f);
+            Assert.Equal("ok", label.text);
+            Assert.Equal(1, ends);
+        }
+
+        // job 42: in a toggle group, switching on a toggle before the one that is on tells the
+        // group's listeners
+        [Fact]
+        public void ToggleGroup_EarlierToggleOn_RaisesChange()
+        {
+            var go = new GameObject("tabs", typeof(RectTransform));
+            var group = go.AddComponent<global::mono.ui.elements.ToggleGroup>();
+            var toggles = new PToggle_Dll[3];
+            for (var i = 0; i < toggles.Length; i++)
+            {
+                toggles[i] = new GameObject("tab" + i, typeof(RectTransform)).AddComponent<global::mono.ui.elements.PToggle>();
+                toggles[i].transform.SetParent(go.transform, false);
+                toggles[i].group = group;
+            }
+            toggles[2].isOn = true;
+            string heard = null;
+            group.AddListener(n => heard = n);
+            toggles[0].isOn = true;
+            Assert.Equal("tabs", heard);
+            Assert.False(toggles[2].isOn);
+        }
+
+        // job 42: a password input that showed its placeholder keeps a value set from code masked
+        [Fact]
+        public void TextInput_PasswordSetFromCode_StaysMasked()
+        {
+            var look = new GameObject("look", typeof(RectTransform));
+            look.SetActive(false);
+            look.AddComponent<UnityEngine.UI.InputField>();
+            new GameObject("label", typeof(RectTransform)).AddComponent<global::mono.ui.elements.PText>().transform.SetParent(look.transform, false);
+            var go = new GameObject("password", typeof(RectTransform));
+            go.SetActive(false);
+            var input = go.AddComponent<global::mono.ui.controls.UITextInput>();
+            input.prefab = look;
+            input.contentType = UnityEngine.UI.InputField.ContentType.Password;
+            go.SetActive(true);
+            input.DrawNow();
+            input.text = "secret";
+            input.DrawNow();
+            Assert.Equal(UnityEngine.UI.InputField.ContentType.Password, go.GetComponentInChildren<UnityEngine.UI.InputField>().contentType);
+        }
+
+        // job 42: a bar given a new range after it was drawn shows the value within that range
+        [Fact]
+        public void UIBar_RangeSetAfterDraw_ReachesTheBar()
+        {
+            var look = new GameObject("look", typeof(RectTransform));
+            look.SetActive(false);
+            look.AddComponent<global::mono.ui.elements.Bar>();
+            var go = new GameObject("exp", typeof(RectTransform));
+            go.SetActive(false);
+            var bar = go.AddComponent<global::mono.ui.controls.UIBar>();
+            bar.prefab = look;
+            go.SetActive(true);
+            bar.DrawNow();
+            ((IRangeField<float>)bar).SetRange(0, 10);
+            bar.value = 5;
+            bar.DrawNow();
+            Assert.Equal(0.5f, bar.normalizedValue, 3);
+        }
     }
 }
