@@ -46,5 +46,57 @@ return M");
                 foreach (var id in new long[] { 0x7a11, 0x7a12, 0x7a13 }) game.lua.BridgeCallEntity.Dispose(id);
             }
         }
+
+        // issue 22: an older arena destroyed after a newer one woke leaves the script's start
+        // call to the newer one
+        [Fact]
+        public void Arena_StartReachesTheNewerArenaAfterTheOlderGoes()
+        {
+            var older = new GameObject("arena_old");
+            older.AddComponent<BattleFieldArena>();
+            var newer = new GameObject("arena_new").AddComponent<BattleFieldArena>();
+            Object.DestroyImmediate(older);
+            BridgeFieldArena.Start(5);
+            var start = typeof(BattleFieldArena).GetField("_startTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Equal(5.0, start.GetValue(newer));
+            Object.DestroyImmediate(newer.gameObject);
+        }
+
+        // issue 22: the guild siege status is the script's answer even as the first call
+        [Fact]
+        public void GuildSiegeStatus_AsTheFirstCallAsksLua()
+        {
+            GameAiWorld.Serve("field_center", "return { getGuildSiegeStatus = function() return 3 end }");
+            GameAiWorld.Lua();
+            Assert.Equal(3, dorlabex.ai.lua.BridgeLuaFieldManager.GetGuildSigeStatus());
+        }
+
+        // issue 22: a hero a unit below and left of the left organ stands on it
+        [Fact]
+        public void RolandThrone_TakesAHeroOnTheLowerLeftOfAnOrgan()
+        {
+            var aoi = SceneCenter.aoi;
+            SceneCenter.aoi = new AOI_QTree();
+            var hero = GameAiWorld.Create(0x7a21);
+            ((ModelEntity) hero).entityType = EntityType.Player;
+            hero.MoveTo(new Vector3(-1, 0, -1));
+            GameAiWorld.Frame(1);
+            var go = new GameObject("throne");
+            var throne = go.AddComponent<RolandThrone>();
+            throne.organL = new GameObject("organL");
+            throne.organR = new GameObject("organR");
+            throne.organR.transform.position = new Vector3(20, 0, 0);
+            try
+            {
+                UnityEngine.StandIn.Player.RunFrame(0.1f);
+                Assert.Same(hero, throne.entityL);
+            }
+            finally
+            {
+                Object.DestroyImmediate(go);
+                game.lua.BridgeCallEntity.Dispose(0x7a21);
+                SceneCenter.aoi = aoi;
+            }
+        }
     }
 }

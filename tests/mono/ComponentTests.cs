@@ -121,5 +121,17 @@ namespace tests.mono
             Assert.Equal((95f, 105f), (xs.Min(), xs.Max()));
             Object.Destroy(canvas);
         }
+
+        // issue 22: the submit key on a selected clickable gives plain event data, and it clicks.
+        [Fact]
+        public void ExtraClickableClicksOnSubmit()
+        {
+            var click = new GameObject("button").AddComponent<dorlabex.UI.ExtraClickable>();
+            var told = new List<string>();
+            click.AddListener(told.Add);
+            click.OnSubmit(new UnityEngine.EventSystems.BaseEventData(null));
+            Assert.Equal(new[] { "button" }, told);
+            Object.Destroy(click.gameObject);
+        }
     }
 }
