@@ -33,7 +33,8 @@ namespace tests.pure
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        // Serves /cfg.json, /bucket/win64/res/obj.json and /site/win64/res/hot/data.bytes.{HotHash}; anything else is 404.
+        // Serves /cfg.json, /bucket/win64/res/obj.json, /site/win64/res/hot/data.bytes.{HotHash}, /chunked.json (sent
+        // chunked, without a length) and /echo (the posted content type and JSON body); anything else is 404.
         private void Serve()
         {
             while (_http.IsListening)
@@ -41,10 +42,11 @@ namespace tests.pure
                 HttpListenerContext ctx;
                 try { ctx = _http.GetContext(); } catch { return; }
                 var path = ctx.Request.Url.AbsolutePath;
-                var body = path == "/cfg.json" ? "{\"k\":\"v\",\"n\":3}" : path == "/bucket/win64/res/obj.json" ? "{\"from\":\"oss\"}" : path == "/site/win64/res/hot/data.bytes." + HotHash ? HotBody : null;
+                var posted = new System.IO.StreamReader(ctx.Request.InputStream).ReadToEnd();
+                var body = path == "/echo" ? "{\"type\":\"" + ctx.Request.ContentType + "\",\"body\":" + posted + "}" : path == "/cfg.json" ? "{\"k\":\"v\",\"n\":3}" : path == "/bucket/win64/res/obj.json" ? "{\"from\":\"oss\"}" : path == "/site/win64/res/hot/data.bytes." + HotHash ? HotBody : path == "/chunked.json" ? "{\"k\":\"c\"}" : null;
                 ctx.Response.StatusCode = body == null ? 404 : 200;
                 var bytes = Encoding.UTF8.GetBytes(body ?? "missing");
-                ctx.Response.ContentLength64 = bytes.Length;
+                if (path == "/chunked.json") ctx.Response.SendChunked = true; else ctx.Response.ContentLength64 = bytes.Length;
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 ctx.Response.Close();
             }
@@ -83,6 +85,29 @@ namespace tests.pure
             var missing = Fetch(new Req_Json { url = _root + "/none.json", method = HttpMethod.Get }, r => { });
             Assert.True(missing.isDone);
             Assert.True(missing.error);
+        }
+
+        // job 7: a reply sent without a content length (chunked) completes the Req_Json too
+        [Fact]
+        public void LoadQueue_CompletesReqJsonSentWithoutLength()
+        {
+            JsonNode got = null;
+            var req = Fetch(new Req_Json { url = _root + "/chunked.json", method = HttpMethod.Get }, r => got = r.asset);
+            Assert.False(req.error);
+            Assert.Equal("c", (string)got["k"]);
+        }
+
+        // job 7: a web loader's JSON form is posted as JSON
+        [Fact]
+        public void WebLoader_PostsJsonFormAsJson()
+        {
+            var req = new Req_Json { url = _root + "/echo", method = HttpMethod.Post, formType = FormType.Json, form = Json.Parse("{\"a\":\"b c\"}") };
+            var run = new Web_MemoryLoader(req).Start();
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while (run.MoveNext() && DateTime.UtcNow < until) Thread.Sleep(5);
+            Assert.True(req.isDone);
+            Assert.Equal("application/json", (string)req.asset["type"]);
+            Assert.Equal("b c", (string)req.asset["body"]["a"]);
         }
 
         // job 7: a hot-update file download is checked against its asset's hash and accepted at the first try

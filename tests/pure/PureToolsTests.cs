@@ -50,6 +50,16 @@ namespace tests.pure
             Assert.ThrowsAny<System.Exception>(() => Filter("--#endif"));
         }
 
+        // job 10: a symbol only inside a longer one is not that one, a block inside a dropped block stays
+        // dropped, and one #if/#elif/#else chain keeps only its first taken branch
+        [Fact]
+        public void CodeMacro_KeepsOnlyTheTakenBranchOfNestedAndChainedBlocks()
+        {
+            var src = "--#if UNITY_EDITOR_OSX\nosx\n--#endif\n--#if NONE\n--#if UNITY_EDITOR\nnested\n--#endif\n--#endif\n" +
+                      "--#if UNITY_EDITOR\nfirst\n--#elif DEBUG\nsecond\n--#else\nother\n--#endif";
+            Assert.Equal(new[] { "first" }, Filter(src, "UNITY_EDITOR", "DEBUG"));
+        }
+
         // job 11: a language table parses from its key/value file and is looked up by key
         [Fact]
         public void XLang_ParsesTableAndFindsKeys()
