@@ -1,10 +1,16 @@
 using System.Threading;
 using game.ai.auxliliary;
+using System.Threading.Tasks;
 using game.ai.entity;
+using game.ai.firefx;
 using game.ai.runner;
 using game.lua;
 using game.mono.data;
 using game.physic;
+using mono.scene;
+using pure.scene.nav.edit;
+using pure.scene.nav.serialize;
+using pure.behavior;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +76,69 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7601);
             BridgeCallEntity.Dispose(0x7602);
             Object.DestroyImmediate(nav);
+        }
+
+        // job 31: on a dynamic nav scene turned a quarter round, an entity's orientation is kept
+        // in the scene's own space, as the scene turns orientations
+        [Fact]
+        public void DynamicNavScene_TurnsTheOrientationIntoItsSpace()
+        {
+            var g = new NavGeometry();
+            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 10), new Vector3(0, 0, 10) })
+                g.AddVertics(new NavVertex(p));
+            g.Trianglize();
+            var go = new GameObject("deck");
+            go.SetActive(false);
+            go.transform.rotation = Quaternion.Euler(0, 90, 0);
+            var mesh = go.AddComponent<NaviMesh>();
+            mesh.layer = 9;
+            mesh.type = NavType.Dynamic;
+            mesh.storeData = new NavMeshEncoder(g, 0).Encode();
+            go.SetActive(true);
+            var e = GameAiWorld.Create(0x7603);
+            try
+            {
+                e.navLayer = 9;
+                e.orientation = 90;
+                Assert.True(Mathf.Abs(Mathf.Repeat(e.localOrient - mesh.navScene.WorldToLocalOrient(90) + 180, 360) - 180) < 0.01f);
+            }
+            finally
+            {
+                BridgeCallEntity.Dispose(0x7603);
+                Object.DestroyImmediate(go);
+            }
+        }
+
+        /// The first update of a skill node for the host, as the skill runner gives it.
+        static BehaviorStatus Start(FirefxAction node, IModelEntity host) =>
+            node.Update(new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) }, new FireFxOutput());
+
+        // A random curve for a host standing in the wall, where every ray stops at once, still
+        // ends its path instead of looping forever
+        [Fact]
+        public void RandomCurve_EndsForAHostBoxedIn()
+        {
+            var nav = WalledNav();
+            var npc = GameAiWorld.CreateNpc(0x7603, new Vector3(2.5f, 0, 1.5f), Relation.Enemy);
+            var curve = new FireFxAct_RandomCurve { duration = 1, speed = 2, radius = 3 };
+            try
+            {
+                Assert.True(Task.Run(() => Start(curve, npc)).Wait(5000));
+            }
+            finally
+            {
+                BridgeCallEntity.Dispose(0x7603);
+                Object.DestroyImmediate(nav);
+            }
+        }
+
+        // The move watcher keeps waiting while the host has no move operation
+        [Fact]
+        public void IOMoveWatcher_WaitsForAMove()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7604, Vector3.zero, Relation.Enemy);
+            Assert.Equal(BehaviorStatus.Running, Start(new FireFxAct_IOMoveWatcher(), npc));
+            BridgeCallEntity.Dispose(0x7604);
         }
     }
 }

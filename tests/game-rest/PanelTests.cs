@@ -92,6 +92,33 @@ namespace tests.game_rest
             });
         }
 
+        // a panel whose prefab was missing at its first open opens when asked again once the
+        // prefab is there (the failed load was kept and every later open stopped)
+        [Fact]
+        public void Open_AfterAFailedLoad_ShowsThePanelOnceItsPrefabIsThere()
+        {
+            Lay();
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(new AssetDB());
+            try
+            {
+                PanelManager.ParseRoot(Root("mail", "ui/mail.prefab", MediatorType.Base));
+                PanelManager.Open("mail");
+                Frames(10);
+                Assert.False(PanelManager.IsPanelOpen("mail"));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+            WithPanel("mail", new GameObject("mail", typeof(RectTransform)), med =>
+            {
+                Frames(10);
+                Assert.True(PanelManager.IsPanelOpen("mail"));
+                Assert.True(med.view.activeSelf);
+            });
+        }
+
         // job 42: a script listens through its panel to a change of a widget in the view; choosing
         // another page shows that page alone and the script hears the widget's name
         [Fact]
@@ -136,6 +163,110 @@ namespace tests.game_rest
             over.GetWorldCorners(corners);
             Assert.Equal(-50, corners[0].x, 3);
             Assert.Equal(-20, corners[2].x, 3);
+        }
+
+        // job 42: a bar set at once while a tween from an earlier rise still runs stays where it was set
+        [Fact]
+        public void Bar_SetDuringTween_StaysAtTheSetValue()
+        {
+            var go = new GameObject("mp", typeof(RectTransform));
+            go.SetActive(false);
+            var container = new GameObject("bg", typeof(RectTransform)).GetComponent<RectTransform>();
+            container.SetParent(go.transform, false);
+            var over = new GameObject("over", typeof(RectTransform)).GetComponent<RectTransform>();
+            over.SetParent(container, false);
+            var bar = go.AddComponent<global::mono.ui.elements.Bar>();
+            bar.overRect = over;
+            bar.tweenMode = PBar_Dll.TweenMode.Increase;
+            go.SetActive(true);
+            bar.value = 0.8f;
+            bar.SetValue(0.2f);
+            for (var i = 0; i < 10; i++) Player.RunFrame(0.1f);
+            Assert.Equal(0.2f, over.anchorMax.x, 3);
+            UnityEngine.Object.Destroy(go);
+        }
+
+        // job 42: a log setting switched off and on again, as UI toggling does, keeps its pool
+        // without an error
+        [Fact]
+        public void LogSetting_OffAndOnAgain_RegistersWithoutError()
+        {
+            var canvas = new GameObject("logs", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("log", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var errors = new System.Collections.Generic.List<string>();
+            Application.LogCallback seen = (m, st, t) => { if (m.Contains("pool 7701")) errors.Add(m); };
+            Application.logMessageReceived += seen;
+            try
+            {
+                go.SetActive(false);
+                go.AddComponent<global::mono.log.LogSetting>().id = 7701;
+                go.SetActive(true);
+                go.SetActive(false);
+                go.SetActive(true);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= seen;
+                UnityEngine.Object.DestroyImmediate(canvas);
+            }
+        }
+
+        // job 42: the offsets of a rich text's image tag read alike on a device whose locale writes a
+        // decimal comma
+        [Fact]
+        public void HtmlPosition_ReadsFractionsUnderADecimalCommaLocale()
+        {
+            var old = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            try
+            {
+                var hp = HtmlPosition.Read("x=0.5 y=-1.25");
+                Assert.Equal(0.5f, hp.x);
+                Assert.Equal(-1.25f, hp.y);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = old;
+            }
+        }
+
+        // job 42: a stick lifted and pressed again before the next tick stays on the followed
+        // entity's input, so the drag that follows still steers it
+        [Fact]
+        public void Joystick_PressedAgainBeforeTheTick_StaysOnTheEntity()
+        {
+            var host = tests.game_ai.GameAiWorld.Create(0x7601);
+            game.ai.entity.SceneIO.Init(host, game.ai.entity.SceneIOType.Default);
+            var follow = game.manager.SceneCenter.followTarget;
+            game.manager.SceneCenter.followTarget = host;
+            var canvas = new GameObject("hud", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("stick", typeof(RectTransform));
+            go.SetActive(false);
+            go.transform.SetParent(canvas.transform, false);
+            var stick = go.AddComponent<global::mono.ui.joystick.FlexJoystick>();
+            typeof(FlexJoystick_Dll).GetField("_controller", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(stick, new GameObject("ctrl", typeof(RectTransform)));
+            go.SetActive(true);
+            try
+            {
+                var press = new PointerEventData(null) { position = Vector2.zero };
+                ((IPointerDownHandler)stick).OnPointerDown(press);
+                ((IPointerUpHandler)stick).OnPointerUp(press);
+                ((IPointerDownHandler)stick).OnPointerDown(press);
+                tests.game_ai.GameAiWorld.Frame(1);
+                Assert.True(host.io.heap.Contains(stick));
+            }
+            finally
+            {
+                game.manager.SceneCenter.followTarget = follow;
+                UnityEngine.Object.DestroyImmediate(canvas);
+                game.lua.BridgeCallEntity.Dispose(0x7601);
+            }
         }
 
         // job 42: a list pane without a scroll rect lays its first cell at the pane's top-left corner
@@ -185,6 +316,104 @@ namespace tests.game_rest
             hits[0].gameObject.GetComponent<IPointerClickHandler>().OnPointerClick(click);
             Assert.Equal(("chat", "shop"), heard);
             UnityEngine.Object.Destroy(canvas);
+        }
+
+        // job 42: a skill button whose locate mode is set while it is hidden shows its trigger again
+        // when it is shown
+        [Fact]
+        public void SkillControl_ModeSetWhileHidden_ShowsTriggerOnEnable()
+        {
+            var go = new GameObject("skill", typeof(RectTransform));
+            go.SetActive(false);
+            var presser = new GameObject("presser", typeof(RectTransform)).AddComponent<global::mono.ui.joystick.SkillTrigger_Normal>();
+            presser.transform.SetParent(go.transform, false);
+            var control = go.AddComponent<global::mono.ui.joystick.SkillControl>();
+            control.presser = presser;
+            go.SetActive(true);
+            go.SetActive(false);
+            ((IValueField<int>)control).SetValue((int)game.ai.machine.vo.SkillLocateMode.AutoLock);
+            go.SetActive(true);
+            Assert.True(presser.gameObject.activeSelf);
+        }
+
+        // job 42: a typing text given a shorter text while it still types types the new text and
+        // tells its end once
+        [Fact]
+        public void TextPrint_ShorterTextWhilePrinting_EndsOnce()
+        {
+            var go = new GameObject("say", typeof(RectTransform));
+            var label = new GameObject("label", typeof(RectTransform)).AddComponent<global::mono.ui.elements.PText>();
+            label.transform.SetParent(go.transform, false);
+            var print = go.AddComponent<global::mono.ui.elements.TextPrint>();
+            var ends = 0;
+            print.AddListener(_ => ends++);
+            print.text = "hello";
+            Player.RunFrame(0.2f);
+            print.text = "ok";
+            for (var i = 0; i < 10; i++) Player.RunFrame(0.2f);
+            Assert.Equal("ok", label.text);
+            Assert.Equal(1, ends);
+        }
+
+        // job 42: in a toggle group, switching on a toggle before the one that is on tells the
+        // group's listeners
+        [Fact]
+        public void ToggleGroup_EarlierToggleOn_RaisesChange()
+        {
+            var go = new GameObject("tabs", typeof(RectTransform));
+            var group = go.AddComponent<global::mono.ui.elements.ToggleGroup>();
+            var toggles = new PToggle_Dll[3];
+            for (var i = 0; i < toggles.Length; i++)
+            {
+                toggles[i] = new GameObject("tab" + i, typeof(RectTransform)).AddComponent<global::mono.ui.elements.PToggle>();
+                toggles[i].transform.SetParent(go.transform, false);
+                toggles[i].group = group;
+            }
+            toggles[2].isOn = true;
+            string heard = null;
+            group.AddListener(n => heard = n);
+            toggles[0].isOn = true;
+            Assert.Equal("tabs", heard);
+            Assert.False(toggles[2].isOn);
+        }
+
+        // job 42: a password input that showed its placeholder keeps a value set from code masked
+        [Fact]
+        public void TextInput_PasswordSetFromCode_StaysMasked()
+        {
+            var look = new GameObject("look", typeof(RectTransform));
+            look.SetActive(false);
+            look.AddComponent<UnityEngine.UI.InputField>();
+            new GameObject("label", typeof(RectTransform)).AddComponent<global::mono.ui.elements.PText>().transform.SetParent(look.transform, false);
+            var go = new GameObject("password", typeof(RectTransform));
+            go.SetActive(false);
+            var input = go.AddComponent<global::mono.ui.controls.UITextInput>();
+            input.prefab = look;
+            input.contentType = UnityEngine.UI.InputField.ContentType.Password;
+            go.SetActive(true);
+            input.DrawNow();
+            input.text = "secret";
+            input.DrawNow();
+            Assert.Equal(UnityEngine.UI.InputField.ContentType.Password, go.GetComponentInChildren<UnityEngine.UI.InputField>().contentType);
+        }
+
+        // job 42: a bar given a new range after it was drawn shows the value within that range
+        [Fact]
+        public void UIBar_RangeSetAfterDraw_ReachesTheBar()
+        {
+            var look = new GameObject("look", typeof(RectTransform));
+            look.SetActive(false);
+            look.AddComponent<global::mono.ui.elements.Bar>();
+            var go = new GameObject("exp", typeof(RectTransform));
+            go.SetActive(false);
+            var bar = go.AddComponent<global::mono.ui.controls.UIBar>();
+            bar.prefab = look;
+            go.SetActive(true);
+            bar.DrawNow();
+            ((IRangeField<float>)bar).SetRange(0, 10);
+            bar.value = 5;
+            bar.DrawNow();
+            Assert.Equal(0.5f, bar.normalizedValue, 3);
         }
     }
 }

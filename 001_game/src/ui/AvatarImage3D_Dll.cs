@@ -665,7 +665,8 @@ namespace game.ui
             if (_auxilary.Count > 0) {
                 // Only parts not yet loaded are fetched. One failure stops the whole build before
                 // anything is merged.
-                foreach (var avatarPart in _auxilary.Values.Where(avatarPart => !avatarPart.prefab)) {
+                AvatarPart avatarPart;
+                while ((avatarPart = _auxilary.Values.FirstOrDefault(o => !o.prefab)) != null) {
                     e = instantLoad ? loader.Read(avatarPart.slot.prefab, AssetLife.SceneLife) : loader.Load(avatarPart.slot.prefab, AssetLife.SceneLife);
                     while (e.MoveNext()) yield return null;
 
@@ -775,9 +776,9 @@ namespace game.ui
                     _startrotate = image.rotate;
                 }
                 // For example, 300 pixels to the left at 0.1 gives an extra 30 degrees. The modulo
-                // keeps the offset between -540 and 540.
+                // keeps the offset between -360 and 360.
                 var offset = (_startx - eventData.position.x) * flexiblity;
-                offset = offset % 540.0f;
+                offset = offset % 360.0f;
                 image.rotate = offset + _startrotate;
             }
         }

@@ -185,7 +185,10 @@ namespace dorlabex.server
 			// Detaches auto-escort from the followed entity through the static reference to this
 			// instance.
 			BridgeFieldEscort.instance.StopField();
-			BridgeFieldEscort.instance = null;
+			if (BridgeFieldEscort.instance == this)
+			{
+				BridgeFieldEscort.instance = null;
+			}
 		}
 
 		public PKSingle _pkSingle;
@@ -199,7 +202,10 @@ namespace dorlabex.server
 			{
 				if (SceneCenter.followTarget is IModelEntity entity)
 				{
-					entity.Attach(new Aux_AutoEscort(this));
+					if (entity.GetAttach<Aux_AutoEscort>() == null)
+					{
+						entity.Attach(new Aux_AutoEscort(this));
+					}
 					break;
 				}
 				yield return null;
