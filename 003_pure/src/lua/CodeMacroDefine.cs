@@ -40,25 +40,15 @@ namespace pure.lua
         {
             // Directive lines themselves are never emitted.
             if (_defineline) return false;
-            if (_scopes.Count == 0)
-            {
-                return true;
-            }
-            Scope scope = _scopes.Peek();
-            if (scope.taken || _scopes.Skip(1).Any(s => !Active(s))) return false;
-            // A scope is active when its name equals any defined symbol; inScope is true for
-            // "#if X" and false for "#if !X", and #else flips it.
-            foreach (var define in _defines)
-            {
-                if (scope.Contains(define))
-                {
-                    return scope.inScope;
-                }
-            }
-            // No define matched: "#if X" drops the block, "#if !X" keeps it.
-            return !scope.inScope;
+            // A line is kept only when every open scope is active.
+            return _scopes.All(Active);
         }
 
+        /// <summary>
+        /// A scope is active when its name equals any defined symbol; inScope is true for "#if X"
+        /// and false for "#if !X", and #else flips it. No define matched: "#if X" drops the block,
+        /// "#if !X" keeps it. A branch after one already taken in its chain is never active.
+        /// </summary>
         private bool Active(Scope s)
         {
             if (s.taken) return false;
