@@ -164,14 +164,8 @@ namespace UnityEngine
         public Material(Material source)
         {
             shader = source.shader; name = source.name; renderQueue = source.renderQueue; enableInstancing = source.enableInstancing;
-            CopyPropertiesFromMaterial(source);
-        }
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            m_Values.Clear(); m_Keywords.Clear();
-            foreach (var kv in mat.m_Values) m_Values[kv.Key] = kv.Value;
-            m_Keywords.UnionWith(mat.m_Keywords);
+            foreach (var kv in source.m_Values) m_Values[kv.Key] = kv.Value;
+            m_Keywords.UnionWith(source.m_Keywords);
         }
 
         public Shader shader { get; set; }

@@ -37,15 +37,11 @@ namespace dorlabex.UI
 
             // The copy keeps the base material's properties and takes only its shader from
             // grayMaterial.
-            if (m_grayCopy == null)
-                m_grayCopy = new Material(baseMaterial);
-            else
-            {
-                m_grayCopy.shader = baseMaterial.shader;
-                m_grayCopy.CopyPropertiesFromMaterial(baseMaterial);
-            }
-            var final_material = m_grayCopy;
+            if (m_grayCopy != null)
+                Destroy(m_grayCopy);
+            var final_material = new Material(baseMaterial);
             final_material.shader = grayMaterial.shader;
+            m_grayCopy = final_material;
             baseMaterial = GetValue() ? baseMaterial : final_material;
             return baseMaterial;
         }
