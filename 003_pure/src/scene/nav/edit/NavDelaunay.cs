@@ -289,7 +289,7 @@ namespace pure.scene.nav.edit
             }
             // Truncating to ten decimals makes near-equal angles compare equal, which feeds the
             // tie-break in Triangulate.
-            return Mathf.Floor(Mathf.Acos((v0.x * v1.x + v0.y * v1.y) / (dotp * dotp1)) * 10000000000.0f) / 10000000000.0f;
+            return Mathf.Floor(Mathf.Acos(Mathf.Clamp((v0.x * v1.x + v0.y * v1.y) / (dotp * dotp1), -1.0f, 1.0f)) * 10000000000.0f) / 10000000000.0f;
         }
 
         internal readonly List<NavEdge> edgeList = new List<NavEdge>();
