@@ -326,9 +326,9 @@ namespace pure.scene.nav.edit
 			}
 
 			quadtree = new NavQTreeNode();
-			// Triangulation needs more than three vertices here; exactly three falls into the
+			// Triangulation needs at least three vertices here; fewer fall into the
 			// empty branch.
-			if (num > 3) {
+			if (num >= 3) {
 				var deln = new NavDelaunay();
 				deln.Triangulate(_vertices);
 				_contours = deln.contours;
@@ -710,6 +710,7 @@ namespace pure.scene.nav.edit
 				to._triangles[i].passable = _triangles[i].passable;
 				to._triangles[i].terrainMode = _triangles[i].terrainMode;
 			}
+			to.RecalculateObstacle();
 		}
 
 		/// <summary>
