@@ -170,6 +170,9 @@ namespace pure.scene.nav.edit
 			// A point is tested against the head only when forward travel is allowed and against
 			// the tail only when backward travel is allowed. The result doubles as the NavJumpDir
 			// value.
+			if(_queue.Count == 0) {
+				return -1;
+			}
 			if((direction& NavDirection.Forward)!=0 && HitPoint(testPoit, head.ToVec())) {
                 return NavJumpFinder.HEAD_TAIL;
             }
