@@ -27,6 +27,7 @@ namespace pure.scene.nav.edit
             if (data.inTri == null)
             {
                 utils.debug.GlobalLogger.Warn("no triangle found under position: " + ray.pos.ToString());
+                return;
             }
 
             string log = "start" + ray.pos.ToString() + ":" + ray.dir.ToString() + ":" + length.ToString() + ":" +
