@@ -74,9 +74,12 @@ namespace pure.scene.nav.edit
         {
             if (tri.qNode == this)
             {
-                _triangles.Remove(tri);
+                if (_triangles != null && _triangles.Remove(tri))
+                {
+                    numTriangles--;
+                }
+
                 tri.qNode = null;
-                numTriangles--;
             }
         }
 
@@ -161,21 +164,24 @@ namespace pure.scene.nav.edit
             return null;
         }
         /// <summary>
-        /// Builds children as a side effect. Because recursion always descends, this returns null
-        /// even when the area fits a cell.
+        /// Builds children as a side effect. Returns the deepest cell, down to maxLevel, that fully
+        /// contains the area, or null when this node does not contain it.
         /// </summary>
         public NavQTreeNode GetQuadByArea(Rect area)
         {
-            BuildChildren();
-            foreach (var child in _nodes)
+            if (level < maxLevel)
             {
-                if (child.ContainsRect(area))
+                BuildChildren();
+                foreach (var child in _nodes)
                 {
-                    return child.GetQuadByArea(area);
+                    if (child.ContainsRect(area))
+                    {
+                        return child.GetQuadByArea(area);
+                    }
                 }
             }
 
-            return null;
+            return ContainsRect(area) ? this : null;
         }
 
         /// <summary>
