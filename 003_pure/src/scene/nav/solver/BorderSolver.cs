@@ -69,7 +69,7 @@ namespace pure.scene.nav.solver
                     {
                         // dir points so that the passable side is consistent, and a non-negative
                         // cross product keeps only edges whose passable side faces the point.
-                        var dir = (n.leftTri.passable ? n.end.ToVec2() - n.start.ToVec2() : n.start.ToVec2() - n.end.ToVec2());
+                        var dir = (n.leftTri != null && n.leftTri.passable ? n.end.ToVec2() - n.start.ToVec2() : n.start.ToVec2() - n.end.ToVec2());
                         var check = VectorMath.ToVec2(VectorMath.NearestToSegment(_point, n.start.ToVec(), n.end.ToVec())) - VectorMath.ToVec2(_point);
                         if (VectorMath.Cross(check, dir) >= 0)
                         {
