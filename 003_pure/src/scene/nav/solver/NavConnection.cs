@@ -54,9 +54,19 @@ namespace pure.scene.nav.solver
                                 return false;
                             }
                             var outEdge = GetOutEdge(curTri, inEdge);
+                            if (outEdge == null)
+                            {
+                                connect = false;
+                                return false;
+                            }
                             // Walks triangle to triangle through the edge the segment crosses,
                             // excluding the edge just entered, so the walk moves forward.
                             curTri = outEdge.GetOtherTriangle(curTri);
+                            if (curTri == null)
+                            {
+                                connect = false;
+                                return false;
+                            }
                             inEdge = outEdge;
                         }
                         connect = true;
