@@ -97,7 +97,6 @@ namespace pure.scene.nav.solver
                 }
             }
             // Reached only when the walk finishes, so the end point is the exit.
-            result = NavIntersectionType.FULL_CONNECTION;
             this.exitPoint = _end;
         }
 
