@@ -183,13 +183,21 @@ namespace pure.scene.nav.solver
                 if (node != null)
                 {
                     var intersection = node.triangle.FindNearestEdgeTo(_criteria.destiny);
-                    
-                    _criteria.ResetDestiny(node.triangle, intersection.point);
+                    if (intersection != null)
+                    {
+                        _criteria.ResetDestiny(node.triangle, intersection.point);
                 
-                    _startTri = _criteria.startTriangle;
-                    _endTri = _criteria.destinyTriangle;
-                    _hashMap.Clear();
-                    StartCalc();
+                        _startTri = _criteria.startTriangle;
+                        _endTri = _criteria.destinyTriangle;
+                        _hashMap.Clear();
+                        StartCalc();
+                    }
+                    else
+                    {
+                        // The goal lies inside this node's triangle, so its chain is the route.
+                        _criteria.builder.node = node;
+                        _criteria.builder.Start();
+                    }
                 }
 
             }
