@@ -19,15 +19,15 @@ namespace pure.stateMachine.builtin
 
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
-            // The node stays running only while check passes at start; an immediate fail completes
-            // it.
-            this.GetContext<RpxZero>(input).status = this.check(input) ? CompStatus.RUNING : CompStatus.COMPLETE;
+            // The node completes at once when check passes at start; otherwise it stays running
+            // until it does.
+            this.GetContext<RpxZero>(input).status = this.check(input) ? CompStatus.COMPLETE : CompStatus.RUNING;
         }
 
         private bool check(CpxInput input)
         {
-            // An unknown parameter id counts as a passing check, so the node keeps running rather
-            // than failing.
+            // An unknown parameter id counts as a passing check, so the node completes rather
+            // than blocking.
             if (!input.control.source.TryGet(this.paramId, out var param)) return true;
 
             switch (param.type)
