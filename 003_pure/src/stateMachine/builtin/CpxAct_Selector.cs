@@ -49,9 +49,13 @@ namespace pure.stateMachine.builtin
                         return st;
                     case BehaviorStatus.Failure:
                         child.Stop(input, output);
-                        // With stopOnfail, the first failure ends the node without storing FAILURE
+                        // With stopOnfail, the first failure ends the node and stores FAILURE
                         // in the context.
-                        if (this.stopOnfail) return BehaviorStatus.Failure;
+                        if (this.stopOnfail)
+                        {
+                            context.status = CompStatus.FAILURE;
+                            return BehaviorStatus.Failure;
+                        }
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
