@@ -85,7 +85,7 @@ namespace pure.stateMachine.core
 
         protected virtual void DoDispose(bool disposing)
         {
-            disposeEvent?.Invoke();
+            if (disposing) disposeEvent?.Invoke();
             disposeEvent = null;
         }
 

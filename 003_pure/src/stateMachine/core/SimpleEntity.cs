@@ -105,7 +105,7 @@ namespace pure.stateMachine.core
 
         protected override void DoDispose(bool disposing)
         {
-            DisposeSelf();
+            if (disposing) DisposeSelf();
             base.DoDispose(disposing);
         }
 
