@@ -112,7 +112,7 @@ namespace pure.stateMachine.machine
 				_updating = true;
 				for (int i = 0; i < _machines.Length; i++)
 				{
-					_machines[i].UpdateNow(now);
+					_machines[i]?.UpdateNow(now);
 				}
 			}
 			catch (Exception e)
@@ -149,7 +149,7 @@ namespace pure.stateMachine.machine
 			{
 				for (int i = 0; i < _machines.Length; i++)
 				{
-					_machines[i].Exit();
+					_machines[i]?.Exit();
 				}
 				_machines = null;
 			}
