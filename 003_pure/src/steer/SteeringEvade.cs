@@ -10,8 +10,8 @@ namespace pure.steer
         {
             Vector3 distance = target.position - entity.position;
             // Look-ahead time is distance over the target's top speed; a zero maxSpeed gives
-            // infinity.
-            var updates_ahead = distance.magnitude / target.maxSpeed;
+            // no look-ahead.
+            var updates_ahead = target.maxSpeed != 0 ? distance.magnitude / target.maxSpeed : 0f;
 
             var fleeImpl = new SteeringFlee
             {
