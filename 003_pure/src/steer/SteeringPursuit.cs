@@ -11,7 +11,7 @@ namespace pure.steer
             Vector3 distance = target.position - entity.position;
             // Predicts where the target will be, e.g. 10 units away at speed 5 looks 2 updates
             // ahead.
-            var updates_ahead = distance.magnitude / target.maxSpeed;
+            var updates_ahead = target.maxSpeed != 0 ? distance.magnitude / target.maxSpeed : 0f;
 
             var seekImpl = new SteeringSeek
             {
