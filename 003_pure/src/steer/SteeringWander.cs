@@ -19,9 +19,9 @@ namespace pure.steer
 
             // randomly displacement
             circlePos = new Vector3(
-                Random.value * jitter,
-                Random.value * jitter,
-                Random.value * jitter
+                Random.Range(-1f, 1f) * jitter,
+                Random.Range(-1f, 1f) * jitter,
+                Random.Range(-1f, 1f) * jitter
             );
         
             wander = wander + circlePos;
