@@ -159,7 +159,14 @@ namespace pure.ticker
                 if (multFrame <= 0)
                     return;
 
-                s_logic_time += s_interval * multFrame;
+                for (var i = 1; i < multFrame; i++)
+                {
+                    s_logic_time += s_interval;
+                    frameCount++;
+                    logicCallback?.Invoke();
+                }
+
+                s_logic_time += s_interval;
             }
             else
             {
