@@ -100,6 +100,7 @@ namespace pure.ticker
             finally
             {
                 _updating = false;
+                clearing = false;
 
                 purge_items();
             }
@@ -177,6 +178,13 @@ namespace pure.ticker
         public virtual void Clear()
         {
             clearing = true;
+            if (_updating)
+            {
+                for (var i = 0; i < m_queue.Count; i++)
+                    m_queue[i] = null;
+                _needpurge = true;
+                return;
+            }
             m_queue.Clear();
             _updating = false;
             clearing = false;
