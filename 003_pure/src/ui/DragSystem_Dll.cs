@@ -167,6 +167,9 @@ namespace pure.ui {
         /// </summary>
         protected override void OnDestroy() {
             RemoveAllListeners();
+            if (_system) {
+                _system.RemoveDrop(this);
+            }
             base.OnDestroy();
         }
 
