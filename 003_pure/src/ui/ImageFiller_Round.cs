@@ -42,10 +42,10 @@ namespace pure.ui
 
             Matrix4x4 matrix = skew.Skew();
 
-            pos = matrix.MultiplyPoint(pos);
+            Vector2 skewedPos = matrix.MultiplyPoint(pos);
             UIVertex vertex = new UIVertex()
             {
-                position = pos, uv0 = GraphicTools.TransferUV(pos, posR, uvR), color = color,
+                position = skewedPos, uv0 = GraphicTools.TransferUV(skewedPos, posR, uvR), color = color,
             };
             toFill.AddVert(vertex);
 
@@ -62,9 +62,9 @@ namespace pure.ui
                 var _uv = GraphicTools.TransferUV(p, posR, uvR);
                 toFill.AddVert(p, color, _uv);
 
-                if (i >= 1)
+                if (i >= 1 && (i < numEdge || fillAmount < 1))
                 {
-                    toFill.AddTriangle(0, i - 1, i);
+                    toFill.AddTriangle(0, i, i + 1);
                 }
 
                 if (v1 > angle)
@@ -107,7 +107,6 @@ namespace pure.ui
             var radius1 = min - thickness;
 
             var centre = new Vector2(drawingDimensions.x + width * 0.5f, drawingDimensions.y + height * 0.5f);
-            centre = matrix.MultiplyPoint(centre);
 
             float per_edge = Mathf.PI * 2 / numEdge;
             var uv = DataUtility.GetOuterUV(sprite);
