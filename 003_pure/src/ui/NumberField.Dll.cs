@@ -127,6 +127,7 @@ namespace pure.ui
                 {
                     case NumberChangeMode.Sudden:
                         _value = value;
+                        _targetValue = value;
                         invalidate(InvalidateType.Data, true);
                         break;
                     case NumberChangeMode.CharByChar:
@@ -1111,8 +1112,8 @@ namespace pure.ui
             int chars_count = Mathf.Min(_numFigure, text.Length);
 
             float p_x = (fontsize.x * chars_count + _letterSpace * Math.Max(0, chars_count - 1)) * scale;
-            // The preferred height uses the full strip height, not the scaled row height.
-            float p_y = rowheight;
+            // The preferred height uses the height of one unscaled row, not the full strip height.
+            float p_y = fontheight;
             _preferSize.x = p_x;
             _preferSize.y = p_y + _margin.x + _margin.y;
         }
