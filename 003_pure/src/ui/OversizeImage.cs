@@ -202,15 +202,15 @@ namespace pure.ui
             var sprite = info.sprite;
             var size = _sprites.textureSize;
             var padding = new Vector4();
-            var spritePadding = DataUtility.GetPadding(sprite);
+            var spritePadding = sprite ? DataUtility.GetPadding(sprite) : Vector4.zero;
             var rect = info.rect;
             // info.rect counts y from the top. Flipping it makes padding.y the gap below the tile
             // and padding.w the gap above it.
             rect.y = size.y - rect.yMax;
             padding.x = rect.x + spritePadding.x;
             padding.y = rect.y + spritePadding.y;
-            padding.z = size.x - rect.xMax - spritePadding.z;
-            padding.w = size.y - rect.yMax - spritePadding.w;
+            padding.z = size.x - rect.xMax + spritePadding.z;
+            padding.w = size.y - rect.yMax + spritePadding.w;
             return padding;
         }
 
