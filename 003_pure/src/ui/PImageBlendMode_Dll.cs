@@ -35,6 +35,15 @@ namespace pure.ui
         }
 
         private Sprite _sprite;
+        private Material _material;
+        private Material _baseMaterial;
+
+        protected override void OnDestroy()
+        {
+            if (_material) DestroyImmediate(_material);
+            base.OnDestroy();
+        }
+
         protected override void OnEnable()
         {
             if (_image == null) { _image = GetComponent<IImage>(); }
@@ -51,26 +60,32 @@ namespace pure.ui
         public Material GetModifiedMaterial(Material baseMaterial)
         {
             if (_image == null) { return null; }
-            // Writes straight into the material passed in, not into a copy.
-            baseMaterial.SetInt(utils.material.ShaderProperty.Source, (int) src);
-            baseMaterial.SetInt(utils.material.ShaderProperty.Dest, (int) dest);
-            baseMaterial.renderQueue = renderQueue;
+            // Writes into a private copy of the material passed in.
+            var fresh = _material == null || _baseMaterial != baseMaterial;
+            if (fresh) {
+                if (_material) DestroyImmediate(_material);
+                _material = new Material(baseMaterial);
+                _baseMaterial = baseMaterial;
+            }
+            _material.SetInt(utils.material.ShaderProperty.Source, (int) src);
+            _material.SetInt(utils.material.ShaderProperty.Dest, (int) dest);
+            _material.renderQueue = renderQueue;
             var sp = _image.sprite;
-            // Shader and textures change only when the sprite differs from the last one seen here.
-            if (sp != _sprite) {
+            // Shader and textures change only when the sprite or the base material differs from the last one seen here.
+            if (sp != _sprite || fresh) {
                 _sprite = sp;
                 // A sprite with a split alpha texture needs the ETC1 variant, fed both the color
                 // and alpha textures.
                 if (_sprite && _sprite.associatedAlphaSplitTexture) {
-                    baseMaterial.shader = GetETC1();
-                    baseMaterial.mainTexture = _sprite.texture;                    
-                    baseMaterial.SetTexture(utils.material.ShaderProperty.AlphaTex, _sprite.associatedAlphaSplitTexture);
+                    _material.shader = GetETC1();
+                    _material.mainTexture = _sprite.texture;                    
+                    _material.SetTexture(utils.material.ShaderProperty.AlphaTex, _sprite.associatedAlphaSplitTexture);
                 } else {
-                    baseMaterial.shader = GetNormal();  
+                    _material.shader = GetNormal();  
                 }
             }
 
-            return baseMaterial;
+            return _material;
         }
     }
 }
