@@ -79,11 +79,18 @@ namespace pure.ui
             _videoPlayer.source = VideoSource.Url;
             var url = Asset_Video.URL(_url);
             _videoPlayer.url = url;
+            _prepareFailed = false;
+            _videoPlayer.errorReceived -= on_error;
+            _videoPlayer.errorReceived += on_error;
             _videoPlayer.Prepare();
 
             while (!_videoPlayer.isPrepared)
             {
-                utils.debug.GlobalLogger.Log($"not ready: {url}");
+                if (_prepareFailed || string.IsNullOrEmpty(url))
+                {
+                    utils.debug.GlobalLogger.Log($"not ready: {url}");
+                    yield break;
+                }
                 yield return null;
             }
             
@@ -95,6 +102,13 @@ namespace pure.ui
             }
 
             set_image_visible(true);
+        }
+
+        private bool _prepareFailed;
+
+        private void on_error(VideoPlayer player, string message)
+        {
+            _prepareFailed = true;
         }
 
         protected void Update()
@@ -120,7 +134,7 @@ namespace pure.ui
         {
             _videoPlayer.loopPointReached -= on_complete;
             // Listeners hear about completion 0.5 s after the clip ends; disabling the object or
-            // calling SetValue within that time cancels the notice.
+            // calling Stop or SetValue within that time cancels the notice.
             StartCoroutine(delay_invoke());
         }
 
@@ -132,6 +146,7 @@ namespace pure.ui
 
         public void Stop()
         {
+            StopAllCoroutines();
             _videoPlayer.loopPointReached -= on_complete;
             _videoPlayer.Stop();
         }

@@ -15,6 +15,10 @@ namespace UnityEngine.Video
     {
         public delegate void EventHandler(VideoPlayer source);
         public event EventHandler loopPointReached;
+        public delegate void ErrorEventHandler(VideoPlayer source, string message);
+#pragma warning disable CS0067 // nothing is decoded here, so no error is raised
+        public event ErrorEventHandler errorReceived;
+#pragma warning restore CS0067
 
         private bool m_Playing, m_EndSent;
         private float m_Start;
