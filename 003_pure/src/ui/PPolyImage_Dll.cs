@@ -176,12 +176,8 @@ namespace pure.ui
             set
             {
                 value = Mathf.Clamp01(value);
-                // This compares against the per-edge segment cached by the last round mesh build,
-                // not against _fillAmount. With 20 edges, a change from 0.5 to 0.501 moves the
-                // segment by 0.00005, which is under 0.0001, so the call is ignored. Before any
-                // round build _fillSegment is 0, so only a value below about 0.002 per edge is
-                // skipped.
-                if (Mathf.Abs(value / _numEdge - _fillSegment) > 0.0001f)
+                // This compares against the stored _fillAmount, so any change marks the mesh dirty.
+                if (!value.Equals(_fillAmount))
                 {
                     _fillAmount = value;
                     SetVerticesDirty();
@@ -330,8 +326,7 @@ namespace pure.ui
 
                     break;
                 case ImageShape.Round:
-                    // The segment is cached here so the fillAmount setter can skip changes that
-                    // would not alter the round mesh. Only the Round shape updates it.
+                    // The per-edge segment is cached here. Only the Round shape updates it.
                     _fillSegment = _fillAmount / _numEdge;
                     if (_fillCenter)
                     {
@@ -398,7 +393,7 @@ namespace pure.ui
         }
 
         /// <summary>
-        /// Written only when a Round mesh is built; it is read by the fillAmount setter.
+        /// Written only when a Round mesh is built.
         /// </summary>
         private float _fillSegment;
 
