@@ -14,6 +14,7 @@ namespace pure.ui
         ILuaEvent
     {
         private SimpleEvent<string, bool> _events = new SimpleEvent<string, bool>();
+        private bool _pressed;
 
         public class Runtime : PPressable_Dll
         {
@@ -50,10 +51,11 @@ namespace pure.ui
         {
             // Only the left button counts, so right and middle clicks neither notify nor change
             // the visual state.
-            if (IsActive() && eventData.button == PointerEventData.InputButton.Left)
+            if (IsActive() && IsInteractable() && eventData.button == PointerEventData.InputButton.Left)
             {
                 // Listeners receive the object name and true for press or false for release. They
                 // are notified before the visual transition.
+                _pressed = true;
                 _events.Invoke(name, true);
                 DoStateTransition(SelectionState.Pressed, true);
             }
@@ -61,8 +63,11 @@ namespace pure.ui
 
         public override void OnPointerUp(PointerEventData eventData)
         {
-            if (IsActive() && eventData.button == PointerEventData.InputButton.Left)
+            // A press that was sent is always released, even if the control stopped being
+            // interactable while held.
+            if (IsActive() && _pressed && eventData.button == PointerEventData.InputButton.Left)
             {
+                _pressed = false;
                 _events.Invoke(name, false);
                 // On release the state goes straight to Normal instead of being re-evaluated, so a
                 // hovered or selected look is dropped until the next pointer event.
