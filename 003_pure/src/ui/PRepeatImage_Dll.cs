@@ -391,7 +391,7 @@ namespace pure.ui
                         // The clamp is reset, because the center pass may have left it cropped.
                         clampedUV = uvMax;
                         // Left and right sides
-                        for (int j = 0; j < repeatY; j++)
+                        for (int j = 0; j < repeatY || (_direction == Direction.Vertical && yMin + j * tileHeight < yMax); j++)
                         {
                             // The side strips step without the interval, so they do not line up
                             // with spaced center tiles.
@@ -419,7 +419,7 @@ namespace pure.ui
 
                         clampedUV = uvMax;
                         // Bottom and top sides
-                        for (int i = 0; i < repeatX; i++)
+                        for (int i = 0; i < repeatX || (_direction == Direction.Horiazontal && xMin + i * tileWidth < xMax); i++)
                         {
                             float x1 = xMin + i * tileWidth;
                             float x2 = xMin + (i + 1) * tileWidth;
