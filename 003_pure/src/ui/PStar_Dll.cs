@@ -67,6 +67,7 @@ namespace pure.ui
                 {
                     _countStar = value;
                     SetVerticesDirty();
+                    SetLayoutDirty();
                 }
             }
         }
@@ -119,6 +120,7 @@ namespace pure.ui
                 {
                     _maxCol = value;
                     SetVerticesDirty();
+                    SetLayoutDirty();
                 }
             }
         }
@@ -132,6 +134,7 @@ namespace pure.ui
                 {
                     _mode = value;
                     SetVerticesDirty();
+                    SetLayoutDirty();
                 }
             }
         }
@@ -171,6 +174,7 @@ namespace pure.ui
                 {
                     _interval = value;
                     SetVerticesDirty();
+                    SetLayoutDirty();
                 }
             }
         }
@@ -377,6 +381,8 @@ namespace pure.ui
         }
         float calculate_width()
         {
+            if (!_sprite)
+                return 0;
             var col = _maxCol == 0 ? _countStar : Mathf.Min(_maxCol,_countStar);
             // Width is col icons plus col-1 gaps. Example: 3 icons 40 wide with interval 5 gives
             // 130.
@@ -385,6 +391,8 @@ namespace pure.ui
 
         float calculdate_height()
         {
+            if (!_sprite)
+                return 0;
             // Height is row icons plus row-1 gaps, using the same row count that draw uses.
             var row = _maxCol == 0 ? 1 : Mathf.CeilToInt(_countStar*1f / _maxCol);
             return _sprite.rect.height * row + _interval.y* (row-1);
