@@ -194,9 +194,12 @@ namespace pure.ui {
                 return GetBoundInParent(transform);
             }
             var screen = transform.GetScreenBounds();
-            if (targetCoordinator) {
-                screen.min = targetCoordinator.InverseTransformPoint(screen.min);
-                screen.max = targetCoordinator.InverseTransformPoint(screen.max);
+            var canvas = transform.GetRootCanvas();
+            if (targetCoordinator && canvas) {
+                var trRoot = canvas.transform as RectTransform;
+                var shift = Vector2.Scale(trRoot.rect.size, trRoot.pivot);
+                screen.min = targetCoordinator.InverseTransformPoint(trRoot.TransformPoint(screen.min - shift));
+                screen.max = targetCoordinator.InverseTransformPoint(trRoot.TransformPoint(screen.max - shift));
             }
             return screen;
         }
@@ -273,10 +276,8 @@ namespace pure.ui {
                 // is converted to that parent's space and shifted from its pivot to its lower-left
                 // corner.
                 if (p != root && p && p != null) {
-                    screen = p.InverseTransformPoint(screen);
-                    // This uses sizeDelta, which equals the rect size only when the parent's
-                    // anchors do not stretch.
-                    screen += Vector2.Scale(p.pivot, p.sizeDelta);
+                    screen = p.InverseTransformPoint(root.TransformPoint(screen - Vector2.Scale(root.rect.size, root.pivot)));
+                    screen += Vector2.Scale(p.pivot, p.rect.size);
                 }
 
                 // Insets from Left and Bottom use the element's current size, so only the position
@@ -299,6 +300,14 @@ namespace pure.ui {
                 var selfLen = selfSize[axis];
                 var off = offset[axis];
                 var newpos = interal_adjust_postion(screenPos, rootCanvasLen, selfLen, off);
+                var p = transform.parent as RectTransform;
+                if (p != root && p) {
+                    var pt = screen;
+                    pt[axis] = newpos;
+                    pt = p.InverseTransformPoint(root.TransformPoint(pt - Vector2.Scale(rootCanvasSize, root.pivot)));
+                    pt += Vector2.Scale(p.pivot, p.rect.size);
+                    newpos = pt[axis];
+                }
 
                 var edge = axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Bottom;
                 // Only the chosen axis is set; the other axis keeps its current placement.
@@ -349,7 +358,7 @@ namespace pure.ui {
         /// <param name="child">子节点</param>
         /// <param name="localPosition">相对于布局锚点（最终显示的位置）的值</param>
         public static void Place(this RectTransform parent, RectTransform child, Vector2 localPosition) {
-            Vector2 parentSize = parent.sizeDelta;
+            Vector2 parentSize = parent.rect.size;
             // 如果没有的话，使用rect的值
             if (Vector2.zero == parentSize) {
                 parentSize = parent.rect.size;
@@ -368,12 +377,12 @@ namespace pure.ui {
             Vector3 min = new Vector3();
             // The bounds keep the child's whole box inside the parent, using the child's sizeDelta
             // and pivot, so they are correct only for non-stretched children.
-            min.x = parentSize.x * (0 - parent.pivot.x) + child.sizeDelta.x * child.pivot.x;
-            min.y = parentSize.y * (0 - parent.pivot.y) + child.sizeDelta.y * child.pivot.y;
+            min.x = parentSize.x * (0 - child.anchorMin.x) + child.sizeDelta.x * child.pivot.x;
+            min.y = parentSize.y * (0 - child.anchorMin.y) + child.sizeDelta.y * child.pivot.y;
             //计算子节点右上角相对于父节点锚点的最大值坐标
             Vector3 max = new Vector3();
-            max.x = parentSize.x * (1 - parent.pivot.x) - child.sizeDelta.x * child.pivot.x;
-            max.y = parentSize.y * (1 - parent.pivot.y) - child.sizeDelta.y * child.pivot.y;
+            max.x = parentSize.x * (1 - child.anchorMin.x) - child.sizeDelta.x * child.pivot.x;
+            max.y = parentSize.y * (1 - child.anchorMin.y) - child.sizeDelta.y * child.pivot.y;
             //限制子节点锚点的位置在父节点锚点的最大最小值坐标之间
             pos.x = Mathf.Clamp(pos.x, min.x, max.x);
             pos.y = Mathf.Clamp(pos.y, min.y, max.y);
