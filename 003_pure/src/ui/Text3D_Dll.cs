@@ -67,7 +67,9 @@ namespace pure.ui {
                 _clip      = _anim.clip;
                 // The Animation component plays only legacy clips. The clip is fetched once, on
                 // the first enable.
-                _clip.legacy = true;
+                if (_clip) {
+                    _clip.legacy = true;
+                }
             }
 
             base.OnEnable();
