@@ -63,7 +63,7 @@ namespace pure.ui
             var comp = t.GetComponent<CanvasRenderer>();
             if (comp)
             {
-                comp.SetColor(c * _multiColor);
+                comp.SetColor(_multiColor);
             }
 
             for (int i = 0, cnt = t.childCount; i < cnt; i++)
