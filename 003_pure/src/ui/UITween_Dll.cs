@@ -261,8 +261,11 @@ namespace pure.ui
 
         protected void Start()
         {
-            if (!_transform)
-                _transform = GetComponent<RectTransform>();
+            // OnEnable has already run this before playing; caching again here would store the
+            // values the tween has started to change.
+            if (_transform)
+                return;
+            _transform = GetComponent<RectTransform>();
             if (!_canvasGroup)
                 _canvasGroup = GetComponent<CanvasGroup>();
             if (!_colorGroup)
@@ -304,6 +307,8 @@ namespace pure.ui
 
         protected void OnEnable()
         {
+            if (!_transform)
+                Start();
             if (playOnAwake)
                 Play();
         }
