@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace pure.utils
 {
@@ -26,7 +27,7 @@ namespace pure.utils
         {
             set
             {
-                var str = value.ToString();
+                var str = Convert.ToString(value, CultureInfo.InvariantCulture);
                 if (!IsNumber(str, out figure))
                 {
                     boolean = bool.Parse(str);
@@ -100,7 +101,7 @@ namespace pure.utils
 
         internal static bool IsNumber(string str, out double v)
         {
-            return Double.TryParse(str, out v);
+            return Double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out v);
         }
 
         private static bool IsBoolean(string str, out bool v)
@@ -115,9 +116,9 @@ namespace pure.utils
         internal static Operand Create(string n, object v)
         {
             var o = new Operand() { name = n };
-            if (!IsNumber(v.ToString(), out o.figure))
+            if (!IsNumber(Convert.ToString(v, CultureInfo.InvariantCulture), out o.figure))
             {
-                o.boolean = Boolean.Parse(v.ToString());
+                o.boolean = Boolean.Parse(Convert.ToString(v, CultureInfo.InvariantCulture));
                 o.type = OperandType.BOOLEAN;
             }
             return o;
