@@ -65,6 +65,7 @@ namespace pure.utils.fileTools
                     // The empty final block completes the digest; md5.Hash cannot be read before
                     // it.
                     md5.TransformFinalBlock(buffer, 0, 0);
+                    isDone = true;
 
                     return md5.Hash;
                 }
