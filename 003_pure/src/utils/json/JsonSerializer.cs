@@ -42,7 +42,7 @@ namespace pure.utils.json
 			                                                                 { typeof(int), o => (JsonNode)(int)o },
 			                                                                 { typeof(short), o => (JsonNode)(short)o },
 			                                                                 { typeof(byte), o => (JsonNode)(byte)o },
-			                                                                 { typeof(ulong), o => (JsonNode)(float)(ulong)o },
+			                                                                 { typeof(ulong), o => (JsonNode)(double)(ulong)o },
 			                                                                 { typeof(uint), o => (JsonNode)(long)(uint)o },
 			                                                                 { typeof(ushort), o => (JsonNode)(ushort)o },
 			                                                                 {typeof(bool), o => (JsonNode)(bool)o},
@@ -62,7 +62,7 @@ namespace pure.utils.json
 			                                                                   { typeof(int), o => (int)o },
 			                                                                   { typeof(short), o => (short)o },
 			                                                                   { typeof(byte), o => (byte)o },
-			                                                                   { typeof(ulong), o => (ulong)(float)(float)o },
+			                                                                   { typeof(ulong), o => (ulong)(double)o },
 			                                                                   { typeof(uint), o => (uint)(long)o },
 			                                                                   { typeof(ushort), o => (ushort)o },
 			                                                                   {typeof(bool), o => (string)o == "True"},
@@ -137,6 +137,9 @@ namespace pure.utils.json
 			if (value_t.IsEnum)
 				return (int)value;
 			
+			if (value == null)
+				return null;
+
 			return write(value, deep);
 		}
 
