@@ -142,7 +142,7 @@ namespace pure.utils.mathTools
             inter = Vector2.zero;
             if (r.Equals(0f) == false)
             {
-                inter = a.point + a.direction.normalized * (r);
+                inter = a.point + a.direction * (VectorMath.Cross(a.point - b.point, b.direction) / r);
                 return true;
             }
 
