@@ -23,7 +23,7 @@ namespace pure.utils.mathTools
             perspect = Matrix4x4.identity;
             perspect[0] = pa;
             perspect[5] = f;
-            perspect[10] = far / (near - far);
+            perspect[10] = (far + near) / (near - far);
             perspect[11] = -1;
             perspect[14] = near * far / (near - far) * 2;
             perspect[15] = 0;
@@ -35,7 +35,7 @@ namespace pure.utils.mathTools
         /// </summary>
         public static void SetNearFar(ref Matrix4x4 perspect, float near, float far)
         {
-            perspect[10] = far / (near - far);
+            perspect[10] = (far + near) / (near - far);
             perspect[14] = near * far / (near - far) * 2;
         }
 
@@ -134,7 +134,7 @@ namespace pure.utils.mathTools
             norm.Normalize();
             dir.Normalize();
             
-            float d = abcd.w;
+            float d = abcd.w / ((Vector3) abcd).magnitude;
             float crossing = Vector3.Dot(norm, dir);
             inter = default;
             // The test is for exact zero, so near-parallel lines give a far point.
