@@ -107,14 +107,16 @@ namespace pure.utils.mathTools {
                 return VectorMath.DegreeTo(q1 - pp, dir) <=
                        nn;
 
-            // With two crossings, the chord midpoint and both ends are tested, since the cone may
-            // cover any of them.
+            // With two crossings, the chord midpoint and both ends are tested, and dir is checked
+            // for lying between the ends, since the cone may cover any part of the chord.
             return VectorMath.DegreeTo((q1 + q2) * 0.5f - pp, dir) <=
                    nn ||
                    VectorMath.DegreeTo(q1 - pp, dir) <=
                    nn ||
                    VectorMath.DegreeTo(q2 - pp, dir) <=
-                   nn;
+                   nn ||
+                   (VectorMath.Sign(q1 - pp, dir) * VectorMath.Sign(dir, q2 - pp) > 0 &&
+                    VectorMath.Sign(q1 - pp, dir) * VectorMath.Sign(q1 - pp, q2 - pp) > 0);
         }
 
         public bool Hit(ShapeSegment segment) {
