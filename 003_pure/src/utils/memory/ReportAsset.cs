@@ -106,6 +106,8 @@ namespace pure.utils.memory
                 }
             }
 
+            if (!running) yield break;
+
             // Progress is reported as 0.5 once writing starts.
             on_update?.Invoke("write file", 0.5f);
 
@@ -366,10 +368,10 @@ namespace pure.utils.memory
                 {
                     foreach (var o in iss)
                     {
-                        var check_type = o.GetType();
+                        var check_type = o?.GetType();
                         
-                        if (!check_type.checkable()) 
-                            break;
+                        if (check_type == null || !check_type.checkable()) 
+                            continue;
                         
                         
                         search_fields(o, paths, usageStack, closed);
