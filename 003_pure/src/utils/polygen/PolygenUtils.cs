@@ -310,6 +310,8 @@ namespace pure.utils.polygen
             var clamp = Vector2.zero;
             vertices.Add(startPoint);
             corners.Remove(startPoint);
+            if (corners.Count == 0)
+                return vertices;
             do {
                 var minDelAngle = 360f;
                 var have = false;
