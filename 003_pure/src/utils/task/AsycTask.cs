@@ -85,17 +85,23 @@ namespace pure.utils.task
         {
             get
             {
-                int n = 0;
-                for (int i = 0; i < this._list.Count; ++i)
+                lock (this._list)
                 {
-                    if (this._list[i].complete)
+                    if (complete || this._list.Count == 0)
                     {
-                        n++;
+                        return complete ? 1f : 0f;
                     }
+                    int n = 0;
+                    for (int i = 0; i < this._list.Count; ++i)
+                    {
+                        if (this._list[i].complete)
+                        {
+                            n++;
+                        }
+                    }
+                    // The list is read under the same lock that guards its disposal.
+                    return n / (float)this._list.Count;
                 }
-                // With an empty list this gives 0/0, which is NaN; it also reads the list while a
-                // background run may dispose it.
-                return n / (float)this._list.Count;
             }
         }
         void execute()
@@ -105,8 +111,11 @@ namespace pure.utils.task
                 this._list[i].Run();
             }
             // The child list is disposed after a single run, so a queue can only be executed once.
-            this._list.Dispose();
-            complete = true;
+            lock (this._list)
+            {
+                this._list.Dispose();
+                complete = true;
+            }
         }
         void run_code()
         {
