@@ -55,6 +55,7 @@ namespace pure.utils.task
                         _queue._condition.WaitOne();
                     }
                 }
+                _queue._condition.Set();
                 _thread = null;
             }
         }
@@ -86,8 +87,8 @@ namespace pure.utils.task
             {
                 _stoped = true;
             }
-            // Set wakes only one waiting worker; any others stay blocked in WaitOne until more
-            // tasks arrive.
+            // Set wakes one waiting worker; each worker sets the event again as it exits, so the
+            // others wake in turn.
             _condition.Set();
         }
         internal override void AddTask(IThreadTask t)
