@@ -163,7 +163,7 @@ namespace pure.utils.texture
                 Graphics.CopyTexture(src, 0, 0, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height
                    , dst, 0, 0, (int)dstRect.x, (int)dstRect.y);
             }
-            if (applyImediatorly)
+            if (applyImediatorly && SystemInfo.copyTextureSupport == CopyTextureSupport.None)
             {
                 dst.Apply();
             }
