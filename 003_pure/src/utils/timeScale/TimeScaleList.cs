@@ -57,10 +57,12 @@ namespace pure.utils.timeScale
         }
         public TimeScale GetScale(double now, long frame)
         {
-            // Unlike Add, Pop and Clear, this path reads and mutates the list without taking
-            // _root.
-            cache(now, frame);
-            return _scale;
+            // Like Add, Pop and Clear, this path takes _root while it reads and mutates the list.
+            lock (_root)
+            {
+                cache(now, frame);
+                return _scale;
+            }
         }
         readonly object _root = new object();
         /// <summary>
