@@ -20,6 +20,7 @@ namespace pure.utils.tween
 
         protected double startTime;
         private double _clockStart;
+        private double _pausedAt = -1;
         protected float currentTime;
         protected int loopCount = -1;
         protected TweenWrapMode loopType = TweenWrapMode.None;
@@ -72,13 +73,21 @@ namespace pure.utils.tween
 
         public TweenCore Pause()
         {
-            if (isPlaying) state = TweenState.PAUSED;
+            if (isPlaying)
+            {
+                _pausedAt = state == TweenState.STARTED ? GetCurrentTime() : -1;
+                state = TweenState.PAUSED;
+            }
             return this;
         }
 
         public TweenCore Resume()
         {
-            if (state == TweenState.PAUSED) state = TweenState.PLAYING;
+            if (state == TweenState.PAUSED)
+            {
+                if (_pausedAt >= 0) startTime += GetCurrentTime() - _pausedAt;
+                state = _pausedAt >= 0 ? TweenState.STARTED : TweenState.PLAYING;
+            }
             return this;
         }
 

@@ -116,6 +116,8 @@ namespace pure.utils.tween
         private double _startTime = 0,
             _updateTime = 0;
 
+        private bool _pausedDuringDelay;
+
 
         public TweenStruct<T> Play(double now)
         {
@@ -137,6 +139,7 @@ namespace pure.utils.tween
             if (state == TweenState.PLAYING ||
                 state == TweenState.STARTED)
             {
+                _pausedDuringDelay = state == TweenState.STARTED;
                 state = TweenState.PAUSED;
             }
 
@@ -148,7 +151,15 @@ namespace pure.utils.tween
         {
             if (state == TweenState.PAUSED)
             {
-                state       = TweenState.PLAYING;
+                if (_pausedDuringDelay)
+                {
+                    _startTime += now - _updateTime;
+                    state       = TweenState.STARTED;
+                }
+                else
+                {
+                    state = TweenState.PLAYING;
+                }
                 _updateTime = now;
             }
 
@@ -165,7 +176,11 @@ namespace pure.utils.tween
         {
             if (state == TweenState.STARTED)
             {
-                if (now < (_startTime + _delay)) return _currentValue;
+                if (now < (_startTime + _delay))
+                {
+                    _updateTime = now;
+                    return _currentValue;
+                }
                 _updateTime  = now;
                 _startTime   = now;
                 _currentTime = 0;
@@ -188,7 +203,7 @@ namespace pure.utils.tween
 
             // Duration 2 with a delta of 0.5 advances progress by 0.25; easing shapes only the
             // value, so the pass still ends at linear progress 1.
-            _currentTime = Mathf.MoveTowards(_currentTime, 1, delta / _duration);
+            _currentTime = Mathf.MoveTowards(_currentTime, 1, _duration == 0 ? 1 : delta / _duration);
 
             var t = _ease != null ? _ease(_currentTime) : _currentTime;
      
