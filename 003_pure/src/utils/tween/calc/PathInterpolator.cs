@@ -155,7 +155,7 @@ namespace pure.utils.tween.calc
         {
             int idx = 0;
             var summ = 0f;
-            for (int i = 0, len = _weights.Length - 1; i < len; i++)
+            for (int i = 0, len = _waypoints.Count - 1; i < len; i++)
             {
                 idx = i;
                 if (time < summ + _weights[i])
