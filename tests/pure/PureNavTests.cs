@@ -55,6 +55,86 @@ namespace tests.pure
             Assert.Equal(g.numVertics, back.numVertics);
         }
 
+        // a search cut short by its step limit, whose retry re-aims at the reached triangle nearest
+        // the goal, still hands back a route from the start to that re-aimed end
+        [Fact]
+        public void NavMesh_CutShortSearchStillGivesARoute()
+        {
+            var g = Floor();
+            var from = new Vector3(9, 0, 2);
+            var to = new Vector3(2, 0, 9);
+            var criteria = new NavPathCriteria(g, from, to);
+            new NavPathSolver(criteria, 1).Caculate();
+            var paths = criteria.builder.GetPath();
+            Assert.NotEmpty(paths);
+            var points = paths[0].path;
+            Assert.True(points.Count >= 2);
+            Assert.Equal(from.x, points[0].x, 3);
+            Assert.Equal(from.z, points[0].z, 3);
+            Assert.Equal(criteria.destiny.x, points[^1].x, 3);
+            Assert.Equal(criteria.destiny.z, points[^1].z, 3);
+            Assert.True((criteria.destiny - to).magnitude < (from - to).magnitude, "the end is nearer the goal");
+        }
+
+        // a floor of exactly three vertices is one triangle; a vertex on a slanted side leaves the
+        // far corner on the outline; a clone keeps the outline of the blocked notch
+        [Fact]
+        public void NavMesh_SmallSlantedAndClonedFloorsKeepTheirShape()
+        {
+            var single = new NavGeometry();
+            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(4, 0, 0), new Vector3(0, 0, 4) })
+                single.AddVertics(new NavVertex(p));
+            single.Trianglize();
+            Assert.Equal(1, single.numTriangles);
+            Assert.NotNull(single.FindTriangleUnderPoint(new Vector3(1, 0, 1)));
+
+            var slanted = new NavGeometry();
+            var corner = new NavVertex(new Vector3(4, 0, 4));
+            foreach (var v in new[] { new NavVertex(new Vector3(0, 0, 0)), new NavVertex(new Vector3(2, 0, 2)), corner, new NavVertex(new Vector3(4, 0, 0)) })
+                slanted.AddVertics(v);
+            slanted.Trianglize();
+            Assert.Contains(corner, slanted.Contours());
+
+            var g = Floor();
+            g.RecalculateObstacle();
+            var clone = (NavGeometry)g.Clone();
+            Assert.Single(g.obstacles);
+            Assert.Single(clone.obstacles);
+            Assert.Equal(g.obstacles[0].Length, clone.obstacles[0].Length);
+        }
+
+        // a segment inside the blocked notch is unconnected, one from off the mesh is changed at
+        // the point where it enters
+        [Fact]
+        public void NavMesh_SegmentTestKeepsBlockedAndChangedResults()
+        {
+            var g = Floor();
+            var blocked = new NavConnectionIntersection(g, new Vector3(6, 0, 6), new Vector3(7, 0, 7));
+            blocked.Test();
+            Assert.Equal(NavIntersectionType.FULL_UNCONNECTION, blocked.result);
+
+            var entering = new NavConnectionIntersection(g, new Vector3(-2, 0, 2), new Vector3(9, 0, 2));
+            entering.Test();
+            Assert.Equal(NavIntersectionType.CHANGE, entering.result);
+            Assert.True((entering.enterPoint - new Vector3(0, 0, 2)).magnitude < 1e-3f);
+        }
+
+        // a jump without points yet (the editor adds points after the jump) does not stop the
+        // position lookup from finding the jump behind it
+        [Fact]
+        public void NavMesh_JumpLookupSkipsAJumpWithoutPoints()
+        {
+            var g = Floor();
+            g.jumpManager.AddJump(new NavJump { pathId = 1 });
+            var jump = new NavJump { pathId = 2 };
+            jump.AddNode(new JumpPoint(2, 0, 2));
+            jump.AddNode(new JumpPoint(8, 0, 2));
+            g.jumpManager.AddJump(jump);
+            var found = g.jumpManager.FindPathByPosition(new Vector3(2, 0, 2));
+            Assert.NotNull(found);
+            Assert.Equal(2, found.pathId);
+        }
+
         // job 14: the native nav library loads the encoded mesh and finds a path the pure side reads
         [Fact]
         public unsafe void NativeNav_LoadsMeshAndFindsPath()
