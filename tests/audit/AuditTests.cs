@@ -4,8 +4,11 @@ using pure.assetdb;
 using pure.database.kv;
 using pure.net;
 using pure.utils.json;
+using pure.stateMachine.core;
+using pure.ticker;
 using pure.stateMachine.machine;
 using pure.utils;
+using pure.utils.enumeration;
 using tests.game_ai;
 using UnityEngine;
 using Xunit;
@@ -95,6 +98,37 @@ namespace tests.audit
             foreach (var go in gos) Object.DestroyImmediate(go);
             BridgeCallEntity.Dispose(0x7a03);
             BridgeCallEntity.Dispose(0x7a04);
+        }
+    }
+
+    public class AuditMachineTests
+    {
+        const int BLOCK_ON_PARAM = 1419543335, SET_PARAM = 807188332;
+
+        sealed class Host : ComplexEntity
+        {
+            public override void Initialize() { }
+        }
+
+        // the ai:blockByParamSet action holds its state until the parameter reaches the target, so
+        // the setter after it runs only then (it completed at once, and the setter ran on entering)
+        [Fact]
+        public void BlockOnParameter_HoldsTheStateUntilTheParameterIsSet()
+        {
+            var m = new MachineBytes();
+            var block = m.Node(BLOCK_ON_PARAM, 11, f => { f.WriteInt(0); f.WriteLong(40); f.WriteFloat(1); f.WriteInt((int) ValueCompareType.GreatEqual); });
+            var set = m.Node(SET_PARAM, 12, f => { f.WriteInt(0); f.WriteLong(40); f.WriteFloat(5); });
+            var host = new Host { time = new TimeVo { time = 1 } };
+            var rpx = host.runtimeController;
+            rpx.ChangeSource(CpxDecoder.DecodeSingle(m.Bytes(m.Controller("audit_block", "hp", CpxParameterType.Float,
+                m.State(10, "wait", true, 1, new[] { block, set })))));
+            var hp = "hp".GetHashCode();
+            rpx.UpdateNow(1);
+            Assert.Equal(0f, rpx.GetParam().GetFloat(hp));
+            rpx.GetParam().SetFloat(hp, 1);
+            host.time = new TimeVo { time = 2 };
+            rpx.UpdateNow(2);
+            Assert.Equal(5f, rpx.GetParam().GetFloat(hp));
         }
     }
 

@@ -38,6 +38,29 @@ namespace tests.pure
             Assert.True(stay.times[3] >= stay.times[0]);
         }
 
+        class Clearer : ITicker
+        {
+            public TickerHeap heap;
+            public void Tick(double now) => heap.Clear();
+        }
+
+        // a ticker may clear its heap while the heap ticks: the pass stops there and the heap is
+        // empty after it (Clear emptied the list under the running loop, which indexed past its end)
+        [Fact]
+        public void TickerHeap_ClearedByATickerStopsThePass()
+        {
+            var heap = new TickerHeap();
+            var after = new Counter();
+            heap.Add(new Clearer { heap = heap });
+            heap.Add(after);
+            heap.Execute(1);
+            Assert.Empty(after.times);
+            Assert.Equal(0, heap.size);
+            heap.Add(after);
+            heap.Execute(2);
+            Assert.Equal(new[] { 2d }, after.times);
+        }
+
         class Step : ISubTask<List<string>>
         {
             private readonly string _name;
