@@ -52,5 +52,23 @@ namespace tests.drag
             Assert.Equal(new[] { DropStatus.DropEnter, DropStatus.Dropped }, dropped);
             Object.Destroy(canvas);
         }
+
+        // A destroyed drop target leaves its system's drop set, so the system holds no dead target.
+        [Fact]
+        public void DestroyedDropableLeavesTheSystem()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas), typeof(EventSystem));
+            var system = canvas.AddComponent<DragSystem>();
+            var target = Child(canvas.transform, "target", Vector2.zero).gameObject;
+            var drop = target.AddComponent<Dropable>();
+            ((IUIDropable)drop).SetWorker(system, d => true);
+            var drops = (HashSet<IUIDropable>)typeof(DragSystem_Dll).GetField("_droplist", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(system);
+            Assert.Single(drops);
+
+            Object.Destroy(target);
+            Player.RunFrame(0.1f);
+            Assert.Empty(drops);
+            Object.Destroy(canvas);
+        }
     }
 }
