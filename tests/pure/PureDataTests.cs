@@ -78,6 +78,27 @@ namespace tests.pure
             Assert.Throws<FormatException>(() => Formular.Caculate("1+2)"));
         }
 
+        // a constant with a decimal point means the same under a culture that writes a decimal
+        // comma (the point was read as a group separator: 1.5 became 15)
+        [Fact]
+        public void Formular_ReadsTheDecimalPointInAnyCulture()
+        {
+            var prev = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            try
+            {
+                Assert.Equal(3d, Convert.ToDouble(Formular.Caculate("1.5*2")));
+                Assert.Equal(5d, Convert.ToDouble(Formular.Caculate("{b}*2", new Dictionary<string, object> { { "b", 2.5 } })));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = prev;
+            }
+        }
+
         // job 30: hashes: the 128-bit HashCode of an MD5 prints as the hex of FileHash, parses back
         [Fact]
         public void HashCode_MatchesFileHashAndParsesBack()

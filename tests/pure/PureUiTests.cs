@@ -3,6 +3,7 @@ using pure.lua;
 using pure.ui;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -184,6 +185,182 @@ namespace tests.pure
             var pair = ((IValueField<LuaStruct<long, long>>)field).GetValue();
             Assert.Equal(5, pair.value0);
             Assert.Equal(5, pair.value1);
+            Object.DestroyImmediate(go);
+        }
+
+        // a star row whose sprite is not set yet goes through the layout passes with size 0 (both
+        // passes read the null sprite's rect)
+        [Fact]
+        public void PStar_LayoutWithoutSpriteIsEmpty()
+        {
+            var stars = new GameObject("stars", typeof(RectTransform)).AddComponent<Stars>();
+            stars.alignMode = PStar_Dll.AlignMode.Assign;
+            stars.CalculateLayoutInputHorizontal();
+            stars.CalculateLayoutInputVertical();
+            Assert.Equal(Vector2.zero, new Vector2(stars.preferredWidth, stars.preferredHeight));
+        }
+
+        public class RepeatImage : PRepeatImage_Dll
+        {
+            public void Fill(VertexHelper vh) => OnPopulateMesh(vh);
+        }
+
+        // a vertical bordered strip with spaced center tiles: the left side strips reach the top
+        // border (they were counted with the interval but stepped without it, so half was missing)
+        [Fact]
+        public void PRepeatImage_SideStripsSpanTheHeight()
+        {
+            var go = new GameObject("repeat", typeof(RectTransform));
+            ((RectTransform)go.transform).sizeDelta = new Vector2(30, 100);
+            var img = go.AddComponent<RepeatImage>();
+            img.sprite = Sprite.Create(new Texture2D(30, 30), new Rect(0, 0, 30, 30), Vector2.zero, 100, 0,
+                SpriteMeshType.FullRect, new Vector4(10, 10, 10, 10));
+            img.direction = PRepeatImage_Dll.Direction.Vertical;
+            img.fillCenter = true;
+            img.interval = 10;
+            var vh = new VertexHelper();
+            img.Fill(vh);
+
+            // left strips: quads from x 0 to 10 between the bottom and top borders (y 10..90 of the rect)
+            var r = img.rectTransform.rect;
+            float top = float.MinValue;
+            var v = new UIVertex();
+            for (int i = 0; i < vh.currentVertCount; i += 4)
+            {
+                vh.PopulateUIVertex(ref v, i);
+                var min = v.position;
+                vh.PopulateUIVertex(ref v, i + 2);
+                var max = v.position;
+                if (min.x == r.x && max.x == r.x + 10 && min.y >= r.y + 10 && max.y <= r.y + 90)
+                    top = Mathf.Max(top, max.y - r.y);
+            }
+            Assert.Equal(90f, top, 3);
+        }
+
+        public class ColorGroup : UIColorGroup_Dll
+        {
+        }
+
+        // the children of a colour group get the same tint as the group's own renderer (they had the
+        // group colour multiplied in once more)
+        [Fact]
+        public void UIColorGroup_ChildrenGetTheGroupTint()
+        {
+            var go = new GameObject("group", typeof(RectTransform), typeof(CanvasRenderer));
+            var child = new GameObject("child", typeof(RectTransform), typeof(CanvasRenderer));
+            child.transform.SetParent(go.transform, false);
+            var group = go.AddComponent<ColorGroup>();
+            group.color = new Color(0.5f, 0.5f, 0.5f, 1f);
+            Assert.Equal(go.GetComponent<CanvasRenderer>().GetColor(), child.GetComponent<CanvasRenderer>().GetColor());
+        }
+
+        // a root canvas scaled by half (canvas space is not world space) holding a panel that
+        // stretches with margins: 400x400, its centre 100 right of the canvas centre
+        static RectTransform ScaledCanvasPanel(out RectTransform canvas)
+        {
+            canvas = (RectTransform)new GameObject("canvas", typeof(RectTransform), typeof(Canvas)).transform;
+            canvas.sizeDelta = new Vector2(1000, 800);
+            canvas.localScale = new Vector3(0.5f, 0.5f, 1);
+            canvas.position = new Vector3(250, 200, 0);
+            var panel = (RectTransform)new GameObject("panel", typeof(RectTransform)).transform;
+            panel.SetParent(canvas, false);
+            panel.anchorMin = Vector2.zero;
+            panel.anchorMax = Vector2.one;
+            panel.sizeDelta = new Vector2(-600, -400);
+            panel.anchoredPosition = new Vector2(100, 0);
+            return panel;
+        }
+
+        static void Near(Vector2 expected, Vector2 actual)
+        {
+            Assert.Equal(expected.x, actual.x, 3);
+            Assert.Equal(expected.y, actual.y, 3);
+        }
+
+        static RectTransform Box(RectTransform parent, Vector2 size)
+        {
+            var box = (RectTransform)new GameObject("box", typeof(RectTransform)).transform;
+            box.SetParent(parent, false);
+            box.anchorMin = box.anchorMax = box.pivot = Vector2.zero;
+            box.sizeDelta = size;
+            return box;
+        }
+
+        // snapping to a point of root canvas space places the box there inside a nested panel, on
+        // both axes and on one (the point was taken as a world point or as an inset from the panel)
+        [Fact]
+        public void RectTransformExtensions_SnapsInCanvasSpace()
+        {
+            var panel = ScaledCanvasPanel(out var canvas);
+            var box = Box(panel, new Vector2(100, 50));
+            box.Snap(new Vector2(300, 250), Vector2.zero);
+            Near(new Vector2(300, 250), box.GetScreenBounds().position);
+
+            box.anchoredPosition = Vector2.zero;
+            box.Snap(new Vector2(320, 0), Vector2.zero, 0);
+            Assert.Equal(320f, box.GetScreenBounds().x, 3);
+            Object.DestroyImmediate(canvas.gameObject);
+        }
+
+        // the bounds of a box in another coordinate space keep its size and place (canvas space was
+        // taken as world space)
+        [Fact]
+        public void RectTransformExtensions_BoundsInAnotherSpace()
+        {
+            var panel = ScaledCanvasPanel(out var canvas);
+            var box = Box(panel, new Vector2(100, 50));
+            box.anchoredPosition = new Vector2(20, 30);
+            var layer = (RectTransform)new GameObject("layer", typeof(RectTransform)).transform;
+            layer.SetParent(canvas, false);
+            layer.anchorMin = Vector2.zero;
+            layer.anchorMax = Vector2.one;
+            layer.sizeDelta = Vector2.zero;
+            // the panel's lower-left corner is at (400, 200) of the canvas, (-100, -200) from its centre
+            var r = box.GetBounds(layer);
+            Near(new Vector2(-80, -170), r.position);
+            Near(new Vector2(100, 50), r.size);
+            Object.DestroyImmediate(canvas.gameObject);
+        }
+
+        // Place keeps a position inside a stretched parent whose pivot is not the child's anchor (the
+        // parent size came from its sizeDelta and the bounds from the parent's pivot)
+        [Fact]
+        public void RectTransformExtensions_PlaceInAStretchedParent()
+        {
+            var panel = ScaledCanvasPanel(out var canvas);
+            panel.pivot = Vector2.zero;
+            var child = (RectTransform)new GameObject("child", typeof(RectTransform)).transform;
+            child.SetParent(panel, false);
+            child.sizeDelta = new Vector2(40, 40);
+            panel.Place(child, new Vector2(100, 50));
+            Near(new Vector2(-100, -150), child.anchoredPosition);
+            Object.DestroyImmediate(canvas.gameObject);
+        }
+
+        public class Tween : UITween_Dll
+        {
+        }
+
+        // a tween set to play on awake moves its target from the first frame and puts it back when
+        // disabled (it played with no targets, so nothing moved)
+        [Fact]
+        public void UITween_PlayOnAwakeMovesTheTarget()
+        {
+            var go = new GameObject("tween", typeof(RectTransform));
+            go.SetActive(false);
+            var rt = (RectTransform)go.transform;
+            var tween = go.AddComponent<Tween>();
+            tween.playOnAwake = true;
+            tween.duration = 10;
+            tween.datas = new[]
+            {
+                new UITweenData { parameter = UITweenParameter.X, mode = global::pure.utils.tween.TweenTargetMode.From, vector = new Vector3(100, 0, 0) }
+            };
+            go.SetActive(true);
+            Player.RunFrame(0.02f);
+            Assert.True(rt.anchoredPosition.x > 50, "x " + rt.anchoredPosition.x);
+            go.SetActive(false);
+            Assert.Equal(0f, rt.anchoredPosition.x, 3);
             Object.DestroyImmediate(go);
         }
     }
