@@ -56,6 +56,24 @@ namespace tests.pure
             Assert.Equal(new[] { 4, 5 }, back.list);
         }
 
+        // an unsigned 64-bit field keeps its value and a null object field is left out, not a crash
+        [Fact]
+        public void Json_SerializerKeepsULongAndSkipsNullObjects()
+        {
+            var src = new Holder { big = 123456789012345UL, child = null };
+            var node = JsonSerializer.ToJson(src, typeof(Holder));
+            Assert.False(node.ContainsKey("child"));
+            var back = (Holder)JsonSerializer.FromJson(Json.Parse(node.ToString()), typeof(Holder));
+            Assert.Equal(123456789012345UL, back.big);
+            Assert.Null(back.child);
+        }
+
+        public class Holder
+        {
+            public ulong big;
+            public Sample child;
+        }
+
         public class Sample
         {
             public int id;

@@ -131,6 +131,39 @@ namespace tests.pure
             Assert.True(new RectPack(32, 32).Pack(new[] { new TextureArea(40, 8, 1) }));
         }
 
+        // job 30: two lines meet where both run, and a narrow sector aimed at the inside of the shield's
+        // chord (neither its middle nor its ends) is blocked
+        [Fact]
+        public void LineIntersect_And_ShieldBlocksNarrowSector()
+        {
+            Assert.True(LineMath2F.LineIntersect(new Line { point = new Vector2(0, 0), direction = new Vector2(1, 0) },
+                new Line { point = new Vector2(2, -1), direction = new Vector2(0, 1) }, out var p));
+            Assert.Equal(new Vector2(2, 0), p);
+
+            var shield = new ShapeShield { width = 20, distance = 5, orient = 0, position = Vector3.zero };
+            var aim = new Vector2(3, -5);
+            var sector = new ShapeSector { position = new Vector3(0, 0, 10), orient = Mathf.Atan2(aim.x, aim.y) * Mathf.Rad2Deg, angle = 20, radius = 8 };
+            Assert.True(shield.Hit(sector));
+            sector.orient += 180;
+            Assert.False(shield.Hit(sector));
+        }
+
+        // job 30: the perspective matrix maps the near plane to -1 and the far plane to +1 as Unity's
+        // does, and a line meets a plane given by three points on it
+        [Fact]
+        public void Perspective_MapsNearAndFar_And_LineMeetsPlane()
+        {
+            Perspective_LH.ViewLH(60, 1.5f, 0.3f, 1000, out var m);
+            Assert.Equal(-1f, m.MultiplyPoint(new Vector3(0, 0, -0.3f)).z, 3);
+            Assert.Equal(1f, m.MultiplyPoint(new Vector3(0, 0, -1000)).z, 3);
+            Perspective_LH.SetNearFar(ref m, 1, 100);
+            Assert.Equal(-1f, m.MultiplyPoint(new Vector3(0, 0, -1)).z, 3);
+
+            Assert.True(PlaneMath3F.IsLineIntersection(Vector3.zero, Vector3.up,
+                new Vector3(0, 2, 0), new Vector3(3, 2, 0), new Vector3(0, 2, 3), out var hit));
+            Assert.Equal(2f, hit.y, 4);
+        }
+
         // job 22: the grid keeps values by row and column and rejects indices out of range
         [Fact]
         public void Array2D_IndexesByRowAndColumn()
