@@ -108,6 +108,21 @@ namespace tests.pure
             Assert.Equal(seen, steps);
         }
 
+        // job 28: a task queue run to its end reports its whole progress, not 0/0 of its emptied list
+        [Fact]
+        public void AsynTaskQueue_ProgressIsWholeOnceRun()
+        {
+            var ran = 0;
+            var queue = new AsynTaskQueue();
+            queue.Add(new AysnTask(() => ran++));
+            queue.Add(new AysnTask(() => ran++));
+            Assert.Equal(0f, queue.progress);
+            queue.Run();
+            Assert.Equal(2, ran);
+            Assert.True(queue.complete);
+            Assert.Equal(1f, queue.progress);
+        }
+
         // job 28: ThreadSystem.Run works on a worker of the pool component on the long-lived object;
         // destroying that component stops the thread system
         [Fact]

@@ -7,6 +7,7 @@ using pure.physic;
 using pure.refactor.serialize;
 using pure.utils.atlaspack;
 using pure.utils.mathTools;
+using pure.utils.polygen;
 using UnityEngine;
 using Xunit;
 
@@ -162,6 +163,16 @@ namespace tests.pure
             Assert.True(PlaneMath3F.IsLineIntersection(Vector3.zero, Vector3.up,
                 new Vector3(0, 2, 0), new Vector3(3, 2, 0), new Vector3(0, 2, 3), out var hit));
             Assert.Equal(2f, hit.y, 4);
+        }
+
+        // job 30: the concave outline of a single point (a texture with one solid pixel) is that point
+        [Fact]
+        public void PolygenUtils_ConcaveOutlineOfOnePoint()
+        {
+            var corners = new List<Vector2> { new Vector2(3, 4) };
+            List<Vector2> outline = null;
+            Assert.True(System.Threading.Tasks.Task.Run(() => outline = PolygenUtils.CreateConcaveOutside(corners)).Wait(5000));
+            Assert.Equal(new[] { new Vector2(3, 4) }, outline);
         }
 
         // job 22: the grid keeps values by row and column and rejects indices out of range
