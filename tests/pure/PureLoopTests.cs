@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using pure.ticker;
 using pure.utils.memory;
@@ -139,6 +141,23 @@ namespace tests.pure
             Assert.True(ThreadSystem.isRunning);
             UnityEngine.Object.DestroyImmediate(pool);
             Assert.False(ThreadSystem.isRunning);
+        }
+
+        // job 28: destroying the pool component ends every one of its idle workers, not only one
+        [Fact]
+        public void ThreadSystem_DestroyingThePoolEndsAllItsWorkers()
+        {
+            using var done = new ManualResetEventSlim();
+            ThreadSystem.Run(() => done.Set());
+            Assert.True(done.Wait(5000));
+            var poolType = typeof(ThreadSystem).Assembly.GetType("pure.utils.task.MonoThreadPool");
+            var pool = GameObjectUtils.longLiveObject.GetComponent(poolType);
+            var workers = (System.Collections.IList)pool.GetType().GetField("_workers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pool);
+            var thread = workers[0].GetType().GetField("_thread", BindingFlags.NonPublic | BindingFlags.Instance);
+            Thread.Sleep(100);
+            UnityEngine.Object.DestroyImmediate(pool);
+            for (var i = 0; i < 100 && workers.Cast<object>().Any(w => thread.GetValue(w) != null); i++) Thread.Sleep(20);
+            Assert.All(workers.Cast<object>(), w => Assert.Null(thread.GetValue(w)));
         }
     }
 }

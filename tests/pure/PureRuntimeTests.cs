@@ -7,6 +7,7 @@ using pure.database;
 using pure.utils.fileTools;
 using pure.utils.task;
 using pure.utils.tween;
+using pure.utils.tween.calc;
 using pure.utils.tween.extension;
 using UnityEngine;
 using Xunit;
@@ -107,6 +108,55 @@ namespace tests.pure
                 manager.Tick(t);
             Assert.Equal(new[] { "a", "b" }, order);
             Assert.True(done);
+        }
+
+        // job 27: a struct tween of zero duration ends on its end value; one driven by Forward waits out its delay and starts
+        [Fact]
+        public void TweenStruct_ZeroDurationEndsAndForwardPassesTheDelay()
+        {
+            var instant = new TweenStruct<float>().SetStartValue(0).SetEndValue(10).SetDuration(0).Play(5);
+            Assert.Equal(10f, instant.Update(5));
+            Assert.Equal(TweenState.STOPPED, instant.state);
+
+            var delayed = new TweenStruct<float>().SetStartValue(0).SetEndValue(10).SetDuration(1).SetDelay(0.5f).Play(0);
+            for (var i = 0; i < 20; i++) delayed.Forward(0.1f);
+            Assert.Equal(10f, delayed.Forward(0.1f));
+            Assert.Equal(TweenState.STOPPED, delayed.state);
+        }
+
+        // job 27: a path interpolator given a shorter path than before ends on the new path's last point
+        [Fact]
+        public void PathInterpolator_ShorterPathEndsOnItsLastPoint()
+        {
+            var path = new PathInterpolator { pathType = EasePathType.LINE };
+            path.waypoints = new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(2, 0, 0), new Vector3(3, 0, 0) };
+            path.waypoints = new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(2, 0, 0) };
+            Assert.Equal(new Vector3(2, 0, 0), path.Interpolate(1f));
+            Assert.Equal(1, path.pathIndex);
+        }
+
+        // job 27: a tween paused during its delay waits out the rest of the delay once resumed
+        [Fact]
+        public void Tween_PausedDuringDelayWaitsOutTheRestOfIt()
+        {
+            var manager = new TweenManager();
+            manager.Tick(300);
+            var values = new List<float>();
+            var done = false;
+            var tween = TweenLite<float>.Obtain().SetStartValue(0).SetEndValue(10).SetDuration(1).SetDelay(1).OnExecute(values.Add);
+            tween.OnComplete(_ => done = true);
+            tween.Play();
+            manager.Tick(300.5);
+            tween.Pause();
+            for (var t = 301.0; t <= 305; t += 0.5)
+                manager.Tick(t);
+            tween.Resume();
+            manager.Tick(305.25);
+            Assert.Equal(new[] { 0f }, values);
+            for (var t = 305.5; t <= 307; t += 0.25)
+                manager.Tick(t);
+            Assert.True(done);
+            Assert.Equal(10f, values[^1]);
         }
 
         // job 27: on the game ticker's clock (seconds since 1970) a ShakePosition starts after its delay and changes direction
