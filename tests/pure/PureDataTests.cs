@@ -56,6 +56,24 @@ namespace tests.pure
             Assert.Equal(new[] { 4, 5 }, back.list);
         }
 
+        // an unsigned 64-bit field keeps its value and a null object field is left out, not a crash
+        [Fact]
+        public void Json_SerializerKeepsULongAndSkipsNullObjects()
+        {
+            var src = new Holder { big = 123456789012345UL, child = null };
+            var node = JsonSerializer.ToJson(src, typeof(Holder));
+            Assert.False(node.ContainsKey("child"));
+            var back = (Holder)JsonSerializer.FromJson(Json.Parse(node.ToString()), typeof(Holder));
+            Assert.Equal(123456789012345UL, back.big);
+            Assert.Null(back.child);
+        }
+
+        public class Holder
+        {
+            public ulong big;
+            public Sample child;
+        }
+
         public class Sample
         {
             public int id;
@@ -76,6 +94,27 @@ namespace tests.pure
             Assert.Equal(2d, Convert.ToDouble(Formular.Caculate("8>>2")));
             Assert.Equal(5d, Convert.ToDouble(Formular.Caculate("{a}*2+1", new Dictionary<string, object> { { "a", 2 } })));
             Assert.Throws<FormatException>(() => Formular.Caculate("1+2)"));
+        }
+
+        // a constant with a decimal point means the same under a culture that writes a decimal
+        // comma (the point was read as a group separator: 1.5 became 15)
+        [Fact]
+        public void Formular_ReadsTheDecimalPointInAnyCulture()
+        {
+            var prev = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            try
+            {
+                Assert.Equal(3d, Convert.ToDouble(Formular.Caculate("1.5*2")));
+                Assert.Equal(5d, Convert.ToDouble(Formular.Caculate("{b}*2", new Dictionary<string, object> { { "b", 2.5 } })));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = prev;
+            }
         }
 
         // job 30: hashes: the 128-bit HashCode of an MD5 prints as the hex of FileHash, parses back

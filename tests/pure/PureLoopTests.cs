@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using pure.ticker;
 using pure.utils.memory;
@@ -36,6 +38,29 @@ namespace tests.pure
             Assert.Equal(4, stay.times.Count);
             Assert.Equal(2, leave.times.Count);
             Assert.True(stay.times[3] >= stay.times[0]);
+        }
+
+        class Clearer : ITicker
+        {
+            public TickerHeap heap;
+            public void Tick(double now) => heap.Clear();
+        }
+
+        // a ticker may clear its heap while the heap ticks: the pass stops there and the heap is
+        // empty after it (Clear emptied the list under the running loop, which indexed past its end)
+        [Fact]
+        public void TickerHeap_ClearedByATickerStopsThePass()
+        {
+            var heap = new TickerHeap();
+            var after = new Counter();
+            heap.Add(new Clearer { heap = heap });
+            heap.Add(after);
+            heap.Execute(1);
+            Assert.Empty(after.times);
+            Assert.Equal(0, heap.size);
+            heap.Add(after);
+            heap.Execute(2);
+            Assert.Equal(new[] { 2d }, after.times);
         }
 
         class Step : ISubTask<List<string>>
@@ -85,6 +110,21 @@ namespace tests.pure
             Assert.Equal(seen, steps);
         }
 
+        // job 28: a task queue run to its end reports its whole progress, not 0/0 of its emptied list
+        [Fact]
+        public void AsynTaskQueue_ProgressIsWholeOnceRun()
+        {
+            var ran = 0;
+            var queue = new AsynTaskQueue();
+            queue.Add(new AysnTask(() => ran++));
+            queue.Add(new AysnTask(() => ran++));
+            Assert.Equal(0f, queue.progress);
+            queue.Run();
+            Assert.Equal(2, ran);
+            Assert.True(queue.complete);
+            Assert.Equal(1f, queue.progress);
+        }
+
         // job 28: ThreadSystem.Run works on a worker of the pool component on the long-lived object;
         // destroying that component stops the thread system
         [Fact]
@@ -101,6 +141,23 @@ namespace tests.pure
             Assert.True(ThreadSystem.isRunning);
             UnityEngine.Object.DestroyImmediate(pool);
             Assert.False(ThreadSystem.isRunning);
+        }
+
+        // job 28: destroying the pool component ends every one of its idle workers, not only one
+        [Fact]
+        public void ThreadSystem_DestroyingThePoolEndsAllItsWorkers()
+        {
+            using var done = new ManualResetEventSlim();
+            ThreadSystem.Run(() => done.Set());
+            Assert.True(done.Wait(5000));
+            var poolType = typeof(ThreadSystem).Assembly.GetType("pure.utils.task.MonoThreadPool");
+            var pool = GameObjectUtils.longLiveObject.GetComponent(poolType);
+            var workers = (System.Collections.IList)pool.GetType().GetField("_workers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pool);
+            var thread = workers[0].GetType().GetField("_thread", BindingFlags.NonPublic | BindingFlags.Instance);
+            Thread.Sleep(100);
+            UnityEngine.Object.DestroyImmediate(pool);
+            for (var i = 0; i < 100 && workers.Cast<object>().Any(w => thread.GetValue(w) != null); i++) Thread.Sleep(20);
+            Assert.All(workers.Cast<object>(), w => Assert.Null(thread.GetValue(w)));
         }
     }
 }
