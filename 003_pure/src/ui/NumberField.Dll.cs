@@ -1101,7 +1101,6 @@ namespace pure.ui
             }
             float fontheight = _font.fontHeight;
             Vector2 fontsize = _font.size;
-            float rowheight = _font.size.y;
 
             Rect selfrect = rectTransform.rect;
             float scale = (selfrect.height - _margin.x - _margin.y) / fontheight;

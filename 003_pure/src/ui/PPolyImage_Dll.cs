@@ -326,8 +326,6 @@ namespace pure.ui
 
                     break;
                 case ImageShape.Round:
-                    // The per-edge segment is cached here. Only the Round shape updates it.
-                    _fillSegment = _fillAmount / _numEdge;
                     if (_fillCenter)
                     {
                         ImageFiller_Round.Fill(this, _sprite, toFill, _startAngle * Mathf.Deg2Rad, _numEdge,
@@ -391,11 +389,6 @@ namespace pure.ui
         {
             return color;
         }
-
-        /// <summary>
-        /// Written only when a Round mesh is built.
-        /// </summary>
-        private float _fillSegment;
 
         public float GetValue() => _fillAmount;
 

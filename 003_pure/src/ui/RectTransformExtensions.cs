@@ -359,10 +359,6 @@ namespace pure.ui {
         /// <param name="localPosition">相对于布局锚点（最终显示的位置）的值</param>
         public static void Place(this RectTransform parent, RectTransform child, Vector2 localPosition) {
             Vector2 parentSize = parent.rect.size;
-            // 如果没有的话，使用rect的值
-            if (Vector2.zero == parentSize) {
-                parentSize = parent.rect.size;
-            }
             //计算子节点的pivot坐标
             localPosition.x += parentSize.x * parent.pivot.x;
             localPosition.y += parentSize.y * parent.pivot.y;
