@@ -197,11 +197,16 @@ namespace pure.ui {
             var canvas = transform.GetRootCanvas();
             if (targetCoordinator && canvas) {
                 var trRoot = canvas.transform as RectTransform;
-                var shift = Vector2.Scale(trRoot.rect.size, trRoot.pivot);
-                screen.min = targetCoordinator.InverseTransformPoint(trRoot.TransformPoint(screen.min - shift));
-                screen.max = targetCoordinator.InverseTransformPoint(trRoot.TransformPoint(screen.max - shift));
+                screen.min = trRoot.canvas_to_local(targetCoordinator, screen.min);
+                screen.max = trRoot.canvas_to_local(targetCoordinator, screen.max);
             }
             return screen;
+        }
+
+        // A point in root canvas space, counted from the canvas's lower-left corner, in the local
+        // space of target.
+        static Vector2 canvas_to_local(this RectTransform root, RectTransform target, Vector2 point) {
+            return target.InverseTransformPoint(root.TransformPoint(point - Vector2.Scale(root.rect.size, root.pivot)));
         }
 
         static Canvas GetRootCanvas(this RectTransform transform) {
@@ -276,8 +281,7 @@ namespace pure.ui {
                 // is converted to that parent's space and shifted from its pivot to its lower-left
                 // corner.
                 if (p != root && p && p != null) {
-                    screen = p.InverseTransformPoint(root.TransformPoint(screen - Vector2.Scale(root.rect.size, root.pivot)));
-                    screen += Vector2.Scale(p.pivot, p.rect.size);
+                    screen = root.canvas_to_local(p, screen) + Vector2.Scale(p.pivot, p.rect.size);
                 }
 
                 // Insets from Left and Bottom use the element's current size, so only the position
@@ -304,9 +308,7 @@ namespace pure.ui {
                 if (p != root && p) {
                     var pt = screen;
                     pt[axis] = newpos;
-                    pt = p.InverseTransformPoint(root.TransformPoint(pt - Vector2.Scale(rootCanvasSize, root.pivot)));
-                    pt += Vector2.Scale(p.pivot, p.rect.size);
-                    newpos = pt[axis];
+                    newpos = (root.canvas_to_local(p, pt) + Vector2.Scale(p.pivot, p.rect.size))[axis];
                 }
 
                 var edge = axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Bottom;
