@@ -307,8 +307,7 @@ namespace pure.ui
 
         protected void OnEnable()
         {
-            if (!_transform)
-                Start();
+            Start();
             if (playOnAwake)
                 Play();
         }
