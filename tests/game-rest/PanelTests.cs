@@ -218,21 +218,12 @@ namespace tests.game_rest
         [Fact]
         public void HtmlPosition_ReadsFractionsUnderADecimalCommaLocale()
         {
-            var old = System.Globalization.CultureInfo.CurrentCulture;
-            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
-            comma.NumberFormat.NumberDecimalSeparator = ",";
-            comma.NumberFormat.NumberGroupSeparator = ".";
-            System.Globalization.CultureInfo.CurrentCulture = comma;
-            try
+            Locale.WithDecimalComma(() =>
             {
                 var hp = HtmlPosition.Read("x=0.5 y=-1.25");
                 Assert.Equal(0.5f, hp.x);
                 Assert.Equal(-1.25f, hp.y);
-            }
-            finally
-            {
-                System.Globalization.CultureInfo.CurrentCulture = old;
-            }
+            });
         }
 
         // job 42: a stick lifted and pressed again before the next tick stays on the followed

@@ -101,20 +101,11 @@ namespace tests.pure
         [Fact]
         public void Formular_ReadsTheDecimalPointInAnyCulture()
         {
-            var prev = System.Globalization.CultureInfo.CurrentCulture;
-            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
-            comma.NumberFormat.NumberDecimalSeparator = ",";
-            comma.NumberFormat.NumberGroupSeparator = ".";
-            System.Globalization.CultureInfo.CurrentCulture = comma;
-            try
+            Locale.WithDecimalComma(() =>
             {
                 Assert.Equal(3d, Convert.ToDouble(Formular.Caculate("1.5*2")));
                 Assert.Equal(5d, Convert.ToDouble(Formular.Caculate("{b}*2", new Dictionary<string, object> { { "b", 2.5 } })));
-            }
-            finally
-            {
-                System.Globalization.CultureInfo.CurrentCulture = prev;
-            }
+            });
         }
 
         // job 30: hashes: the 128-bit HashCode of an MD5 prints as the hex of FileHash, parses back
