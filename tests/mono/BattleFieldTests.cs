@@ -47,7 +47,7 @@ return M");
             }
         }
 
-        // issue 22: an older arena destroyed after a newer one woke leaves the script's start
+        // An older arena destroyed after a newer one woke leaves the script's start
         // call to the newer one
         [Fact]
         public void Arena_StartReachesTheNewerArenaAfterTheOlderGoes()
@@ -62,7 +62,7 @@ return M");
             Object.DestroyImmediate(newer.gameObject);
         }
 
-        // issue 22: the guild siege status is the script's answer even as the first call
+        // The guild siege status is the script's answer even as the first call
         [Fact]
         public void GuildSiegeStatus_AsTheFirstCallAsksLua()
         {
@@ -71,7 +71,7 @@ return M");
             Assert.Equal(3, dorlabex.ai.lua.BridgeLuaFieldManager.GetGuildSigeStatus());
         }
 
-        // issue 22: a hero a unit below and left of the left organ stands on it
+        // A hero a unit below and left of the left organ stands on it
         [Fact]
         public void RolandThrone_TakesAHeroOnTheLowerLeftOfAnOrgan()
         {

@@ -99,7 +99,7 @@ namespace tests.mono
             Object.Destroy(canvas);
         }
 
-        // issue 18: a route dot is a dotSize square centred on its point. With no camera control
+        // A route dot is a dotSize square centred on its point. With no camera control
         // the map point is zero, so the dot sits at the pivot of the 200 x 100 rect, (100, 50).
         [Fact]
         public void MapMovePathDotIsDotSizeWideAroundItsPoint()
@@ -122,7 +122,7 @@ namespace tests.mono
             Object.Destroy(canvas);
         }
 
-        // issue 22: the submit key on a selected clickable gives plain event data, and it clicks.
+        // The submit key on a selected clickable gives plain event data, and it clicks.
         [Fact]
         public void ExtraClickableClicksOnSubmit()
         {

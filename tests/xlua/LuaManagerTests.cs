@@ -49,7 +49,7 @@ return A";
             return env;
         }
 
-        // issue 3: a chunk calls a static method of the project (no generated wrap: reflection) and C#
+        // A chunk calls a static method of the project (no generated wrap: reflection) and C#
         // reads the result; C# calls a Lua function of a module required through LuaManager.
         [Fact]
         public void LuaCallsProjectCode_AndCSharpCallsLua()
