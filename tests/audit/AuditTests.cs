@@ -35,7 +35,7 @@ namespace tests.audit
             BridgeCallEntity.Dispose(0x7a01);
         }
 
-        // job 22: a key set again after an earlier key of its probe chain was removed keeps one
+        // A key set again after an earlier key of its probe chain was removed keeps one
         // entry, and removing it removes it
         [Fact]
         public void HashMap_SetAgainAfterARemovalKeepsOneEntry()
@@ -51,14 +51,14 @@ namespace tests.audit
             Assert.False(map.Contains(other));
         }
 
-        // job 26: "%" is the remainder operator (Opt_Mod was never registered, so "%" did not parse)
+        // "%" is the remainder operator (Opt_Mod was never registered, so "%" did not parse)
         [Fact]
         public void Formular_TakesTheRemainder()
         {
             Assert.Equal(2d, System.Convert.ToDouble(Formular.Caculate("10%4")));
         }
 
-        // job 40: a move Lua asks for to an entrance that has not started yet ends there once it
+        // A move Lua asks for to an entrance that has not started yet ends there once it
         // starts (nothing raised the event the waiting move listens to)
         [Fact]
         public void MoveToEntrance_GoesOnWhenTheEntranceStarts()
@@ -136,7 +136,7 @@ namespace tests.audit
     [Collection("pure")]
     public class AuditPureTests
     {
-        // job 7: a data asset's download through the OSS storage names the object at its URL (the
+        // A data asset's download through the OSS storage names the object at its URL (the
         // name lacked the platform/res prefix every other resource request gives it)
         [Fact]
         public void DataAssetDownload_NamesTheObjectAtItsUrl()

@@ -8,7 +8,7 @@ namespace tests.game_ai
     [Collection("game-ai")]
     public class GameAiBuffTests
     {
-        // job 33: a relation buff Lua adds overrides the entity's own relation until its due time
+        // A relation buff Lua adds overrides the entity's own relation until its due time
         [Fact]
         public void RelationBuff_HoldsUntilDue()
         {

@@ -17,7 +17,7 @@ namespace tests.game_ai
         class Area : EventArea_Dll { }
         class GuideRange : MapGuideRange_Dll { }
 
-        // job 35: a guide Lua sets to a region of this scene points the player at the region's
+        // A guide Lua sets to a region of this scene points the player at the region's
         // middle until the player gets there
         [Fact]
         public void RegionGuide_PointsAtTheRegionUntilReached()

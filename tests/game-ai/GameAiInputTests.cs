@@ -11,7 +11,7 @@ namespace tests.game_ai
     [Collection("game-ai")]
     public class GameAiInputTests
     {
-        // job 32: on the desktop the host's scene input turns a held skill key into a fire
+        // On the desktop the host's scene input turns a held skill key into a fire
         // operation handed to the scripts, and gives nothing while the scene input is locked
         [Fact]
         public void DesktopInput_FiresTheKeysSlot()
@@ -39,7 +39,7 @@ namespace tests.game_ai
             }
         }
 
-        // job 32: on a phone a finger pressed, moved and lifted where it last was reaches the
+        // On a phone a finger pressed, moved and lifted where it last was reaches the
         // scene input's listeners as Push, Drag with the move's delta, Release and Click
         [Fact]
         public void PhoneInput_TouchGivesPushDragReleaseClick()
@@ -72,7 +72,7 @@ namespace tests.game_ai
             }
         }
 
-        // job 32: on a phone whose scene is clicked, each finger that touches down reaches the
+        // On a phone whose scene is clicked, each finger that touches down reaches the
         // scene input's listeners as a Push at its own place
         [Fact]
         public void PhoneSceneClick_EachFingerGivesItsPush()

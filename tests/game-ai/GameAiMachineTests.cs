@@ -15,7 +15,7 @@ namespace tests.game_ai
     {
         const int SET_MODE = 1597437907;
 
-        // job 34: Lua gives an entity the machine of a machine data asset; its entered state runs
+        // Lua gives an entity the machine of a machine data asset; its entered state runs
         // the ai:setMode action on the next frame
         [Fact]
         public void CreateMachine_RunsTheMachinesActions()

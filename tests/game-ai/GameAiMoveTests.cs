@@ -41,7 +41,7 @@ namespace tests.game_ai
             return go;
         }
 
-        // job 38: a chasing NPC finds its way round a wall of the tile nav scene to its target
+        // A chasing NPC finds its way round a wall of the tile nav scene to its target
         [Fact]
         public void Chase_GoesRoundTheWallToTheTarget()
         {
@@ -78,7 +78,7 @@ namespace tests.game_ai
             Object.DestroyImmediate(nav);
         }
 
-        // job 31: on a dynamic nav scene turned a quarter round, an entity's orientation is kept
+        // On a dynamic nav scene turned a quarter round, an entity's orientation is kept
         // in the scene's own space, as the scene turns orientations
         [Fact]
         public void DynamicNavScene_TurnsTheOrientationIntoItsSpace()

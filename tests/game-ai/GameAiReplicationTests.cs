@@ -12,7 +12,7 @@ namespace tests.game_ai
     [Collection("game-ai")]
     public class GameAiReplicationTests
     {
-        // job 39: server actions reach the entity Lua created
+        // Server actions reach the entity Lua created
         [Fact]
         public void ServerActions_ChangeTheEntity()
         {
@@ -25,7 +25,7 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7001);
         }
 
-        // job 39: plain server updates ease the entity along the line to the target, never past moveMaxSpeed
+        // Plain server updates ease the entity along the line to the target, never past moveMaxSpeed
         [Fact]
         public void ServerTransform_EasesAlongTheLine()
         {

@@ -24,7 +24,7 @@ namespace tests.game_ai
 
         const int ROOT = 2046374672, CHANGE_MODE = -218152671;
 
-        // job 37: Lua plays an entity's action tree; the scene is locked while it runs and Lua
+        // Lua plays an entity's action tree; the scene is locked while it runs and Lua
         // hears when it is done
         [Fact]
         public void PlaySceneAct_RunsTheActionTreeAndCallsBack()
@@ -47,7 +47,7 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7301);
         }
 
-        // job 37: alarms and help calls from a caller that is gone are passed over, the others
+        // Alarms and help calls from a caller that is gone are passed over, the others
         // still get their answer
         [Fact]
         public void Messages_WithoutCaller_AreSkipped()
@@ -69,7 +69,7 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7304);
         }
 
-        // job 37: an instant turn holds the entity's orientation lock while it runs and gives
+        // An instant turn holds the entity's orientation lock while it runs and gives
         // back only its own hold when the tree stops it, running or paused
         [Fact]
         public void InstantTurns_GiveTheOrientLockBackWhenStopped()

@@ -37,7 +37,7 @@ namespace tests.game_ai
 
         const int ROOT = -471336310, TAUNT = 9302;
 
-        // job 36: a skill Lua forces on an NPC runs its effect tree, here a taunt that turns the
+        // A skill Lua forces on an NPC runs its effect tree, here a taunt that turns the
         // enemies in sight on the caster, with Lua told when the cast starts and ends
         [Fact]
         public void ForcedSkill_RunsItsEffectTree()
@@ -76,7 +76,7 @@ namespace tests.game_ai
             SceneCenter.aoi = aoi;
         }
 
-        // job 36: a skill location cancelled while its attack waits still tells Lua's callback
+        // A skill location cancelled while its attack waits still tells Lua's callback
         // that the location ended
         [Fact]
         public void CancelledLocate_StillCallsTheScriptBack()

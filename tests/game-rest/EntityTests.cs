@@ -10,7 +10,7 @@ namespace tests.game_rest
     [Collection("pure")]
     public class EntityTests
     {
-        // job 31: an entity Lua creates is registered and found by its id, takes the render slots
+        // An entity Lua creates is registered and found by its id, takes the render slots
         // Lua gives it, and is gone from the registry once Lua disposes it
         [Fact]
         public void Create_RegistersTheEntityUntilDisposed()

@@ -72,7 +72,7 @@ namespace tests.game_rest
             }
         }
 
-        // job 41: the panel tree registers a panel; Open loads its prefab into its layer and Close
+        // The panel tree registers a panel; Open loads its prefab into its layer and Close
         // hides it again
         [Fact]
         public void OpenAndClose_ShowsAndHidesThePanelView()
@@ -119,7 +119,7 @@ namespace tests.game_rest
             });
         }
 
-        // job 42: a script listens through its panel to a change of a widget in the view; choosing
+        // A script listens through its panel to a change of a widget in the view; choosing
         // another page shows that page alone and the script hears the widget's name
         [Fact]
         public void LuaListener_HearsWidgetChange()
@@ -143,7 +143,7 @@ namespace tests.game_rest
             });
         }
 
-        // job 42: a bar stretched over a 100 wide container at 0.3 covers the container's first 30%
+        // A bar stretched over a 100 wide container at 0.3 covers the container's first 30%
         [Fact]
         public void Bar_AtRatio_CoversThatShareOfTheContainer()
         {
@@ -165,7 +165,7 @@ namespace tests.game_rest
             Assert.Equal(-20, corners[2].x, 3);
         }
 
-        // job 42: a bar set at once while a tween from an earlier rise still runs stays where it was set
+        // A bar set at once while a tween from an earlier rise still runs stays where it was set
         [Fact]
         public void Bar_SetDuringTween_StaysAtTheSetValue()
         {
@@ -186,7 +186,7 @@ namespace tests.game_rest
             UnityEngine.Object.Destroy(go);
         }
 
-        // job 42: a log setting switched off and on again, as UI toggling does, keeps its pool
+        // A log setting switched off and on again, as UI toggling does, keeps its pool
         // without an error
         [Fact]
         public void LogSetting_OffAndOnAgain_RegistersWithoutError()
@@ -213,7 +213,7 @@ namespace tests.game_rest
             }
         }
 
-        // job 42: the offsets of a rich text's image tag read alike on a device whose locale writes a
+        // The offsets of a rich text's image tag read alike on a device whose locale writes a
         // decimal comma
         [Fact]
         public void HtmlPosition_ReadsFractionsUnderADecimalCommaLocale()
@@ -226,7 +226,7 @@ namespace tests.game_rest
             });
         }
 
-        // job 42: a stick lifted and pressed again before the next tick stays on the followed
+        // A stick lifted and pressed again before the next tick stays on the followed
         // entity's input, so the drag that follows still steers it
         [Fact]
         public void Joystick_PressedAgainBeforeTheTick_StaysOnTheEntity()
@@ -260,7 +260,7 @@ namespace tests.game_rest
             }
         }
 
-        // job 42: a list pane without a scroll rect lays its first cell at the pane's top-left corner
+        // A list pane without a scroll rect lays its first cell at the pane's top-left corner
         [Fact]
         public void DataPane_FirstCellAtTopLeft()
         {
@@ -285,7 +285,7 @@ namespace tests.game_rest
             Assert.Equal(50, corners[1].y, 3);
         }
 
-        // job 42: a click on a link of a rich text, found by the event system's raycast, hands the
+        // A click on a link of a rich text, found by the event system's raycast, hands the
         // text's name and the link's href to its listener
         [Fact]
         public void RichTextLink_ClickRaisesNameAndHref()
@@ -309,7 +309,7 @@ namespace tests.game_rest
             UnityEngine.Object.Destroy(canvas);
         }
 
-        // job 42: a skill button whose locate mode is set while it is hidden shows its trigger again
+        // A skill button whose locate mode is set while it is hidden shows its trigger again
         // when it is shown
         [Fact]
         public void SkillControl_ModeSetWhileHidden_ShowsTriggerOnEnable()
@@ -327,7 +327,7 @@ namespace tests.game_rest
             Assert.True(presser.gameObject.activeSelf);
         }
 
-        // job 42: a typing text given a shorter text while it still types types the new text and
+        // A typing text given a shorter text while it still types types the new text and
         // tells its end once
         [Fact]
         public void TextPrint_ShorterTextWhilePrinting_EndsOnce()
@@ -346,7 +346,7 @@ namespace tests.game_rest
             Assert.Equal(1, ends);
         }
 
-        // job 42: in a toggle group, switching on a toggle before the one that is on tells the
+        // In a toggle group, switching on a toggle before the one that is on tells the
         // group's listeners
         [Fact]
         public void ToggleGroup_EarlierToggleOn_RaisesChange()
@@ -368,7 +368,7 @@ namespace tests.game_rest
             Assert.False(toggles[2].isOn);
         }
 
-        // job 42: a password input that showed its placeholder keeps a value set from code masked
+        // A password input that showed its placeholder keeps a value set from code masked
         [Fact]
         public void TextInput_PasswordSetFromCode_StaysMasked()
         {
@@ -388,7 +388,7 @@ namespace tests.game_rest
             Assert.Equal(UnityEngine.UI.InputField.ContentType.Password, go.GetComponentInChildren<UnityEngine.UI.InputField>().contentType);
         }
 
-        // job 42: a bar given a new range after it was drawn shows the value within that range
+        // A bar given a new range after it was drawn shows the value within that range
         [Fact]
         public void UIBar_RangeSetAfterDraw_ReachesTheBar()
         {

@@ -47,7 +47,7 @@ namespace tests.game_rest
             for (var i = 0; i < n; i++) GameTicker.mainThreadTicker.Execute(from + i);
         }
 
-        // job 40: Lua switches scenes through SceneManager.Load; the new scene's machine disposes
+        // Lua switches scenes through SceneManager.Load; the new scene's machine disposes
         // the previous scene through its own machine, then tells Lua it is loaded and started
         [Fact]
         public void Load_SwitchesSceneThroughItsMachine()

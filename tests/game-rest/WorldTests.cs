@@ -23,7 +23,7 @@ namespace tests.game_rest
             Player.RunFrame(1);
         }
 
-        // job 43: the weather of a scene, ticked by its scene ticker, picks a level by weight and
+        // The weather of a scene, ticked by its scene ticker, picks a level by weight and
         // blends into it over its duration: the rain shows and the level's sound fades in
         [Fact]
         public void Weather_BlendsIntoThePickedLevel()

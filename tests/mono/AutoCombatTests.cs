@@ -14,7 +14,7 @@ namespace tests.mono
     {
         const int AUTO_TARGET = 360190071;
 
-        // job 49: an entity's auto-combat machine picks the nearest enemy within the auto-fight
+        // An entity's auto-combat machine picks the nearest enemy within the auto-fight
         // range Lua gives as its current target, passing over a nearer ally
         [Fact]
         public void AutoTarget_PicksTheNearestEnemy()

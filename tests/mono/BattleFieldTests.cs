@@ -11,7 +11,7 @@ namespace tests.mono
     [Collection("game-ai")]
     public class BattleFieldTests
     {
-        // job 48: in a 3v3 arena the followed player's relation to other players is what the
+        // In a 3v3 arena the followed player's relation to other players is what the
         // relation script says of their side: same side ally, the rest enemy; leaving the arena
         // gives the default rules back
         [Fact]

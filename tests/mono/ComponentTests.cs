@@ -31,7 +31,7 @@ namespace tests.mono
             return group;
         }
 
-        // job 50: a UI component over its _Dll base shows the element chosen by index and tells
+        // A UI component over its _Dll base shows the element chosen by index and tells
         // listeners its name; the same index again tells nobody.
         [Fact]
         public void GroupShowsTheChosenElement()
@@ -61,7 +61,7 @@ namespace tests.mono
             Assert.Equal(new[] { true, false, true }, new[] { elements[0].activeSelf, elements[1].activeSelf, elements[2].activeSelf });
         }
 
-        // job 50: a gradient text under a canvas draws each glyph's quad, red (time 0) along its
+        // A gradient text under a canvas draws each glyph's quad, red (time 0) along its
         // bottom edge and blue (time 1) along its top, in every fill mode.
         [Theory]
         [InlineData(GradientText.FillMode.Single)]

@@ -40,7 +40,7 @@ namespace tests.mono
 
         static string Shortcut(MuHotbarSlot s) => s.transform.Find("Shortcut").GetComponent<Text>().text;
 
-        // job 47: a skill Lua puts in a hotkey slot shows in that slot, and one set on the second
+        // A skill Lua puts in a hotkey slot shows in that slot, and one set on the second
         // page shows when the page is turned
         [Fact]
         public void SlotShowsWhatLuaSet()

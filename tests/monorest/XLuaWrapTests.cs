@@ -16,7 +16,7 @@ namespace tests.monorest
             return new LuaEnv();
         }
 
-        // job 45: through the WrapPusher pairs a struct and an enum go to Lua and come back by copy; the
+        // Through the WrapPusher pairs a struct and an enum go to Lua and come back by copy; the
         // Action_SkillName wrap builds one in Lua and its setters write the copy back into the Lua value.
         [Fact]
         public void WrapsCarryStructsAndEnumsByCopy()

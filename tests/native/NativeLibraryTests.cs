@@ -1,5 +1,5 @@
-// Tests of jobs 13 (native files, zip, banned words, rect packing, logger) and 14 (native tile path
-// search): 003_pure's own wrappers over the native libraries gamecppDll and nav (stubs/native).
+// Tests of the native files, zip, banned words, rect packing and logger, and of the native tile
+// path search: 003_pure's own wrappers over the native libraries gamecppDll and nav (stubs/native).
 using System;
 using System.IO;
 using System.Text;
@@ -16,7 +16,7 @@ namespace tests.native
     [Collection("pure")]
     public class NativeLibraryTests
     {
-        // job 13: a file and a zipped page of a pack in the streaming folder, read by the native reader
+        // A file and a zipped page of a pack in the streaming folder, read by the native reader
         [Fact]
         public void ReadAsset_ReadsAFileAndAPageOfTheStreamingFolder()
         {
@@ -58,7 +58,7 @@ namespace tests.native
             Assert.ThrowsAny<Exception>(() => CppZipper.Unzip(new byte[] { 1, 2, 3, 4 }));
         }
 
-        // job 13: banned words from a zipped pool are found and masked one star a character; clean text stays
+        // Banned words from a zipped pool are found and masked one star a character; clean text stays
         [Fact]
         public void CppSensitive_MasksBannedWordsAndLeavesCleanTextAlone()
         {
@@ -80,7 +80,7 @@ namespace tests.native
             }
         }
 
-        // job 13: every area lands inside the canvas, none overlapping another; one too big is refused
+        // Every area lands inside the canvas, none overlapping another; one too big is refused
         [Fact]
         public void CppRectPack_PlacesAreasInsideWithoutOverlap()
         {
@@ -103,7 +103,7 @@ namespace tests.native
             Assert.False(pack.Pack(new[] { new TextureArea(65, 1, 99) }));
         }
 
-        // job 13: lines the native library logs reach GlobalLogger, also after a garbage collection
+        // Lines the native library logs reach GlobalLogger, also after a garbage collection
         [Fact]
         public void GameCppDll_LoggerKeepsReceivingAfterACollection()
         {
@@ -159,7 +159,7 @@ namespace tests.native
                 return NavDll.tile_find_path_buffer(scene, ctx, buf, ref count, ex, excludes.Length);
         }
 
-        // job 14: the tile search goes round the wall through row 4; excluding the gap or a short
+        // The tile search goes round the wall through row 4; excluding the gap or a short
         // buffer fails, data without the tile magic loads no scene
         [Fact]
         public unsafe void NavDll_TileSearchFindsAPathAroundAWall()

@@ -13,7 +13,7 @@ namespace tests.pure
     [Collection("pure")]
     public class PureAssetTests
     {
-        // job 5: an asset is read by its address out of its bundle; unused, it is unloaded
+        // An asset is read by its address out of its bundle; unused, it is unloaded
         [Fact]
         public void AssetUtils_ReadsPrefabFromItsBundleAndUnloadsIt()
         {
@@ -50,7 +50,7 @@ namespace tests.pure
             }
         }
 
-        // job 5: an asset freed on a scene switch, its bundle unloaded, reads again as a live object
+        // An asset freed on a scene switch, its bundle unloaded, reads again as a live object
         [Fact]
         public void AssetUtils_ReadsPrefabAgainAfterItsBundleWasUnloaded()
         {
@@ -79,7 +79,7 @@ namespace tests.pure
             }
         }
 
-        // job 5: a local bundle whose file is missing reports an error to its listeners, not a load
+        // A local bundle whose file is missing reports an error to its listeners, not a load
         [Fact]
         public void AssetBundle_MissingFileReportsError()
         {
@@ -102,7 +102,7 @@ namespace tests.pure
             }
         }
 
-        // job 6: a tree data asset is read from the cache and its trees found by name
+        // A tree data asset is read from the cache and its trees found by name
         [Fact]
         public void TreeFileUtils_FindsTreeOfDataAsset()
         {

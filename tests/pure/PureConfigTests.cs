@@ -10,7 +10,7 @@ namespace tests.pure
     {
         public class Config : ConfigureData_Dll { }
 
-        // job 23: the config asset fills the property, currency and colour lookups
+        // The config asset fills the property, currency and colour lookups
         [Fact]
         public void ConfigureData_FillsLookups()
         {

@@ -17,7 +17,7 @@ namespace tests.pure
     [Collection("pure")]
     public class PureDataTests
     {
-        // job 29: JSON text parses to the node model and writes back
+        // JSON text parses to the node model and writes back
         [Fact]
         public void Json_ParsesAndWritesBack()
         {
@@ -83,7 +83,7 @@ namespace tests.pure
             public int[] list;
         }
 
-        // job 26: Formular evaluates and reports malformed expressions
+        // Formular evaluates and reports malformed expressions
         [Fact]
         public void Formular_EvaluatesAndReportsMalformed()
         {
@@ -108,7 +108,7 @@ namespace tests.pure
             });
         }
 
-        // job 30: hashes: the 128-bit HashCode of an MD5 prints as the hex of FileHash, parses back
+        // Hashes: the 128-bit HashCode of an MD5 prints as the hex of FileHash, parses back
         [Fact]
         public void HashCode_MatchesFileHashAndParsesBack()
         {
@@ -151,7 +151,7 @@ namespace tests.pure
             Assert.Throws<ArgumentOutOfRangeException>(() => r.ReadInt());
         }
 
-        // job 22: collections
+        // Collections
         [Fact]
         public void HashMap_AddRemoveGrowAndRemoveAll()
         {

@@ -33,7 +33,7 @@ namespace tests.pure
             }
         }
 
-        // job 18: a simple entity runs its state list to the end
+        // A simple entity runs its state list to the end
         [Fact]
         public void SimpleEntity_RunsStateListToTheEnd()
         {
@@ -60,7 +60,7 @@ namespace tests.pure
             public void Tick(double now) => log.Add("tick " + now);
         }
 
-        // job 18: a complex entity ticks its auxiliaries while attached
+        // A complex entity ticks its auxiliaries while attached
         [Fact]
         public void ComplexEntity_TicksAttachedAuxiliaries()
         {

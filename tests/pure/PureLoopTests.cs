@@ -25,7 +25,7 @@ namespace tests.pure
             }
         }
 
-        // job 24: the engine's frames drive the ticker centre; a ticker can leave during its own tick
+        // The engine's frames drive the ticker centre; a ticker can leave during its own tick
         [Fact]
         public void TickerCenter_TicksEveryFrameUntilRemoved()
         {
@@ -72,7 +72,7 @@ namespace tests.pure
             public bool MoveNext(ref List<string> log) => --_left > 0;
         }
 
-        // job 28: a task sequence runs its steps in order, each for its frames
+        // A task sequence runs its steps in order, each for its frames
         [Fact]
         public void TaskSequence_RunsStepsInOrder()
         {
@@ -86,7 +86,7 @@ namespace tests.pure
             Assert.Null(seq.GetCurrent());
         }
 
-        // job 28: a coroutine task runs a step per update and can be cancelled
+        // A coroutine task runs a step per update and can be cancelled
         [Fact]
         public void CoroutineTask_StepsAndCancels()
         {
@@ -110,7 +110,7 @@ namespace tests.pure
             Assert.Equal(seen, steps);
         }
 
-        // job 28: a task queue run to its end reports its whole progress, not 0/0 of its emptied list
+        // A task queue run to its end reports its whole progress, not 0/0 of its emptied list
         [Fact]
         public void AsynTaskQueue_ProgressIsWholeOnceRun()
         {
@@ -125,7 +125,7 @@ namespace tests.pure
             Assert.Equal(1f, queue.progress);
         }
 
-        // job 28: ThreadSystem.Run works on a worker of the pool component on the long-lived object;
+        // ThreadSystem.Run works on a worker of the pool component on the long-lived object;
         // destroying that component stops the thread system
         [Fact]
         public void ThreadSystem_RunsOnThePoolComponentUntilItIsDestroyed()
@@ -143,7 +143,7 @@ namespace tests.pure
             Assert.False(ThreadSystem.isRunning);
         }
 
-        // job 28: destroying the pool component ends every one of its idle workers, not only one
+        // Destroying the pool component ends every one of its idle workers, not only one
         [Fact]
         public void ThreadSystem_DestroyingThePoolEndsAllItsWorkers()
         {

@@ -12,7 +12,7 @@ namespace tests.pure
     [Collection("pure")]
     public class PureNativeTests
     {
-        // job 13: native zip, file reading, banned words and rect packing, called through pure
+        // Native zip, file reading, banned words and rect packing, called through pure
         [Fact]
         public void NativeFileZipWordsAndPacking()
         {
@@ -42,7 +42,7 @@ namespace tests.pure
             Assert.Equal(TextureArea.Status.Done, areas[2].status);
         }
 
-        // job 12: the platform bridge sends a form to the (editor) native side and routes its reply
+        // The platform bridge sends a form to the (editor) native side and routes its reply
         [Fact]
         public void NativeManager_SendsFormsAndRoutesReplies()
         {

@@ -29,7 +29,7 @@ namespace tests.pure
             return g;
         }
 
-        // job 15: the managed nav-mesh finds a path (A* then funnel) and survives encode/decode
+        // The managed nav-mesh finds a path (A* then funnel) and survives encode/decode
         [Fact]
         public void NavMesh_FindsPathAndRoundTrips()
         {
@@ -135,7 +135,7 @@ namespace tests.pure
             Assert.Equal(2, found.pathId);
         }
 
-        // job 14: the native nav library loads the encoded mesh and finds a path the pure side reads
+        // The native nav library loads the encoded mesh and finds a path the pure side reads
         [Fact]
         public unsafe void NativeNav_LoadsMeshAndFindsPath()
         {
@@ -198,7 +198,7 @@ namespace tests.pure
             }
         }
 
-        // job 14: a mono.scene.NaviMesh of the L-shaped floor answers a path round the inner corner,
+        // A mono.scene.NaviMesh of the L-shaped floor answers a path round the inner corner,
         // turning at it, and Failure for a destination off the mesh
         [Fact]
         public void NavScene_PathGoesRoundTheInnerCorner()

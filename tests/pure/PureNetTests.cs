@@ -71,7 +71,7 @@ namespace tests.pure
             return req;
         }
 
-        // job 7: the download queue completes a Req_Json from an HTTP server, and reports a 404
+        // The download queue completes a Req_Json from an HTTP server, and reports a 404
         [Fact]
         public void LoadQueue_CompletesReqJsonFromHttp()
         {
@@ -87,7 +87,7 @@ namespace tests.pure
             Assert.True(missing.error);
         }
 
-        // job 7: a reply sent without a content length (chunked) completes the Req_Json too
+        // A reply sent without a content length (chunked) completes the Req_Json too
         [Fact]
         public void LoadQueue_CompletesReqJsonSentWithoutLength()
         {
@@ -97,7 +97,7 @@ namespace tests.pure
             Assert.Equal("c", (string)got["k"]);
         }
 
-        // job 7: a web loader's JSON form is posted as JSON
+        // A web loader's JSON form is posted as JSON
         [Fact]
         public void WebLoader_PostsJsonFormAsJson()
         {
@@ -110,7 +110,7 @@ namespace tests.pure
             Assert.Equal("b c", (string)req.asset["body"]["a"]);
         }
 
-        // job 7: a hot-update file download is checked against its asset's hash and accepted at the first try
+        // A hot-update file download is checked against its asset's hash and accepted at the first try
         [Fact]
         public void ReqFile_DownloadCheckedAgainstAssetHash()
         {
@@ -127,7 +127,7 @@ namespace tests.pure
             Assert.Equal(HotBody, System.IO.File.ReadAllText(req.saveFile));
         }
 
-        // job 8: the remote site config sets the roots and the OSS storage, which then serves requests
+        // The remote site config sets the roots and the OSS storage, which then serves requests
         [Fact]
         public void RemoteSite_ConfigSetsRootsAndOssStorage()
         {

@@ -27,7 +27,7 @@ namespace tests.pure
             };
         }
 
-        // job 4: the catalogue is written as bundle.ver and read back (zipped, through the native reader)
+        // The catalogue is written as bundle.ver and read back (zipped, through the native reader)
         [Fact]
         public void AssetDB_WritesBundleVerAndReadsItBack()
         {
@@ -53,7 +53,7 @@ namespace tests.pure
             Assert.ThrowsAny<System.Exception>(() => part.Write(file + ".part"));
         }
 
-        // job 21: LocalData reads back what it wrote, after the file is written and read again
+        // LocalData reads back what it wrote, after the file is written and read again
         [Fact]
         public void LocalData_ReadsBackWhatItWrote()
         {
@@ -73,7 +73,7 @@ namespace tests.pure
             Assert.Equal(5, LocalData.ReadInt("pure.missing", 5));
         }
 
-        // job 27: a tween runs from start to end over its duration on the manager's clock
+        // A tween runs from start to end over its duration on the manager's clock
         [Fact]
         public void Tween_RunsToItsEndAndCompletes()
         {
@@ -110,7 +110,7 @@ namespace tests.pure
             Assert.True(done);
         }
 
-        // job 27: a struct tween of zero duration ends on its end value; one driven by Forward waits out its delay and starts
+        // A struct tween of zero duration ends on its end value; one driven by Forward waits out its delay and starts
         [Fact]
         public void TweenStruct_ZeroDurationEndsAndForwardPassesTheDelay()
         {
@@ -124,7 +124,7 @@ namespace tests.pure
             Assert.Equal(TweenState.STOPPED, delayed.state);
         }
 
-        // job 27: a path interpolator given a shorter path than before ends on the new path's last point
+        // A path interpolator given a shorter path than before ends on the new path's last point
         [Fact]
         public void PathInterpolator_ShorterPathEndsOnItsLastPoint()
         {
@@ -135,7 +135,7 @@ namespace tests.pure
             Assert.Equal(1, path.pathIndex);
         }
 
-        // job 27: a tween paused during its delay waits out the rest of the delay once resumed
+        // A tween paused during its delay waits out the rest of the delay once resumed
         [Fact]
         public void Tween_PausedDuringDelayWaitsOutTheRestOfIt()
         {
@@ -159,7 +159,7 @@ namespace tests.pure
             Assert.Equal(10f, values[^1]);
         }
 
-        // job 27: on the game ticker's clock (seconds since 1970) a ShakePosition starts after its delay and changes direction
+        // On the game ticker's clock (seconds since 1970) a ShakePosition starts after its delay and changes direction
         [Fact]
         public void TweenShake_StartsAfterDelayAndChangesDirection()
         {

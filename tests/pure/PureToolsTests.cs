@@ -30,7 +30,7 @@ namespace tests.pure
             return kept;
         }
 
-        // job 10: Lua "--#if" blocks are kept or dropped by the defined symbols
+        // Lua "--#if" blocks are kept or dropped by the defined symbols
         [Fact]
         public void CodeMacro_KeepsDefinedBlocksAndDropsOthers()
         {
@@ -51,7 +51,7 @@ namespace tests.pure
             Assert.ThrowsAny<System.Exception>(() => Filter("--#endif"));
         }
 
-        // job 10: a symbol only inside a longer one is not that one, a block inside a dropped block stays
+        // A symbol only inside a longer one is not that one, a block inside a dropped block stays
         // dropped, and one #if/#elif/#else chain keeps only its first taken branch
         [Fact]
         public void CodeMacro_KeepsOnlyTheTakenBranchOfNestedAndChainedBlocks()
@@ -61,7 +61,7 @@ namespace tests.pure
             Assert.Equal(new[] { "first" }, Filter(src, "UNITY_EDITOR", "DEBUG"));
         }
 
-        // job 11: a language table parses from its key/value file and is looked up by key
+        // A language table parses from its key/value file and is looked up by key
         [Fact]
         public void XLang_ParsesTableAndFindsKeys()
         {
@@ -96,7 +96,7 @@ namespace tests.pure
         }
 
 
-        // job 16: the octree finds the objects inside an area
+        // The octree finds the objects inside an area
         [Fact]
         public void OctiveTree_FindsObjectsInArea()
         {
@@ -113,7 +113,7 @@ namespace tests.pure
             Assert.Empty(Find(tree, area));
         }
 
-        // job 30: segment maths and rectangle packing
+        // Segment maths and rectangle packing
         [Fact]
         public void LineMath_And_RectPack()
         {
@@ -132,7 +132,7 @@ namespace tests.pure
             Assert.True(new RectPack(32, 32).Pack(new[] { new TextureArea(40, 8, 1) }));
         }
 
-        // job 30: two lines meet where both run, and a narrow sector aimed at the inside of the shield's
+        // Two lines meet where both run, and a narrow sector aimed at the inside of the shield's
         // chord (neither its middle nor its ends) is blocked
         [Fact]
         public void LineIntersect_And_ShieldBlocksNarrowSector()
@@ -149,7 +149,7 @@ namespace tests.pure
             Assert.False(shield.Hit(sector));
         }
 
-        // job 30: the perspective matrix maps the near plane to -1 and the far plane to +1 as Unity's
+        // The perspective matrix maps the near plane to -1 and the far plane to +1 as Unity's
         // does, and a line meets a plane given by three points on it
         [Fact]
         public void Perspective_MapsNearAndFar_And_LineMeetsPlane()
@@ -165,7 +165,7 @@ namespace tests.pure
             Assert.Equal(2f, hit.y, 4);
         }
 
-        // job 30: the concave outline of a single point (a texture with one solid pixel) is that point
+        // The concave outline of a single point (a texture with one solid pixel) is that point
         [Fact]
         public void PolygenUtils_ConcaveOutlineOfOnePoint()
         {
@@ -175,7 +175,7 @@ namespace tests.pure
             Assert.Equal(new[] { new Vector2(3, 4) }, outline);
         }
 
-        // job 22: the grid keeps values by row and column and rejects indices out of range
+        // The grid keeps values by row and column and rejects indices out of range
         [Fact]
         public void Array2D_IndexesByRowAndColumn()
         {

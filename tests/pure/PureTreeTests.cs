@@ -113,7 +113,7 @@ namespace tests.pure
             return status;
         }
 
-        // job 19: a behaviour tree runs to its result; a failing child fails the sequence
+        // A behaviour tree runs to its result; a failing child fails the sequence
         [Fact]
         public void BehaviourTree_RunsSequenceToItsResult()
         {
@@ -147,7 +147,7 @@ namespace tests.pure
             return pkg;
         }
 
-        // job 20: TreePackageV1 parses a package and reads a tree from its zipped page
+        // TreePackageV1 parses a package and reads a tree from its zipped page
         [Fact]
         public void TreePackageV1_ParsesPackageAndReadsTree()
         {

@@ -55,7 +55,7 @@ namespace tests.pure
             return sum / (vh.currentVertCount - from);
         }
 
-        // job 25: a UGUI base builds its mesh: one quad per star, the active ones from the lit sprite
+        // A UGUI base builds its mesh: one quad per star, the active ones from the lit sprite
         [Fact]
         public void PStar_BuildsOneQuadPerStar()
         {

@@ -25,7 +25,7 @@ namespace tests.registries
             public override void Initialize() { }
         }
 
-        // job 44: after BindRunner runs the registries, a machine's action and a tree's node are
+        // After BindRunner runs the registries, a machine's action and a tree's node are
         // made by their ids and read from their bytes (with PropertyWrap's struct reader)
         [Fact]
         public void Bind_MakesMachineAndTreeNodesByIdFromTheirBytes()
@@ -53,7 +53,7 @@ namespace tests.registries
             Assert.Equal(new TargetObject { mode = TargetMode.AsignNpc, id = 12 }, Assert.Single(node.excludeList));
         }
 
-        // job 17: a decoded controller runs its built-in nodes: "wait" delays, then sets hp to 5;
+        // A decoded controller runs its built-in nodes: "wait" delays, then sets hp to 5;
         // the parameter condition (hp > 3) takes the machine to "done", which sets hp to 9
         [Fact]
         public void Controller_RunsBuiltinActionsAndConditionsToTheirResult()
