@@ -168,20 +168,20 @@ namespace tests.pure
                 var points = new System.Collections.Generic.List<PathPoint>();
                 fixed (byte* buf = buffer)
                 {
-                    var rd = new UnSafeByteReaderStruct(buf, 0, len);
-                    var count = rd.ReadInt();
+                    var reader = new UnSafeByteReaderStruct(buf, 0, len);
+                    var count = reader.ReadInt();
                     for (var j = 0; j < count; j++)
                     {
-                        var rdj = rd.ReadStruct();
-                        rdj.ReadInt();
-                        rdj.ReadInt();
-                        rdj.ReadShort();
-                        rdj.ReadShort();
-                        var pc = rdj.ReadInt();
-                        for (var k = 0; k < pc; k++)
+                        var pathReader = reader.ReadStruct();
+                        pathReader.ReadInt();
+                        pathReader.ReadInt();
+                        pathReader.ReadShort();
+                        pathReader.ReadShort();
+                        var pointCount = pathReader.ReadInt();
+                        for (var k = 0; k < pointCount; k++)
                         {
                             PathPoint point = default;
-                            point.Read(ref rdj);
+                            point.Read(ref pathReader);
                             points.Add(point);
                         }
                     }
