@@ -171,7 +171,7 @@ namespace game.ai
             {
                 // A fresh request and loader is made on each attempt, so no state carries over
                 // from a failed try.
-                var req = new Req_AssetFile((IFileAsset) _asset, _asset.db);
+                var req = new Req_AssetFile(_asset, _asset.db);
                 IRemoteFile loader = req.storage == null ? new HttpAsset(req).AppendVesion() : req.storage.GetAsset(req);
                 var enm = loader.Start();
                 while (enm.MoveNext())

@@ -104,7 +104,7 @@ namespace game.ai.auxliliary
                 _focus = slot;
                 var o = (ISceneObject) slot.entity;
                 var id = o?.id ?? -1;
-                var t = (EntityType) (o?.entityType ?? 0);
+                var t = o?.entityType ?? 0;
                 BridgeCallLua.SetFocus(id, (int) t);
             }
         }

@@ -92,7 +92,7 @@ namespace game.ai.auxliliary
 			OperationVO info;
 			if (!_entity.operation.TryGet(OperationCode.LocateEnd, out info) || !releasable(info))
 				return;
-			var wld = ((IMovable)_entity).position;
+			var wld = _entity.position;
 			var diff = info.world - wld;
 			// The release point is clamped to range.y; with range.y 5 and a diff of length 8, the
 			// point lands 5 units out along diff.
@@ -124,7 +124,7 @@ namespace game.ai.auxliliary
 				var max = _vo.range.y;
 				OperationVO op;
 				var exist = _entity.operation.TryGet(OperationCode.Locate, out op);
-				var origin = ((IMovable)_entity).position;
+				var origin = _entity.position;
 				if (exist)
 				{
 					var diff = op.world - origin;

@@ -36,7 +36,7 @@ namespace game.ai.client
 				return false;
 			}
 
-			if (((ISceneObject)m).entityType.ContainsBit(EntityType.Drop) == false)
+			if (m.entityType.ContainsBit(EntityType.Drop) == false)
 			{
 				return false;
 			}

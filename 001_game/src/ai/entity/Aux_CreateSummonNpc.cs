@@ -148,7 +148,7 @@ namespace game.ai.entity
             newEntity.relation = _entity.isHost ? Relation.Ally : _entity.relation;
             newEntity.Attach<Aux_Physic>(new Aux_Physic()).ChangeModel(m_go);
             newEntity.targets.Set(TargetType.Follow, _entity);
-            ((IRotatable) newEntity).orientation = ((IRotatable) _entity).orientation;
+            newEntity.orientation = _entity.orientation;
             if (_duetime > 0)
             {
                 newEntity.Attach(new Aux_NpcLife(_duetime));
@@ -161,7 +161,7 @@ namespace game.ai.entity
                 mpx = npcIns.machineData.GetControl();
             
             newEntity.runtimeController.ChangeSource(mpx);
-            ((RpxCore) newEntity.runtimeController).instanceID = m_go.GetInstanceID();
+            newEntity.runtimeController.instanceID = m_go.GetInstanceID();
             newEntity.navLayer = _entity.navLayer;
            
             // In Normal mode, with a BecomeVisible action, the NPC starts hidden and inactive and

@@ -167,7 +167,7 @@ namespace game.ai.entity
             entity.relation = _entity.isHost ? Relation.Ally : _entity.relation;
             entity.Attach<game.ai.auxliliary.Aux_Physic>(new game.ai.auxliliary.Aux_Physic()).ChangeModel(go);
             entity.orientation = _entity.orientation;
-            ((RpxCore) entity.runtimeController).instanceID = go.GetInstanceID();
+            entity.runtimeController.instanceID = go.GetInstanceID();
             // Summons follow the entity they were spawned from, not the _host passed in.
             entity.targets.Set(TargetType.Follow, _entity);
 

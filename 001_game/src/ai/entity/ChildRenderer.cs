@@ -68,7 +68,7 @@ namespace game.ai.entity
             {
                 // With AnimatorSync the model follows the entity's main animation; otherwise it
                 // uses the collection keyed by this child's name, which may be null.
-                AnimCollection.Collection collection = (setting & ChildRendererSetting.AnimatorSync) != 0 ? ((IAnimable)entity).animCollection.main : ((IAnimable)entity).animCollection[name];
+                AnimCollection.Collection collection = (setting & ChildRendererSetting.AnimatorSync) != 0 ? entity.animCollection.main : entity.animCollection[name];
                 if (collection!=null)
                 {
                     _ac.Update(_animator, collection);

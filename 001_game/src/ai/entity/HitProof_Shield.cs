@@ -16,7 +16,7 @@ namespace game.ai.entity
         public HitProof_Shield Enter()
         {
             this.self.hitProofCollection.Add(this);
-            BridgeSkillUtils.SetShieldOn(((IEntity)self).id, true);
+            BridgeSkillUtils.SetShieldOn(self.id, true);
             return this;
         }
 
@@ -40,7 +40,7 @@ namespace game.ai.entity
         protected override void on_exit()
         {
             // Hides the shield that Enter turned on.
-            BridgeSkillUtils.SetShieldOn(((IEntity)self).id, false);
+            BridgeSkillUtils.SetShieldOn(self.id, false);
         }
     }
 }

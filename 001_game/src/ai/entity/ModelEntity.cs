@@ -427,7 +427,7 @@ namespace game.ai.entity
         private void call_luadispose()
         {
             if (LuaManager.inited)
-                BridgeCallLua.Dispose((IModelEntity) this);
+                BridgeCallLua.Dispose(this);
         }
 
         /// <summary>

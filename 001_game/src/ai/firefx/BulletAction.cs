@@ -23,7 +23,7 @@ namespace game.ai.firefx
                 // In 2D mode only euler.y is added to the heading angle.
                 case OrientMode.Orient2D:
                 {
-                    ((IRotatable) bullet).orientation = VectorMath.CalcOrientation(dir) + euler.y;
+                    bullet.orientation = VectorMath.CalcOrientation(dir) + euler.y;
                     break;
                 }
                 case OrientMode.Orient3D:
@@ -36,7 +36,7 @@ namespace game.ai.firefx
                         rot.SetLookRotation(dir);
                         if (euler != Vector3.zero)
                             rot = rot*Quaternion.Euler(euler);
-                        ((IRotatable) bullet).rotate = rot;
+                        bullet.rotate = rot;
                     }
                     break;
                 }

@@ -316,8 +316,8 @@ namespace game.ai.firefx {
 
         protected override void OnStart(BulletInput input, BulletOutput output) {
             var bullet = input.bullet;
-            var cur = (Vector3)bullet.position;
-            var dest = (Vector3)bullet.destinty;
+            var cur = bullet.position;
+            var dest = bullet.destinty;
             // The offset points from the destination back to the current position, so bullets with
             // a higher index move away from the destination.
             var off = cur - dest;

@@ -135,7 +135,7 @@ namespace game.ai.firefx
             using var lst = new pure.utils.memory.RecycleListVO<IModelEntity>();
             var l = lst.list;
             var bullet = input.bullet;
-            input.SearchTarget(SightAgent.Agent((IMovable)bullet), sightData, mode, isExecute, l);
+            input.SearchTarget(SightAgent.Agent(bullet), sightData, mode, isExecute, l);
 
             var sa = new HitSearchArea
             {

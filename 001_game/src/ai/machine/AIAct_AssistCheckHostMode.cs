@@ -17,12 +17,12 @@ namespace game.ai.machine
         protected override void OnStart(CpxInput input, CpxOutput output)
         {
             IModelEntity model = input.GetEntity<IModelEntity>();
-            RpxZero ctx = (RpxZero)GetContext<RpxZero>(input);
+            RpxZero ctx = GetContext<RpxZero>(input);
             ctx.status = check(model) ? CompStatus.FAILURE : CompStatus.RUNING;
         }
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
         {
-            RpxZero ctx = (RpxZero)GetContext<RpxZero>(input);
+            RpxZero ctx = GetContext<RpxZero>(input);
             if (ctx.status == CompStatus.RUNING)
             {
                 if (check(input.GetEntity<IModelEntity>()))

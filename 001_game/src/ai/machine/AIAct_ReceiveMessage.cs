@@ -78,7 +78,7 @@ namespace game.ai.machine
 					return false;
 				}
 
-				var tree = act.root as SceneActRoot;
+				var tree = act.root;
 				if (tree == null)
 				{
 					return false;

@@ -48,7 +48,7 @@ namespace game.ai.machine {
 		ISceneObject find_surround (IModelEntity model) {
 			var aoi = model.aoi;
 			if (aoi == null) return null;
-			switch (((IModelEntity)model).mode) {
+			switch (model.mode) {
 				case ActionMode.Dead: case ActionMode.FakeDead:
 				case ActionMode.ExecuteSelected:
 					return null;

@@ -44,7 +44,7 @@ namespace game.ai.machine
 				return null;
 			var pos=(Vector2)Input.mousePosition;
 			
-			var cam=SceneCenter.mainCamera as Camera;
+			var cam=SceneCenter.mainCamera;
 			// A NaN projection matrix would yield a NaN ray, so the raycast is skipped.
 			if(cam==null || cam.projectionMatrix.IsNaN())
 				return null;

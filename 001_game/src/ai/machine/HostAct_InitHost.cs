@@ -13,10 +13,10 @@ namespace game.ai.machine {
 			SceneIO.Init(model, SceneIOType.Default);
 			// Existing data or physics attachments are kept; defaults are attached only when
 			// missing.
-			if (((IComplexEntity)model).GetAttach<IAux_Data>() == null)
-				((IComplexEntity)model).Attach<Aux_Host>(new Aux_Host());
-			if (((IComplexEntity)model).GetAttach<IAuxPhysic>() == null)
-				((IComplexEntity)model).Attach<Aux_Physic>(new Aux_Physic());
+			if (model.GetAttach<IAux_Data>() == null)
+				model.Attach<Aux_Host>(new Aux_Host());
+			if (model.GetAttach<IAuxPhysic>() == null)
+				model.Attach<Aux_Physic>(new Aux_Physic());
 			model.entityType = EntityType.Host;
 			model.shaderCollection.main.occlusion = false;
 			model.name = "HostPlayer";

@@ -54,7 +54,7 @@ namespace game.ai.machine
 				var itr=loader.Load(prefab,AssetLife.SceneLife);
 				while(itr.MoveNext())
 					yield return null;
-				var prefabGo=loader.prefab as GameObject;
+				var prefabGo=loader.prefab;
 				if(prefabGo)
 				{
 					_go=GameObjectPool.Get(prefabGo,LifeMode.SceneLife);

@@ -69,7 +69,7 @@ namespace game.ai.machine
 			if ( is_arrive( model, ctx.target ) ) {
 				ctx.task.Accomplish();
 				HostTaskManager.Remove( ctx.task );
-				model.LookAt( ctx.target as IMovable );
+				model.LookAt( ctx.target );
 				select_npc(ctx.target);
 				ctx.status = CompStatus.COMPLETE;
 			} else {

@@ -60,7 +60,7 @@ namespace game.ai.scenetree
                 {
                     AnimatorSetJob job = new AnimatorSetJob();
                     // The cast throws when the entity does not implement IAnimable.
-                    job.Call((IAnimable) entity, paramName, paramType, paramValue);
+                    job.Call(entity, paramName, paramType, paramValue);
                 }
             }
         }

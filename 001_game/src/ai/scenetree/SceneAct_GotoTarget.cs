@@ -85,12 +85,12 @@ namespace game.ai.scenetree
             if ((host.navScene.FindPath(findCtx, out paths) & PathFoundResult.Success) != 0)
             {
                 ctx.runner = PathRunner_RVO.Get();
-                ctx.speed.entity = host as IModelEntity;
+                ctx.speed.entity = host;
                 //设置速度
                 if (useModelSpeed)
                 {
                     SpeedData speedData;
-                    var model = host as IModelEntity;
+                    var model = host;
                     // The physics speed table is used only for NPC data. Any other model falls
                     // back to the host's own speed.
                     if (model.data is Aux_Npc && model.physic.TryGetSpeed(model.mode, out speedData))

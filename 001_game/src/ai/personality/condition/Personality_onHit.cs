@@ -23,7 +23,7 @@ namespace game.ai.personality.condition
                 return false;
             if (en.data == null)
                 return false;
-            if ((en as IEntity).isDisposed)
+            if (en.isDisposed)
                 return false;
             if (!en.active)
                 return false;
