@@ -32,7 +32,7 @@ namespace game.ui
             full.Append(HtmlParser.ReplaceSpace(str));
             // Advances pos by the inner text length only, e.g. "<color=red>abc</color>" moves pos
             // by 3, not by the whole tag length.
-            pos += ((Capture)m.Groups[2]).Value.Length;
+            pos += m.Groups[2].Value.Length;
             return true;
         }
 

@@ -177,7 +177,7 @@ namespace game.ui
             }
             else if (_pick_skin != null)
             {
-                var str = _pick_skin.Func<object, object, int, string>((IDataPane)_pane, data, index);
+                var str = _pick_skin.Func<object, object, int, string>(_pane, data, index);
                 // A null or empty name skips the name lookup and falls back to skin 0.
                 if (!string.IsNullOrEmpty(str))
                 {

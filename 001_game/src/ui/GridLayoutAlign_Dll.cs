@@ -217,7 +217,7 @@ namespace game.ui
             if (!nested)
             {
                 // pane must implement IDataList.
-                calc_content_size(this, ((IDataList)pane).length, ref output);
+                calc_content_size(this, pane.length, ref output);
             }
             else
             {

@@ -64,10 +64,10 @@ namespace game.ui
 
         private void CalcRowFirst(ISelectableItem item)
         {
-            var rest = ((IDataList)pane).length % size; //末行剩余物品数
+            var rest = pane.length % size; //末行剩余物品数
             // A full last row counts as size items, not 0.
             if (rest == 0) rest = size;
-            var row = Mathf.CeilToInt(((IDataList)pane).length * 1f / size);
+            var row = Mathf.CeilToInt(pane.length * 1f / size);
 
             // With 12 items and size 5, rest is 2 and there are 3 rows. Columns 0 and 1 hold 3
             // items and the others hold 2, and the last row holds 2 columns.

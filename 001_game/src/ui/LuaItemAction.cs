@@ -105,7 +105,7 @@ namespace game.ui
         void IItemAction.OnDrop(ISelectableItem item, string n, DragData dropper, DropStatus st)
         {
             LuaFunction drop = _on_drop;
-            drop?.Action(_lua,item,item.data,item.index,(object)dropper.item,(object)dropper.data,(int)st);
+            drop?.Action(_lua,item,item.data,item.index,dropper.item,dropper.data,(int)st);
         }
 
         void IItemAction.OnDrag(ISelectableItem item, string n, DragData dropper)

@@ -215,7 +215,7 @@ namespace game.ui
                 float width = gR.width - horizontalSpace + vRect.width;
                 float newX = !useVertical || !vTransform ? gR.x :
                     ((verticalPlacement == BaseScrollPane.VerticalBarPlacement.Left) ? (gR.x + horizontalSpace) : (gR.x - vRect.width));
-                Place(hTransform as RectTransform,
+                Place(hTransform,
                     (horizontalPlacement == BaseScrollPane.HorizontalBarPlacement.Top)
                         ? new Rect(newX, gR.y - hRect.height, width, hRect.height)
                         : new Rect(newX, gR.yMax, width, hRect.height));

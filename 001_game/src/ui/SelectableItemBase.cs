@@ -416,7 +416,7 @@ namespace game.ui {
       }
       // "self" maps to an empty child path, meaning the renderer root itself is the click target.
       if ( o == "self" ) o = string.Empty;
-      var trigger = (RectTransform)FindChild(o);
+      var trigger = FindChild(o);
       IUIClickable item = trigger ? trigger.GetComponent<IUIClickable>() : null;
       this.clicker = item;
     }
@@ -478,7 +478,7 @@ namespace game.ui {
         this.dragger = null;
         return;
       }
-      RectTransform trigger = (RectTransform)FindChild(o);
+      RectTransform trigger = FindChild(o);
       IUIDragable item = trigger ? trigger.GetComponent<IUIDragable>() : null;
       this.dragger = item;
     }
@@ -512,7 +512,7 @@ namespace game.ui {
         return;
       }
 
-      RectTransform trigger = (RectTransform)FindChild(o);
+      RectTransform trigger = FindChild(o);
       IUIDropable item = trigger ? trigger.GetComponent<IUIDropable>() : null;
       this.dropper = item;
     }

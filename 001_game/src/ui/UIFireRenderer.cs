@@ -42,12 +42,12 @@ namespace game.ui
         protected override void OnEnter()
         {
             if (_ac != null)
-                ((IAnimable)entity).animCollection.Copy(_ac);
+                entity.animCollection.Copy(_ac);
         }
 
         protected override void OnTick()
         {
-            _ac?.Copy(((IAnimable)entity).animCollection);
+            _ac?.Copy(entity.animCollection);
         }
 
         protected override void OnExit()

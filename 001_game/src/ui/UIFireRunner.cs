@@ -56,7 +56,7 @@ namespace game.ui
         {
             if (host != null & disposing)
             {
-                ((IDisposable)host).Dispose();
+                host.Dispose();
             }
         }
 

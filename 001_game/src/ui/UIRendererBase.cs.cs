@@ -802,7 +802,7 @@ namespace game.ui
         /// </summary>
         public IUIElement AddListener(string name, Int32 eventType, LuaFunction call)
         {
-            Transform o = (Transform)FindChild(name);
+            Transform o = FindChild(name);
             if (o)
             {
                 return internal_add_listener(o, eventType, call, false);
@@ -811,7 +811,7 @@ namespace game.ui
         } 
         
         public IUIElement AddListener(string name, int eventType, LuaFunction call , bool includeChild) {
-            Transform o = (Transform)FindChild(name);
+            Transform o = FindChild(name);
             if (o)
             {
                 return internal_add_listener(o, eventType, call, includeChild);
@@ -821,7 +821,7 @@ namespace game.ui
         
         public IUIElement RemoveListener(string name, int eventType, LuaFunction call)
         {
-            Transform o = (Transform)FindChild(name);
+            Transform o = FindChild(name);
             if (o)
             {
                 return internal_remove_listener(o, eventType, call, false);
@@ -831,7 +831,7 @@ namespace game.ui
         
         public IUIElement RemoveListener(string name, int eventType, LuaFunction call, bool includeChild)
         {
-            Transform o = (Transform)FindChild(name);
+            Transform o = FindChild(name);
             if (o)
             {
                 return internal_remove_listener(o, eventType, call, includeChild);
@@ -849,7 +849,7 @@ namespace game.ui
         /// </summary>
         public IUIElement AddListener(string name, LuaFunction call, bool includeChild)
         {
-            Transform _o = (Transform)FindChild(name);
+            Transform _o = FindChild(name);
             ILuaEvent _e = internal_getcomponent<ILuaEvent>(_o, includeChild);
             _e?.AddListener(call);
             return _e as IUIElement;
@@ -862,7 +862,7 @@ namespace game.ui
        
         public IUIElement RemoveListener(string name, LuaFunction call, bool includeChild)
         {
-            Transform _o = (Transform)FindChild(name);
+            Transform _o = FindChild(name);
             ILuaEvent _e = internal_getcomponent<ILuaEvent>(_o, includeChild);
             _e?.RemoveListener(call);
             return _e as IUIElement;

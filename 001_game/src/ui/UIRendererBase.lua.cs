@@ -22,7 +22,7 @@ namespace game.ui
         /// </summary>
         [BlackList]
         public Transform this[string pname] { 
-            get { return (Transform)FindChild(pname); }
+            get { return FindChild(pname); }
         } 
     }
 }

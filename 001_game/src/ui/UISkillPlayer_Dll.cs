@@ -181,7 +181,7 @@ namespace game.ui
             if (null != _hero)
             {
                 _heap.Remove(_hero);
-                ((IDisposable)_hero).Dispose();
+                _hero.Dispose();
                 _hero = null;
             }
 
