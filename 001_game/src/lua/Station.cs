@@ -338,7 +338,7 @@ namespace game.lua
 
                 if (!dead && entity.actionCollection.TryGet(ActionType.BecomeInVisible, ActionPhase.Normal, out var src))
                 {
-                    SceneActRoot root1 = src.root as SceneActRoot;
+                    SceneActRoot root1 = src.root;
 
                     // When the action root is not a SceneActRoot, nothing hides the entity; only
                     // the else branch sets visible false.

@@ -608,7 +608,7 @@ namespace game.physic
             // pathId and dir of the current path are sent so the native side can tell whether the
             // route under pos changed. -1 means no current path.
             var pid = path == null ? -1 : path.pathId;
-            int pdir = path == null ? -1 : (int) path.dir;
+            int pdir = path == null ? -1 : path.dir;
 
             int id = pid;
             int dir = pdir;

@@ -143,7 +143,7 @@ namespace game.mono.fx
                 {
                     // Only a target that is an IModelEntity is followed; any other target leaves
                     // the cloud where it is.
-                    transform.position = ((IMovable) followTarget).position;
+                    transform.position = followTarget.position;
                 }
             }
         }

@@ -935,7 +935,7 @@ namespace game.mono.plant {
                         // mul, e.g. radius 0.5 and mul 2 gives 1. Model entities whose physic is
                         // an IAuxPhysic add one more sphere per cylinder.
                         if (!(entity is IModelEntity modelEntity) ||
-                            !((modelEntity.physic as IAuxPhysic)?.cylinders is { } cylinders)) continue;
+                            !(modelEntity.physic?.cylinders is { } cylinders)) continue;
                         for (int j = 0; j < cylinders.Count; j++) {
                             var wall = cylinders[j];
                             position = wall.position;

@@ -266,7 +266,7 @@ namespace game.mono.data.npc
                 // runtimeController is cast to RpxCore. The instance id comes from this
                 // component's gameObject, not from body.
                 var _control = machineData.GetControl();
-                ((RpxCore)entity.runtimeController).instanceID = gameObject.GetInstanceID();
+                entity.runtimeController.instanceID = gameObject.GetInstanceID();
                 entity.runtimeController.ChangeSource(_control);
             }
             
