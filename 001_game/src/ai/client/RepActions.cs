@@ -77,13 +77,13 @@ namespace game.ai.client
                 // The change is taken when forced (mode 1), when the server holds authority, or
                 // when it belongs to the frame that unlocked input, so local animation is not
                 // overwritten while the player controls it.
-                bool flag2 = (mode == 1) || (entity.operation.GetAuthority() == OperateAuthority.Server) || (entity.operation.unlockFrame == frame);
+                bool apply = (mode == 1) || (entity.operation.GetAuthority() == OperateAuthority.Server) || (entity.operation.unlockFrame == frame);
                 // Weapon, mount and attack modes always apply, whatever the authority.
                 if (((((name == AnimatorType.WeaponMode) || (name == AnimatorType.MountMode)) || (name == AnimatorType.AttackMode))))
                 {
-                    flag2 = true;
+                    apply = true;
                 }
-                if (flag2)
+                if (apply)
                 {
                     // The int carries a Unity AnimatorControllerParameterType value, which picks
                     // how value is set.
@@ -641,11 +641,11 @@ namespace game.ai.client
             }
             else
             {
-                int num = ShaderProperty.HashToProperty(this.property);
+                int propertyId = ShaderProperty.HashToProperty(this.property);
                 // Unknown property hashes map to -1 and are skipped.
-                if (num != -1)
+                if (propertyId != -1)
                 {
-                    new SetShaderPropertyFloatJob().Call(entity, num, this.value);
+                    new SetShaderPropertyFloatJob().Call(entity, propertyId, this.value);
                 }
             }
         }
@@ -713,8 +713,7 @@ namespace game.ai.client
                 return;
             }
             // Speed multipliers are applied only to the followed entity.
-            bool flag2 = entity == SceneCenter.followTarget;
-            if (flag2)
+            if (entity == SceneCenter.followTarget)
             {
                 Aux_ServerSpeedMulti multi = entity.GetAttach<Aux_ServerSpeedMulti>();
                 if (multi == null)

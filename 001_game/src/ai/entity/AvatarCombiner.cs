@@ -141,9 +141,8 @@ namespace game.ai.entity
                 model.hideFlags = HideFlags.DontSaveInEditor | HideFlags.DontSaveInBuild;
                 model.transform.SetParent(_transform, false);
                 _smr = model.GetComponentInChildren<SkinnedMeshRenderer>();
-                FbxBone_Dll[] array = model.GetComponentsInChildren<FbxBone_Dll>();
-                FbxBone_Dll[] array2 = array;
-                foreach (FbxBone_Dll fbxBone in array2)
+                FbxBone_Dll[] bones = model.GetComponentsInChildren<FbxBone_Dll>();
+                foreach (FbxBone_Dll fbxBone in bones)
                 {
                     // Add throws on a duplicate bone name, so names must be unique within one
                     // model.

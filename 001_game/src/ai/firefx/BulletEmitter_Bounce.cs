@@ -200,12 +200,12 @@ namespace game.ai.firefx
             {
                 var destinty = result.position;
                 var ctrl = input.ctrl;
-                var num = numParticle;
+                var count = numParticle;
                 IBulletLauncher laucher = input.host;
                 if (input is BulletInput bi)
                     laucher = bi.bullet;
                 var host = input.host;
-                for (var i = 0; i < num; i++)
+                for (var i = 0; i < count; i++)
                 {
                     var bullet = ctrl.CreateBullet(this);
                     bullet.debuging = true;

@@ -397,8 +397,8 @@ namespace game.ai.firefx {
                 context.status = CompStatus.FAILURE;
                 return;
             }
-            var flag = check_target(en);
-            context.status = (flag == check) ? CompStatus.COMPLETE : CompStatus.FAILURE;
+            var isTarget = check_target(en);
+            context.status = (isTarget == check) ? CompStatus.COMPLETE : CompStatus.FAILURE;
         }
 
         private bool check_target(IModelEntity en) {

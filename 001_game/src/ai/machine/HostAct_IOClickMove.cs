@@ -25,8 +25,8 @@ namespace game.ai.machine {
 		void move_next (Context ctx, IModelEntity self, CpxInput input) {
 			// Only a cancelable Move keeps the shift move running; the mode is written only when
 			// moving starts or stops.
-			var flag = self.operation.TryGet(OperationCode.Move, out var op) && (op.io & IOAction.Hold) != 0;
-			if (flag) {
+			var holding = self.operation.TryGet(OperationCode.Move, out var op) && (op.io & IOAction.Hold) != 0;
+			if (holding) {
 				if (!ctx.moving)
 					input.GetParam().SetInt(AIMachineParameter.MOVE_MODE, (int)MoveMode.Shift);
 
@@ -36,7 +36,7 @@ namespace game.ai.machine {
 				if (ctx.moving)
 					input.GetParam().SetInt(AIMachineParameter.MOVE_MODE, (int)MoveMode.Normal);
 			}
-			ctx.moving = flag;
+			ctx.moving = holding;
 		}
 
 		static bool is_interactive (IModelEntity self, IModelEntity target) {

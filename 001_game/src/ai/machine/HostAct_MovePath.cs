@@ -254,8 +254,8 @@ namespace game.ai.machine
 					loopAdd=entity.data.pathFindLoopAdd
 				};
 				NavCppPath[] os;
-				var flag=entity.navScene.FindPath(ctx,out os);
-				if((flag&PathFoundResult.Success)==0 || os.Length==0)
+				var result=entity.navScene.FindPath(ctx,out os);
+				if((result&PathFoundResult.Success)==0 || os.Length==0)
 					return false;
 				// The task and HostTask.runningPath share the same array as _path.
 				if(_task!=null)

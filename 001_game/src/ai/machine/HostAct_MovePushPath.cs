@@ -82,12 +82,12 @@ namespace game.ai.machine
 					return dir.magnitude>0.5f;
 				_prevtime=now;
 			
-				Vector3 vector;
+				Vector3 pushed;
 				// Pushing stops within 0.5 units of the destination, or when the scene cannot move
 				// the entity, and the move completes.
-				if(dir.magnitude>0.5f && scene.TryPush(src,dir.normalized,_model.radius,amount,out vector) && vector!=_model.position)
+				if(dir.magnitude>0.5f && scene.TryPush(src,dir.normalized,_model.radius,amount,out pushed) && pushed!=_model.position)
 				{
-					_model.MoveTo(vector);
+					_model.MoveTo(pushed);
 					return true;
 				}
 				return false;

@@ -59,8 +59,8 @@ namespace game.ai.machine
 					loopAdd=_model.data.pathFindLoopAdd
 				};
 				NavCppPath[] os;
-				var flag=_model.navScene.FindPath(ctx,out os);
-				if((flag&PathFoundResult.Success)==0 || os.Length==0)
+				var result=_model.navScene.FindPath(ctx,out os);
+				if((result&PathFoundResult.Success)==0 || os.Length==0)
 				{
 					status=CompStatus.COMPLETE;
 					return;

@@ -21,12 +21,12 @@ namespace game.ai.machine
 		protected override void OnRead()
 		{
 			_floatWeights = new float[weights.Length];
-			float num = 0;
+			float total = 0;
 			for (int i = 0; i < weights.Length; i++) {
-				num += weights[i];
+				total += weights[i];
 			}
 			for (int j = 0; j < weights.Length; j++) {
-				_floatWeights[j] = weights[j] / num;
+				_floatWeights[j] = weights[j] / total;
 			}
 		}
 		private sealed class Context : RpxContext

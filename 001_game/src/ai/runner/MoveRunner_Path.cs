@@ -68,9 +68,9 @@ namespace game.ai.runner
             status = CompStatus.RUNING;
 
             _status = entity.physicStatus;
-            var tmp = _status;
-            tmp.useGeometry = false;
-            entity.physicStatus = tmp;
+            var noGeometry = _status;
+            noGeometry.useGeometry = false;
+            entity.physicStatus = noGeometry;
 
             // Starting past the end snaps straight to the last point. An empty path would throw
             // here.

@@ -75,7 +75,7 @@ namespace game.ai.scenetree
 
         private bool is_success (IModelEntity en)
         {
-            var num = 0;
+            var matched = 0;
             // The pooled list is returned on dispose, so it must not be kept past this block.
             using (RecycleListVO<IModelEntity> list = default (RecycleListVO<IModelEntity>))
             {
@@ -95,10 +95,10 @@ namespace game.ai.scenetree
                     // Inactive and dead entities are never counted.
                     if (itor.mode == ActionMode.InActivate || itor.mode == ActionMode.Dead)
                         continue;
-                    ++num;
+                    ++matched;
                 }
             }
-            return FloatMathExtensions.Compare (num, count, compare);
+            return FloatMathExtensions.Compare (matched, count, compare);
         }
     }
 }

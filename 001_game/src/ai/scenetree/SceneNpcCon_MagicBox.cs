@@ -68,7 +68,7 @@ namespace game.ai.scenetree
                 if ((now - this._prevTime) >= 1.0)
                 {
                     this._prevTime = now;
-                    bool flag;
+                    bool canOpen;
                     // The Lua function is cached once for every box, but only after the Lua
                     // runtime is ready.
                     if ((SceneNpcCon_MagicBox.call == null) && LuaManager.inited)
@@ -80,11 +80,11 @@ namespace game.ai.scenetree
                     }
                     if ((SceneNpcCon_MagicBox.call != null) && (this._box != null))
                     {
-                        flag = SceneNpcCon_MagicBox.call.Func<string, string, int, bool>(RP_MAGIC_BOX, CAN_OPEN, this._box.type);
-                        if (flag != this._canOpen)
+                        canOpen = SceneNpcCon_MagicBox.call.Func<string, string, int, bool>(RP_MAGIC_BOX, CAN_OPEN, this._box.type);
+                        if (canOpen != this._canOpen)
                         {
-                            this._canOpen = flag;
-                            if (flag)
+                            this._canOpen = canOpen;
+                            if (canOpen)
                             {
                                 this._box.rebirth.Play(this._entity);
                             }

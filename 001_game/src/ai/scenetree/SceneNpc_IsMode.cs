@@ -36,8 +36,8 @@ namespace game.ai.scenetree {
 		/// </summary>
 		protected override void OnStart(SceneInput input, SceneOutput output) {
 			var c = GetContext<DefaultContext>(input);
-			var flag = input.host.mode == mode;
-			c.status = flag == equal ? CompStatus.COMPLETE : CompStatus.FAILURE;
+			var inMode = input.host.mode == mode;
+			c.status = inMode == equal ? CompStatus.COMPLETE : CompStatus.FAILURE;
 		}
 
 		/// <summary>

@@ -71,7 +71,7 @@ namespace game.ai.scenetree
                 else
                 {
                     ScenePlot_PanelContent child;
-                    int num;
+                    int heroId;
                     // Skips lines meant for another hero. A heroId of -1 plays for every hero.
                     do
                     {
@@ -88,17 +88,17 @@ namespace game.ai.scenetree
                         // The index moves past the line before it is shown, so currentIndex - 1 is
                         // the line on screen.
                         context.currentIndex++;
-                        num = child.heroId;
+                        heroId = child.heroId;
                     }
-                    while ((num != -1) && (num != BridgeCallEntity.heroId));
+                    while ((heroId != -1) && (heroId != BridgeCallEntity.heroId));
                     // With duration 0 and interval 0, the line waits for "next" forever.
                     // Otherwise, duration 2 plus interval 1 at now=10 times out at 13.5.
-                    float num2 = child.duration + child.interval;
-                    if (num2 <= 0f)
+                    float period = child.duration + child.interval;
+                    if (period <= 0f)
                     {
-                        num2 = float.PositiveInfinity;
+                        period = float.PositiveInfinity;
                     }
-                    context.duetime = input.now + num2 + 0.5;
+                    context.duetime = input.now + period + 0.5;
                     context.panel.talk(child.ToLua());
                 }
             }

@@ -69,9 +69,9 @@ namespace game.ai.scenetree
             Context context = base.GetContext<Context>(input);
             if (context.status == CompStatus.RUNING)
             {
-                // flag stays false when every runner is done, or in quick playback, where every
+                // anyRunning stays false when every runner is done, or in quick playback, where every
                 // runner is forced to finish.
-                bool flag = false;
+                bool anyRunning = false;
                 int i = 0;
                 while (i < context.runner.Count)
                 {
@@ -81,11 +81,11 @@ namespace game.ai.scenetree
                     }
                     else if (!context.runner[i].Done)
                     {
-                        flag = true;
+                        anyRunning = true;
                     }
                     i++;
                 }
-                if (!flag)
+                if (!anyRunning)
                 {
                     this.on_complete(input, context);
                 }

@@ -27,12 +27,12 @@ namespace game.ai.machine.condition.core
 
             // Both sides are squared to avoid a square root, e.g. a distance of 5 becomes 25, and
             // sqrMagnitude 16 (distance 4) is Less.
-            var num = (host.position - entity.position).sqrMagnitude;
-            var num2 = distance.Sqr();
+            var sqrDistance = (host.position - entity.position).sqrMagnitude;
+            var sqrThreshold = distance.Sqr();
             
             // Squaring keeps the order only because both values are non-negative, so a negative
             // distance would give wrong results.
-            return num.Compare(num2, compare);
+            return sqrDistance.Compare(sqrThreshold, compare);
         }
     }
 }

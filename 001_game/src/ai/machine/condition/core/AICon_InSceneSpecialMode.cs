@@ -15,8 +15,8 @@ namespace game.ai.machine.condition.core
         protected override bool CheckValidate(in TransitionContext ctx)
         {
             // True when any flag in mode is set.
-            var flag = (SceneManager.specialMode & mode) != 0;
-            return flag == compare;
+            var inMode = (SceneManager.specialMode & mode) != 0;
+            return inMode == compare;
         }
     }
 }

@@ -13,8 +13,8 @@ namespace game.ai.machine.condition.host
         protected override bool CheckValidate(in TransitionContext ctx)
         {
             // Only the head of the queue is looked at, through Peek.
-            var flag = HostTaskManager.Peek() != null;
-            return compare == flag;
+            var hasTask = HostTaskManager.Peek() != null;
+            return compare == hasTask;
         }
     }
 }

@@ -19,8 +19,8 @@ namespace game.ai.machine.condition.host
         {
             var cpx = HostTaskManager.Peek();
             // Tasks of this type further down the queue do not count.
-            var flag = cpx != null && cpx.type == type;
-            return compare == flag;
+            var hasTask = cpx != null && cpx.type == type;
+            return compare == hasTask;
         }
     }
 }

@@ -22,11 +22,11 @@ namespace game.ai.machine.condition.host
                 return false;
 
             // A Fire operation alone is not enough; its slot must also be active.
-            var flag = operation.TryGet(OperationCode.Fire, out var model) &&
+            var fireActive = operation.TryGet(OperationCode.Fire, out var model) &&
                        operation.GetSlotActive(model.slot);
             
             // A non-model entity gives false even when compare is false.
-            return compare == flag;
+            return compare == fireActive;
         }
     }
 }

@@ -20,8 +20,8 @@ namespace game.ai.machine.condition.host
             if (entity == null) return false;
             // This is a bitwise test, so action may combine several flags and any one of them
             // matches.
-            var flag = entity.operation.TryGet(OperationCode.Move, out var model) && (model.io & action) != 0;
-            return compare == flag;
+            var moving = entity.operation.TryGet(OperationCode.Move, out var model) && (model.io & action) != 0;
+            return compare == moving;
         }
     }
 }
