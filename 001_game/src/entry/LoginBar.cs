@@ -47,11 +47,11 @@ namespace game.entry {
             if(!go)
                 return null;
 
-            Transform tmp = go.transform.Find(path);
-            if(!tmp)
+            Transform child = go.transform.Find(path);
+            if(!child)
                 return null;
 
-            go = tmp.gameObject;
+            go = child.gameObject;
             GameObjectUtils.SetActive(go, enabled);
             return go;
         }
@@ -110,11 +110,11 @@ namespace game.entry {
             if(!go)
                 return null;
 
-            Transform tmp = go.transform.Find(path);
-            if(!tmp)
+            Transform child = go.transform.Find(path);
+            if(!child)
                 return null;
 
-            go = tmp.gameObject;
+            go = child.gameObject;
             GameObjectUtils.SetActive(go, enabled);
             return go;
         }

@@ -53,21 +53,21 @@ namespace game.ui
                 {
                     // Each frame advances every unfinished fade once. Finished fades are set to
                     // null so they are not stepped again, and the loop exits when none remain.
-                    var flag = true;
+                    var allDone = true;
                     for (int i = 0; i < temp.Count; i++)
                     {
                         var it = temp[i];
                         if (it == null) continue;
                         if (it.MoveNext())
                         {
-                            flag = false;
+                            allDone = false;
                             continue;
                         }
 
                         temp[i] = null;
                     }
 
-                    if (flag) break;
+                    if (allDone) break;
 
                     yield return null;
                 }

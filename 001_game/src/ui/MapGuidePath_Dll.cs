@@ -366,21 +366,21 @@ namespace game.ui
         }
 
         /// <summary>
-        /// Trims segment a-b to the circle. Returns false when it lies fully outside; bit 1 of the
-        /// flag replaces a, bit 2 replaces b.
+        /// Trims segment a-b to the circle. Returns false when it lies fully outside; bit 1 of
+        /// the intersection result replaces a, bit 2 replaces b.
         /// </summary>
         private static bool AddjustRoundSegment(Vector2 center, float r, ref Vector2 a, ref Vector2 b)
         {
             var v = a - center;
-            var a1 = v.sqrMagnitude;
+            var sqrA = v.sqrMagnitude;
             v = b - center;
-            var a2 = v.sqrMagnitude;
+            var sqrB = v.sqrMagnitude;
             // 如果都在圆的里面，那不用校正
-            if (a1 <= r.Sqr() && a2 <= r.Sqr()) return true;
-            var flag = LineMath2F.SegmentCircleIntersect(a, b, center, r, out var p1, out var p2);
-            if (flag == 0) return false;
-            if ((flag & 1) != 0) a = p1;
-            if ((flag & 2) != 0) b = p2;
+            if (sqrA <= r.Sqr() && sqrB <= r.Sqr()) return true;
+            var hits = LineMath2F.SegmentCircleIntersect(a, b, center, r, out var p1, out var p2);
+            if (hits == 0) return false;
+            if ((hits & 1) != 0) a = p1;
+            if ((hits & 2) != 0) b = p2;
             return true;
         }
 

@@ -54,15 +54,15 @@ namespace game.ui
             {
                 // A shown mission symbol keeps the icon visible even before its module is
                 // unlocked; the base image still follows the unlock state.
-                var flag = ((_movie && entity.missionSymbol >= 0) || moduleOpen) && is_visible(host);
-                // Assignment, not comparison: this stores the flag in active and then tests it.
-                if (active = flag)
+                var visible = ((_movie && entity.missionSymbol >= 0) || moduleOpen) && is_visible(host);
+                // Assignment, not comparison: this stores visible in active and then tests it.
+                if (active = visible)
                 {
                     set_active(_baseImage, moduleOpen);
                     update_movie_symbol();
                 }
 
-                return flag;
+                return visible;
             }
 
             /// <summary>

@@ -308,15 +308,15 @@ namespace game.ui
         private void CaculateColorArea(Matrix4x4 matrix, Rect rect)
         {
             GradientColorKey[] keys = _gradient.colorKeys;
-            int num = keys.Length;
-            if (_colorAreas == null || _colorAreas.Length != num - 1)
+            int keyCount = keys.Length;
+            if (_colorAreas == null || _colorAreas.Length != keyCount - 1)
             {
-                _colorAreas = new ColorArea[num - 1];
+                _colorAreas = new ColorArea[keyCount - 1];
                 for (int i = 0; i < _colorAreas.Length; i++) _colorAreas[i] = new ColorArea();
             }
 
 
-            for (int i = 0; i < num - 1; i++)
+            for (int i = 0; i < keyCount - 1; i++)
             {
                 GradientColorKey key0 = keys[i];
                 GradientColorKey key1 = keys[i + 1];
@@ -331,7 +331,7 @@ namespace game.ui
                 // The first and last bands' polygons reach the box edges, where they keep their end
                 // colour, so no part of a glyph is left without a band.
                 if (i == 0) area.yMin = rect.y;
-                if (i == num - 2) area.yMax = rect.yMax;
+                if (i == keyCount - 2) area.yMax = rect.yMax;
                 Vector2[] contours = _colorAreas[i].contours;
                 // Band corners are moved through the gradient box matrix so the clip polygons
                 // follow the rotation.

@@ -67,16 +67,16 @@ namespace game.ui
                 hex = hex.Substring(2, hex.Length - 2);
             }
 
-            if (uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out var num))
+            if (uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out var rgba))
             {
                 // "ff000080" gives red with alpha 128/255; a shorter string counts from the low
                 // bits, so "ff" is only alpha.
                 color = new Color
                 {
-                    r = ((num >> 24) & 0xFF) / 255f,
-                    g = ((num >> 16) & 0xFF) / 255f,
-                    b = ((num >> 8) & 0xFF) / 255f,
-                    a = ((num) & 0xFF) / 255f
+                    r = ((rgba >> 24) & 0xFF) / 255f,
+                    g = ((rgba >> 16) & 0xFF) / 255f,
+                    b = ((rgba >> 8) & 0xFF) / 255f,
+                    a = ((rgba) & 0xFF) / 255f
                 };
                 return true;
             }
@@ -88,9 +88,9 @@ namespace game.ui
         public static string Color2Hex(Color color)
         {
             // Each channel is truncated, not rounded: 0.999 * 255 becomes 254.
-            var num = ((uint)(color.r * 255) << 24) | ((uint)(color.g * 255) << 16) | ((uint)(color.b * 255) << 8)
+            var rgba = ((uint)(color.r * 255) << 24) | ((uint)(color.g * 255) << 16) | ((uint)(color.b * 255) << 8)
                       | ((uint)(color.a * 255));
-            return "#"+string.Format("{0:x8}",num);
+            return "#"+string.Format("{0:x8}",rgba);
         }
     }
 }

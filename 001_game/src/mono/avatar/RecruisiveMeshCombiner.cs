@@ -179,9 +179,9 @@ namespace game.mono.avatar
                     };
                     // Each per-material mesh becomes its own submesh.
                     _mesh.CombineMeshes(cList.ToArray(), false, false);
-                    foreach (Mesh tmp in mList)
+                    foreach (Mesh mesh in mList)
                     {
-                        UnityEngine.Object.DestroyImmediate(tmp);
+                        UnityEngine.Object.DestroyImmediate(mesh);
                     }
                 }
 

@@ -23,8 +23,8 @@ namespace game.mono.fow
                 return;
             }
             eff.GetSize(out var size, out var mapSizeVector2, out var _);
-            var num0 = mapSizeVector2.x / size.w;
-            var num1 = mapSizeVector2.y / size.h;
+            var stepX = mapSizeVector2.x / size.w;
+            var stepZ = mapSizeVector2.y / size.h;
             using var holder = new RecycleListVO<int>();
             var list = holder.list;
             var position = new Vector3();
@@ -34,7 +34,7 @@ namespace game.mono.fow
                 {
                     // Samples each cell's corner at y 0; e.g. a map 100 wide with 50 cells gives a
                     // step of 2, so i 3 maps to x 6.
-                    position = new Vector3(num0 * i, 0, num1 * j);
+                    position = new Vector3(stepX * i, 0, stepZ * j);
                     if (area.InRange(position))
                     {
                         int index = j * size.w + i;

@@ -204,11 +204,11 @@ namespace game.mono.fx
                 // Jitter is scaled by frame time, e.g. 5 × 0.016 × 100 = 8 units per frame at 60
                 // fps.
                 float jitter = setting.wanderJitter * Time.deltaTime * 100; //*帧数改变而改变
-                Vector3 vector3 = _target;
-                vector3 += new Vector3(Random.Range(-1f, 1f) * jitter, 0, Random.Range(-1f, 1f) * jitter);
+                Vector3 target = _target;
+                target += new Vector3(Random.Range(-1f, 1f) * jitter, 0, Random.Range(-1f, 1f) * jitter);
                 // Normalising puts the target back on the circle, so jitter only slides it around
                 // the rim.
-                _target = vector3.normalized * setting.wanderRadius;
+                _target = target.normalized * setting.wanderRadius;
             }
         }
     }

@@ -52,10 +52,10 @@ namespace game.mono.isometric
 
                 // Maps where viewport 0 falls in the projected rect onto a position within the
                 // boundary, leaving room for the display size.
-                var tmp = (0 - rect.x) / (rect.width - 1);
-                var tmp2 = (0 - rect.y) / (rect.height - 1);
-                var x = tmp * (boundary.width - size.x) + boundary.x;
-                var y = tmp2 * (boundary.height - size.y) + boundary.y;
+                var fracX = (0 - rect.x) / (rect.width - 1);
+                var fracY = (0 - rect.y) / (rect.height - 1);
+                var x = fracX * (boundary.width - size.x) + boundary.x;
+                var y = fracY * (boundary.height - size.y) + boundary.y;
                 var rt = new Rect(new Vector2(x, y), size);
 
                 // The result is clamped into the boundary rect on each side.

@@ -786,10 +786,10 @@ namespace game.mono.plant {
                     wind.w = i < colors.Length ? colors[i].r : Color.white.r;
                     _uv1.Add(wind);
 
-                    var tmp = Vector4.zero;
+                    var uv2 = Vector4.zero;
                     var scaledVert = Vector3.Scale(vert, scale);
-                    tmp.w = scaledVert.magnitude;
-                    _uv2.Add(tmp);
+                    uv2.w = scaledVert.magnitude;
+                    _uv2.Add(uv2);
 
                     // Transforming the origin yields the plant's pivot, which is stored per vertex
                     // in UV3.
