@@ -56,8 +56,7 @@ namespace game.cam
                 var plane = new Plane(Vector3.up, 0);
                 plane.Raycast(ray, out var distance);
 
-                var intersection = fwd.normalized * distance + r;
-                return intersection;
+                return fwd.normalized * distance + r;
             }
         }
 

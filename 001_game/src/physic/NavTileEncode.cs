@@ -24,8 +24,7 @@ namespace game.physic
 
             // The buffer is returned as is, without zipping. Decode accepts both raw and zipped
             // data.
-            var zip = wr.ToBuffer();
-            return zip;
+            return wr.ToBuffer();
         }
 
 

@@ -385,8 +385,7 @@ namespace game.ui {
         {
             // Note: ARGBHalf is chosen when hdr is false and ARGB32 when it is true.
             var fmt = !cache.hdr ? RenderTextureFormat.ARGBHalf : RenderTextureFormat.ARGB32;
-            var txt = RenderTexture.GetTemporary(cache.w, cache.h, 16, fmt);
-            return txt;
+            return RenderTexture.GetTemporary(cache.w, cache.h, 16, fmt);
         }
 
         static void release_texture(RenderTexture r)

@@ -175,8 +175,7 @@ namespace game.ai.entity
                     angle += 360;
                 }
 
-                int index = Mathf.RoundToInt(angle / 360 * 2);
-                return index;
+                return Mathf.RoundToInt(angle / 360 * 2);
             }
 
             // With no attacker, a random index bounded by MAX_ANGLE is used instead.
