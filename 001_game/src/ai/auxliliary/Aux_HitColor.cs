@@ -34,8 +34,8 @@ namespace game.ai.auxliliary
         void IAuxiliary.Enter()
         {
             _start = _entity.time.time;
-            // The flash lasts 0.2, the same value as INETERVAL, in the units of entity time.
-            _end = _start + 0.2f;
+            // The flash lasts INETERVAL, in the units of entity time.
+            _end = _start + INETERVAL;
         }
 
         void ITicker.Tick(double now)

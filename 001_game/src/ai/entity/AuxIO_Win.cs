@@ -330,7 +330,7 @@ namespace game.ai.entity {
 
                 _mouseUp[mouse] = _currentFrame;
                 // Click happens on mouse up if the press lasted less than 0.3s
-                if (now - _pressTime[mouse] < 0.3f) {
+                if (now - _pressTime[mouse] < CLICK_INTERVAL) {
                     _mouseClick[mouse] = _currentFrame;
                     touch_info.type = TouchEventType.Click;
                     _events.Invoke(touch_info);
