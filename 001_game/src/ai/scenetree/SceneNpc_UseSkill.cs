@@ -82,14 +82,14 @@ namespace game.ai.scenetree
             }
             else
             {
-                string str = DataManager.ReadTypeData<int, string>("Skill", this.skill, "id");
-                string str2 = DataManager.ReadTypeData<int, string>("Skill", this.skill, "name");
+                string skillId = DataManager.ReadTypeData<int, string>("Skill", this.skill, "id");
+                string skillName = DataManager.ReadTypeData<int, string>("Skill", this.skill, "name");
                 // The id and name are joined only to label error messages, as "id|name".
-                string str3 = str + "|" + str2;
+                string label = skillId + "|" + skillName;
                 int id = DataManager.ReadTypeData<int, int>("Skill", this.skill, "fxSourceId");
                 if (DataManager.SelectOne<int>("FxSource", id) == null)
                 {
-                    ctx.AppendError(string.Format("技能 {0} 的fxsource {1} 丢失 ", str3, id));
+                    ctx.AppendError(string.Format("技能 {0} 的fxsource {1} 丢失 ", label, id));
                 }
                 else
                 {
@@ -113,7 +113,7 @@ namespace game.ai.scenetree
                     {
                         // Prints "None" so an empty path still shows up readably in the error.
                         file = string.IsNullOrEmpty(file) ? "None" : file;
-                        ctx.AppendError(string.Format("技能 {0} 的 fxsource {1}的文件 {2} 丢失 ", new object[] { str3, id, file }));
+                        ctx.AppendError(string.Format("技能 {0} 的 fxsource {1}的文件 {2} 丢失 ", new object[] { label, id, file }));
                     }
                 }
             }

@@ -145,12 +145,12 @@ namespace game.ai.scenetree
 
         void IDistributor.FindRunning(IBehaviorInput input, Dictionary<int, TreeCore> to)
         {
-            SceneInput input2 = input as SceneInput;
-            if (input2 != null)
+            SceneInput sceneInput = input as SceneInput;
+            if (sceneInput != null)
             {
                 // currentIndex - 1 is the line last shown; an index outside the child range
                 // reports nothing.
-                int index = base.GetContext<Context>(input2).currentIndex - 1;
+                int index = base.GetContext<Context>(sceneInput).currentIndex - 1;
                 if ((index >= 0) && (index < base.numChildren))
                 {
                     BehaviorTree<SceneInput, SceneOutput> childAt = base.GetChildAt(index);

@@ -122,10 +122,10 @@ namespace game.ai.scenetree
         /// </summary>
         public void FindRunning(IBehaviorInput input, Dictionary<int, TreeCore> to)
         {
-            SceneInput input2 = input as SceneInput;
-            if (input2 != null)
+            SceneInput sceneInput = input as SceneInput;
+            if (sceneInput != null)
             {
-                Context context = base.GetContext<Context>(input2);
+                Context context = base.GetContext<Context>(sceneInput);
                 if (context.runner != null)
                 {
                     context.runner.CollectRunningInformation(to);

@@ -139,10 +139,10 @@ namespace game.ai.scenetree
 
         public void FindRunning(IBehaviorInput input, Dictionary<int, TreeCore> to)
         {
-            SceneInput input2 = input as SceneInput;
-            if (input2 != null)
+            SceneInput sceneInput = input as SceneInput;
+            if (sceneInput != null)
             {
-                Context context = base.GetContext<Context>(input2);
+                Context context = base.GetContext<Context>(sceneInput);
                 if (context.runner != null)
                 {
                     for (int i = 0; i < context.runner.Count; i++)
