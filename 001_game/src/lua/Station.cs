@@ -151,14 +151,14 @@ namespace game.lua
             // a square root.
             float minDitance = float.PositiveInfinity;
 
-            foreach (NpcFuncStation_Dll temp in stationList)
+            foreach (NpcFuncStation_Dll station in stationList)
             {
-                if (HasStationRecord(temp.stationId))
+                if (HasStationRecord(station.stationId))
                 {
                     ok = true;
                     // The candidate is a random point of each station, so repeated calls can pick
                     // a different station and point.
-                    Vector3 random = temp.random_position();
+                    Vector3 random = station.random_position();
                     Vector3 dir = random - p;
                     float dis = dir.sqrMagnitude;
 
@@ -175,11 +175,11 @@ namespace game.lua
 
         private static NpcFuncStation_Dll find(int id)
         {
-            foreach (NpcFuncStation_Dll temp in stationList)
+            foreach (NpcFuncStation_Dll station in stationList)
             {
-                if (temp.stationId == id)
+                if (station.stationId == id)
                 {
-                    return temp;
+                    return station;
                 }
             }
 

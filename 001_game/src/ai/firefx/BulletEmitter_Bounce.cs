@@ -184,14 +184,14 @@ namespace game.ai.firefx
             {
                 // Record one more hit on the target just struck, so that get_destiny gives it a
                 // lower rank next time.
-                var temp = input.currentTarget;
+                var target = input.currentTarget;
                 var dic = input.ctrl.bulletBounceTargets;
-                if (dic.ContainsKey(temp.id))
+                if (dic.ContainsKey(target.id))
                 {
-                    dic[temp.id] = dic[temp.id] + 1;
+                    dic[target.id] = dic[target.id] + 1;
                 }
                 else
-                    dic.Add(temp.id, 1);
+                    dic.Add(target.id, 1);
             }
 
             // 查找以前打击的点，换个目标点
