@@ -54,7 +54,7 @@ namespace game.ai.machine
 				var itr=loader.Load(prefab,AssetLife.SceneLife);
 				while(itr.MoveNext())
 					yield return null;
-				var prefabGo=loader.prefab as GameObject;
+				var prefabGo=loader.prefab;
 				if(prefabGo)
 				{
 					_go=GameObjectPool.Get(prefabGo,LifeMode.SceneLife);
@@ -254,8 +254,8 @@ namespace game.ai.machine
 					loopAdd=entity.data.pathFindLoopAdd
 				};
 				NavCppPath[] os;
-				var flag=entity.navScene.FindPath(ctx,out os);
-				if((flag&PathFoundResult.Success)==0 || os.Length==0)
+				var result=entity.navScene.FindPath(ctx,out os);
+				if((result&PathFoundResult.Success)==0 || os.Length==0)
 					return false;
 				// The task and HostTask.runningPath share the same array as _path.
 				if(_task!=null)

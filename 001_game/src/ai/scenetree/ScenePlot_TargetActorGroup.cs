@@ -69,9 +69,9 @@ namespace game.ai.scenetree
             Context context = base.GetContext<Context>(input);
             if (context.status == CompStatus.RUNING)
             {
-                // flag stays false when every runner is done, or in quick playback, where every
+                // anyRunning stays false when every runner is done, or in quick playback, where every
                 // runner is forced to finish.
-                bool flag = false;
+                bool anyRunning = false;
                 int i = 0;
                 while (i < context.runner.Count)
                 {
@@ -81,11 +81,11 @@ namespace game.ai.scenetree
                     }
                     else if (!context.runner[i].Done)
                     {
-                        flag = true;
+                        anyRunning = true;
                     }
                     i++;
                 }
-                if (!flag)
+                if (!anyRunning)
                 {
                     this.on_complete(input, context);
                 }
@@ -139,10 +139,10 @@ namespace game.ai.scenetree
 
         public void FindRunning(IBehaviorInput input, Dictionary<int, TreeCore> to)
         {
-            SceneInput input2 = input as SceneInput;
-            if (input2 != null)
+            SceneInput sceneInput = input as SceneInput;
+            if (sceneInput != null)
             {
-                Context context = base.GetContext<Context>(input2);
+                Context context = base.GetContext<Context>(sceneInput);
                 if (context.runner != null)
                 {
                     for (int i = 0; i < context.runner.Count; i++)
