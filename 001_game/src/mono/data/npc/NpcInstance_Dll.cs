@@ -263,8 +263,7 @@ namespace game.mono.data.npc
 
             if (machineData)
             {
-                // runtimeController is cast to RpxCore. The instance id comes from this
-                // component's gameObject, not from body.
+                // The instance id comes from this component's gameObject, not from body.
                 var _control = machineData.GetControl();
                 entity.runtimeController.instanceID = gameObject.GetInstanceID();
                 entity.runtimeController.ChangeSource(_control);
