@@ -59,7 +59,6 @@ namespace game.ai.scenetree
                 else
                 {
                     AnimatorSetJob job = new AnimatorSetJob();
-                    // The cast throws when the entity does not implement IAnimable.
                     job.Call(entity, paramName, paramType, paramValue);
                 }
             }
