@@ -52,7 +52,7 @@ namespace game.ai.scenetree
                 if ( System.Math.Abs( ctx.camera.orthographicSize - size) < 0.0001f)
                 {
                     ctx.status = CompStatus.FAILURE;
-                }else if (System.Math.Abs(duration) < 0.0001f)
+                }else if (System.Math.Abs(duration) < SceneInput.EPSILON)
                 {
                     // A zero duration sets the size at once but leaves the status unset. OnUpdate
                     // then reports Fail, since only Doing counts as running.

@@ -103,7 +103,7 @@ namespace game.ai.scenetree
             ctx.dst = dst;
             ctx.status = CompStatus.RUNING;
             // A near-zero duration jumps straight to the destination instead of starting a tween.
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop (dst);
                 return;

@@ -69,7 +69,7 @@ namespace game.ai.scenetree
             ctx.layer = layer;
             ctx.status = CompStatus.RUNING;
             // Durations near zero are applied at once, which avoids a tween with a zero length.
-            if (duration < 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration < SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(color);
             }

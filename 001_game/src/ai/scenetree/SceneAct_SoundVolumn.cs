@@ -39,7 +39,7 @@ namespace game.ai.scenetree
       ctx.source = src;
       // Durations up to 0.0001 seconds, and jump mode, set the target volume at once instead of
       // tweening.
-      if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+      if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
         ctx.Stop(volumn);
       else
         ctx.tween.SetStartValue(src.volume)

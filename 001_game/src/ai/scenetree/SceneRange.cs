@@ -396,7 +396,7 @@ namespace game.ai.scenetree
 
             // A duration at or below the 0.0001 epsilon, or skip mode, jumps straight to the
             // target matrix instead of starting a tween; this also avoids a zero-length tween.
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop((Vector4) color);
                 return;
@@ -500,7 +500,7 @@ namespace game.ai.scenetree
             ctx.endActive = activeAtEnd;
             ctx.status = CompStatus.RUNING;
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(value.y);
                 return;

@@ -44,7 +44,7 @@ namespace game.ai.scenetree
 
             // Any duration at or under 0.0001 seconds skips tweening and writes the end colour
             // directly, which also avoids a zero-length tween.
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(end);
                 return;

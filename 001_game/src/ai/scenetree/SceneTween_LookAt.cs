@@ -45,7 +45,7 @@ namespace game.ai.scenetree
             // snap to.
             ctx.Cache(entity, orient, instant);
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop();
                 return;

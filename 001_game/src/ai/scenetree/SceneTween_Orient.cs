@@ -38,7 +38,7 @@ namespace game.ai.scenetree
 
             ctx.status = CompStatus.RUNING;
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop();
                 return;

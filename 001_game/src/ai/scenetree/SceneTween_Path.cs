@@ -52,7 +52,7 @@ namespace game.ai.scenetree
             
             // The endpoint is known before the waypoints are read, so skipping straight to the end
             // never needs the path array.
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(dst);
                 return;

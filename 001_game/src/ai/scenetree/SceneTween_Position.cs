@@ -37,7 +37,7 @@ namespace game.ai.scenetree
             ctx.status = CompStatus.RUNING;
 
             // Skipping moves the entity straight to dst, and the tween is never configured.
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(dst);
                 return;

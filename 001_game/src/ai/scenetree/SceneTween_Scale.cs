@@ -31,7 +31,7 @@ namespace game.ai.scenetree
 
             // In instant mode, or with a near-zero duration, the end scale is applied directly and
             // no tween runs.
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(scale);
                 return;

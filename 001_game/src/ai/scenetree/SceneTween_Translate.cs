@@ -60,7 +60,7 @@ namespace game.ai.scenetree
             Vector3 from = get_position(ctx.runner, srcOffset);
             var dst = ctx.dst = get_position(dstTriple, dstOffset);
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(dst);
                 return;

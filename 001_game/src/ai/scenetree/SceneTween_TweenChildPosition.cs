@@ -46,7 +46,7 @@ namespace game.ai.scenetree
             ctx.target = childRenderer;
             ctx.dst = dst;
 
-            if (duration <= 0.0001f || input.mode == ProcessMode.Quick)
+            if (duration <= SceneInput.EPSILON || input.mode == ProcessMode.Quick)
             {
                 ctx.Stop(dst);
                 return;
