@@ -96,24 +96,24 @@ namespace dorlabex.ai.entity{
 		{
 			return null;
 		}
-		Vector3 vector;
+		Vector3 center;
 		// Searches from the auto-fight centre when one is set, else from the entity's own
 		// position.
-		if (!BrigeAutoFight.GetAutoCener(self, out vector))
+		if (!BrigeAutoFight.GetAutoCener(self, out center))
 		{
-			vector = self.position;
+			center = self.position;
 		}
 		// Search radius is the auto-fight range plus the next skill's reach, e.g. 10 + 3 = 13.
-		float num = BrigeAutoFight.GetRange();
+		float searchRadius = BrigeAutoFight.GetRange();
 		AttackVO next = self.attackCollection.next;
 		if (next != null)
 		{
-			num += next.maxRange;
+			searchRadius += next.maxRange;
 		}
 		IModelEntity modelEntity = self.targets.Get(targetType);
 		// A cached target is dropped once it is as far as or beyond the radius. Note the distance
 		// is measured from the entity, not from the search centre.
-		if (modelEntity != null && modelEntity.DistanceTo(self) >= num)
+		if (modelEntity != null && modelEntity.DistanceTo(self) >= searchRadius)
 		{
 			modelEntity = null;
 			self.targets.Set(targetType, null);
@@ -128,34 +128,34 @@ namespace dorlabex.ai.entity{
 			Rect area = default(Rect);
 			// Broad-phase box half-width is 1.5 times the radius, e.g. radius 13 gives a 39 by 39
 			// box. The circular sight test then trims the results to the exact radius.
-			area.position = VectorMath.ToVec2(vector) - (Vector2.one * (num * 1.5f));
-			Vector2 vector2 = Vector2.one * (num * 1.5f) * 2f;
+			area.position = VectorMath.ToVec2(center) - (Vector2.one * (searchRadius * 1.5f));
+			Vector2 vector2 = Vector2.one * (searchRadius * 1.5f) * 2f;
 			area.size = vector2;
 			aoi_filter func = default(aoi_filter);
-			func.agent.pos = vector;
+			func.agent.pos = center;
 			func.me = self;
 			func.cpx = this;
-			func.sight = new SightData(SightShape.Round, num);
+			func.sight = new SightData(SightShape.Round, searchRadius);
 			iAoi.GetObjectInArea<IModelEntity, aoi_filter>(ref area, list, func);
-			IModelEntity modelEntity2 = null;
-			float num2 = float.PositiveInfinity;
+			IModelEntity nearest = null;
+			float nearestSqrDistance = float.PositiveInfinity;
 			foreach (IModelEntity item in list)
 			{
 				// Nearest is picked by squared distance on the ground plane, so height is ignored
 				// and no square root is needed.
 				float sqrMagnitude = ((Vector2)VectorMath.ToVec2(item.position - self.position)).sqrMagnitude;
-				if (sqrMagnitude < num2)
+				if (sqrMagnitude < nearestSqrDistance)
 				{
-					modelEntity2 = item;
-					num2 = sqrMagnitude;
+					nearest = item;
+					nearestSqrDistance = sqrMagnitude;
 				}
 			}
-			if (modelEntity2 == null)
+			if (nearest == null)
 			{
 				return null;
 			}
-			self.targets.Set(targetType, modelEntity2);
-			return modelEntity2;
+			self.targets.Set(targetType, nearest);
+			return nearest;
 		}
 	}
 

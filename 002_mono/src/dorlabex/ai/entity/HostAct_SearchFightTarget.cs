@@ -132,7 +132,7 @@ namespace dorlabex.ai.entity{
 			Vector2 vector2 = Vector2.one * range * 2f;
 			area.size = vector2;
 			iAoi.GetObjectInArea(ref area, list, new aio_filter(self, this, range));
-			float num = float.PositiveInfinity;
+			float bestScore = float.PositiveInfinity;
 			IModelEntity result = null;
 			Vector3 to = (Vector3)VectorMath.Rotate(Vector3.forward, self.orientation);
 			Vector3 position = self.position;
@@ -140,13 +140,13 @@ namespace dorlabex.ai.entity{
 			{
 				IModelEntity modelEntity = list[i];
 				Vector3 from = modelEntity.position - position;
-				float num2 = Vector3.Angle(to, from.normalized);
+				float angle = Vector3.Angle(to, from.normalized);
 				// Score is distance plus up to 1.5 for angle off the facing: 0° adds 0, 90° adds
 				// 0.75, 180° adds 1.5. So a target straight ahead at 4 beats one behind at 3.
-				float num3 = from.magnitude + (1f - (180f - num2) / 180f) * 1.5f;
-				if (num3 < num)
+				float score = from.magnitude + (1f - (180f - angle) / 180f) * 1.5f;
+				if (score < bestScore)
 				{
-					num = num3;
+					bestScore = score;
 					result = modelEntity;
 				}
 			}

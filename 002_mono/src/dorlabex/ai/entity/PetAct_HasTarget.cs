@@ -18,14 +18,14 @@ namespace dorlabex.ai.entity{
 	protected override void OnStart(CpxInput input, CpxOutput output)
 	{
 		RpxContext context = GetContext<RpxZero>(input);
-		IModelEntity modelEntity = input.GetEntity<IModelEntity>().targets.Get(TargetType.Follow);
-		if (modelEntity == null)
+		IModelEntity owner = input.GetEntity<IModelEntity>().targets.Get(TargetType.Follow);
+		if (owner == null)
 		{
 			context.status = CompStatus.FAILURE;
 			return;
 		}
-		bool flag = modelEntity.targets.Get(TargetType.Current) != null;
-		context.status = ((flag != value) ? CompStatus.FAILURE : CompStatus.COMPLETE);
+		bool ownerHasTarget = owner.targets.Get(TargetType.Current) != null;
+		context.status = ((ownerHasTarget != value) ? CompStatus.FAILURE : CompStatus.COMPLETE);
 	}
 
 	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
