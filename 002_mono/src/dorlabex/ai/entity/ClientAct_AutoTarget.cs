@@ -79,7 +79,7 @@ namespace dorlabex.ai.entity{
 		switch (vo.locateMode)
 		{
 		case SkillLocateMode.FaceTo:
-			vo.position = self.position + ((Vector3)VectorMath.Rotate(Vector3.forward, self.orientation)) * Math.Max(vo.maxRange, 1f);
+			vo.position = self.position + VectorMath.Rotate(Vector3.forward, self.orientation) * Math.Max(vo.maxRange, 1f);
 			break;
 		case SkillLocateMode.AutoLock:
 			vo.position = target.position;
@@ -129,8 +129,7 @@ namespace dorlabex.ai.entity{
 			// Broad-phase box half-width is 1.5 times the radius, e.g. radius 13 gives a 39 by 39
 			// box. The circular sight test then trims the results to the exact radius.
 			area.position = VectorMath.ToVec2(center) - (Vector2.one * (searchRadius * 1.5f));
-			Vector2 vector2 = Vector2.one * (searchRadius * 1.5f) * 2f;
-			area.size = vector2;
+			area.size = Vector2.one * (searchRadius * 1.5f) * 2f;
 			aoi_filter func = default(aoi_filter);
 			func.agent.pos = center;
 			func.me = self;
@@ -143,7 +142,7 @@ namespace dorlabex.ai.entity{
 			{
 				// Nearest is picked by squared distance on the ground plane, so height is ignored
 				// and no square root is needed.
-				float sqrMagnitude = ((Vector2)VectorMath.ToVec2(item.position - self.position)).sqrMagnitude;
+				float sqrMagnitude = VectorMath.ToVec2(item.position - self.position).sqrMagnitude;
 				if (sqrMagnitude < nearestSqrDistance)
 				{
 					nearest = item;

@@ -83,7 +83,7 @@ namespace dorlabex.ai.entity{
             {
                 // Pooled objects go back to the pool instead of being destroyed, so the prefab
                 // must tolerate reuse.
-                if ((bool)_go)
+                if (_go)
                 {
                     GameObjectPool.Back(_go);
                 }

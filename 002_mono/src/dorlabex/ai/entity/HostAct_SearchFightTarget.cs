@@ -97,7 +97,7 @@ namespace dorlabex.ai.entity{
 			// With no target, the skill fires 5 units straight ahead and the stored attack target
 			// is cleared.
 			next.type = FireLocation.AssignPosition;
-			next.position = ((Vector3)VectorMath.Rotate(Vector3.forward, self.orientation)) * 5f + self.position;
+			next.position = VectorMath.Rotate(Vector3.forward, self.orientation) * 5f + self.position;
 			self.targets.Set(TargetType.Current, null, now);
 			lookAt = next.position;
 		}
@@ -129,12 +129,11 @@ namespace dorlabex.ai.entity{
 			List<IModelEntity> list = recycleListVO.list;
 			Rect area = default(Rect);
 			area.position = VectorMath.ToVec2(self.position) - (Vector2.one * range);
-			Vector2 vector2 = Vector2.one * range * 2f;
-			area.size = vector2;
+			area.size = Vector2.one * range * 2f;
 			iAoi.GetObjectInArea(ref area, list, new aio_filter(self, this, range));
 			float bestScore = float.PositiveInfinity;
 			IModelEntity result = null;
-			Vector3 to = (Vector3)VectorMath.Rotate(Vector3.forward, self.orientation);
+			Vector3 to = VectorMath.Rotate(Vector3.forward, self.orientation);
 			Vector3 position = self.position;
 			for (int i = 0; i < list.Count; i++)
 			{

@@ -52,8 +52,7 @@ namespace dorlabex.ai.entity{
 
 	protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output)
 	{
-		BTContext context = GetContext<RpxZero>(input);
-		return context.status.Get();
+		return GetContext<RpxZero>(input).status.Get();
 	}
     }
 }
