@@ -147,7 +147,7 @@ namespace dorlabex.server
 			}
 			// Takes seed minus its whole count of warnFlink periods, minus 0.5, as an absolute
 			// value; with warnFlink 1 and seed 2.25 this gives 0.25.
-			var tmp = Mathf.Abs((float)((seed - (int)(seed / warnFlink)) - 0.5f));
+			var tmp = Mathf.Abs((seed - (int)(seed / warnFlink)) - 0.5f);
 			var renderer = go.GetComponent<MeshRenderer>();
 			if (!renderer)
 			{

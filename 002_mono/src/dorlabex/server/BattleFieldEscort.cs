@@ -151,12 +151,12 @@ namespace dorlabex.server
 			}
 			if ((mB.entityType & EntityType.Npc) != 0)
 			{
-				if (((IEntity) mB).id == _myCartId)
+				if (mB.id == _myCartId)
 				{
 					relation = Relation.Ally;
 					return true;
 				}
-				else if (EntityManager.Find<IModelEntity>(BridgeRelationExtra.GetNpcOwnerId(((IEntity) mB).id)) != null)
+				else if (EntityManager.Find<IModelEntity>(BridgeRelationExtra.GetNpcOwnerId(mB.id)) != null)
 				{
 					return _pkSingle != null && ((ISceneRelationModifier) _pkSingle).GetRelation(mA, mB, out relation);
 				}

@@ -79,12 +79,12 @@ namespace dorlabex.server
 			{
 				return true;
 			}
-			if (BridgeRelation.IsRedName(((IEntity) mB).id))
+			if (BridgeRelation.IsRedName(mB.id))
 			{
 				relation = Relation.Enemy;
 				return true;
 			}
-			else if (BridgeRelationExtra.GetSameSide(((IEntity) mB).id))
+			else if (BridgeRelationExtra.GetSameSide(mB.id))
 			{
 				relation = Relation.Ally;
 				return true;

@@ -218,7 +218,7 @@ namespace dorlabex.server
 				}
 				case FightStatus.RUNING:
 				{
-					if (!BattleFieldRolandBridge.isAlly(((IEntity) mB).id))
+					if (!BattleFieldRolandBridge.isAlly(mB.id))
 					{
 						relation = Relation.Enemy;
 					}

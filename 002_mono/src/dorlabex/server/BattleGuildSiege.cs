@@ -70,7 +70,7 @@ namespace dorlabex.server
 				}
 				case FightStatus.RUNING:
 				{
-					if (!BridgeRelation.IsGuildMember(((IEntity) mB).id))
+					if (!BridgeRelation.IsGuildMember(mB.id))
 					{
 						relation = Relation.Enemy;
 					}
