@@ -36,11 +36,11 @@ namespace dorlabex.ai
             if (action == 1)
             {
                 var aux = new aux_display_prefab { vo = this };
-                ((IComplexEntity)target).Attach(aux);
+                target.Attach(aux);
             }
             else
             {
-                ((IComplexEntity)target).DetachAll<aux_display_prefab>();
+                target.DetachAll<aux_display_prefab>();
             }
         }
 
@@ -89,7 +89,7 @@ namespace dorlabex.ai
                     // The label takes the same duetime as the tombstone, so both count down to one
                     // moment.
                     _label = new dorlabex.entity.label.BossReviveLabel(loader.prefab, vo.duetime);
-                    ((IComplexEntity)_entity).Attach(_label);
+                    _entity.Attach(_label);
                 }
             }
 
@@ -99,15 +99,15 @@ namespace dorlabex.ai
             /// </summary>
             void IAuxiliary.Enter()
             {
-                _position = ((game.physic.IMovable)_entity).position;
-                _orient = ((IRotatable)_entity).orientation;
+                _position = _entity.position;
+                _orient = _entity.orientation;
                 _process = load();
             }
 
             void IAuxiliary.Exit()
             {
                 if(_label != null)
-                    ((IComplexEntity)_entity).Detach(_label);
+                    _entity.Detach(_label);
 
                 if (_go)
                 {
@@ -131,7 +131,7 @@ namespace dorlabex.ai
 
                 if (now >= vo.duetime)
                 {
-                    ((IComplexEntity)_entity).Detach(this);
+                    _entity.Detach(this);
                 }
             }
         }

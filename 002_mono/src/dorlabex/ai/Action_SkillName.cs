@@ -29,7 +29,7 @@ namespace dorlabex.ai
             var char_cmp = EntityManager.Find<IModelEntity>(id);
             if (char_cmp == null) return;
 
-            ((IComplexEntity)char_cmp).Attach(new aux_skillname(this));
+            char_cmp.Attach(new aux_skillname(this));
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace dorlabex.ai
                 // tick where now reaches 11.5.
                 if (now - _startTime >= _vo.duration)
                 {
-                    ((IComplexEntity)_entity).Detach(this);
+                    _entity.Detach(this);
                 }
             }
         }

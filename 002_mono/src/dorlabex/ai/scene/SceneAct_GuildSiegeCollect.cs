@@ -55,7 +55,7 @@ namespace dorlabex.ai.scene
                     if (master.operation.TryGet(game.ai.entity.OperationCode.Locate, out opt)
                         || master.operation.TryGet(game.ai.entity.OperationCode.Move, out opt)
                         || master.mode == game.mono.data.ActionMode.Attack
-                        || System.MathF.Abs(master.hitCollection.breakFrame - ((IComplexEntity)master).time.frame) <= 1)
+                        || System.MathF.Abs(master.hitCollection.breakFrame - master.time.frame) <= 1)
                         context.status = CompStatus.COMPLETE;
                 }
             }
