@@ -147,7 +147,7 @@ namespace dorlabex.server
 			}
 			// Takes seed minus its whole count of warnFlink periods, minus 0.5, as an absolute
 			// value; with warnFlink 1 and seed 2.25 this gives 0.25.
-			var tmp = Mathf.Abs((seed - (int)(seed / warnFlink)) - 0.5f);
+			var intensity = Mathf.Abs((seed - (int)(seed / warnFlink)) - 0.5f);
 			var renderer = go.GetComponent<MeshRenderer>();
 			if (!renderer)
 			{
@@ -157,10 +157,10 @@ namespace dorlabex.server
 			// colour change stays on this object.
 			var mat = renderer.material;
 			var color = warnColor;
-			color.a *= tmp;
-			color.r *= tmp;
-			color.g *= tmp;
-			color.b *= tmp;
+			color.a *= intensity;
+			color.r *= intensity;
+			color.g *= intensity;
+			color.b *= intensity;
 			mat.SetColor(add_color, color);
 		}
 

@@ -154,9 +154,9 @@ namespace dorlabex.server
 
 			bool IAOIPredicator<IModelEntity>.Check(IModelEntity obj)
 			{
-				var bTmp = obj.mode == ActionMode.Dead;
+				var dead = obj.mode == ActionMode.Dead;
 				var bType = (obj.entityType == EntityType.Player);
-				if (bTmp || !bType)
+				if (dead || !bType)
 				{
 					return false;
 				}
@@ -167,9 +167,9 @@ namespace dorlabex.server
 					return false;
 				}
 				
-				var b1 = Vector3.Magnitude(obj.position - organL) <= length;
-				var b2 = Vector3.Magnitude(obj.position - organR) <= length;
-				return b1 || b2;
+				var nearL = Vector3.Magnitude(obj.position - organL) <= length;
+				var nearR = Vector3.Magnitude(obj.position - organR) <= length;
+				return nearL || nearR;
 			}
 		}
 
@@ -196,9 +196,9 @@ namespace dorlabex.server
 				return false;
 			}
 
-			var bTmp = entity.mode == ActionMode.Dead;
-			var length = Vector3.Distance(entity.position, target.transform.position);
-			return length <= this.length && !bTmp;
+			var dead = entity.mode == ActionMode.Dead;
+			var distance = Vector3.Distance(entity.position, target.transform.position);
+			return distance <= this.length && !dead;
 		}
 	}
 }

@@ -181,13 +181,13 @@ namespace dorlabex.server.escort
 			{
 				// The two bounds form a dead band: closer than minDistance stops, minDistance or
 				// farther starts. With min 3 and max 6, at distance 4 the current state is kept.
-				var dst = (_cart.position - _entity.position).ToVec2().magnitude;
-				if (dst < _setting.minDistance)
+				var distance = (_cart.position - _entity.position).ToVec2().magnitude;
+				if (distance < _setting.minDistance)
 				{
 					stop_follow();
 				}
 
-				if (dst >= _setting.maxDistance)
+				if (distance >= _setting.maxDistance)
 				{
 					start_follow();
 				}
