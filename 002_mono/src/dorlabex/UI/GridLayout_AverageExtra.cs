@@ -108,7 +108,7 @@ namespace dorlabex.UI
                 itemRt.sizeDelta = _cellSize;
             }
 
-            item.MoveTo((Vector2)movePos);
+            item.MoveTo(movePos);
         }
 
         public override void CalcColumnRow(ISelectableItem item, int index)

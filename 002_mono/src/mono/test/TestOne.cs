@@ -134,8 +134,7 @@ namespace mono.test
             json["platform"] = "wx";
             json["open_id"] = "fffffff";
             var str = json.ToString();
-            var www = UnityWebRequest.Post(string.Format("{0}?t={1}", url, 0), str);
-            return www;
+            return UnityWebRequest.Post(string.Format("{0}?t={1}", url, 0), str);
         }
 
     }

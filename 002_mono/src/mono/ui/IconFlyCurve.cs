@@ -58,7 +58,7 @@ namespace mono.ui
                 _go = new GameObject() { name = "__ICON_FLY_CURVE_" + name };
                 _go.MarkEditorTemp();
                 if (canvas && canvas.autoLayer)
-                    _go.transform.SetLayerRecusive((int)Math.Min(canvas.cullMask, 31));
+                    _go.transform.SetLayerRecusive(Math.Min(canvas.cullMask, 31));
                 _go.transform.SetParent(canvas.space);
                 _go.transform.localPosition = Vector3.zero;
                 _go.transform.localRotation = Quaternion.identity;

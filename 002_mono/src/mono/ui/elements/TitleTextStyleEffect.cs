@@ -95,23 +95,21 @@ namespace mono.ui.elements
                 return;
             }
 
-            var label = vertexHelper;
-            var measureHelper = label;
             var vertex = new UIVertex();
             var minY = float.PositiveInfinity;
             var maxY = float.NegativeInfinity;
             // Assumes four vertices per character quad.
-            var characterCount = measureHelper.currentVertCount / 4;
+            var characterCount = vertexHelper.currentVertCount / 4;
             // Total spread, halved below so the text stays centred. For 5 characters at spacing
             // 0.9 the spread is 3.6, so offsets run from -1.8 to 1.8.
             var spacingOffset = Mathf.Max(0, characterCount - 1) * _characterSpacing;
 
-            for (var i = 0; i < measureHelper.currentVertCount; i++)
+            for (var i = 0; i < vertexHelper.currentVertCount; i++)
             {
-                measureHelper.PopulateUIVertex(ref vertex, i);
+                vertexHelper.PopulateUIVertex(ref vertex, i);
                 var characterIndex = i / 4;
                 vertex.position.x += characterIndex * _characterSpacing - spacingOffset * 0.5f;
-                measureHelper.SetUIVertex(vertex, i);
+                vertexHelper.SetUIVertex(vertex, i);
                 minY = Mathf.Min(minY, vertex.position.y);
                 maxY = Mathf.Max(maxY, vertex.position.y);
             }
@@ -119,16 +117,16 @@ namespace mono.ui.elements
             // Floor avoids dividing by zero when every vertex shares one y, such as a single flat
             // line.
             var height = Mathf.Max(0.0001f, maxY - minY);
-            for (var i = 0; i < measureHelper.currentVertCount; i++)
+            for (var i = 0; i < vertexHelper.currentVertCount; i++)
             {
-                measureHelper.PopulateUIVertex(ref vertex, i);
+                vertexHelper.PopulateUIVertex(ref vertex, i);
                 var normalizedY = Mathf.Clamp01((vertex.position.y - minY) / height);
                 var gradientColor = Color.Lerp(_bottomColor, _topColor, normalizedY);
                 // Keeps the alpha the vertex already had, so fades set on the text still show
                 // through the gradient.
                 gradientColor.a *= vertex.color.a / 255f;
                 vertex.color = gradientColor;
-                measureHelper.SetUIVertex(vertex, i);
+                vertexHelper.SetUIVertex(vertex, i);
             }
         }
 
