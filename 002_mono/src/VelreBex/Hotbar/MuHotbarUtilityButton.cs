@@ -251,7 +251,7 @@ namespace VelreBex.Hotbar
             labelRect.anchorMin = Vector2.zero;
             labelRect.anchorMax = Vector2.one;
             labelRect.offsetMin = new Vector2(TooltipHorizontalPadding, 0f);
-            labelRect.offsetMax = new Vector2(-12f, 0f);
+            labelRect.offsetMax = new Vector2(-TooltipHorizontalPadding, 0f);
             tooltipLabel = labelObject.GetComponent<Text>();
             tooltipLabel.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
             tooltipLabel.fontSize = 14;

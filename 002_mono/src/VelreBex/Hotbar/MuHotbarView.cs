@@ -837,7 +837,7 @@ namespace VelreBex.Hotbar
         {
             // Only hotkey slots 1..8 can be selected, and slot 0 then shows a copy of the chosen
             // slot. All highlights are cleared, so selection is visible only through slot 0.
-            if (index <= CurrentSlotIndex || index > 8) return;
+            if (index <= CurrentSlotIndex || index > HotkeySlotCount) return;
             currentSourceIndex = index;
             selectedSlotIndex = index;
             RefreshCurrentFromSource();
@@ -898,7 +898,7 @@ namespace VelreBex.Hotbar
             int logicalIndex = VisualToLogicalIndex(visualIndex);
             // Clicking slot 0 acts on the slot it mirrors.
             if (logicalIndex == CurrentSlotIndex) logicalIndex = currentSourceIndex;
-            if (logicalIndex <= CurrentSlotIndex || logicalIndex > 8) return;
+            if (logicalIndex <= CurrentSlotIndex || logicalIndex > HotkeySlotCount) return;
             onSlotClicked.Invoke(logicalIndex);
             SlotState state = GetSlotState(logicalIndex);
             // OnSlotClicked has already fired at this point. An empty slot goes to the assignment
@@ -1153,7 +1153,7 @@ namespace VelreBex.Hotbar
             return currentSlotPage * HotkeySlotsPerPage + visualIndex;
         }
 
-        private static bool IsValidSlot(int index) => index >= CurrentSlotIndex && index <= 8;
+        private static bool IsValidSlot(int index) => index >= CurrentSlotIndex && index <= HotkeySlotCount;
 
         private static string DefaultShortcut(int index)
         {
