@@ -89,10 +89,10 @@ namespace dorlabex.UI
             // 93.33, gap 10 gives x = 186.67 + 20 = 206.67.
             Vector2 movePos = new Vector2(col * _cellSize.x + (col > 0 ? col : 0) * itemInterval.x, (-row) * _cellSize.y - (row > 0 ? row : 0) * itemInterval.y);
 
-            var item_2 = item as SelectableItemBase;
-            if (item_2 != null)
+            var itemBase = item as SelectableItemBase;
+            if (itemBase != null)
             {
-                var itemRt = item_2.GetComponent<RectTransform>();
+                var itemRt = itemBase.GetComponent<RectTransform>();
                 // Only the axis being divided is forced; the other keeps the item's own size, so a
                 // horizontal row keeps each item's height.
                 if (policy == GridPositionPolicy.RowFirst)

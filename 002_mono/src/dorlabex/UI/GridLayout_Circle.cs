@@ -101,11 +101,11 @@ namespace dorlabex.UI
                 return pos;
             }
             _dataLen = pane.length;
-            int _dataLen_2 = centerStart ? _dataLen - 1 : _dataLen;
+            int ringCount = centerStart ? _dataLen - 1 : _dataLen;
             // Items are spaced evenly around the circle starting at offsetAngle. Example: 4 ring
             // items, clockwise, index 1 gives -90 degrees plus the offset. A ring count of zero
             // divides by zero.
-            float angle = (clockwise ? -1 : 1) * index * 2 * Mathf.PI / _dataLen_2 + offsetAngle * Mathf.Deg2Rad;
+            float angle = (clockwise ? -1 : 1) * index * 2 * Mathf.PI / ringCount + offsetAngle * Mathf.Deg2Rad;
             pos.x = radius * Mathf.Cos(angle);
             pos.y = radius * Mathf.Sin(angle);
             pos.width = 1;
@@ -196,12 +196,12 @@ namespace dorlabex.UI
                 euler.z += _rotateVelocity * dt;
                 _container.localEulerAngles = euler;
                 _dataLen = pane.length;
-                int _dataLen_2 = centerStart ? _dataLen - 1 : _dataLen;
+                int ringCount = centerStart ? _dataLen - 1 : _dataLen;
                 // Rotation stops once the rounded angle lands on a multiple of the item spacing,
                 // e.g. every 90 degrees with 4 items. Until then speed is held at 50 degrees per
                 // second so the ring keeps moving to the next slot. The spacing is at least 1
                 // degree, and with no ring items the rotation stops at once.
-                int _spacing = _dataLen_2 > 0 ? Mathf.Max(1, 360 / _dataLen_2) : 1;
+                int _spacing = ringCount > 0 ? Mathf.Max(1, 360 / ringCount) : 1;
                 if (System.Math.Round(Normalize(euler.z)) % _spacing == 0)
                 {
                     _rotateVelocity = 0;

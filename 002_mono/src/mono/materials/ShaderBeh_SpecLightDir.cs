@@ -17,16 +17,16 @@ namespace mono.materials
         public void FindAndResetObject()
         {
             var scene = gameObject.scene;
-            var objarray = scene.GetRootGameObjects();
+            var roots = scene.GetRootGameObjects();
             // The light direction is the reverse of this object's forward axis.
             var lightDir = -transform.forward;
-            foreach (var obj in objarray)
+            foreach (var root in roots)
             {
-                foreach (var mesh in obj.GetComponentsInChildren<Renderer>())
+                foreach (var renderer in root.GetComponentsInChildren<Renderer>())
                 {
                     //设置正确的材质
-                    if(mesh.sharedMaterial != null && mesh.sharedMaterial.HasProperty("_SpecDir"))
-                        mesh.sharedMaterial.SetVector("_SpecDir", lightDir);
+                    if(renderer.sharedMaterial != null && renderer.sharedMaterial.HasProperty("_SpecDir"))
+                        renderer.sharedMaterial.SetVector("_SpecDir", lightDir);
                 }
             }
         }

@@ -22,11 +22,11 @@ namespace dorlabex.mono.scene
 		public void OnEnable()
 		{
 			var curr = BridgeCallEntity.careerId;
-			foreach (var puit in units)
+			foreach (var unit in units)
 			{
 				// Shows every unit whose career matches the current one and hides the rest;
 				// duplicate careers all show.
-				GameObjectUtils.SetActive(puit.go, puit.career == curr);
+				GameObjectUtils.SetActive(unit.go, unit.career == curr);
 			}
 		}
 

@@ -52,14 +52,14 @@ namespace dorlabex.mono.scene
 		// ------------------------------------
 		private static void clear()
 		{
-			foreach (var tempM in s_materials.Values)
+			foreach (var cachedMaterial in s_materials.Values)
 			{
-				DestroyImmediate(tempM);
+				DestroyImmediate(cachedMaterial);
 			}
 
-			foreach (var tempM in s_meshs.Values)
+			foreach (var cachedMesh in s_meshs.Values)
 			{
-				DestroyImmediate(tempM);
+				DestroyImmediate(cachedMesh);
 			}
 
 			s_materials.Clear();

@@ -40,9 +40,9 @@ namespace dorlabex.mono.ui
             }
             // Dragging left gives a positive angle. With flexiblity 0.5, a 100 px drag gives 50
             // degrees; the remainder keeps the offset inside ±360.
-            var temp = (_startx - eventData.position.x) * flexiblity;
-            temp = temp % 360;
-            _go.transform.localEulerAngles = _startrotate + Vector3.up * temp;
+            var angle = (_startx - eventData.position.x) * flexiblity;
+            angle = angle % 360;
+            _go.transform.localEulerAngles = _startrotate + Vector3.up * angle;
         }
 
         // ------------------------------------
