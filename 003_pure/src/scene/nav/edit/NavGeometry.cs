@@ -260,9 +260,9 @@ namespace pure.scene.nav.edit
 				quadtree.SetTo(deln.bounds.x, deln.bounds.y, deln.bounds.width, deln.bounds.height);
 				// A maximum depth of 6 limits how finely the quadtree splits the mesh bounds.
 				quadtree.maxLevel = 6;
-				var num = _triangles.Count;
+				var count = _triangles.Count;
 				_contours = deln.contours;
-				for (var p = 0; p < num; p++) {
+				for (var p = 0; p < count; p++) {
 					_triangles[p].id = p;
 					_triangles[p].Validate();
 					// The old quadtree node is cleared before inserting into the new tree so a
@@ -317,8 +317,8 @@ namespace pure.scene.nav.edit
 				return;
 			}
 
-			var num = _vertices.Count;
-			for (var p = 0; p < num; p++) {
+			var count = _vertices.Count;
+			for (var p = 0; p < count; p++) {
 				_vertices[p].id = p;
 				// Edges are stripped from every vertex first because the triangulation below
 				// rebuilds all connectivity from scratch.
@@ -328,7 +328,7 @@ namespace pure.scene.nav.edit
 			quadtree = new NavQTreeNode();
 			// Triangulation needs at least three vertices here; fewer fall into the
 			// empty branch.
-			if (num >= 3) {
+			if (count >= 3) {
 				var deln = new NavDelaunay();
 				deln.Triangulate(_vertices);
 				_contours = deln.contours;
@@ -348,8 +348,8 @@ namespace pure.scene.nav.edit
 				_triangles = deln.triangles;
 				quadtree.SetTo(deln.bounds.x, deln.bounds.y, deln.bounds.width, deln.bounds.height);
 				quadtree.maxLevel = 6;
-				num = _triangles.Count;
-				for (var p = 0; p < num; p++) {
+				count = _triangles.Count;
+				for (var p = 0; p < count; p++) {
 					_triangles[p].id = p;
 					_triangles[p].Validate();
 					_triangles[p].qNode = null;
@@ -535,13 +535,13 @@ namespace pure.scene.nav.edit
 		{
 			// The contour is treated as a closed loop; the modulo links the last vertex back to
 			// the first.
-			var num = _contours.Count;
+			var count = _contours.Count;
 			InterPoint inter = null;
 			var edge = new NavEdge();
 			var dist = float.MaxValue;
-			for (var i = 0; i < num; i++) {
-				edge.start = _contours[i % num];
-				edge.end = _contours[(i + 1) % num];
+			for (var i = 0; i < count; i++) {
+				edge.start = _contours[i % count];
+				edge.end = _contours[(i + 1) % count];
 				var ipoint = edge.CaculateDistance(point);
 				if (ipoint.distance < dist) {
 					inter = ipoint;
@@ -668,8 +668,8 @@ namespace pure.scene.nav.edit
 				vertices[i] = new Vector3(v.x, v.y, v.z);
 			}
 			var indices = new int[numTriangles * 3];
-			var num = numTriangles;
-			for (var i = 0; i < num; i++) {
+			var count = numTriangles;
+			for (var i = 0; i < count; i++) {
 				var tri = GetTriangleAt(i);
 				indices[i * 3] = GetVertexIndex(tri.vertexA);
 				indices[i * 3 + 1] = GetVertexIndex(tri.vertexB);
@@ -705,8 +705,8 @@ namespace pure.scene.nav.edit
 			to.Trianglize();
 			// Flags are copied by position, which assumes both triangulations produce triangles in
 			// the same order; only the overlapping count is copied.
-			var num = Mathf.Min(_triangles.Count, to._triangles.Count);
-			for (var i = 0; i < num; i++) {
+			var count = Mathf.Min(_triangles.Count, to._triangles.Count);
+			for (var i = 0; i < count; i++) {
 				to._triangles[i].passable = _triangles[i].passable;
 				to._triangles[i].terrainMode = _triangles[i].terrainMode;
 			}

@@ -89,7 +89,7 @@ namespace pure.scene.nav.edit
 		/// <returns>NavJumpPath.</returns>
 		public NavJump GetPathById(int pathId)
 		{
-			for (int i = 0, num = _path.Count; i < num; i++) {
+			for (int i = 0, count = _path.Count; i < count; i++) {
 				if (_path[i].pathId == pathId) {
 					return _path[i];
 				}
@@ -106,7 +106,7 @@ namespace pure.scene.nav.edit
 		{
 			// Returns a path for the first jump whose endpoint covers the position. The order of
 			// the list decides which jump wins when several overlap.
-			for (int i = 0, num = _path.Count; i < num; i++) {
+			for (int i = 0, count = _path.Count; i < count; i++) {
 				short testPath = _path[i].HitTest(position);
 				if (testPath >= 0) {
 					return _path[i].GetPath((NavJumpDir)testPath, null);

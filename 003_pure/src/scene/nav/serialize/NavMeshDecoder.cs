@@ -59,7 +59,7 @@ namespace pure.scene.nav.serialize
         {
             using (var bc = _ba.ReadChild())
             {
-                var num = bc.ReadInt();
+                var count = bc.ReadInt();
                 // The leading count is not used to drive the loop; vertices are read until the
                 // child block is exhausted, then the count is checked against what was added.
                 while (bc.byteAvailable > 0)
@@ -72,7 +72,7 @@ namespace pure.scene.nav.serialize
                     vertex.z = (float)Math.Round(bc.ReadFloat(), 3);
                     _mesh.AddVertics(vertex);
                 }
-                if (num != _mesh.numVertics)
+                if (count != _mesh.numVertics)
                 {
                     throw new Exception("bad vertics number");
                 }

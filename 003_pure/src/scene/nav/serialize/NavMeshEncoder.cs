@@ -65,8 +65,8 @@ namespace pure.scene.nav.serialize
         {
             var ba = new ByteWriter();
             ba.WriteInt(_mesh.numVertics);
-            int num = _mesh.numVertics;
-            for (int i = 0; i < num; ++i)
+            int count = _mesh.numVertics;
+            for (int i = 0; i < count; ++i)
             {
                 NavVertex vertex = _mesh.GetVertexAt(i);
                 // Vertex ids are reassigned to their write position here; triangles, edges and
@@ -84,7 +84,7 @@ namespace pure.scene.nav.serialize
 
         void add_edge(NavVertex v)
         {
-            for (int i = 0, num = v.numEdges; i < num; ++i)
+            for (int i = 0, count = v.numEdges; i < count; ++i)
             {
                 var edge = v.GetEdgeAt(i);
                 // List.Contains makes this quadratic in the number of edges.
@@ -98,9 +98,9 @@ namespace pure.scene.nav.serialize
         void encode_triangles()
         {
             var ba = new ByteWriter();
-            int num = _mesh.numTriangles;
-            ba.WriteInt(num);
-            for (int i = 0; i < num; i++)
+            int count = _mesh.numTriangles;
+            ba.WriteInt(count);
+            for (int i = 0; i < count; i++)
             {
                 var triangle = _mesh.GetTriangleAt(i);
                 // Triangle ids are reassigned in write order so edges can reference them by index.
@@ -119,9 +119,9 @@ namespace pure.scene.nav.serialize
         void encode_edge()
         {
             ByteWriter ba = new ByteWriter();
-            int num = _edges.Count;
-            ba.WriteInt(num);
-            for (int i = 0; i < num; i++)
+            int count = _edges.Count;
+            ba.WriteInt(count);
+            for (int i = 0; i < count; i++)
             {
                 var edge = _edges[i];
                 ba.WriteShort((short)edge.start.id);
@@ -176,8 +176,8 @@ namespace pure.scene.nav.serialize
             // VERSION is 2.
             b.WriteShort(p.srcLayer);
             b.WriteShort(p.dstLayer);
-            int num = p.numNodes;
-            for (int i = 0; i < num; i++)
+            int count = p.numNodes;
+            for (int i = 0; i < count; i++)
             {
                 var n = p.GetNodeAt(i);
                 b.WriteFloat(n.x);

@@ -108,8 +108,8 @@ namespace pure.scene.nav.solver
                 {
                     var list = rl.list;
                     NavPath curr = null;
-                    var num = _points.Count;
-                    for (var i = 0; i < num; i++)
+                    var count = _points.Count;
+                    for (var i = 0; i < count; i++)
                     {
                         var p = _points[i];
                         if (curr == null || curr.jumpId != p.jumpId)
@@ -222,11 +222,11 @@ namespace pure.scene.nav.solver
             {
                 return;
             }
-            var num = path.numNodes;
+            var count = path.numNodes;
             if (data.dir == NavJumpDir.Order)
             {
                 JumpPoint point = null;
-                for (var i = 0; i < num; i++)
+                for (var i = 0; i < count; i++)
                 {
                     point = path.GetNodeAt(i);
                     _points.Add(new Position(point.ToVec(), data.jumpId, point.forward));
@@ -240,7 +240,7 @@ namespace pure.scene.nav.solver
             else
             {
                 JumpPoint point = null;
-                for (var i = num-1; i>=0; i--)
+                for (var i = count-1; i>=0; i--)
                 {
                     point = path.GetNodeAt(i);
                     _points.Add(new Position(point.ToVec(), data.jumpId, point.backward));

@@ -160,8 +160,8 @@ namespace pure.scene.nav.solver
                 to.Clear();
             }
             var neighbors = node.triangle.neighbors;
-            var num = neighbors.Length;
-            for (var i = 0; i < num; i++)
+            var count = neighbors.Length;
+            for (var i = 0; i < count; i++)
             {
                 if (neighbors[i] != null && neighbors[i].passable)
                 {
@@ -171,8 +171,8 @@ namespace pure.scene.nav.solver
 
             if (mesh.jumpManager != null)
             {
-                num = mesh.jumpManager.numPathes;
-                for (var i = 0; i < num; i++)
+                count = mesh.jumpManager.numPathes;
+                for (var i = 0; i < count; i++)
                 {
                     var path = mesh.jumpManager.GetPathAt(i);
                     NavTriangle test = null;
