@@ -76,8 +76,8 @@ namespace pure.database
         internal static T[] Resize<T>(this T[] array, int length)
         {
             T[] destinationArray = new T[length];
-            int num = Math.Min(array.Length, length);
-            Array.Copy(array, 0, destinationArray, 0, num);
+            int copyLength = Math.Min(array.Length, length);
+            Array.Copy(array, 0, destinationArray, 0, copyLength);
             return destinationArray;
         }
 

@@ -163,16 +163,16 @@ namespace pure.stateMachine.machine
             if (bytes.byteAvailable <= 0)
                 return;
 
-            var num = bytes.ReadInt();
-            if (num <= 0)
+            var count = bytes.ReadInt();
+            if (count <= 0)
                 return;
 
             // Unknown codes leave null slots, which are compacted away below.
-            children = new CpxAction[num];
+            children = new CpxAction[count];
 
             bool lost = false;
             depth++;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 var r = bytes.ReadChild();
                 int code = r.ReadInt();

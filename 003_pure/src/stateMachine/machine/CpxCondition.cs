@@ -56,14 +56,14 @@ namespace pure.stateMachine.machine
             // With no bytes left, children stays null, not an empty array.
             if (bytes.byteAvailable <= 0)
                 return;
-            int num = bytes.ReadInt();
-            if (num == 0)
+            int count = bytes.ReadInt();
+            if (count == 0)
             {
                 children = NoChildren;
                 return;
             }
 
-            children = new CpxCondition[num];
+            children = new CpxCondition[count];
             bool lost = false;
             for (int i = 0; i < children.Length; i++)
             {

@@ -194,7 +194,7 @@ namespace pure.utils.polygen
         /// </summary>
         public static bool Contains(Vector2 p, IList<Vector2> vertices)
         {
-            var num = 0;
+            var crossings = 0;
             //潜行射线检测函数判定
             for (int i = 0,l =vertices.Count; i < l;i++) {
                 var u = vertices[i];
@@ -203,11 +203,11 @@ namespace pure.utils.polygen
                 // and horizontal edges are skipped, so the divisor below is never zero.
                 if (u.y <= p.y && v.y > p.y ||u.y > p.y &&v.y <= p.y) {
                     if (p.x < u.x + (p.y - u.y) / (v.y - u.y)*(v.x - u.x)) {
-                        num++;
+                        crossings++;
                     }
                 }
             }
-            return (num& 1)==1;
+            return (crossings& 1)==1;
         }
 
 
