@@ -86,13 +86,13 @@ namespace pure.assetdb
 
                 foreach (var asset in AssetDB.instance.Sheet(slot.type))
                 {
-                    var tmpKey = asset.name;
-                    if (!map.TryGetValue(tmpKey, out var a0))
-                        map.Add(tmpKey, asset);
+                    var name = asset.name;
+                    if (!map.TryGetValue(name, out var existing))
+                        map.Add(name, asset);
                     else
                     {
-                        if (should_check_conflict(tmpKey.ToLower()))
-                            GlobalLogger.Error($"{t} key {tmpKey} conflict \r\n {a0.file} ={asset.file} ");
+                        if (should_check_conflict(name.ToLower()))
+                            GlobalLogger.Error($"{t} key {name} conflict \r\n {existing.file} ={asset.file} ");
                     }
                 }
 

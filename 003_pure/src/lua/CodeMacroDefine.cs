@@ -90,35 +90,35 @@ namespace pure.lua
             _stream.Clear();
             // 0 = before '#', 1 = reading the directive word, 2 = reading the symbol after a known
             // directive.
-            int flag = 0;
+            int state = 0;
             for (int i = 0; i < line.Length; i++)
             {
                 char c = line[i];
                 if (c == ' ')
                 {
-                    if (flag == 1)
+                    if (state == 1)
                     {
                         name = _stream.ToString().Trim();
                         _stream.Clear();
                         // An unknown word resets to 0, so the remainder of the line is not
                         // collected.
-                        flag = supports.Contains(name) ? 2 : 0;
+                        state = supports.Contains(name) ? 2 : 0;
                     }
                     continue;
                 }
                 if (c == '#')
                 {
-                    flag = 1;
+                    state = 1;
                     continue;
                 }
-                if (flag != 0)
+                if (state != 0)
                 {
                     _stream.Append(c);
                 }
             }
             // A directive with nothing after it, such as "--#endif", ends the loop still in state
             // 1, so its word is taken here.
-            if (flag == 1 && _stream.Length > 0)
+            if (state == 1 && _stream.Length > 0)
             {
                 name = _stream.ToString();
             }

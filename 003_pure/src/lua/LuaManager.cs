@@ -398,9 +398,9 @@ namespace pure.lua
 
         static bool try_cast_intance<T>(LuaTable tb, out T instance, string createFunc = "new")
         {
-            if (try_create_instance(tb, out var tmp, createFunc))
+            if (try_create_instance(tb, out var created, createFunc))
             {
-                instance = tmp.Cast<T>();
+                instance = created.Cast<T>();
                 return true;
             }
 

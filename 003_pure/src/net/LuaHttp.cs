@@ -16,14 +16,14 @@ namespace pure.net
             // otherwise, plus the parsed JSON as a table or null.
             var req = new Req_Json{url=url};
             pure.assetdb.AssetDB.loader.Load<pure.utils.json.JsonNode, Req_Json>(req, resp =>{
-                LuaTable tmp = null;
+                LuaTable table = null;
                 pure.utils.json.JsonNode json = resp.asset;
                 if(json != null){
-                    tmp = json.ToLua();
+                    table = json.ToLua();
                 }
                 // The status passed to Lua is the inverse of the result value: a result of 0
                 // becomes 1.
-                call?.Action<int,LuaTable>(resp.result==0?1:0, tmp);
+                call?.Action<int,LuaTable>(resp.result==0?1:0, table);
             }, true);
         }
 
@@ -42,13 +42,13 @@ namespace pure.net
             // the form table.
             var env = form.luaEnv;
             pure.assetdb.AssetDB.loader.Load<pure.utils.json.JsonNode, Req_Json>(req, resp =>{
-                LuaTable tmp = null;
+                LuaTable table = null;
                 pure.utils.json.JsonNode node = resp.asset;
                 if(node != null){
-                    tmp = node.ToLua(env);
+                    table = node.ToLua(env);
                 }
                 // This reads result from the request object rather than the response argument.
-                call?.Action<int,LuaTable>(req.result==0?1:0, tmp);
+                call?.Action<int,LuaTable>(req.result==0?1:0, table);
             }, true);
         }
 

@@ -107,7 +107,7 @@ namespace pure.utils
 
 			// Appending the End marker gives the loop a stop token. Because of this, the
 			// expression itself must not contain "@".
-			string tmp = _expression + OperatorFactory.GetOperatorName(OperatorType.End);
+			string rest = _expression + OperatorFactory.GetOperatorName(OperatorType.End);
 			int ptr = 0;
 
 			// 第i个假定为常量运算符
@@ -116,15 +116,15 @@ namespace pure.utils
 			// operator, so longer formulas stop early.
 			while (ptr++ <= 100)
 			{
-				// The offset restarts at 0 because tmp is cut down from the front after every
+				// The offset restarts at 0 because rest is cut down from the front after every
 				// operator.
-				int tmpVar = 0;
-				var optd = Operand.FindOperand(tmp, ref tmpVar, _operandCollection);
+				int offset = 0;
+				var optd = Operand.FindOperand(rest, ref offset, _operandCollection);
 				if (optd != null)
 				{
 					result.Push(optd);
 				}
-				var optt = OperatorFactory.GetOpertate(tmp, ref tmpVar);
+				var optt = OperatorFactory.GetOpertate(rest, ref offset);
 
 				if (optt != null)
 				{
@@ -150,7 +150,7 @@ namespace pure.utils
 					if (optt.type == OperatorType.LeftBracket)
 					{
 						opts.Push(optt);
-						tmp = tmp.Substring(tmpVar).Trim();
+						rest = rest.Substring(offset).Trim();
 						isT = true;
 						continue;
 					}
@@ -169,7 +169,7 @@ namespace pure.utils
 							}
 						}
 
-						tmp = tmp.Substring(tmpVar).Trim();
+						rest = rest.Substring(offset).Trim();
 						isT = false;
 						continue;
 					}
@@ -178,7 +178,7 @@ namespace pure.utils
 					if (opts.Count == 0 || opts.Peek().type == OperatorType.LeftBracket)
 					{
 						opts.Push(optt);
-						tmp = tmp.Substring(tmpVar).Trim();
+						rest = rest.Substring(offset).Trim();
 						isT = true;
 						continue;
 					}
@@ -211,7 +211,7 @@ namespace pure.utils
 						}
 					}
 
-					tmp = tmp.Substring(tmpVar).Trim();
+					rest = rest.Substring(offset).Trim();
 					isT = true;
 				}
 			}
@@ -293,10 +293,10 @@ namespace pure.utils
 
 			foreach (var pair in param)
 			{
-				Operand temp;
-				if (_operandCollection.TryGetValue(pair.Key, out temp))
+				Operand operand;
+				if (_operandCollection.TryGetValue(pair.Key, out operand))
 				{
-					temp.data = pair.Value;
+					operand.data = pair.Value;
 				}
 			}
 			return calc();

@@ -42,15 +42,15 @@ namespace pure.utils
         /// </summary>
         internal static Operand FindOperand(string exp, ref int prt, System.Collections.Generic.Dictionary<string, Operand> parameterList)
         {
-            string tmp = exp.Substring(prt, 1);
-            if (tmp == "{")
+            string ch = exp.Substring(prt, 1);
+            if (ch == "{")
             {
                 prt++;
                 System.Text.StringBuilder p_n = new System.Text.StringBuilder();
                 while (prt < exp.Length)
                 {
-                    tmp = exp.Substring(prt++, 1);
-                    if (tmp == "}")
+                    ch = exp.Substring(prt++, 1);
+                    if (ch == "}")
                     {
                         var key = p_n.ToString();
                         if (!parameterList.ContainsKey(key))
@@ -60,20 +60,20 @@ namespace pure.utils
                         }
                         return parameterList[key];
                     }
-                    p_n.Append(tmp);
+                    p_n.Append(ch);
                 }
                 return null;
             }
             //常量
-            else if (IsNumber(tmp, out double floatValue))
+            else if (IsNumber(ch, out double floatValue))
             {
                 System.Text.StringBuilder p_n = new System.Text.StringBuilder();
                 while (prt < exp.Length)
                 {
-                    tmp = exp.Substring(prt++, 1);
+                    ch = exp.Substring(prt++, 1);
                     // The scan stops at the first character that is neither a digit nor ".". Under
                     // the appended "@" marker, every number has such a terminator.
-                    if (tmp != "." && !IsNumber(tmp, out floatValue))
+                    if (ch != "." && !IsNumber(ch, out floatValue))
                     {
                         var value = p_n.ToString();
                         var key = "const:" + value;
@@ -92,7 +92,7 @@ namespace pure.utils
 
                         return parameterList[key];
                     }
-                    p_n.Append(tmp);
+                    p_n.Append(ch);
                 }
             }
 

@@ -91,8 +91,8 @@ namespace pure.scene.nav.solver
                 var it = tri.edges[i];
                 if (it != inEdge)
                 {
-                    Vector2 tmp;
-                    if (it.Intersection(_segment, out tmp))
+                    Vector2 intersection;
+                    if (it.Intersection(_segment, out intersection))
                     {
                         return it;
                     }
