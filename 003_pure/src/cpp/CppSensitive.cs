@@ -211,8 +211,8 @@ namespace pure.cpp
         {
             string id = Asset_Lang.FileToID(file);
 
-            Asset_Lang obj = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.Lang, id);
-            if (obj == null)
+            Asset_Lang asset = AssetDB.instance.SelectOne<Asset_Lang>(AssetType.Lang, id);
+            if (asset == null)
             {
               
                  pure.utils.debug.GlobalLogger.Error("CppSensitive Lang Asset lost: " + file);
@@ -226,9 +226,9 @@ namespace pure.cpp
 
             // Local assets are read by directory and id through the native asset reader. Persisted
             // ones are read as plain files named "{dir}/{id}.{hashCode}".
-            if (obj.storge == AssetStorge.Local)
+            if (asset.storge == AssetStorge.Local)
             {
-                IntPtr ptr = CppSensitive.sensitive_read_asset(obj.Location(), id, uncompress);
+                IntPtr ptr = CppSensitive.sensitive_read_asset(asset.Location(), id, uncompress);
                 if (ptr != IntPtr.Zero)
                 {
                     s_instance = new CppSensitive();
@@ -241,11 +241,11 @@ namespace pure.cpp
                     throw new Exception("word pool " + file + " not exist");
                 }
             }
-            else if (obj.storge == AssetStorge.Persist)
+            else if (asset.storge == AssetStorge.Persist)
             {
-                string dir = obj.Location();
+                string dir = asset.Location();
                   
-                string path = string.Format("{0}/{1}.{2}", dir, id, obj.hashCode);
+                string path = string.Format("{0}/{1}.{2}", dir, id, asset.hashCode);
 
                 IntPtr ptr = CppSensitive.sensitive_read_file(path, uncompress);
                 if (ptr != IntPtr.Zero)
@@ -262,7 +262,7 @@ namespace pure.cpp
             }
             else
             {
-                throw new Exception(string.Format("asset.storage {0} not supported", obj.storge));
+                throw new Exception(string.Format("asset.storage {0} not supported", asset.storge));
             }
         }
 

@@ -36,12 +36,12 @@ namespace pure.cpp
                     throw new Exception(string.Format("zip fail err: {0}", error));
                 }
 
-                byte[] obj = new byte[to.size];
-                Marshal.Copy(to.ptr, obj, 0, to.size);
+                byte[] result = new byte[to.size];
+                Marshal.Copy(to.ptr, result, 0, to.size);
                 // The native memory must be freed after the copy; the managed array returned
                 // afterwards is independent of it.
                 GameCppDll.FreeMemory(to.ptr);
-                return obj;
+                return result;
             }
 
 
@@ -60,10 +60,10 @@ namespace pure.cpp
                    throw new Exception(string.Format("zip fail err: {0}", error));
                }
 
-               byte[] obj = new byte[to.size];
-               Marshal.Copy(to.ptr, obj, 0, to.size);
+               byte[] result = new byte[to.size];
+               Marshal.Copy(to.ptr, result, 0, to.size);
                GameCppDll.FreeMemory(to.ptr);
-               return obj;
+               return result;
            }
        }
 

@@ -208,13 +208,13 @@ namespace pure.lang
                 return true;
             }
 
-            if (!supports.TryGetValue(typeof(T), out var obj))
+            if (!supports.TryGetValue(typeof(T), out var support))
                 throw new Exception(string.Format("{0} is not support lang element", typeof(T)));
 
-            if (obj.slot.TryGetValue(key, out url))
+            if (support.slot.TryGetValue(key, out url))
                 return url != NULL;
 
-            var sheet = AssetDB.instance.Sheet(obj.type);
+            var sheet = AssetDB.instance.Sheet(support.type);
 
             Asset first = null;
 
@@ -227,7 +227,7 @@ namespace pure.lang
                     // only as a fallback, and the last one found is used.
                     if (file.StartsWith(root))
                     {
-                        obj.slot.Add(key, o.file);
+                        support.slot.Add(key, o.file);
                         url = o.file;
                         return true;
                     }
@@ -238,13 +238,13 @@ namespace pure.lang
 
             if (first != null)
             {
-                obj.slot.Add(key, first.file);
+                support.slot.Add(key, first.file);
                 url = first.file;
                 return true;
             }
 
             // Misses are cached as NULL as well, until the next Parse clears the slots.
-            obj.slot.Add(key, NULL);
+            support.slot.Add(key, NULL);
             return false;
         }
 

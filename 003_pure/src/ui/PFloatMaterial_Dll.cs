@@ -63,19 +63,19 @@ namespace pure.ui {
             if (_image == null) {
                 return;
             }
-            var mat1 = new Material(Shader.Find("UI/FloatLight"));
-            mat1.SetColor("_Color", _image.color);
-            mat1.SetColor("_FlowlightColor", _floatColor);
-            mat1.SetFloat("_Lengthlitandlar", lenghtlitAndLar);
-            mat1.SetFloat("_MoveSpeed", speed);
-            mat1.SetFloat("_Power", power);
-            mat1.SetFloat("_LargeWidth", largeWidth);
-            mat1.SetFloat("_LittleWidth", littleWidth);
-            mat1.SetFloat("_WidthRate", widthRate);
-            mat1.SetFloat("_XOffset", xOffset);
-            mat1.SetFloat("_HeightRate", heightRate);
-            mat1.SetFloat("_YOffset", yOffset);
-            _image.material = mat1;
+            var material = new Material(Shader.Find("UI/FloatLight"));
+            material.SetColor("_Color", _image.color);
+            material.SetColor("_FlowlightColor", _floatColor);
+            material.SetFloat("_Lengthlitandlar", lenghtlitAndLar);
+            material.SetFloat("_MoveSpeed", speed);
+            material.SetFloat("_Power", power);
+            material.SetFloat("_LargeWidth", largeWidth);
+            material.SetFloat("_LittleWidth", littleWidth);
+            material.SetFloat("_WidthRate", widthRate);
+            material.SetFloat("_XOffset", xOffset);
+            material.SetFloat("_HeightRate", heightRate);
+            material.SetFloat("_YOffset", yOffset);
+            _image.material = material;
         }
     }
 }

@@ -153,8 +153,8 @@ namespace pure.ui
             int forSafe = 0;
             float ext = thickness * 0.5f;
 
-            Vector2 vector2 = get_corner(idx) - start;
-            Vector2 normal = VectorMath.GetPerp(vector2.normalized);
+            Vector2 firstEdge = get_corner(idx) - start;
+            Vector2 normal = VectorMath.GetPerp(firstEdge.normalized);
             Vector2 from_l = start + normal * ext;
             Vector2 from_r = start - normal * ext;
 
@@ -177,8 +177,8 @@ namespace pure.ui
                     Vector2 dir2 = (targetPos - pre_l).normalized;
                     Vector2 tail_l = start2 + dir2 * acc_len;
 
-                    Vector2 vector21 = targetPos - pre_l;
-                    Vector2 normalTail = VectorMath.GetPerp(vector21.normalized);
+                    Vector2 toTarget = targetPos - pre_l;
+                    Vector2 normalTail = VectorMath.GetPerp(toTarget.normalized);
                     Vector2 tal = tail_l + normalTail * ext;
                     Vector2 tar = tail_l - normalTail * ext;
 
@@ -199,13 +199,13 @@ namespace pure.ui
                     return;
                 }
 
-                Vector2 vector22 = get_corner(idx + 2) - targetPos;
-                Vector2 normalPre = vector22.normalized;
+                Vector2 outgoing = get_corner(idx + 2) - targetPos;
+                Vector2 normalPre = outgoing.normalized;
 
-                Vector2 vector23 = targetPos - pre_l;
+                Vector2 incoming = targetPos - pre_l;
                 // The corner pair is offset along the combined incoming and outgoing directions.
                 // 1.414, about sqrt 2, keeps the half-width at a right-angle corner.
-                normal = VectorMath.GetPerp(normalPre + vector23.normalized);
+                normal = VectorMath.GetPerp(normalPre + incoming.normalized);
                 Vector2 normal1 = (normal = normal.normalized) * -1.414f;
                 var ntel = targetPos + normal1 * ext;
                 var ntel1 = targetPos - normal1 * ext;

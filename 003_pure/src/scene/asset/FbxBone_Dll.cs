@@ -95,19 +95,19 @@ namespace pure.scene.asset {
                 return;
             }
 
-            var obj = _prefab.Get(LifeMode.SceneLife);
-            if (obj) {
-                _instance = obj.transform;
+            var go = _prefab.Get(LifeMode.SceneLife);
+            if (go) {
+                _instance = go.transform;
                 // Local values are kept so draw_gemomtry sets them.
                 _instance.SetParent(container, false);
-                obj.SetActive(true);
-                if (obj.GetComponent<FxBulletPrefab_Dll>() is var fx && fx) {
+                go.SetActive(true);
+                if (go.GetComponent<FxBulletPrefab_Dll>() is var fx && fx) {
                     fx.Play();
                 }
                     
 
                 // Takes this object's layer so it renders and culls the same way.
-                obj.transform.SetLayerRecusive(gameObject.layer);
+                go.transform.SetLayerRecusive(gameObject.layer);
             }
         }
 
