@@ -118,7 +118,7 @@ namespace pure.assetdb
         /// </summary>
         public unsafe int LoadLua(IntPtr L, string key)
         {
-            var luaKey = (int)GUID.GetHashCode(key);
+            var luaKey = GUID.GetHashCode(key);
             if (!_pages.TryGetValue(luaKey, out var page))
             {
                 return -1;

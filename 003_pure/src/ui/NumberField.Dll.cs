@@ -808,7 +808,7 @@ namespace pure.ui
 
             public void FillMesh(VertexHelper toFill, Color color)
             {
-                _scale = (fieldH - marginUp - marginDown) / (float)_rowHeight;
+                _scale = (fieldH - marginUp - marginDown) / _rowHeight;
                 _color = color;
                 _top = fieldH - marginUp;
                 _bottom = marginDown;

@@ -19,7 +19,7 @@ namespace pure.ui
             if (fitParent)
                 NormalizeRectTransform(go.transform as RectTransform);
             if (parent)
-                set_Layer(go, ((Component) parent).gameObject.layer);
+                set_Layer(go, parent.gameObject.layer);
             go.SetActive(true);
             return go;
         }

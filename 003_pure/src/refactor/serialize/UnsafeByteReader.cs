@@ -22,7 +22,7 @@ namespace pure.refactor.serialize {
         bool _disposed;
 
         /// <param name = "buffer">缓冲区</param>
-        public UnsafeByteReader(in CppBuffer buffer) : this((byte*)(void*)(IntPtr)buffer.ptr, 0, buffer.size) { }
+        public UnsafeByteReader(in CppBuffer buffer) : this((byte*)(void*)buffer.ptr, 0, buffer.size) { }
         /// <summary>
         /// 读取器
         /// </summary>

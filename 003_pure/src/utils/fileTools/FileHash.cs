@@ -42,7 +42,7 @@ namespace pure.utils.fileTools
             {
                 using(FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
-                    HashAlgorithm hasher = (HashAlgorithm)MD5.Create();
+                    HashAlgorithm hasher = MD5.Create();
                     byte[] buffer = hasher.ComputeHash(stream);
                     hasher.Clear();
                     hash = hash_to_string(buffer, builder);
@@ -57,7 +57,7 @@ namespace pure.utils.fileTools
         
         public static string ComputeMD5(byte[] stream)
         {
-            HashAlgorithm hasher = (HashAlgorithm)MD5.Create();
+            HashAlgorithm hasher = MD5.Create();
             byte[] buffer = hasher.ComputeHash(stream);
             hasher.Clear();
 
@@ -67,7 +67,7 @@ namespace pure.utils.fileTools
         public static string ComputeMD5(string str)
         { 
             byte[] buff = Encoding.UTF8.GetBytes(str);
-            HashAlgorithm hasher = (HashAlgorithm)MD5.Create();
+            HashAlgorithm hasher = MD5.Create();
             byte[] buffer = hasher.ComputeHash(buff);            
             return hash_to_string(buffer, null) ;
         }
@@ -110,7 +110,7 @@ namespace pure.utils.fileTools
             {
                 using(FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
-                    HashAlgorithm hasher = (HashAlgorithm)SHA1.Create();
+                    HashAlgorithm hasher = SHA1.Create();
                     byte[] buffer = hasher.ComputeHash(stream);
                     hasher.Clear();
                     hash = hash_to_string(buffer, builder);

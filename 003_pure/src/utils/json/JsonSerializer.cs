@@ -56,8 +56,8 @@ namespace pure.utils.json
 		static readonly Dictionary<Type, PrimaryFromJson> primary_reader = new Dictionary<Type, PrimaryFromJson>
 		                                                                   {
 			                                                                   {typeof(string), o => (string)o},
-			                                                                   {typeof(double), o => (double)(double)o},
-			                                                                   {typeof(float), o => (float)(float)o},
+			                                                                   {typeof(double), o => (double)o},
+			                                                                   {typeof(float), o => (float)o},
 			                                                                   {typeof(long), o => (long)o},
 			                                                                   { typeof(int), o => (int)o },
 			                                                                   { typeof(short), o => (short)o },

@@ -308,7 +308,7 @@ namespace pure.utils.memory
             if (obj is PropertyInfo property)
                 return "[P]" + property.Name + " (" + property.PropertyType.Name + ")";
 
-            var type_name = ((MemberInfo) obj.GetType()).Name;
+            var type_name = obj.GetType().Name;
 
 
             if (obj is UnityEngine.Object uobj)
@@ -326,7 +326,7 @@ namespace pure.utils.memory
             }
 
 
-            return string.Format("[O]{0}[{1}]", obj, ((MemberInfo) obj.GetType()).Name);
+            return string.Format("[O]{0}[{1}]", obj, obj.GetType().Name);
         }
 
 

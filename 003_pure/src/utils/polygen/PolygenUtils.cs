@@ -416,12 +416,12 @@ namespace pure.utils.polygen
         {
             using var rent = new RecycleListVO<Vector3>();
             var edges = rent.list;
-            for (int i = 0, c = (int)pList.Count; i < c; i++) {
+            for (int i = 0, c = pList.Count; i < c; i++) {
                 var nextId = (i == c - 1 ? 0 : i + 1);
                 var edge = pList[nextId] - pList[i];
                 edges.Add(edge.normalized);
             }
-            for (int i = 0, c = (int)pList.Count; i < c; i++) {
+            for (int i = 0, c = pList.Count; i < c; i++) {
                 var prevId = (i == 0 ? c - 1 : i - 1);
                 var e0 = i;
                 var k = VectorMath.Cross(edges[prevId].ToVec2(), edges[e0].ToVec2());

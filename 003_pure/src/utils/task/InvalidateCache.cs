@@ -11,7 +11,7 @@ namespace pure.utils.task
 
         public InvalidateCache(InvalidateType val = InvalidateType.Nothing)
         {
-            this._mask = (InvalidateType)val;
+            this._mask = val;
         }
 
         public void Add(InvalidateType property = InvalidateType.All)
