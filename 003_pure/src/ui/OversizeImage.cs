@@ -193,8 +193,7 @@ namespace pure.ui
                     r.x += (w2 - r.width)*rectTransform.pivot.x;
                 }
             }
-            var v = new Vector4(r.x + r.width*uvMin.x, r.y + r.height*uvMin.y, r.x + r.width*uvMin.z, r.y + r.height*uvMin.w);
-            return v;
+            return new Vector4(r.x + r.width*uvMin.x, r.y + r.height*uvMin.y, r.x + r.width*uvMin.z, r.y + r.height*uvMin.w);
         }
 
         private Vector4 get_padding(OversizeSprite_Dll.Info info)

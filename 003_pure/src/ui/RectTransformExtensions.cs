@@ -164,9 +164,7 @@ namespace pure.ui {
 
             // Built from the projected min and max corners, so a rotated or mirrored element can
             // give a negative size.
-            var screen = new Rect(v1, v2 - v1);
-
-            return screen;
+            return new Rect(v1, v2 - v1);
         }
 
         static Rect GetBoundInParent(this RectTransform transform) {
