@@ -1,6 +1,6 @@
 using UnityEngine;
 
-internal sealed class ft {
+internal sealed class StringHash {
 	/// <summary>
 	/// 32-bit FNV-1a: offset basis 2166136261, then XOR each UTF-16 char and multiply by prime
 	/// 16777619, wrapping mod 2^32; null gives 0.
