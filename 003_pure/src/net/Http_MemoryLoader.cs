@@ -53,15 +53,15 @@ namespace pure.net {
                 if (chaset > -1) {
                     int eqIndex = _contentType.IndexOf('=', chaset);
                     if (eqIndex > -1) {
-                        string text = _contentType.Substring(eqIndex + 1).Trim().Trim('\'', '"').Trim();
-                        int endIndex = text.IndexOf(';');
-                        if (endIndex > -1) text = text.Substring(0, endIndex);
+                        string charset = _contentType.Substring(eqIndex + 1).Trim().Trim('\'', '"').Trim();
+                        int endIndex = charset.IndexOf(';');
+                        if (endIndex > -1) charset = charset.Substring(0, endIndex);
                         try {
-                            return Encoding.GetEncoding(text);
+                            return Encoding.GetEncoding(charset);
                         } catch (ArgumentException e) {
-                            S.Warn("Unsupported encoding '" + text + "': " + e.Message);
+                            S.Warn("Unsupported encoding '" + charset + "': " + e.Message);
                         } catch (NotSupportedException e) {
-                            S.Warn("Unsupported encoding '" + text + "': " + e.Message);
+                            S.Warn("Unsupported encoding '" + charset + "': " + e.Message);
                         }
                     }
                 }
@@ -137,12 +137,12 @@ namespace pure.net {
             }
 
             var builder = new StringBuilder();
-            bool ft = false;
+            bool needSeparator = false;
             foreach (var p in form) {
-                if (ft) {
+                if (needSeparator) {
                     builder.Append("&");
                 }
-                ft = true;
+                needSeparator = true;
 
                 // Every form value is cast to a string before it is URL-encoded.
                 string pvalue = (string)p.Value;

@@ -27,10 +27,10 @@ public partial class JsonString : JsonNode {
     public override bool Equals (object a) {
         // Equality with a plain string compares the text.
         if (base.Equals (a)) return true;
-        string s2 = a as string;
-        if (s2 != null) return _data == s2;
-        JsonString s3 = a as JsonString;
-        if (s3 != null) return _data == s3._data;
+        string str = a as string;
+        if (str != null) return _data == str;
+        JsonString other = a as JsonString;
+        if (other != null) return _data == other._data;
         return false;
     }
 
