@@ -127,8 +127,8 @@ namespace pure.ui
         /// </summary>
         void execute()
         {
-            var o = this._element as Behaviour;
-            if (_iscomp && (o == null || !o.isActiveAndEnabled))
+            var behaviour = this._element as Behaviour;
+            if (_iscomp && (behaviour == null || !behaviour.isActiveAndEnabled))
                 return;
             try
             {

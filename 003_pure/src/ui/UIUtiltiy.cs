@@ -78,9 +78,9 @@ namespace pure.ui
         /// </summary>
         public static RectTransform GetUIContainer(HideFlags hideFlag = HideFlags.DontSaveInEditor | HideFlags.DontSaveInBuild)
         {
-            var obj = new GameObject("UI Container", typeof(RectTransform));
-            var transform = obj.GetComponent<RectTransform>();
-            obj.hideFlags = hideFlag;
+            var go = new GameObject("UI Container", typeof(RectTransform));
+            var transform = go.GetComponent<RectTransform>();
+            go.hideFlags = hideFlag;
             NormalizeRectTransform(transform);
             return transform;
         }
