@@ -82,16 +82,16 @@ namespace pure.utils.memory
                     else
                     {
                         var t = history.hash[it.Key];
-                        // Example: 3 now and 1 before gives t1 = 2 and the line "name 3=>1 +2".
+                        // Example: 3 now and 1 before gives diff = 2 and the line "name 3=>1 +2".
                         // Equal counts print nothing.
-                        var t1 = it.Value - t;
-                        if (t1 > 0)
+                        var diff = it.Value - t;
+                        if (diff > 0)
                         {
-                            sb.AppendFormat("{0} {1}=>{2} +{3}\r\n", it.Key, it.Value, t, t1);
+                            sb.AppendFormat("{0} {1}=>{2} +{3}\r\n", it.Key, it.Value, t, diff);
                         }
-                        else if (t1 < 0)
+                        else if (diff < 0)
                         {
-                            sb.AppendFormat("{0} {1}=>{2} -{3}\r\n", it.Key, it.Value, t, -t1);
+                            sb.AppendFormat("{0} {1}=>{2} -{3}\r\n", it.Key, it.Value, t, -diff);
                         }
                     }
                 }
