@@ -19,7 +19,7 @@ namespace pure.ui
             if (fitParent)
                 NormalizeRectTransform(go.transform as RectTransform);
             if (parent)
-                set_Layer(go, ((Component) parent).gameObject.layer);
+                set_Layer(go, parent.gameObject.layer);
             go.SetActive(true);
             return go;
         }
@@ -78,9 +78,9 @@ namespace pure.ui
         /// </summary>
         public static RectTransform GetUIContainer(HideFlags hideFlag = HideFlags.DontSaveInEditor | HideFlags.DontSaveInBuild)
         {
-            var obj = new GameObject("UI Container", typeof(RectTransform));
-            var transform = obj.GetComponent<RectTransform>();
-            obj.hideFlags = hideFlag;
+            var go = new GameObject("UI Container", typeof(RectTransform));
+            var transform = go.GetComponent<RectTransform>();
+            go.hideFlags = hideFlag;
             NormalizeRectTransform(transform);
             return transform;
         }
