@@ -228,28 +228,28 @@ namespace game.physic
                     {
                         // len was updated by the native call to the number of bytes it actually
                         // wrote.
-                        UnSafeByteReaderStruct rd = new UnSafeByteReaderStruct(buf, 0, len);
+                        UnSafeByteReaderStruct reader = new UnSafeByteReaderStruct(buf, 0, len);
 
-                        var count = rd.ReadInt();
+                        var count = reader.ReadInt();
                         path = new NavCppPath[count];
 
                         for (int j = 0; j < count; j++)
                         {
-                            var rdj = rd.ReadStruct();
+                            var pathReader = reader.ReadStruct();
                             var p = new NavCppPath()
                             {
-                                jumpId = rdj.ReadInt(),
-                                type = rdj.ReadInt(),
-                                srcLayer = rdj.ReadShort(),
-                                dstLayer = rdj.ReadShort()
+                                jumpId = pathReader.ReadInt(),
+                                type = pathReader.ReadInt(),
+                                srcLayer = pathReader.ReadShort(),
+                                dstLayer = pathReader.ReadShort()
                             };
 
-                            var pc = rdj.ReadInt();
-                            p.paths = new PathPoint[pc];
-                            for (int k = 0; k < pc; k++)
+                            var pointCount = pathReader.ReadInt();
+                            p.paths = new PathPoint[pointCount];
+                            for (int k = 0; k < pointCount; k++)
                             {
                                 PathPoint point = default;
-                                point.Read(ref rdj);
+                                point.Read(ref pathReader);
                                 p.paths[k] = point;
                             }
 
