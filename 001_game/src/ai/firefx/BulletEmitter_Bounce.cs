@@ -184,14 +184,14 @@ namespace game.ai.firefx
             {
                 // Record one more hit on the target just struck, so that get_destiny gives it a
                 // lower rank next time.
-                var temp = input.currentTarget;
+                var target = input.currentTarget;
                 var dic = input.ctrl.bulletBounceTargets;
-                if (dic.ContainsKey(temp.id))
+                if (dic.ContainsKey(target.id))
                 {
-                    dic[temp.id] = dic[temp.id] + 1;
+                    dic[target.id] = dic[target.id] + 1;
                 }
                 else
-                    dic.Add(temp.id, 1);
+                    dic.Add(target.id, 1);
             }
 
             // 查找以前打击的点，换个目标点
@@ -200,12 +200,12 @@ namespace game.ai.firefx
             {
                 var destinty = result.position;
                 var ctrl = input.ctrl;
-                var num = numParticle;
+                var count = numParticle;
                 IBulletLauncher laucher = input.host;
                 if (input is BulletInput bi)
                     laucher = bi.bullet;
                 var host = input.host;
-                for (var i = 0; i < num; i++)
+                for (var i = 0; i < count; i++)
                 {
                     var bullet = ctrl.CreateBullet(this);
                     bullet.debuging = true;

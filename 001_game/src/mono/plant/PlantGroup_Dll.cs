@@ -786,10 +786,10 @@ namespace game.mono.plant {
                     wind.w = i < colors.Length ? colors[i].r : Color.white.r;
                     _uv1.Add(wind);
 
-                    var tmp = Vector4.zero;
+                    var uv2 = Vector4.zero;
                     var scaledVert = Vector3.Scale(vert, scale);
-                    tmp.w = scaledVert.magnitude;
-                    _uv2.Add(tmp);
+                    uv2.w = scaledVert.magnitude;
+                    _uv2.Add(uv2);
 
                     // Transforming the origin yields the plant's pivot, which is stored per vertex
                     // in UV3.
@@ -935,7 +935,7 @@ namespace game.mono.plant {
                         // mul, e.g. radius 0.5 and mul 2 gives 1. Model entities whose physic is
                         // an IAuxPhysic add one more sphere per cylinder.
                         if (!(entity is IModelEntity modelEntity) ||
-                            !((modelEntity.physic as IAuxPhysic)?.cylinders is { } cylinders)) continue;
+                            !(modelEntity.physic?.cylinders is { } cylinders)) continue;
                         for (int j = 0; j < cylinders.Count; j++) {
                             var wall = cylinders[j];
                             position = wall.position;

@@ -97,7 +97,7 @@ namespace dorlabex.ai.entity{
 			// With no target, the skill fires 5 units straight ahead and the stored attack target
 			// is cleared.
 			next.type = FireLocation.AssignPosition;
-			next.position = ((Vector3)VectorMath.Rotate(Vector3.forward, self.orientation)) * 5f + self.position;
+			next.position = VectorMath.Rotate(Vector3.forward, self.orientation) * 5f + self.position;
 			self.targets.Set(TargetType.Current, null, now);
 			lookAt = next.position;
 		}
@@ -129,24 +129,23 @@ namespace dorlabex.ai.entity{
 			List<IModelEntity> list = recycleListVO.list;
 			Rect area = default(Rect);
 			area.position = VectorMath.ToVec2(self.position) - (Vector2.one * range);
-			Vector2 vector2 = Vector2.one * range * 2f;
-			area.size = vector2;
+			area.size = Vector2.one * range * 2f;
 			iAoi.GetObjectInArea(ref area, list, new aio_filter(self, this, range));
-			float num = float.PositiveInfinity;
+			float bestScore = float.PositiveInfinity;
 			IModelEntity result = null;
-			Vector3 to = (Vector3)VectorMath.Rotate(Vector3.forward, self.orientation);
+			Vector3 to = VectorMath.Rotate(Vector3.forward, self.orientation);
 			Vector3 position = self.position;
 			for (int i = 0; i < list.Count; i++)
 			{
 				IModelEntity modelEntity = list[i];
 				Vector3 from = modelEntity.position - position;
-				float num2 = Vector3.Angle(to, from.normalized);
+				float angle = Vector3.Angle(to, from.normalized);
 				// Score is distance plus up to 1.5 for angle off the facing: 0° adds 0, 90° adds
 				// 0.75, 180° adds 1.5. So a target straight ahead at 4 beats one behind at 3.
-				float num3 = from.magnitude + (1f - (180f - num2) / 180f) * 1.5f;
-				if (num3 < num)
+				float score = from.magnitude + (1f - (180f - angle) / 180f) * 1.5f;
+				if (score < bestScore)
 				{
-					num = num3;
+					bestScore = score;
 					result = modelEntity;
 				}
 			}
