@@ -340,7 +340,7 @@ namespace game.lua
                 {
                     SceneActRoot root1 = src.root;
 
-                    // When the action root is not a SceneActRoot, nothing hides the entity; only
+                    // When the action has no root tree, nothing hides the entity; only
                     // the else branch sets visible false.
                     if (root1 != null)
                     {
