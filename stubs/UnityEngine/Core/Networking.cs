@@ -120,7 +120,7 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
 
-        public static UnityWebRequest Post(string uri, string postData) => new UnityWebRequest(uri, "POST")
+        public static UnityWebRequest Post(string uri, string postData) => new UnityWebRequest(uri, kHttpVerbPOST)
         {
             downloadHandler = new DownloadHandlerBuffer(),
             m_Body = Encoding.UTF8.GetBytes(postData ?? ""),
@@ -129,7 +129,7 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
-            var r = new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer(), m_Body = formData.data };
+            var r = new UnityWebRequest(uri, kHttpVerbPOST) { downloadHandler = new DownloadHandlerBuffer(), m_Body = formData.data };
             foreach (KeyValuePair<string, string> h in formData.headers)
             {
                 r.SetRequestHeader(h.Key, h.Value);
