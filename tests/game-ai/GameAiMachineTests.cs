@@ -1,4 +1,6 @@
 using game.ai.entity;
+using game.ai.personality;
+using game.ai.personality.task;
 using game.mono.data;
 using game.lua;
 using game.ai.machine;
@@ -52,6 +54,26 @@ namespace tests.game_ai
             var con = new AICon_HasTarget { compare = true, type = TargetType.Current, entityType = EntityType.Npc, includeExecute = true };
             Assert.True(con.IsValidate(new TransitionContext { entity = me }));
             foreach (var id in new long[] { 0x7902, 0x7903, 0x7904 }) BridgeCallEntity.Dispose(id);
+        }
+
+        // A caller whose only guard nearby cannot take the alarm (not an NPC) has no one left to
+        // call, so the call ends instead of chasing on with no runner
+        [Fact]
+        public void CallPolice_EndsWhenNoGuardTakesTheAlarm()
+        {
+            var caller = GameAiWorld.CreateNpc(0x7905, UnityEngine.Vector3.zero, Relation.Ally);
+            var guard = GameAiWorld.CreateNpc(0x7906, new UnityEngine.Vector3(1, 0, 0), Relation.Ally);
+            var task = (NpcTask) System.Activator.CreateInstance(typeof(NpcTask).Assembly.GetType("game.ai.personality.task.NpcTask_CallPolice"));
+            task.GetType().GetField("count").SetValue(task, 1);
+            ((Aux_Npc) caller.data).nextTask = task;
+            WithTreeAsset("alarm", Bytes(N(-459799065)), () =>
+            {
+                BridgeCallBuff.SetThink(0x7906, 3, 100, (int) ThinkPhase.ReceiveAlarm, "ai/alarm.tree");
+                BridgeCallEntity.SetType(0x7906, (int) EntityType.Player);
+                var input = new CpxInput { workData = new BtWorkData(1), entity = caller, now = 1 };
+                Assert.Equal(BehaviorStatus.Success, new AIAct_CallPolice { threshold = 5, interval = 1 }.Update(input, new CpxOutput()));
+            });
+            foreach (var id in new long[] { 0x7905, 0x7906 }) BridgeCallEntity.Dispose(id);
         }
     }
 }

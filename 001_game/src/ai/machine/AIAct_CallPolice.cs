@@ -81,8 +81,8 @@ namespace game.ai.machine
                 if (_agents.Count > 0)
                 {
                     _agentIndex = 0;
-                    move_to_next();
                     status = CompStatus.RUNING;
+                    move_to_next();
                 }
                 else
                 {
