@@ -132,6 +132,33 @@ namespace tests.game_ai
             }
         }
 
+        // A crowd-avoiding walk told to block at its end keeps walking its last leg after
+        // sidesteps have added up past its length, while the point is still ahead of it
+        [Fact]
+        public void RvoWalk_BlockedAtEndIsNotDoneShortOfTheEnd()
+        {
+            var e = GameAiWorld.Create(0x7605);
+            var run = MoveRunner_RVO.Get();
+            try
+            {
+                e.speed = 1;
+                run.Set(e);
+                run.blockAtEnd = true;
+                run.Preset(new[] { new Vector3(10, 0, 0) }, 0);
+                run.Enter();
+                e.MoveTo(new Vector3(4, 0, 6));
+                run.Tick(1);
+                e.MoveTo(new Vector3(8, 0, 0));
+                run.Tick(2);
+                Assert.False(run.Done);
+            }
+            finally
+            {
+                run.Exit();
+                BridgeCallEntity.Dispose(0x7605);
+            }
+        }
+
         // The move watcher keeps waiting while the host has no move operation
         [Fact]
         public void IOMoveWatcher_WaitsForAMove()

@@ -62,7 +62,7 @@ public class MoveRunner_RVO : MoveRunner_Path {
             var step   = moveDst >= vecLen;
             // A segment counts as done once the distance walked passes its length plus the entity
             // radius, even if crowding kept the entity from touching the point.
-            if (!step && is_bypassable(currIndex) && totalPass >= segmentLength + entity.radius) {
+            if (!step && is_bypassable(currIndex - 1) && totalPass >= segmentLength + entity.radius) {
                 step = true;
             }
 
