@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using game.ai.entity;
 using game.ai.personality.core;
 using game.ai.personality.each;
@@ -10,6 +11,8 @@ using game.mono.data;
 using game.scene;
 using game.manager;
 using pure.behavior;
+using pure.scene;
+using pure.utils.tween;
 using UnityEngine;
 using XLua;
 using Xunit;
@@ -23,6 +26,11 @@ namespace tests.game_ai
         class ActData : SceneActData_Dll { }
 
         const int ROOT = 2046374672, CHANGE_MODE = -218152671;
+
+        /// The id a scene collection on the object's own game object gives it, as scene acts name it.
+        static int SceneId(Component o) =>
+            (int) typeof(InstanceIdCollection_Dll).GetMethod("GetObjectInstance", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(o.gameObject.AddComponent<global::mono.scene.InstanceIDCollection>(), new object[] { o });
 
         // Lua plays an entity's action tree; the scene is locked while it runs and Lua
         // hears when it is done
@@ -92,6 +100,29 @@ namespace tests.game_ai
             orient.Stop(input, output);
             Assert.Equal(1, npc.physic.orientIntepolateLockCount);
             BridgeCallEntity.Dispose(0x7302);
+        }
+
+        // A path walked twice in a loop keeps its act running in the pause between the two
+        // legs, then ends once the second leg is walked
+        [Fact]
+        public void LoopedPath_RunsOnBetweenLegs()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7305, Vector3.zero, Relation.Enemy);
+            var go = new GameObject("path");
+            var way = go.AddComponent<global::mono.scene.PathWayPoint>();
+            way.paths.Add(Vector3.zero);
+            way.paths.Add(Vector3.right);
+            var act = new SceneAct_Path { path = SceneId(way), speed = 10, wrapMode = TweenWrapMode.Loop, loops = 2, interval = 1 };
+            var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+            var output = new SceneOutput();
+            foreach (var (now, status) in new[] { (0, BehaviorStatus.Running), (1, BehaviorStatus.Running), (3, BehaviorStatus.Running), (4, BehaviorStatus.Success) })
+            {
+                input.now = now;
+                Assert.Equal(status, act.Update(input, output));
+            }
+            Assert.Equal(Vector3.right, npc.position);
+            Object.Destroy(go);
+            BridgeCallEntity.Dispose(0x7305);
         }
     }
 }

@@ -235,7 +235,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status == CompStatus.RUNING ? BehaviorStatus.Running :
+            return ctx.status == CompStatus.RUNING || ctx.status == CompStatus.WAIT ? BehaviorStatus.Running :
                 ctx.status == CompStatus.COMPLETE ? BehaviorStatus.Success : BehaviorStatus.Failure;
         }
 
