@@ -124,5 +124,27 @@ namespace tests.game_ai
             Object.Destroy(go);
             BridgeCallEntity.Dispose(0x7305);
         }
+
+        // An act that plays a plot keeps running while the plot's tree runs on the host and
+        // ends once that run is done
+        [Fact]
+        public void PlayPlot_EndsWhenThePlotIsDone()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7306, Vector3.zero, Relation.Enemy);
+            var go = new GameObject("plot");
+            var plot = go.AddComponent<global::mono.scene.Plot>();
+            plot.action = go.AddComponent<ActData>();
+            plot.action.SetData(Bytes(N(ROOT, 1), N(CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Dead))));
+            var act = new SceneAct_PlayPlot { plot = SceneId(plot) };
+            var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+            var output = new SceneOutput();
+            Assert.Equal(BehaviorStatus.Running, act.Update(input, output));
+            GameAiWorld.Frame(1);
+            GameAiWorld.Frame(2);
+            Assert.Equal(ActionMode.Dead, npc.mode);
+            Assert.Equal(BehaviorStatus.Success, act.Update(input, output));
+            Object.Destroy(go);
+            BridgeCallEntity.Dispose(0x7306);
+        }
     }
 }

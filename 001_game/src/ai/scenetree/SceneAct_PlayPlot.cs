@@ -46,9 +46,9 @@ namespace game.ai.scenetree
         protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
         {
             var ctx = GetContext<Context>(input);
-            // As written, the action finishes when Done() returns false; a plot destroyed
-            // meanwhile keeps the action Doing.
-            if (ctx.status == CompStatus.RUNING && ctx.plot && !ctx.plot.Done())
+            // The action finishes once the plot's run is done, or when the plot has been
+            // destroyed meanwhile.
+            if (ctx.status == CompStatus.RUNING && (!ctx.plot || ctx.plot.Done()))
             {
                 ctx.status = CompStatus.COMPLETE;
             }
