@@ -10,10 +10,19 @@ using game.mono.ai;
 using game.mono.data;
 using game.scene;
 using game.manager;
+using game.mediator;
+using game.mediator.enums;
+using game.mediator.setting;
+using pure.assetdb;
 using pure.behavior;
 using pure.scene;
+using pure.ticker;
+using pure.ui;
+using pure.utils.fileTools;
+using pure.utils.task;
 using pure.utils.tween;
 using UnityEngine;
+using UnityEngine.StandIn;
 using XLua;
 using Xunit;
 using static tests.game_ai.GameAiTrees;
@@ -24,6 +33,7 @@ namespace tests.game_ai
     public class GameAiSceneTreeTests
     {
         class ActData : SceneActData_Dll { }
+        class Layers : LayerSetting_Dll { }
 
         const int ROOT = 2046374672, CHANGE_MODE = -218152671;
 
@@ -145,6 +155,64 @@ namespace tests.game_ai
             Assert.Equal(BehaviorStatus.Success, act.Update(input, output));
             Object.Destroy(go);
             BridgeCallEntity.Dispose(0x7306);
+        }
+
+        // A UI effect is shown on its panel for its duration of host time: the act runs on
+        // while the effect loads and shows, and its panel stays open until it ends
+        [Fact]
+        public void UIEffect_RunsWhileTheEffectShows()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7307, Vector3.zero, Relation.Enemy);
+            if (!CanvasManager.inited)
+            {
+                var c = new GameObject("Group_UI", typeof(RectTransform)).AddComponent<Canvas>();
+                new GameObject("Top", typeof(RectTransform)).transform.SetParent(c.transform, false);
+                var layers = new GameObject("LayerSetting");
+                layers.AddComponent<AudioSource>();
+                var setting = layers.AddComponent<Layers>();
+                setting.canvas = new[] { c };
+                CanvasManager.Init(setting);
+            }
+            try { MediatorFactory.Add<BaseMediator>(MediatorType.Base); }
+            catch (System.ArgumentException) { }
+            var view = new GameObject("fxpanel", typeof(RectTransform));
+            view.AddComponent<global::mono.ui.elements.Panel>();
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/fxpanel.ab", view);
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/flash.ab", new GameObject("flash"));
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "fxpanel.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "flash.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "ui/fxpanel.prefab", bundleName = "fxpanel.ab" });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/fx/flash.prefab", bundleName = "flash.ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                var root = new PanelSetting_Root();
+                root.AddChild(new PanelSetting_Module()).AddChild(new PanelSetting_Panel
+                    { mediatorName = "fxpanel", mediatorType = MediatorType.Base, layer = "Top", prefab = "ui/fxpanel.prefab", lifeMode = AssetLife.Application });
+                PanelManager.ParseRoot(root);
+                var act = new SceneAct_UIEffect { prefab = "Assets/fx/flash.prefab", duration = 1, panel = "fxpanel" };
+                var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+                var output = new SceneOutput();
+                for (var i = 0; i < 10; i++)
+                {
+                    Assert.Equal(BehaviorStatus.Running, act.Update(input, output));
+                    CoroutineTask.Update();
+                }
+                Assert.Equal(BehaviorStatus.Running, act.Update(input, output));
+                Assert.True(PanelManager.TryGet("fxpanel", out var med) && med.active);
+                Assert.NotNull(med.transform.Find("flash(Clone)"));
+                npc.time = new TimeVo { time = npc.time.time + 2 };
+                Assert.Equal(BehaviorStatus.Failure, act.Update(input, output));
+                act.Stop(input, output);
+                Assert.False(med.active);
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+            BridgeCallEntity.Dispose(0x7307);
         }
     }
 }

@@ -97,7 +97,7 @@ namespace game.ai.scenetree
                 }
             }
 
-            return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Success;
+            return ctx.status == CompStatus.FAILURE ? BehaviorStatus.Failure : BehaviorStatus.Running;
         }
 
         private static bool try_play_fx(GameObject o)
