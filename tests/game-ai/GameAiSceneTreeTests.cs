@@ -69,6 +69,18 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7304);
         }
 
+        // A dialog's buttons reach Lua with the style they are drawn in, and without one when
+        // they have none
+        [Fact]
+        public void DialogButtons_ReachLuaWithTheirStyle()
+        {
+            GameAiWorld.Lua();
+            var styled = new game.ai.dialog.Dialog_Button { phase = SpeakPhase.Yes, style = "gold" }.ToLua();
+            Assert.Equal("gold", styled.Get<string>("style"));
+            Assert.Equal((int) SpeakPhase.Yes, styled.Get<int>("phase"));
+            Assert.Null(new game.ai.dialog.Dialog_Button { phase = SpeakPhase.Back }.ToLua().Get<string>("style"));
+        }
+
         // An instant turn holds the entity's orientation lock while it runs and gives
         // back only its own hold when the tree stops it, running or paused
         [Fact]

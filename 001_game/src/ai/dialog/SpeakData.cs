@@ -86,12 +86,11 @@ namespace game.ai.dialog
         public string style;
         public override LuaTable ToLua()
         {
-            // A button with a style produces no table, and the parent group leaves it out.
-            if (!string.IsNullOrEmpty(style))
-                return null;
             var ret = LuaManager.NewTable();
             ret.Set("phase", (int)phase);
-            ret.Set("style", style);
+            // An empty style is left out of the table, so Lua sees it as nil.
+            if (!string.IsNullOrEmpty(style))
+                ret.Set("style", style);
             ret.Set("cmd", "button");
             return ret;
         }
