@@ -1,7 +1,13 @@
+using System.Collections.Generic;
 using game.ai.entity;
+using game.asset;
 using game.lua;
 using game.manager;
+using pure.assetdb;
+using pure.utils.fileTools;
 using tests.game_ai;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using HashCode = pure.utils.mathTools.HashCode;
 
@@ -28,6 +34,43 @@ namespace tests.game_rest
             BridgeCallEntity.Dispose(0x5101);
             Assert.Null(EntityManager.Find<IModelEntity>(0x5101));
             Assert.False(EntityManager.TryFind(0x5101, out _));
+        }
+
+        class Clip : IAnimClipInfo
+        {
+            public string GetClipName() => "run";
+            public string GetFile() => "anim/run.anim";
+            public int GetAnimKey() => 1;
+            public IList<AssetPtr> GetFollows() => null;
+        }
+
+        // Two models whose override controllers share a name each get the clip they ask for
+        [Fact]
+        public void AnimatorManager_GivesEachControllerItsClip()
+        {
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/anim.ab", new AnimationClip { name = "run" });
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "anim.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Animation, new Asset_Animation { file = "anim/run.anim", bundleName = "anim.ab" });
+            var old = AssetDB.instance;
+            var method = AnimatorManager.loadMethod;
+            AssetDB.SetInstance(db);
+            AnimatorManager.loadMethod = AssetLoadMethod.Direct;
+            try
+            {
+                var a = new GameObject("a").AddComponent<Animator>();
+                var b = new GameObject("b").AddComponent<Animator>();
+                a.runtimeAnimatorController = new AnimatorOverrideController { name = "hero" };
+                b.runtimeAnimatorController = new AnimatorOverrideController { name = "hero" };
+                AnimatorManager.Add(a, new Clip());
+                AnimatorManager.Add(b, new Clip());
+                Assert.Equal("run", ((AnimatorOverrideController) b.runtimeAnimatorController)["run"]?.name);
+            }
+            finally
+            {
+                AnimatorManager.loadMethod = method;
+                AssetDB.SetInstance(old);
+            }
         }
     }
 }

@@ -233,13 +233,13 @@ namespace game.asset {
         public static AssetLoadMethod loadMethod= AssetLoadMethod.Async;
 
         /// <summary>
-        /// Keyed by controller name, so two override controllers with the same name share one cache
-        /// entry.
+        /// Keyed by controller instance, so two override controllers with the same name keep
+        /// their own entries.
         /// </summary>
-        private static Dictionary<string, RuntimeController> runtimeCache = new Dictionary<string, RuntimeController>();
+        private static Dictionary<AnimatorOverrideController, RuntimeController> runtimeCache = new Dictionary<AnimatorOverrideController, RuntimeController>();
 
         public static AnimationClip GetClip(AnimatorOverrideController ctrl, int name) {
-            if (runtimeCache.TryGetValue(ctrl.name, out var run_ctrl)) {
+            if (runtimeCache.TryGetValue(ctrl, out var run_ctrl)) {
                 return run_ctrl.GetClip(name);
             }
 
@@ -265,7 +265,7 @@ namespace game.asset {
                 }
 
                 for (int i = 0; i < list.Count; i++) {
-                    runtimeCache.Remove(list[i].name);
+                    runtimeCache.Remove(list[i].controller);
                 }
             }
         }
@@ -280,9 +280,9 @@ namespace game.asset {
                 return default;
             }
 
-            if (!runtimeCache.TryGetValue(ctrl.name, out var c)) {
+            if (!runtimeCache.TryGetValue(ctrl, out var c)) {
                 c = new RuntimeController(ctrl);
-                runtimeCache.Add(c.name, c);
+                runtimeCache.Add(ctrl, c);
             }
 
             return c.Enter(info);
