@@ -5,6 +5,7 @@ using game.lua;
 using game.manager;
 using pure.assetdb;
 using pure.utils.fileTools;
+using pure.utils.material;
 using tests.game_ai;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -71,6 +72,24 @@ namespace tests.game_rest
                 AnimatorManager.loadMethod = method;
                 AssetDB.SetInstance(old);
             }
+        }
+
+        // Two body parts' materials whose textures fit the starting size merge into one atlas of
+        // that size
+        [Fact]
+        public void MaterialList_PacksTexturesThatFit()
+        {
+            Material Part(string name)
+            {
+                var m = new Material(Shader.Find("Standard")) { name = name };
+                m.SetTexture(ShaderProperty.MainTex, new Texture2D(256, 256));
+                return m;
+            }
+            var get = typeof(ModelEntity).Assembly.GetType("game.mono.avatar.MaterialList")
+                .GetMethod("Get", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var list = get.Invoke(null, new object[] { new List<Material> { Part("body"), Part("head") } });
+            var atlas = (Material) list.GetType().GetProperty("material").GetValue(list);
+            Assert.Equal(512, atlas.GetTexture(ShaderProperty.MainTex).width);
         }
     }
 }

@@ -248,8 +248,8 @@ namespace game.mono.avatar
 
 
         /// <summary>
-        /// Packs, then doubles one side per pass (width on even passes, height on odd ones) and
-        /// packs again, up to 100 times. It stops early when a pack fails.
+        /// Packs, and while a pack fails doubles one side per pass (width on even passes, height on
+        /// odd ones) and packs again, up to 100 times. It returns true at the first pack that fits.
         /// </summary>
         private static unsafe bool try_pack(IRectPack pack, int size)
         {
@@ -260,15 +260,14 @@ namespace game.mono.avatar
                 int count = 0;
 
                 pack.Reset(START_SIZE, START_SIZE);
-                // A failed pack leaves the packer at its last size, so this returns true even when
-                // no size fitted.
+                // A pack that fits leaves the packer at that size, which the caller reads for the atlas.
                 while (count++ < 100)
                 {
                     clear_infos(ptr, size);
                     bool ok = pack.Pack(ptr, size);
-                    if (!ok)
+                    if (ok)
                     {
-                        break;
+                        return true;
                     }
 
                     // With ||, growth goes on until both sides are over MAX_SIZE; then it gives
@@ -286,7 +285,7 @@ namespace game.mono.avatar
                 }
             }
 
-            return true;
+            return false;
         }
         private static unsafe void clear_infos(TextureArea* list, int size)
         {
