@@ -4,8 +4,12 @@ using game.ai.firefx;
 using game.lua;
 using game.manager;
 using game.mono.fx;
+using game.mono.isometric;
 using game.mono.screen;
+using pure.assetdb;
 using pure.ticker;
+using pure.utils.fileTools;
+using pure.utils.material;
 using tests.game_ai;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -98,6 +102,39 @@ namespace tests.game_rest
             {
                 BridgeCallEntity.Dispose(0x7711);
                 SceneCenter.mainCamera = main;
+            }
+        }
+
+        class Strip : IsoScroll_Dll { public void Init() => Initialize(default); }
+        class Sprite : SegmentSprite_Dll { }
+
+        // isometric layers: a scrolling strip shows the texture its sprite names
+        [Fact]
+        public void IsoScroll_ShowsItsTexture()
+        {
+            var tex = new Texture2D(50, 50) { name = "strip" };
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/iso.ab", tex);
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "iso.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Texture, new Asset_Texture { file = "iso/strip.png", bundleName = "iso.ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                var go = new GameObject("strip");
+                go.AddComponent<MeshFilter>();
+                var renderer = go.AddComponent<MeshRenderer>();
+                var strip = go.AddComponent<Strip>();
+                strip.material = new Material(Shader.Find("Standard"));
+                strip.texture = new Sprite();
+                strip.texture.width = strip.texture.height = 50;
+                strip.texture.textures = new[] { "iso/strip.png" };
+                strip.Init();
+                Assert.Equal("strip", renderer.sharedMaterial.GetTexture(ShaderProperty.MainTex)?.name);
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
             }
         }
     }

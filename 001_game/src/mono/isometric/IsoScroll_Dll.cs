@@ -112,8 +112,8 @@ namespace game.mono.isometric
         }
 
         /// <summary>
-        /// The asset is looked up only while no texture is held; this path never assigns _texture,
-        /// so MainTex is set to whatever _texture already holds.
+        /// The asset is looked up and read only while no texture is held; MainTex is then set to
+        /// the texture read.
         /// </summary>
         private void load_texture(string url)
         {
@@ -126,6 +126,7 @@ namespace game.mono.isometric
         private void read_assetbundle(string url)
         {
             _asset = AssetDB.instance.SelectOne<Asset_Texture>(AssetType.Texture, url);
+            _texture = _asset?.Read(AssetLife.SceneLife).asset as Texture2D;
         }
 
         /// <summary>
