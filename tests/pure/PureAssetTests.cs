@@ -79,6 +79,24 @@ namespace tests.pure
             }
         }
 
+        // A sprite's address gives the sprite's guid, looked up in the sprite sheet
+        [Fact]
+        public void AssetUtils_AddressToGuidOfSprite()
+        {
+            var db = new AssetDB();
+            db.Add(AssetType.Sprite, new Asset_Sprite { file = "ui/star.png", guid = new HashCode(1, 2, 3, 4) });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                Assert.Equal(new HashCode(1, 2, 3, 4), AssetUtils.AddressToGUID<Sprite>("star"));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+        }
+
         // A local bundle whose file is missing reports an error to its listeners, not a load
         [Fact]
         public void AssetBundle_MissingFileReportsError()

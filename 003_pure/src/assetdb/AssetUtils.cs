@@ -69,8 +69,8 @@ namespace pure.assetdb {
         }
 
         /// <summary>
-        /// Whatever T is, the final lookup always goes to the Prefab sheet as Asset_Prefab. A
-        /// missing address or asset returns HashCode.Zero.
+        /// The address and the asset are both looked up in T's sheet. A missing address or asset
+        /// returns HashCode.Zero.
         /// </summary>
         public static HashCode AddressToGUID<T>(string addr) where T:UnityEngine.Object {
             if (string.IsNullOrEmpty(addr)) {
@@ -83,7 +83,7 @@ namespace pure.assetdb {
                 return HashCode.Zero;
             }
             
-            var asset = AssetDB.instance.Sheet(AssetType.Prefab).SelectOne<Asset_Prefab>(path);
+            var asset = AssetDB.instance.Sheet(type).SelectOne<AddressAsset>(path);
             if (null == asset) {
                 return HashCode.Zero;
             }
