@@ -115,9 +115,8 @@ namespace pure.net {
                 }
 
                 var rotate = new FileRotate(path);
-                // Any existing file at the path counts as done: errno stays 0 and its hash is
-                // never checked.
-                bool skip_download = rotate.TryRotate();
+                // An existing file at the path with the expected hash counts as done: errno stays 0.
+                bool skip_download = rotate.TryRotate(hash);
                 if (skip_download) {
                     return;
                 }

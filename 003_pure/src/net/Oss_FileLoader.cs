@@ -123,8 +123,9 @@ namespace pure.net
                 if(!Directory.Exists(folder)){
                     Directory.CreateDirectory(folder);
                 }
-                // If FileRotate finds a usable file, nothing is downloaded and errno stays 0.
-                if(new FileRotate(path).TryRotate()){
+                // If FileRotate finds the file with the expected hash, nothing is downloaded and
+                // errno stays 0.
+                if(new FileRotate(path).TryRotate(hash)){
                     return;
                 }
                 byteLoaded=0;
