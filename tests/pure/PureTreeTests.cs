@@ -185,5 +185,34 @@ namespace tests.pure
             ver.WriteInt(2);
             Assert.ThrowsAny<System.Exception>(() => new TreePackageV1(new Asset_Tree()).Parse(ver.ToBuffer()));
         }
+
+        /// A state-machine action that finishes at once, counting its runs.
+        public class CpxOnce : global::pure.stateMachine.machine.CpxAction
+        {
+            public int runs;
+            protected override void OnStart(global::pure.stateMachine.machine.CpxInput input, global::pure.stateMachine.machine.CpxOutput output) =>
+                GetContext<global::pure.stateMachine.machine.RpxZero>(input).status = CompStatus.RUNING;
+            protected override BehaviorStatus OnUpdate(global::pure.stateMachine.machine.CpxInput input, global::pure.stateMachine.machine.CpxOutput output)
+            {
+                runs++;
+                return BehaviorStatus.Success;
+            }
+        }
+
+        // A repeat of two loops ends with its child's result and runs the child no more
+        [Fact]
+        public void CpxRepeat_EndsAfterItsLoops()
+        {
+            var child = new CpxOnce();
+            var repeat = new global::pure.stateMachine.builtin.CpxAct_Repeat { maxLoops = 2 };
+            var type = typeof(global::pure.stateMachine.machine.CpxAction);
+            type.GetProperty("children", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(repeat, new global::pure.stateMachine.machine.CpxAction[] { child });
+            type.GetProperty("hierarchyId").SetValue(child, 1);
+            var input = new global::pure.stateMachine.machine.CpxInput { workData = new BtWorkData(2) };
+            var output = new global::pure.stateMachine.machine.CpxOutput();
+            Assert.Equal(BehaviorStatus.Success, repeat.Update(input, output));
+            Assert.Equal(BehaviorStatus.Success, repeat.Update(input, output));
+            Assert.Equal(2, child.runs);
+        }
     }
 }

@@ -54,10 +54,10 @@ namespace pure.stateMachine.builtin
                     // state.
                     child.Reset(input, output);
                 }
+                context.status = st == BehaviorStatus.Success ? CompStatus.COMPLETE : CompStatus.FAILURE;
                 return st;
             }
-            // The loop count is not written into the status, so finishing does not set COMPLETE
-            // and the next update runs the child again.
+            // Once the loops are done the last result is kept, so the child is not run again.
             return context.status.Get();
         }
     }
