@@ -363,5 +363,29 @@ namespace tests.pure
             Assert.Equal(0f, rt.anchoredPosition.x, 3);
             Object.DestroyImmediate(go);
         }
+
+        public class Disper : PixelDisperImage_Dll
+        {
+        }
+
+        // a pixel-disperse image resized after its first build is built again at the new size
+        [Fact]
+        public void PixelDisperImage_ResizeRebuildsTheMesh()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var rt = (RectTransform)go.transform;
+            rt.sizeDelta = new Vector2(100, 100);
+            var img = go.AddComponent<Disper>();
+            img.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+            img.Rebuild(CanvasUpdate.PreRender);
+            rt.sizeDelta = new Vector2(200, 200);
+            img.Rebuild(CanvasUpdate.PreRender);
+            var right = float.MinValue;
+            foreach (var v in img.canvasRenderer.mesh.vertices) right = Mathf.Max(right, v.x);
+            Assert.Equal(rt.rect.xMax, right, 3);
+            Object.DestroyImmediate(canvas);
+        }
     }
 }

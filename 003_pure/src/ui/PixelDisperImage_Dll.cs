@@ -184,6 +184,15 @@ namespace pure.ui
         private readonly List<int> _indices = new List<int>();
 
         /// <summary>
+        /// A resize or an edit that marks the vertices dirty also marks the grid for rebuilding.
+        /// </summary>
+        public override void SetVerticesDirty()
+        {
+            _dirty = true;
+            base.SetVerticesDirty();
+        }
+
+        /// <summary>
         /// Geometry is rebuilt only when _dirty is set; otherwise the lists from the last rebuild
         /// are pushed again unchanged.
         /// </summary>
