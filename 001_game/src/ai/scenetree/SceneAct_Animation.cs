@@ -10,7 +10,7 @@ using UnityEngine;
 namespace game.ai.scenetree
 {
     /// <summary>
-    /// Either plays an animation (PlayEx) or sets an animator parameter, on the host or, with
+    /// Either plays an animation (Play) or sets an animator parameter, on the host or, with
     /// forHost, on the camera's follow target. It then holds for duration seconds.
     /// </summary>
     [Tree("scene:optAnim")]
