@@ -16,6 +16,17 @@ namespace tests.game_ai
         class Region : Region_Dll { }
         class Area : EventArea_Dll { }
         class GuideRange : MapGuideRange_Dll { }
+        class GuidePath : MapGuidePath_Dll { }
+        class TileNav : game.physic.NavTile_Dll { }
+
+        /// A map guide that points at a spot of any scene.
+        class Spot : PathGuide
+        {
+            public Vector3 at;
+            public Spot() : base(0x62, -1) { }
+            public override bool TryGetPosition(GuideType type, out Vector3 position) { position = at; return true; }
+            public override void OnEnterScene() { }
+        }
 
         // A guide Lua sets to a region of this scene points the player at the region's
         // middle until the player gets there
@@ -45,6 +56,44 @@ namespace tests.game_ai
                 SceneCenter.followTarget = follow;
                 Object.DestroyImmediate(go);
                 BridgeCallEntity.Dispose(0x7801);
+            }
+        }
+
+        // A guide path drawn on the map is redrawn, gone, once the spot moves where no path leads
+        [Fact]
+        public void GuidePath_SpotOffTheNav_RedrawsWithoutThePath()
+        {
+            var nav = new GameObject("nav");
+            nav.SetActive(false);
+            nav.AddComponent<TileNav>().storeData = tests.native.NativeLibraryTests.WalledGrid();
+            nav.SetActive(true);
+            var host = GameAiWorld.Create(0x7802);
+            host.Attach<game.ai.auxliliary.Aux_Host>(new game.ai.auxliliary.Aux_Host());
+            host.navLayer = 0;
+            host.MoveTo(new Vector3(0.5f, 0, 0.5f));
+            var follow = SceneCenter.followTarget;
+            SceneCenter.followTarget = host;
+            var spot = new Spot { at = new Vector3(4.5f, 0, 0.5f) };
+            PathGuideManager.Add(spot);
+            var path = new GameObject("guide", typeof(RectTransform)).AddComponent<GuidePath>();
+            path.minDistance = 1;
+            var redraws = 0;
+            path.RegisterDirtyVerticesCallback(() => redraws++);
+            try
+            {
+                ((global::pure.ticker.ITicker)path).Tick(10);
+                Assert.Equal(1, redraws);
+                spot.at = new Vector3(20, 0, 20);
+                ((global::pure.ticker.ITicker)path).Tick(20);
+                Assert.Equal(2, redraws);
+            }
+            finally
+            {
+                PathGuideManager.RemoveGuide(0x62);
+                SceneCenter.followTarget = follow;
+                Object.DestroyImmediate(path.gameObject);
+                Object.DestroyImmediate(nav);
+                BridgeCallEntity.Dispose(0x7802);
             }
         }
     }

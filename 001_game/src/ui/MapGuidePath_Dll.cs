@@ -224,8 +224,9 @@ namespace game.ui
                             radius = en.radius,
                             loopAdd = en.data.pathFindLoopAdd
                         };
-                        if (scene.FindPath(ctx, out _paths).HasFlag(PathFoundResult.Success))
+                        if (scene.FindPath(ctx, out var paths).HasFlag(PathFoundResult.Success))
                         {
+                            _paths = paths;
                             SetVerticesDirty();
                             return;
                         }
