@@ -406,5 +406,59 @@ namespace tests.game_rest
             bar.DrawNow();
             Assert.Equal(0.5f, bar.normalizedValue, 3);
         }
+
+        class Look : UICore { protected override void Draw() { } }
+
+        /// Opens a local bundle a frame later, as a disk read does on a device.
+        class NextFrameBundle : global::pure.net.ILoadRunner
+        {
+            public global::pure.net.Req_AssetBundle req;
+            public bool error => false;
+            public bool fatal => true;
+            public long byteLoaded => 0;
+            public long byteTotal => 0;
+            public void Dispose() { }
+
+            public System.Collections.IEnumerator Start()
+            {
+                yield return null;
+                req.OnComplete(AssetBundle.LoadFromFile(req.url));
+            }
+        }
+
+        // A nearby button hidden while its style still loads takes the style when shown again
+        [Fact]
+        public void NearByButton_HiddenWhileItsStyleLoads_TakesItWhenShown()
+        {
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/talk.ab", new GameObject("talk"));
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "talk.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/ui/talk.prefab", bundleName = "talk.ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            var runners = global::pure.net.Req_AssetBundle.runnerFactory;
+            global::pure.net.Req_AssetBundle.runnerFactory = r => new NextFrameBundle { req = r };
+            var go = new GameObject("button", typeof(RectTransform));
+            var look = go.AddComponent<Look>();
+            var button = go.AddComponent<global::mono.ui.elements.EntityNeayByRetriever>();
+            try
+            {
+                ((IValueField<string>)button).SetValue("Assets/ui/talk.prefab");
+                go.SetActive(false);
+                go.SetActive(true);
+                for (var i = 0; i < 10; i++)
+                {
+                    Player.RunFrame(0.1f);
+                    CoroutineTask.Update();
+                }
+                Assert.Equal("talk", look.prefab ? look.prefab.name : null);
+            }
+            finally
+            {
+                global::pure.net.Req_AssetBundle.runnerFactory = runners;
+                AssetDB.SetInstance(old);
+                UnityEngine.Object.DestroyImmediate(go);
+            }
+        }
     }
 }

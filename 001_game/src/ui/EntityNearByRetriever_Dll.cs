@@ -152,9 +152,12 @@ namespace game.ui
             }
             var loader = new PrefabLoader();
             var e = loader.Load(_prefab, AssetLife.SceneLife);
-            // Drives the loader's enumerator one step per frame.
+            // Drives the loader's enumerator one step per frame. It stays dirty meanwhile, so a
+            // load stopped by OnDisable starts again in OnEnable.
+            _isDirty = true;
             while (e.MoveNext())
                 yield return null;
+            _isDirty = false;
             if (!loader.prefab)
             {
                 error(_entity, _prefab);
@@ -177,7 +180,7 @@ namespace game.ui
 
         protected override void OnDisable()
         {
-            // Stopping a load mid-way leaves _isDirty false, so re-enabling does not restart it.
+            // A load stopped mid-way is still dirty, so re-enabling restarts it.
             StopAllCoroutines();
         }
 
