@@ -409,8 +409,8 @@ namespace tests.game_rest
 
         class Look : UICore { protected override void Draw() { } }
 
-        /// Opens a local bundle a frame later, as a disk read does on a device.
-        class NextFrameBundle : global::pure.net.ILoadRunner
+        /// Opens a local bundle three frames later, as a disk read may on a device.
+        class SlowBundle : global::pure.net.ILoadRunner
         {
             public global::pure.net.Req_AssetBundle req;
             public bool error => false;
@@ -421,7 +421,7 @@ namespace tests.game_rest
 
             public System.Collections.IEnumerator Start()
             {
-                yield return null;
+                for (var i = 0; i < 3; i++) yield return null;
                 req.OnComplete(AssetBundle.LoadFromFile(req.url));
             }
         }
@@ -437,7 +437,7 @@ namespace tests.game_rest
             var old = AssetDB.instance;
             AssetDB.SetInstance(db);
             var runners = global::pure.net.Req_AssetBundle.runnerFactory;
-            global::pure.net.Req_AssetBundle.runnerFactory = r => new NextFrameBundle { req = r };
+            global::pure.net.Req_AssetBundle.runnerFactory = r => new SlowBundle { req = r };
             var go = new GameObject("button", typeof(RectTransform));
             var look = go.AddComponent<Look>();
             var button = go.AddComponent<global::mono.ui.elements.EntityNeayByRetriever>();
@@ -458,6 +458,59 @@ namespace tests.game_rest
                 global::pure.net.Req_AssetBundle.runnerFactory = runners;
                 AssetDB.SetInstance(old);
                 UnityEngine.Object.DestroyImmediate(go);
+            }
+        }
+
+        // A figure whose body still loads when a part is put on still shows the body
+        [Fact]
+        public void AvatarImage_PartPutOnWhileTheBodyLoads_ShowsTheBody()
+        {
+            var hat = new GameObject("hat");
+            hat.AddComponent<global::mono.fbx.AvatarInfo>();
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/hero.ab", new GameObject("hero"), hat);
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "hero.ab", storge = AssetStorge.Local });
+            var main = new game.ai.entity.RenderSlot { display = (int)game.ai.entity.RenderDisplay.DisplayMain, prefab = new global::pure.utils.mathTools.HashCode(1, 2, 3, 4) };
+            var aux = new game.ai.entity.RenderSlot { display = (int)game.ai.entity.RenderDisplay.DisplayAux, prefab = new global::pure.utils.mathTools.HashCode(5, 6, 7, 8), bone = 3 };
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/role/hero.prefab", bundleName = "hero.ab", guid = main.prefab });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/role/hat.prefab", bundleName = "hero.ab", guid = aux.prefab });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            var runners = global::pure.net.Req_AssetBundle.runnerFactory;
+            global::pure.net.Req_AssetBundle.runnerFactory = r => new SlowBundle { req = r };
+            var space = new GameObject("space");
+            space.AddComponent<Camera>();
+            var ui = new GameObject("ui", typeof(RectTransform));
+            ui.SetActive(false);
+            var canvas = ui.AddComponent<global::mono.ui.Canvas3D>();
+            canvas.image = ui.AddComponent<UnityEngine.UI.Image>();
+            canvas.material = new Material((Shader)null);
+            canvas.enviorment = space;
+            var figure = new GameObject("figure", typeof(RectTransform)).AddComponent<global::mono.ui.AvatarImage3D>();
+            figure.transform.SetParent(ui.transform, false);
+            figure.parts = new[] { new AvatarImage3D_Dll.AvatarPart { name = "body", type = game.ai.entity.RendererType.Complex } };
+            ui.SetActive(true);
+            void Frames(int n)
+            {
+                for (var i = 0; i < n; i++)
+                {
+                    Player.RunFrame(0.1f);
+                    CoroutineTask.Update();
+                }
+            }
+            try
+            {
+                figure.ChangeRenderer(new[] { main });
+                Frames(2);
+                figure.ChangeRenderer(new[] { main, aux });
+                Frames(20);
+                Assert.Equal(1, figure.rootTransform.childCount);
+            }
+            finally
+            {
+                global::pure.net.Req_AssetBundle.runnerFactory = runners;
+                AssetDB.SetInstance(old);
+                UnityEngine.Object.DestroyImmediate(ui);
             }
         }
     }

@@ -625,12 +625,13 @@ namespace game.ui
         private IEnumerator buildprocess()
         {
             // The flags are copied before clearing, so this build works from a snapshot of what
-            // changed. Changes made later start a new build.
+            // changed. Changes made later start a new build. With no model the body is built too,
+            // since a build dropped while loading it has already taken its change.
             var changes = _invalidate;
             _invalidate.Clear();
             var loader = new PrefabLoader();
             IEnumerator e;
-            if (changes.Contains(InvalidateType.Size)) {
+            if (changes.Contains(InvalidateType.Size) || !_model) {
                 remove_model();
                 if (!_prefab) {
                     e = instantLoad ? loader.Read(_main.prefab, AssetLife.SceneLife) : loader.Load(_main.prefab, AssetLife.SceneLife);
