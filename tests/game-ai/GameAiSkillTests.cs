@@ -6,7 +6,12 @@ using game.ai.utils;
 using game.lua;
 using game.manager;
 using game.mono.range;
+using pure.assetdb;
+using pure.behavior;
+using pure.utils.fileTools;
+using pure.utils.task;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static tests.game_ai.GameAiTrees;
 
@@ -92,6 +97,42 @@ namespace tests.game_ai
             attacks.SetLocationInfo(info, new Vector3(3, 0, 0), true);
             Assert.Null(attacks.next);
             Assert.Equal(1, lua.Get<int>("calls"));
+        }
+
+        class Bone : global::pure.scene.asset.FbxBone_Dll { }
+
+        // A weapon change whose bone is disabled when the prefab has loaded fails and sets nothing
+        [Fact]
+        public void ChangeWeapon_DisabledBone_Fails()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7704, Vector3.zero, Relation.Ally);
+            var bone = new GameObject("hand").AddComponent<Bone>();
+            npc.boneCollection.Update(new List<global::pure.scene.asset.FbxBone_Dll> { bone });
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/sword.ab", new GameObject("sword"));
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "sword.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "fx/sword.prefab", bundleName = "sword.ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                var node = new FireFxAct_ChangeWeapon { bone = "hand", prefab = "fx/sword.prefab" };
+                var input = new FireFxInput { ctrl = new FxFireRunner(npc, new FireFxRoot()), workData = new BtWorkData(1) };
+                bone.gameObject.SetActive(false);
+                var status = node.Update(input, new FireFxOutput());
+                for (var i = 0; i < 10 && status == BehaviorStatus.Running; i++)
+                {
+                    CoroutineTask.Update();
+                    status = node.Update(input, new FireFxOutput());
+                }
+                Assert.Equal(BehaviorStatus.Failure, status);
+                Assert.Null(bone.prefab);
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+                BridgeCallEntity.Dispose(0x7704);
+            }
         }
     }
 }

@@ -78,6 +78,7 @@ namespace game.ai.firefx {
                 return BehaviorStatus.Running;
             }
             ctx.itor = null;
+            if (ctx.status == CompStatus.FAILURE) return BehaviorStatus.Failure;
             ctx.status = CompStatus.COMPLETE;
             return BehaviorStatus.Success;
         }
