@@ -134,5 +134,26 @@ namespace tests.game_ai
                 BridgeCallEntity.Dispose(0x7704);
             }
         }
+
+        // A weapon change to a prefab the catalogue lacks fails at once instead of loading it
+        [Fact]
+        public void ChangeWeapon_UnknownPrefab_Fails()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7705, Vector3.zero, Relation.Ally);
+            npc.boneCollection.Update(new List<global::pure.scene.asset.FbxBone_Dll> { new GameObject("hand").AddComponent<Bone>() });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(new AssetDB());
+            try
+            {
+                var node = new FireFxAct_ChangeWeapon { bone = "hand", prefab = "fx/none.prefab" };
+                var input = new FireFxInput { ctrl = new FxFireRunner(npc, new FireFxRoot()), workData = new BtWorkData(1) };
+                Assert.Equal(BehaviorStatus.Failure, node.Update(input, new FireFxOutput()));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+                BridgeCallEntity.Dispose(0x7705);
+            }
+        }
     }
 }

@@ -35,6 +35,7 @@ namespace game.ai.firefx {
             }
             if (string.IsNullOrEmpty(prefab) || !AssetUtils.Contains<GameObject>(prefab)) {
                 ctx.status = CompStatus.FAILURE;
+                return;
             }
 
             // The coroutine is created here but only advanced from OnUpdate, one step per tick.
