@@ -155,5 +155,18 @@ namespace tests.game_ai
                 BridgeCallEntity.Dispose(0x7705);
             }
         }
+
+        // A skill key still held keeps the hold running, the attack queue locked
+        [Fact]
+        public void HoldKey_RunsWhileTheKeyIsHeld()
+        {
+            var host = GameAiWorld.Create(0x7706);
+            ((ModelEntity) host).entityType = EntityType.Player;
+            host.operation.Set(OperationCode.Fire, new OperationVO { opcode = OperationCode.Fire, io = global::pure.utils.input.IOAction.Hold, slot = 3 });
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) };
+            Assert.Equal(BehaviorStatus.Running, new FireFxAct_HoldKey { slot = 3 }.Update(input, new FireFxOutput()));
+            Assert.True(host.attackCollection.locked);
+            BridgeCallEntity.Dispose(0x7706);
+        }
     }
 }

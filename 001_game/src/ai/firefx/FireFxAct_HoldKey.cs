@@ -61,7 +61,7 @@ namespace game.ai.firefx
 
             if (ctx.status != CompStatus.RUNING)
                 return BehaviorStatus.Success;
-            return BehaviorStatus.Failure;
+            return BehaviorStatus.Running;
         }
     }
 }
