@@ -168,5 +168,20 @@ namespace tests.game_ai
             Assert.True(host.attackCollection.locked);
             BridgeCallEntity.Dispose(0x7706);
         }
+
+        // A hold the tree stops while the key is still held unlocks the attack queue
+        [Fact]
+        public void HoldKey_StoppedMidHold_UnlocksTheAttackQueue()
+        {
+            var host = GameAiWorld.Create(0x7707);
+            ((ModelEntity) host).entityType = EntityType.Player;
+            host.operation.Set(OperationCode.Fire, new OperationVO { opcode = OperationCode.Fire, io = global::pure.utils.input.IOAction.Hold, slot = 3 });
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) };
+            var hold = new FireFxAct_HoldKey { slot = 3 };
+            hold.Update(input, new FireFxOutput());
+            hold.Stop(input, new FireFxOutput());
+            Assert.False(host.attackCollection.locked);
+            BridgeCallEntity.Dispose(0x7707);
+        }
     }
 }

@@ -53,7 +53,8 @@ namespace game.ai.firefx
                         input.keyholds.Add(slot, (float)ctx.passTime);
                     }
 
-                    // Unlock pairs with the Lock in OnStart; it runs only when the hold ends here.
+                    // Unlock pairs with the Lock in OnStart; it runs here when the hold ends, or in
+                    // OnStop when the tree stops the node mid-hold.
                     input.host.attackCollection.Unlock();
                     ctx.status = CompStatus.COMPLETE;
                 }
@@ -62,6 +63,12 @@ namespace game.ai.firefx
             if (ctx.status != CompStatus.RUNING)
                 return BehaviorStatus.Success;
             return BehaviorStatus.Running;
+        }
+
+        protected override void OnStop(FireFxInput input, FireFxOutput output)
+        {
+            if (GetStatus(input) == CompStatus.RUNING)
+                input.host.attackCollection.Unlock();
         }
     }
 }
