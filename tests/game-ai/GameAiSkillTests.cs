@@ -183,5 +183,18 @@ namespace tests.game_ai
             Assert.False(host.attackCollection.locked);
             BridgeCallEntity.Dispose(0x7707);
         }
+
+        // A line emitter with no delay before its emit still waits out its duration
+        [Fact]
+        public void LineEmitter_NoDelay_WaitsItsDuration()
+        {
+            var host = GameAiWorld.Create(0x7708);
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1), now = 5 };
+            var emitter = new BulletEmitter_Line { duration = 1 };
+            Assert.Equal(BehaviorStatus.Running, emitter.Update(input, new FireFxOutput()));
+            input.now = 6.5;
+            Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
+            BridgeCallEntity.Dispose(0x7708);
+        }
     }
 }

@@ -46,7 +46,6 @@ namespace game.ai.firefx
             if (time.Equals(0))
             {
                 do_emit(ctx, input, output);
-                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
