@@ -196,5 +196,18 @@ namespace tests.game_ai
             Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
             BridgeCallEntity.Dispose(0x7708);
         }
+
+        // A straight emitter with no delay before its emit still waits out its duration
+        [Fact]
+        public void NormalEmitter_NoDelay_WaitsItsDuration()
+        {
+            var host = GameAiWorld.Create(0x7709);
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1), now = 5 };
+            var emitter = new BulletEmitter_Normal { duration = 1 };
+            Assert.Equal(BehaviorStatus.Running, emitter.Update(input, new FireFxOutput()));
+            input.now = 6.5;
+            Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
+            BridgeCallEntity.Dispose(0x7709);
+        }
     }
 }

@@ -39,7 +39,6 @@ namespace game.ai.firefx
             if (time.Equals(0))
             {
                 do_emit(ctx, input, output);
-                ctx.status = CompStatus.COMPLETE;
                 return;
             }
 
@@ -109,9 +108,8 @@ namespace game.ai.firefx
             var distance = Mathf.Max(minDistance, Mathf.Min(maxDistance, dir.magnitude));
             dir = dir.normalized * distance;
             ctx.end = dir + ctx.start;
-            // prevTime is set to -1 here, while the line emitter uses now; what the first duration
-            // tick counts depends on how CalcTime treats this value.
-            ctx.prevTime = -1;
+            // As in the line emitter, the duration is measured from the emit.
+            ctx.prevTime = input.now;
             ctx.passTime = 0;
             emit_now(ctx, input, output);
             ctx.status = duration.Equals(0) ? CompStatus.COMPLETE : CompStatus.WAIT;
