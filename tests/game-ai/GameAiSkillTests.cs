@@ -209,5 +209,34 @@ namespace tests.game_ai
             Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
             BridgeCallEntity.Dispose(0x7709);
         }
+
+        class Runner : FxFireRunner
+        {
+            public IBullet last;
+            public Runner(IModelEntity host) : base(host, new FireFxRoot()) { }
+            public override IBullet CreateBullet(BulletEmitBase emitter) => last = base.CreateBullet(emitter);
+        }
+
+        // A bounce hop looks for its next target around where it starts, not around the caster
+        [Fact]
+        public void BounceEmitter_SearchesAroundTheHop()
+        {
+            var aoi = SceneCenter.aoi;
+            SceneCenter.aoi = new AOI_QTree(6, new Rect(-50, -50, 100, 100));
+            var host = GameAiWorld.CreateNpc(0x770a, Vector3.zero, Relation.Ally);
+            GameAiWorld.CreateNpc(0x770b, new Vector3(2, 0, 0), Relation.Enemy);
+            var far = GameAiWorld.CreateNpc(0x770c, new Vector3(20, 0, 0), Relation.Enemy);
+            GameAiWorld.Frame(1);
+            var ctrl = new Runner(host) { targetPos = new Vector3(19, 0, 0) };
+            new BulletEmitter_Bounce
+            {
+                startMode = BulletPositionMode.Target, numParticle = 1, countSource = BuffPropertySource.Self, maxBounce = 1,
+                rangeSource = BuffPropertySource.Self, bounceRange = 3, searchRelation = Relation.Enemy, npcType = NpcType.Npc,
+            }.Update(new FireFxInput { ctrl = ctrl, workData = new BtWorkData(1) }, new FireFxOutput());
+            Assert.Same(far, ctrl.last?.target);
+            ctrl.last?.Dispose();
+            foreach (var id in new long[] { 0x770a, 0x770b, 0x770c }) BridgeCallEntity.Dispose(id);
+            SceneCenter.aoi = aoi;
+        }
     }
 }

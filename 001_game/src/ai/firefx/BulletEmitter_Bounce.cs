@@ -107,7 +107,7 @@ namespace game.ai.firefx
             dst = null;
             using var lst = new pure.utils.memory.RecycleListVO<IModelEntity>();
             var l = lst.list;
-            input.SearchTarget(SightAgent.Agent(input.host), sight, searchRelation, false, l);
+            input.SearchTarget(new SightAgent { pos = center }, sight, searchRelation, false, l);
             // Drop the entity being bounced from, so a hop never returns straight to it.
             l.Remove(first ? ctrl.presetTarget : input.currentTarget);
             l.Remove(input.host);
