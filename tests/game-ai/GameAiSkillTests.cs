@@ -238,5 +238,17 @@ namespace tests.game_ai
             foreach (var id in new long[] { 0x770a, 0x770b, 0x770c }) BridgeCallEntity.Dispose(id);
             SceneCenter.aoi = aoi;
         }
+
+        // A falling bullet starts its fall where it is
+        [Fact]
+        public void Fall_StartsFromTheBullet()
+        {
+            GameAiWorld.Lua();
+            var fall = new BulletAct_Fall { speed = 1 };
+            IBullet bullet = new Bullet(new FireFxRoot(), fall);
+            bullet.MoveTo(new Vector3(0, 10, 0));
+            fall.Update(new BulletInput { bullet = bullet, workData = new BtWorkData(1) }, new BulletOutput());
+            Assert.Equal(new Vector3(0, 10, 0), bullet.position);
+        }
     }
 }

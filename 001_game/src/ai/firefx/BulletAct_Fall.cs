@@ -21,8 +21,8 @@ namespace game.ai.firefx
             var bullet = input.bullet;
             bullet.orientMode = orientMode;
 
-            // The start is the stored context position, not the bullet's current position.
-            var srcPos = ctx.position;
+            // The fall starts from the bullet's current position.
+            var srcPos = bullet.position;
             var destPos = bullet.destinty;
             ctx.position = srcPos;
             // The direction points from the start toward the destination, for example start
