@@ -110,29 +110,14 @@ namespace tests.pure
             Assert.Equal("b c", (string)req.asset["body"]["a"]);
         }
 
-        // A hot-update file download is checked against its asset's hash and accepted at the first try
+        // A hot-update file download is checked against its asset's hash and accepted at the first try;
+        // a broken file left at the save path is downloaded again, not taken as done
         [Fact]
         public void ReqFile_DownloadCheckedAgainstAssetHash()
         {
             RemoteAssetSite.ParseConfigInfo(Json.Parse("{\"ResourceURL\":\"" + _root + "/site\"}"));
             var asset = new Asset_Tree { file = "hot/data.bytes", fileSize = HotBody.Length, hashCode = HotHash };
             var req = new Req_File(asset);
-            if (System.IO.File.Exists(req.saveFile)) System.IO.File.Delete(req.saveFile);
-            var loader = req.DirectLoader();
-            var done = false;
-            loader.SetProgress((n, end) => done |= end);
-            loader.Load();
-            for (var i = 0; i < 1000 && !done; i++) Thread.Sleep(5);
-            Assert.Equal(0, loader.errno);
-            Assert.Equal(HotBody, System.IO.File.ReadAllText(req.saveFile));
-        }
-
-        // A broken file left at the save path is downloaded again and checked, not taken as done
-        [Fact]
-        public void ReqFile_BrokenFileAtPathIsDownloadedAgain()
-        {
-            RemoteAssetSite.ParseConfigInfo(Json.Parse("{\"ResourceURL\":\"" + _root + "/site\"}"));
-            var req = new Req_File(new Asset_Tree { file = "hot/data.bytes", fileSize = HotBody.Length, hashCode = HotHash });
             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(req.saveFile));
             System.IO.File.WriteAllText(req.saveFile, "hot up");
             var loader = req.DirectLoader();
