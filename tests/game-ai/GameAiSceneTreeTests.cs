@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using game.ai.entity;
 using game.ai.personality.core;
 using game.ai.personality.each;
@@ -9,8 +10,19 @@ using game.mono.ai;
 using game.mono.data;
 using game.scene;
 using game.manager;
+using game.mediator;
+using game.mediator.enums;
+using game.mediator.setting;
+using pure.assetdb;
 using pure.behavior;
+using pure.scene;
+using pure.ticker;
+using pure.ui;
+using pure.utils.fileTools;
+using pure.utils.task;
+using pure.utils.tween;
 using UnityEngine;
+using UnityEngine.StandIn;
 using XLua;
 using Xunit;
 using static tests.game_ai.GameAiTrees;
@@ -21,8 +33,14 @@ namespace tests.game_ai
     public class GameAiSceneTreeTests
     {
         class ActData : SceneActData_Dll { }
+        class Layers : LayerSetting_Dll { }
 
         const int ROOT = 2046374672, CHANGE_MODE = -218152671;
+
+        /// The id a scene collection on the object's own game object gives it, as scene acts name it.
+        static int SceneId(Component o) =>
+            (int) typeof(InstanceIdCollection_Dll).GetMethod("GetObjectInstance", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(o.gameObject.AddComponent<global::mono.scene.InstanceIDCollection>(), new object[] { o });
 
         // Lua plays an entity's action tree; the scene is locked while it runs and Lua
         // hears when it is done
@@ -69,6 +87,18 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7304);
         }
 
+        // A dialog's buttons reach Lua with the style they are drawn in, and without one when
+        // they have none
+        [Fact]
+        public void DialogButtons_ReachLuaWithTheirStyle()
+        {
+            GameAiWorld.Lua();
+            var styled = new game.ai.dialog.Dialog_Button { phase = SpeakPhase.Yes, style = "gold" }.ToLua();
+            Assert.Equal("gold", styled.Get<string>("style"));
+            Assert.Equal((int) SpeakPhase.Yes, styled.Get<int>("phase"));
+            Assert.Null(new game.ai.dialog.Dialog_Button { phase = SpeakPhase.Back }.ToLua().Get<string>("style"));
+        }
+
         // An instant turn holds the entity's orientation lock while it runs and gives
         // back only its own hold when the tree stops it, running or paused
         [Fact]
@@ -92,6 +122,109 @@ namespace tests.game_ai
             orient.Stop(input, output);
             Assert.Equal(1, npc.physic.orientIntepolateLockCount);
             BridgeCallEntity.Dispose(0x7302);
+        }
+
+        // A path walked twice in a loop keeps its act running in the pause between the two
+        // legs, then ends once the second leg is walked
+        [Fact]
+        public void LoopedPath_RunsOnBetweenLegs()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7305, Vector3.zero, Relation.Enemy);
+            var go = new GameObject("path");
+            var way = go.AddComponent<global::mono.scene.PathWayPoint>();
+            way.paths.Add(Vector3.zero);
+            way.paths.Add(Vector3.right);
+            var act = new SceneAct_Path { path = SceneId(way), speed = 10, wrapMode = TweenWrapMode.Loop, loops = 2, interval = 1 };
+            var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+            var output = new SceneOutput();
+            foreach (var (now, status) in new[] { (0, BehaviorStatus.Running), (1, BehaviorStatus.Running), (3, BehaviorStatus.Running), (4, BehaviorStatus.Success) })
+            {
+                input.now = now;
+                Assert.Equal(status, act.Update(input, output));
+            }
+            Assert.Equal(Vector3.right, npc.position);
+            Object.Destroy(go);
+            BridgeCallEntity.Dispose(0x7305);
+        }
+
+        // An act that plays a plot keeps running while the plot's tree runs on the host and
+        // ends once that run is done
+        [Fact]
+        public void PlayPlot_EndsWhenThePlotIsDone()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7306, Vector3.zero, Relation.Enemy);
+            var go = new GameObject("plot");
+            var plot = go.AddComponent<global::mono.scene.Plot>();
+            plot.action = go.AddComponent<ActData>();
+            plot.action.SetData(Bytes(N(ROOT, 1), N(CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Dead))));
+            var act = new SceneAct_PlayPlot { plot = SceneId(plot) };
+            var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+            var output = new SceneOutput();
+            Assert.Equal(BehaviorStatus.Running, act.Update(input, output));
+            GameAiWorld.Frame(1);
+            GameAiWorld.Frame(2);
+            Assert.Equal(ActionMode.Dead, npc.mode);
+            Assert.Equal(BehaviorStatus.Success, act.Update(input, output));
+            Object.Destroy(go);
+            BridgeCallEntity.Dispose(0x7306);
+        }
+
+        // A UI effect is shown on its panel for its duration of host time: the act runs on
+        // while the effect loads and shows, and its panel stays open until it ends
+        [Fact]
+        public void UIEffect_RunsWhileTheEffectShows()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7307, Vector3.zero, Relation.Enemy);
+            if (!CanvasManager.inited)
+            {
+                var c = new GameObject("Group_UI", typeof(RectTransform)).AddComponent<Canvas>();
+                new GameObject("Top", typeof(RectTransform)).transform.SetParent(c.transform, false);
+                var layers = new GameObject("LayerSetting");
+                layers.AddComponent<AudioSource>();
+                var setting = layers.AddComponent<Layers>();
+                setting.canvas = new[] { c };
+                CanvasManager.Init(setting);
+            }
+            try { MediatorFactory.Add<BaseMediator>(MediatorType.Base); }
+            catch (System.ArgumentException) { }
+            var view = new GameObject("fxpanel", typeof(RectTransform));
+            view.AddComponent<global::mono.ui.elements.Panel>();
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/fxpanel.ab", view);
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/flash.ab", new GameObject("flash"));
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "fxpanel.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "flash.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "ui/fxpanel.prefab", bundleName = "fxpanel.ab" });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/fx/flash.prefab", bundleName = "flash.ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                var root = new PanelSetting_Root();
+                root.AddChild(new PanelSetting_Module()).AddChild(new PanelSetting_Panel
+                    { mediatorName = "fxpanel", mediatorType = MediatorType.Base, layer = "Top", prefab = "ui/fxpanel.prefab", lifeMode = AssetLife.Application });
+                PanelManager.ParseRoot(root);
+                var act = new SceneAct_UIEffect { prefab = "Assets/fx/flash.prefab", duration = 1, panel = "fxpanel" };
+                var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+                var output = new SceneOutput();
+                for (var i = 0; i < 10; i++)
+                {
+                    Assert.Equal(BehaviorStatus.Running, act.Update(input, output));
+                    CoroutineTask.Update();
+                }
+                Assert.Equal(BehaviorStatus.Running, act.Update(input, output));
+                Assert.True(PanelManager.TryGet("fxpanel", out var med) && med.active);
+                Assert.NotNull(med.transform.Find("flash(Clone)"));
+                npc.time = new TimeVo { time = npc.time.time + 2 };
+                Assert.Equal(BehaviorStatus.Failure, act.Update(input, output));
+                act.Stop(input, output);
+                Assert.False(med.active);
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+            BridgeCallEntity.Dispose(0x7307);
         }
     }
 }

@@ -6,7 +6,12 @@ using game.ai.utils;
 using game.lua;
 using game.manager;
 using game.mono.range;
+using pure.assetdb;
+using pure.behavior;
+using pure.utils.fileTools;
+using pure.utils.task;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static tests.game_ai.GameAiTrees;
 
@@ -92,6 +97,158 @@ namespace tests.game_ai
             attacks.SetLocationInfo(info, new Vector3(3, 0, 0), true);
             Assert.Null(attacks.next);
             Assert.Equal(1, lua.Get<int>("calls"));
+        }
+
+        class Bone : global::pure.scene.asset.FbxBone_Dll { }
+
+        // A weapon change whose bone is disabled when the prefab has loaded fails and sets nothing
+        [Fact]
+        public void ChangeWeapon_DisabledBone_Fails()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7704, Vector3.zero, Relation.Ally);
+            var bone = new GameObject("hand").AddComponent<Bone>();
+            npc.boneCollection.Update(new List<global::pure.scene.asset.FbxBone_Dll> { bone });
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/sword.ab", new GameObject("sword"));
+            var db = new AssetDB();
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = "sword.ab", storge = AssetStorge.Local });
+            db.Add(AssetType.Prefab, new Asset_Prefab { file = "fx/sword.prefab", bundleName = "sword.ab" });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                var node = new FireFxAct_ChangeWeapon { bone = "hand", prefab = "fx/sword.prefab" };
+                var input = new FireFxInput { ctrl = new FxFireRunner(npc, new FireFxRoot()), workData = new BtWorkData(1) };
+                bone.gameObject.SetActive(false);
+                var status = node.Update(input, new FireFxOutput());
+                for (var i = 0; i < 10 && status == BehaviorStatus.Running; i++)
+                {
+                    CoroutineTask.Update();
+                    status = node.Update(input, new FireFxOutput());
+                }
+                Assert.Equal(BehaviorStatus.Failure, status);
+                Assert.Null(bone.prefab);
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+                BridgeCallEntity.Dispose(0x7704);
+            }
+        }
+
+        // A weapon change to a prefab the catalogue lacks fails at once instead of loading it
+        [Fact]
+        public void ChangeWeapon_UnknownPrefab_Fails()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7705, Vector3.zero, Relation.Ally);
+            npc.boneCollection.Update(new List<global::pure.scene.asset.FbxBone_Dll> { new GameObject("hand").AddComponent<Bone>() });
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(new AssetDB());
+            try
+            {
+                var node = new FireFxAct_ChangeWeapon { bone = "hand", prefab = "fx/none.prefab" };
+                var input = new FireFxInput { ctrl = new FxFireRunner(npc, new FireFxRoot()), workData = new BtWorkData(1) };
+                Assert.Equal(BehaviorStatus.Failure, node.Update(input, new FireFxOutput()));
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+                BridgeCallEntity.Dispose(0x7705);
+            }
+        }
+
+        // A skill key still held keeps the hold running, the attack queue locked
+        [Fact]
+        public void HoldKey_RunsWhileTheKeyIsHeld()
+        {
+            var host = GameAiWorld.Create(0x7706);
+            ((ModelEntity) host).entityType = EntityType.Player;
+            host.operation.Set(OperationCode.Fire, new OperationVO { opcode = OperationCode.Fire, io = global::pure.utils.input.IOAction.Hold, slot = 3 });
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) };
+            Assert.Equal(BehaviorStatus.Running, new FireFxAct_HoldKey { slot = 3 }.Update(input, new FireFxOutput()));
+            Assert.True(host.attackCollection.locked);
+            BridgeCallEntity.Dispose(0x7706);
+        }
+
+        // A hold the tree stops while the key is still held unlocks the attack queue
+        [Fact]
+        public void HoldKey_StoppedMidHold_UnlocksTheAttackQueue()
+        {
+            var host = GameAiWorld.Create(0x7707);
+            ((ModelEntity) host).entityType = EntityType.Player;
+            host.operation.Set(OperationCode.Fire, new OperationVO { opcode = OperationCode.Fire, io = global::pure.utils.input.IOAction.Hold, slot = 3 });
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) };
+            var hold = new FireFxAct_HoldKey { slot = 3 };
+            hold.Update(input, new FireFxOutput());
+            hold.Stop(input, new FireFxOutput());
+            Assert.False(host.attackCollection.locked);
+            BridgeCallEntity.Dispose(0x7707);
+        }
+
+        // A line emitter with no delay before its emit still waits out its duration
+        [Fact]
+        public void LineEmitter_NoDelay_WaitsItsDuration()
+        {
+            var host = GameAiWorld.Create(0x7708);
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1), now = 5 };
+            var emitter = new BulletEmitter_Line { duration = 1 };
+            Assert.Equal(BehaviorStatus.Running, emitter.Update(input, new FireFxOutput()));
+            input.now = 6.5;
+            Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
+            BridgeCallEntity.Dispose(0x7708);
+        }
+
+        // A straight emitter with no delay before its emit still waits out its duration
+        [Fact]
+        public void NormalEmitter_NoDelay_WaitsItsDuration()
+        {
+            var host = GameAiWorld.Create(0x7709);
+            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1), now = 5 };
+            var emitter = new BulletEmitter_Normal { duration = 1 };
+            Assert.Equal(BehaviorStatus.Running, emitter.Update(input, new FireFxOutput()));
+            input.now = 6.5;
+            Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
+            BridgeCallEntity.Dispose(0x7709);
+        }
+
+        class Runner : FxFireRunner
+        {
+            public IBullet last;
+            public Runner(IModelEntity host) : base(host, new FireFxRoot()) { }
+            public override IBullet CreateBullet(BulletEmitBase emitter) => last = base.CreateBullet(emitter);
+        }
+
+        // A bounce hop looks for its next target around where it starts, not around the caster
+        [Fact]
+        public void BounceEmitter_SearchesAroundTheHop()
+        {
+            var aoi = SceneCenter.aoi;
+            SceneCenter.aoi = new AOI_QTree(6, new Rect(-50, -50, 100, 100));
+            var host = GameAiWorld.CreateNpc(0x770a, Vector3.zero, Relation.Ally);
+            GameAiWorld.CreateNpc(0x770b, new Vector3(2, 0, 0), Relation.Enemy);
+            var far = GameAiWorld.CreateNpc(0x770c, new Vector3(20, 0, 0), Relation.Enemy);
+            GameAiWorld.Frame(1);
+            var ctrl = new Runner(host) { targetPos = new Vector3(19, 0, 0) };
+            new BulletEmitter_Bounce
+            {
+                startMode = BulletPositionMode.Target, numParticle = 1, countSource = BuffPropertySource.Self, maxBounce = 1,
+                rangeSource = BuffPropertySource.Self, bounceRange = 3, searchRelation = Relation.Enemy, npcType = NpcType.Npc,
+            }.Update(new FireFxInput { ctrl = ctrl, workData = new BtWorkData(1) }, new FireFxOutput());
+            Assert.Same(far, ctrl.last?.target);
+            ctrl.last?.Dispose();
+            foreach (var id in new long[] { 0x770a, 0x770b, 0x770c }) BridgeCallEntity.Dispose(id);
+            SceneCenter.aoi = aoi;
+        }
+
+        // A falling bullet starts its fall where it is
+        [Fact]
+        public void Fall_StartsFromTheBullet()
+        {
+            GameAiWorld.Lua();
+            var fall = new BulletAct_Fall { speed = 1 };
+            IBullet bullet = new Bullet(new FireFxRoot(), fall);
+            bullet.MoveTo(new Vector3(0, 10, 0));
+            fall.Update(new BulletInput { bullet = bullet, workData = new BtWorkData(1) }, new BulletOutput());
+            Assert.Equal(new Vector3(0, 10, 0), bullet.position);
         }
     }
 }
