@@ -12,12 +12,10 @@ using game.scene;
 using game.manager;
 using game.mediator;
 using game.mediator.enums;
-using game.mediator.setting;
 using pure.assetdb;
 using pure.behavior;
 using pure.scene;
 using pure.ticker;
-using pure.ui;
 using pure.utils.fileTools;
 using pure.utils.task;
 using pure.utils.tween;
@@ -33,7 +31,6 @@ namespace tests.game_ai
     public class GameAiSceneTreeTests
     {
         class ActData : SceneActData_Dll { }
-        class Layers : LayerSetting_Dll { }
 
         const int ROOT = 2046374672, CHANGE_MODE = -218152671;
 
@@ -175,18 +172,7 @@ namespace tests.game_ai
         public void UIEffect_RunsWhileTheEffectShows()
         {
             var npc = GameAiWorld.CreateNpc(0x7307, Vector3.zero, Relation.Enemy);
-            if (!CanvasManager.inited)
-            {
-                var c = new GameObject("Group_UI", typeof(RectTransform)).AddComponent<Canvas>();
-                new GameObject("Top", typeof(RectTransform)).transform.SetParent(c.transform, false);
-                var layers = new GameObject("LayerSetting");
-                layers.AddComponent<AudioSource>();
-                var setting = layers.AddComponent<Layers>();
-                setting.canvas = new[] { c };
-                CanvasManager.Init(setting);
-            }
-            try { MediatorFactory.Add<BaseMediator>(MediatorType.Base); }
-            catch (System.ArgumentException) { }
+            tests.game_rest.PanelTests.Lay();
             var view = new GameObject("fxpanel", typeof(RectTransform));
             view.AddComponent<global::mono.ui.elements.Panel>();
             Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/fxpanel.ab", view);
@@ -200,10 +186,7 @@ namespace tests.game_ai
             AssetDB.SetInstance(db);
             try
             {
-                var root = new PanelSetting_Root();
-                root.AddChild(new PanelSetting_Module()).AddChild(new PanelSetting_Panel
-                    { mediatorName = "fxpanel", mediatorType = MediatorType.Base, layer = "Top", prefab = "ui/fxpanel.prefab", lifeMode = AssetLife.Application });
-                PanelManager.ParseRoot(root);
+                PanelManager.ParseRoot(tests.game_rest.PanelTests.Root("fxpanel", "ui/fxpanel.prefab", MediatorType.Base));
                 var act = new SceneAct_UIEffect { prefab = "Assets/fx/flash.prefab", duration = 1, panel = "fxpanel" };
                 var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
                 var output = new SceneOutput();

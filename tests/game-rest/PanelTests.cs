@@ -21,7 +21,7 @@ namespace tests.game_rest
 
         /// The UI canvas with its Top layer, as the start lays it out, and the base mediator type
         /// the generated registry registers.
-        static void Lay()
+        internal static void Lay()
         {
             if (!CanvasManager.inited)
             {
@@ -37,7 +37,7 @@ namespace tests.game_rest
             catch (ArgumentException) { }
         }
 
-        static PanelSetting_Root Root(string panel, string prefab, MediatorType type)
+        internal static PanelSetting_Root Root(string panel, string prefab, MediatorType type)
         {
             var root = new PanelSetting_Root();
             var module = root.AddChild(new PanelSetting_Module());
