@@ -156,58 +156,37 @@ namespace tests.game_ai
             }
         }
 
-        // A skill key still held keeps the hold running, the attack queue locked
+        // A skill key still held keeps the hold running, the attack queue locked; a hold the tree
+        // stops while the key is still held unlocks the queue
         [Fact]
-        public void HoldKey_RunsWhileTheKeyIsHeld()
+        public void HoldKey_RunsWhileHeld_UnlocksWhenStopped()
         {
             var host = GameAiWorld.Create(0x7706);
             ((ModelEntity) host).entityType = EntityType.Player;
             host.operation.Set(OperationCode.Fire, new OperationVO { opcode = OperationCode.Fire, io = global::pure.utils.input.IOAction.Hold, slot = 3 });
             var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) };
-            Assert.Equal(BehaviorStatus.Running, new FireFxAct_HoldKey { slot = 3 }.Update(input, new FireFxOutput()));
+            var hold = new FireFxAct_HoldKey { slot = 3 };
+            Assert.Equal(BehaviorStatus.Running, hold.Update(input, new FireFxOutput()));
             Assert.True(host.attackCollection.locked);
+            hold.Stop(input, new FireFxOutput());
+            Assert.False(host.attackCollection.locked);
             BridgeCallEntity.Dispose(0x7706);
         }
 
-        // A hold the tree stops while the key is still held unlocks the attack queue
+        // The line and the straight emitters, with no delay before their emit, still wait out
+        // their duration
         [Fact]
-        public void HoldKey_StoppedMidHold_UnlocksTheAttackQueue()
-        {
-            var host = GameAiWorld.Create(0x7707);
-            ((ModelEntity) host).entityType = EntityType.Player;
-            host.operation.Set(OperationCode.Fire, new OperationVO { opcode = OperationCode.Fire, io = global::pure.utils.input.IOAction.Hold, slot = 3 });
-            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1) };
-            var hold = new FireFxAct_HoldKey { slot = 3 };
-            hold.Update(input, new FireFxOutput());
-            hold.Stop(input, new FireFxOutput());
-            Assert.False(host.attackCollection.locked);
-            BridgeCallEntity.Dispose(0x7707);
-        }
-
-        // A line emitter with no delay before its emit still waits out its duration
-        [Fact]
-        public void LineEmitter_NoDelay_WaitsItsDuration()
+        public void Emitters_NoDelay_WaitTheirDuration()
         {
             var host = GameAiWorld.Create(0x7708);
-            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1), now = 5 };
-            var emitter = new BulletEmitter_Line { duration = 1 };
-            Assert.Equal(BehaviorStatus.Running, emitter.Update(input, new FireFxOutput()));
-            input.now = 6.5;
-            Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
+            foreach (var emitter in new BulletEmitBase[] { new BulletEmitter_Line { duration = 1 }, new BulletEmitter_Normal { duration = 1 } })
+            {
+                var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1), now = 5 };
+                Assert.Equal(BehaviorStatus.Running, emitter.Update(input, new FireFxOutput()));
+                input.now = 6.5;
+                Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
+            }
             BridgeCallEntity.Dispose(0x7708);
-        }
-
-        // A straight emitter with no delay before its emit still waits out its duration
-        [Fact]
-        public void NormalEmitter_NoDelay_WaitsItsDuration()
-        {
-            var host = GameAiWorld.Create(0x7709);
-            var input = new FireFxInput { ctrl = new FxFireRunner(host, new FireFxRoot()), workData = new BtWorkData(1), now = 5 };
-            var emitter = new BulletEmitter_Normal { duration = 1 };
-            Assert.Equal(BehaviorStatus.Running, emitter.Update(input, new FireFxOutput()));
-            input.now = 6.5;
-            Assert.Equal(BehaviorStatus.Success, emitter.Update(input, new FireFxOutput()));
-            BridgeCallEntity.Dispose(0x7709);
         }
 
         class Runner : FxFireRunner
