@@ -11,7 +11,6 @@ namespace game.asset {
     public static class AnimatorManager {
         class RuntimeController {
             internal readonly AnimatorOverrideController controller;
-            internal string name { get; }
 
             private float _checkTime;
             private Dictionary<int, RuntimeState> _states=new Dictionary<int, RuntimeState>();
@@ -20,7 +19,6 @@ namespace game.asset {
 
             internal RuntimeController(AnimatorOverrideController c) {
                 controller = c;
-                name = c.name;
             }
 
 
