@@ -75,5 +75,31 @@ namespace tests.game_ai
             });
             foreach (var id in new long[] { 0x7905, 0x7906 }) BridgeCallEntity.Dispose(id);
         }
+
+        // A message the think turns down plays the reject tree, and once that tree is done the
+        // receiver goes idle
+        [Fact]
+        public void ReceiveMessage_GoesIdleAfterTheRejectTree()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7907, UnityEngine.Vector3.zero, Relation.Ally);
+            var data = new UnityEngine.GameObject("reject").AddComponent<GameAiSceneTreeTests.ActData>();
+            data.SetData(Bytes(N(GameAiSceneTreeTests.ROOT, 1), N(GameAiSceneTreeTests.CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Attack))));
+            npc.actionCollection.Change(ActionType.ReceiveHelp, ActionPhase.Rejfect, data);
+            WithTreeAsset("refuse", Bytes(N(-459799065)), () =>
+            {
+                BridgeCallBuff.SetThink(0x7907, 3, 100, (int) ThinkPhase.ReceiveHelp, "ai/refuse.tree");
+                var act = new AIAct_ReceiveMessage { think = ThinkPhase.ReceiveHelp, action = ActionType.ReceiveHelp };
+                var input = new CpxInput { workData = new BtWorkData(1), entity = npc };
+                var status = BehaviorStatus.Running;
+                for (var i = 1; i < 10 && status == BehaviorStatus.Running; i++)
+                {
+                    GameAiWorld.Frame(input.now = i);
+                    status = act.Update(input, new CpxOutput());
+                }
+                Assert.Equal(BehaviorStatus.Success, status);
+            });
+            Assert.Equal(ActionMode.Idle, npc.mode);
+            BridgeCallEntity.Dispose(0x7907);
+        }
     }
 }

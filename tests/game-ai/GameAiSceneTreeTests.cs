@@ -30,9 +30,9 @@ namespace tests.game_ai
     [Collection("game-ai")]
     public class GameAiSceneTreeTests
     {
-        class ActData : SceneActData_Dll { }
+        internal class ActData : SceneActData_Dll { }
 
-        const int ROOT = 2046374672, CHANGE_MODE = -218152671;
+        internal const int ROOT = 2046374672, CHANGE_MODE = -218152671;
 
         /// The id a scene collection on the object's own game object gives it, as scene acts name it.
         static int SceneId(Component o) =>

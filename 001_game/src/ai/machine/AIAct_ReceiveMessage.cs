@@ -157,6 +157,7 @@ namespace game.ai.machine
 				else
 				{
 					status = CompStatus.COMPLETE;
+					run_task();
 				}
 			}
 
