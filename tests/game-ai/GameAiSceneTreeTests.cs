@@ -209,5 +209,15 @@ namespace tests.game_ai
             }
             BridgeCallEntity.Dispose(0x7307);
         }
+
+        // A speak act whose panel cannot be opened fails instead of waiting on it for ever
+        [Fact]
+        public void SpeakPanel_FailsWhenThePanelDoesNotOpen()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7308, Vector3.zero, Relation.Enemy);
+            var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+            Assert.Equal(BehaviorStatus.Failure, new SceneAct_SpeakPanel { panel = "nopanel" }.Update(input, new SceneOutput()));
+            BridgeCallEntity.Dispose(0x7308);
+        }
     }
 }

@@ -34,6 +34,7 @@ namespace game.ai.scenetree
     protected override BehaviorStatus OnUpdate(SceneInput input, SceneOutput output)
     {
       var ctx = GetContext<Context>(input);
+      if (ctx.status == CompStatus.FAILURE) return BehaviorStatus.Failure;
       if (!ctx.opened) return BehaviorStatus.Running;
       // Finishes once the mediator reports the panel is no longer active.
       if (ctx.med != null && ctx.med.active) return BehaviorStatus.Running;
