@@ -21,7 +21,8 @@ namespace game.ai.scenetree
       ctx.med = PanelManager.Open(panel, input.host.id);
       if (ctx.med != null)
       {
-        // Records whether the panel was active on open; if it was not, OnUpdate waits forever.
+        // Records whether the panel was active on open; a panel still loading counts once
+        // OnUpdate sees it active.
         ctx.opened = ctx.med.active;
         ctx.status = CompStatus.RUNING;
       }
@@ -35,6 +36,7 @@ namespace game.ai.scenetree
     {
       var ctx = GetContext<Context>(input);
       if (ctx.status == CompStatus.FAILURE) return BehaviorStatus.Failure;
+      if (ctx.med != null && ctx.med.active) ctx.opened = true;
       if (!ctx.opened) return BehaviorStatus.Running;
       // Finishes once the mediator reports the panel is no longer active.
       if (ctx.med != null && ctx.med.active) return BehaviorStatus.Running;
