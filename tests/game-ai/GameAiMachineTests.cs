@@ -5,6 +5,8 @@ using game.mono.data;
 using game.lua;
 using game.ai.machine;
 using game.ai.machine.condition.core;
+using game.manager;
+using game.mono.range;
 using pure.behavior;
 using pure.stateMachine.machine;
 using Xunit;
@@ -100,6 +102,38 @@ namespace tests.game_ai
             });
             Assert.Equal(ActionMode.Idle, npc.mode);
             BridgeCallEntity.Dispose(0x7907);
+        }
+
+        // A call for help whose scene act plays first, with nobody idle in range to ask once it
+        // ends, goes on to investigate as the call-help task came from
+        [Fact]
+        public void CallHelp_InvestigatesWhenNobodyIsAroundAfterTheSceneAct()
+        {
+            var aoi = SceneCenter.aoi;
+            SceneCenter.aoi = new AOI_QTree();
+            var npc = GameAiWorld.CreateNpc(0x7908, UnityEngine.Vector3.zero, Relation.Ally,
+                n => n.rangeSetting = new[] { new Range_Npc { usage = NpcRangeUsage.CallHelp } });
+            var data = new UnityEngine.GameObject("callhelp").AddComponent<GameAiSceneTreeTests.ActData>();
+            data.SetData(Bytes(N(GameAiSceneTreeTests.ROOT, 1), N(GameAiSceneTreeTests.CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Attack))));
+            npc.actionCollection.Change(ActionType.CallHelp, ActionPhase.Normal, data);
+            var tasks = typeof(NpcTask).Assembly;
+            var investigate = (NpcTask) System.Activator.CreateInstance(tasks.GetType("game.ai.personality.task.NpcTask_Investigate"));
+            var callHelp = (NpcTask) System.Activator.CreateInstance(tasks.GetType("game.ai.personality.task.NpcTask_CallHelp"));
+            callHelp.GetType().GetField("source").SetValue(callHelp, investigate);
+            ((Aux_Npc) npc.data).nextTask = callHelp;
+            var act = new AIAct_CallHelp();
+            var input = new CpxInput { workData = new BtWorkData(1), entity = npc };
+            var status = BehaviorStatus.Running;
+            for (var i = 1; i < 10 && status == BehaviorStatus.Running; i++)
+            {
+                GameAiWorld.Frame(input.now = i);
+                status = act.Update(input, new CpxOutput());
+            }
+            Assert.Equal(BehaviorStatus.Success, status);
+            Assert.Same(investigate, ((Aux_Npc) npc.data).nextTask);
+            Assert.Equal(ActionMode.Investigate, npc.mode);
+            BridgeCallEntity.Dispose(0x7908);
+            SceneCenter.aoi = aoi;
         }
     }
 }

@@ -46,7 +46,7 @@ namespace game.ai.machine
                     throw new Exception("scene act tree lost");
                 }
                 // When a CallHelp scene act exists, it plays first and help is only requested once
-                // it completes; the listener then decides Runing or End.
+                // it completes; with nobody idle to ask, the listener hands over to investigating.
                 ctx.runner = new SceneActRunner_Normal(root);
                 ctx.runner.SetEntity(model);
                 // The completion callback stops the runner before calling for help, so the tree
@@ -54,7 +54,10 @@ namespace game.ai.machine
                 ctx.runner.completeEvent.AddListener(_ =>
                 {
                     remove_tree(ctx);
-                    ctx.status = call_help(ctx, model) ? CompStatus.RUNING : CompStatus.COMPLETE;
+                    if (!call_help(ctx, model))
+                    {
+                        goto_investigate(ctx, model);
+                    }
                 });
                 ctx.runner.Enter();
                 ctx.status = CompStatus.RUNING;
