@@ -219,5 +219,26 @@ namespace tests.game_ai
             Assert.Equal(BehaviorStatus.Failure, new SceneAct_SpeakPanel { panel = "nopanel" }.Update(input, new SceneOutput()));
             BridgeCallEntity.Dispose(0x7308);
         }
+
+        // An effect played with no preset target is aimed its distance away from the host, not
+        // from the world origin: an effect that looks at its aim keeps the host facing the shot
+        [Fact]
+        public void PlayFx_AimsFromTheHost()
+        {
+            const int FX_ROOT = -471336310, LOOK_AT = 2140558042;
+            var npc = GameAiWorld.CreateNpc(0x7309, new Vector3(10, 0, 0), Relation.Enemy);
+            WithTreeAsset("fx_aim", Bytes(N(FX_ROOT, 1), N(LOOK_AT, 0, f => f.WriteInt((int) game.ai.firefx.FxLookMode.TargetPos))), () =>
+            {
+                var act = new SceneAct_PlayFx { fx = "fx_aim", distanceRange = new Vector2(2, 2), orientRange = new Vector2(90, 90), loops = 1 };
+                var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+                for (var now = 0; now < 3; now++)
+                {
+                    input.now = now;
+                    act.Update(input, new SceneOutput());
+                }
+            });
+            Assert.Equal(90, npc.orientation, 1);
+            BridgeCallEntity.Dispose(0x7309);
+        }
     }
 }

@@ -144,8 +144,8 @@ namespace game.ai.scenetree
             {
                 var matrix = Quaternion.Euler(new Vector3(0, orient, 0));
                 var forward = matrix * Vector3.forward;
-                // Target is relative to the origin, e.g. orient 90 and distance 2 gives (2, 0, 0).
-                runner.targetPos = forward * distance;
+                // Target is relative to the host, e.g. orient 90 and distance 2 gives host + (2, 0, 0).
+                runner.targetPos = host.position + forward * distance;
             }
 
             ctx.runner = runner;
