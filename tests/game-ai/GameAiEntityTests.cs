@@ -1,6 +1,7 @@
 using game.ai.entity;
 using game.ai.personality;
 using game.lua;
+using game.manager;
 using game.mono.data;
 using game.mono.range;
 using UnityEngine;
@@ -108,6 +109,28 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7206);
             Object.DestroyImmediate(npc.gameObject);
             Assert.False(game.mono.data.npc.NpcInstance_Dll.TryGetInstance(0x7206, out _));
+        }
+
+        // A listener added to the entity manager hears each new hover target, and null when the
+        // pointer leaves it
+        [Fact]
+        public void UnderMouse_ChangeReachesTheListeners()
+        {
+            var e = GameAiWorld.Create(0x7207);
+            var heard = new System.Collections.Generic.List<IModelEntity>();
+            System.Action<IModelEntity> listen = heard.Add;
+            EntityManager.AddListener(listen);
+            try
+            {
+                EntityManager.entityUnderMouse = e;
+                EntityManager.entityUnderMouse = null;
+                Assert.Equal(new[] { e, null }, heard);
+            }
+            finally
+            {
+                EntityManager.RemoveListener(listen);
+                BridgeCallEntity.Dispose(0x7207);
+            }
         }
     }
 }

@@ -78,8 +78,8 @@ public static class EntityManager
         private static IModelEntity s_undermouse;
 
         /// <summary>
-        /// Setting a different entity sends Exit to the old one before Enter to the new one;
-        /// assigning the same entity again sends nothing.
+        /// Setting a different entity sends Exit to the old one before Enter to the new one, then
+        /// tells the listeners; assigning the same entity again sends nothing.
         /// </summary>
         public static IModelEntity entityUnderMouse
         {
@@ -100,6 +100,7 @@ public static class EntityManager
                     {
                         s_undermouse.mouseEvent.Invoke(TouchEventType.Over);
                     }
+                    onUnderMouseChanged.Invoke(s_undermouse);
                 }
             }
         }
