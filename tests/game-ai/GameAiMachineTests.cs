@@ -1,3 +1,4 @@
+using dorlabex.ai.entity;
 using game.ai.entity;
 using game.ai.personality;
 using game.ai.personality.task;
@@ -74,6 +75,17 @@ namespace tests.game_ai
                 Assert.Equal(BehaviorStatus.Success, new AIAct_CallPolice { threshold = 5, interval = 1 }.Update(input, new CpxOutput()));
             });
             foreach (var id in new long[] { 0x7905, 0x7906 }) BridgeCallEntity.Dispose(id);
+        }
+
+        // The visibility aux the node attaches carries the setting the node was given
+        [Fact]
+        public void AddVisibilityAux_AttachesTheConfiguredSetting()
+        {
+            var e = GameAiWorld.Create(0x7907);
+            var input = new CpxInput { workData = new BtWorkData(1), entity = e };
+            new AIAct_AddVisibilityAux { setting = VisibleSetting.Hide }.Update(input, new CpxOutput());
+            Assert.Equal(VisibleSetting.Hide, e.GetAttach<Aux_Visibility>().setting);
+            BridgeCallEntity.Dispose(0x7907);
         }
     }
 }

@@ -12,8 +12,8 @@ namespace dorlabex.ai.entity {
             var context = GetContext<RpxZero>(input);
             context.status = CompStatus.COMPLETE;
 
-            // Attaches a fresh instance every time; the setting field is not copied into it.
-            entity.Attach<Aux_Visibility>(new Aux_Visibility());
+            // Attaches a fresh instance every time, carrying the configured setting.
+            entity.Attach<Aux_Visibility>(new Aux_Visibility { setting = setting });
         }
 
         protected override BehaviorStatus OnUpdate(CpxInput input, CpxOutput output) {
