@@ -1,6 +1,7 @@
 using System.Threading;
 using game.ai.auxliliary;
 using System.Threading.Tasks;
+using dorlabex.ai.entity;
 using game.ai.entity;
 using game.ai.firefx;
 using game.ai.runner;
@@ -11,6 +12,8 @@ using mono.scene;
 using pure.scene.nav.edit;
 using pure.scene.nav.serialize;
 using pure.behavior;
+using pure.stateMachine.machine;
+using pure.utils.animation;
 using UnityEngine;
 using Xunit;
 
@@ -76,6 +79,31 @@ namespace tests.game_ai
             BridgeCallEntity.Dispose(0x7601);
             BridgeCallEntity.Dispose(0x7602);
             Object.DestroyImmediate(nav);
+        }
+
+        // Going back to an auto-fight centre off the nav scene finds no path: the node ends and
+        // the entity stops its running animation
+        [Fact]
+        public void AutoBackCenter_StopsRunningWhenItEnds()
+        {
+            GameAiWorld.Serve("auto_fight_bridge", "return { getRange = function() return 10 end }");
+            var floor = new GameObject("floor");
+            floor.SetActive(false);
+            floor.AddComponent<NaviMesh>().storeData = new NavMeshEncoder(tests.pure.PureNavTests.Floor(), 0).Encode();
+            floor.SetActive(true);
+            var npc = GameAiWorld.CreateNpc(0x7606, new Vector3(9.5f, 0, 0.5f), Relation.Ally);
+            try
+            {
+                npc.SetAutoCenter(new Vector3(30, 0, 0.5f));
+                var input = new CpxInput { workData = new BtWorkData(1), entity = npc, now = 1 };
+                Assert.Equal(BehaviorStatus.Success, new ClientAct_AutoBackCenter().Update(input, new CpxOutput()));
+                Assert.Equal(0f, npc.animCollection.main[AnimatorType.IsRunning].value);
+            }
+            finally
+            {
+                BridgeCallEntity.Dispose(0x7606);
+                Object.DestroyImmediate(floor);
+            }
         }
 
         // On a dynamic nav scene turned a quarter round, an entity's orientation is kept

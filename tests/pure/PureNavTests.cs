@@ -15,7 +15,7 @@ namespace tests.pure
     public class PureNavTests
     {
         /// An L-shaped walkable floor: the straight line from one arm to the other leaves it.
-        static NavGeometry Floor()
+        internal static NavGeometry Floor()
         {
             var g = new NavGeometry();
             foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 4), new Vector3(4, 0, 4),

@@ -79,12 +79,13 @@ namespace dorlabex.ai.entity
 
 				
                 // An unfound or empty path ends with Success rather than Failure, so the behaviour
-                // does not retry the return on every tick.
+                // does not retry the return on every tick; it stops the running set in Start as an
+                // arrival does.
                 if ((PathFoundResult
                      .Success & this._model.navScene.FindPath(cxt, out NavCppPath[] paths)) == 0
                     || paths.Length == 0)
                 {
-                    status = CompStatus.COMPLETE;
+                    on_arrive();
                     return;
                 }
 
