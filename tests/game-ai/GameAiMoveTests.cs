@@ -82,7 +82,7 @@ namespace tests.game_ai
         }
 
         // Going back to an auto-fight centre off the nav scene finds no path: the node ends and
-        // the entity stops its running animation
+        // the entity stops its running animation; a walk back stopped on the way stops it too
         [Fact]
         public void AutoBackCenter_StopsRunningWhenItEnds()
         {
@@ -97,6 +97,14 @@ namespace tests.game_ai
                 npc.SetAutoCenter(new Vector3(30, 0, 0.5f));
                 var input = new CpxInput { workData = new BtWorkData(1), entity = npc, now = 1 };
                 Assert.Equal(BehaviorStatus.Success, new ClientAct_AutoBackCenter().Update(input, new CpxOutput()));
+                Assert.Equal(0f, npc.animCollection.main[AnimatorType.IsRunning].value);
+
+                npc.SetAutoCenter(new Vector3(0.5f, 0, 9.5f));
+                var back = new ClientAct_AutoBackCenter();
+                input.workData = new BtWorkData(1);
+                Assert.Equal(BehaviorStatus.Running, back.Update(input, new CpxOutput()));
+                Assert.Equal(1f, npc.animCollection.main[AnimatorType.IsRunning].value);
+                back.Stop(input, new CpxOutput());
                 Assert.Equal(0f, npc.animCollection.main[AnimatorType.IsRunning].value);
             }
             finally

@@ -176,11 +176,16 @@ namespace dorlabex.ai.entity
             }
 
             /// <summary>
-            /// Resets everything so the pooled context can be reused for the next run.
+            /// Resets everything so the pooled context can be reused for the next run; a walk
+            /// stopped on the way stops its running animation.
             /// </summary>
             protected override void Clean()
             {
                 clear_runner();
+                if (_model != null)
+                {
+                    default(AnimatorSetJob).SetBool(_model, AnimatorType.IsRunning, false);
+                }
                                 
                 _currentIndex = 0;
                 _path = null;
