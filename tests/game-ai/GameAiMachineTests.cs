@@ -1,3 +1,4 @@
+using dorlabex.ai.entity;
 using game.ai.entity;
 using game.ai.personality;
 using game.ai.personality.task;
@@ -134,6 +135,17 @@ namespace tests.game_ai
             Assert.Equal(ActionMode.Investigate, npc.mode);
             BridgeCallEntity.Dispose(0x7908);
             SceneCenter.aoi = aoi;
+        }
+
+        // The visibility aux the node attaches carries the setting the node was given
+        [Fact]
+        public void AddVisibilityAux_AttachesTheConfiguredSetting()
+        {
+            var e = GameAiWorld.Create(0x7909);
+            var input = new CpxInput { workData = new BtWorkData(1), entity = e };
+            new AIAct_AddVisibilityAux { setting = VisibleSetting.Hide }.Update(input, new CpxOutput());
+            Assert.Equal(VisibleSetting.Hide, e.GetAttach<Aux_Visibility>().setting);
+            BridgeCallEntity.Dispose(0x7909);
         }
     }
 }
