@@ -75,14 +75,14 @@ namespace tests.game_rest
         }
 
         // Two body parts' materials whose textures fit the starting size merge into one atlas of
-        // that size
+        // that size; parts of different sizes, and one with no texture, each get their own rect
         [Fact]
         public void MaterialList_PacksTexturesThatFit()
         {
-            Material Part(string name)
+            Material Part(string name, int size = 256)
             {
                 var m = new Material(Shader.Find("Standard")) { name = name };
-                m.SetTexture(ShaderProperty.MainTex, new Texture2D(256, 256));
+                if (size > 0) m.SetTexture(ShaderProperty.MainTex, new Texture2D(size, size));
                 return m;
             }
             var get = typeof(ModelEntity).Assembly.GetType("game.mono.avatar.MaterialList")
@@ -90,6 +90,13 @@ namespace tests.game_rest
             var list = get.Invoke(null, new object[] { new List<Material> { Part("body"), Part("head") } });
             var atlas = (Material) list.GetType().GetProperty("material").GetValue(list);
             Assert.Equal(512, atlas.GetTexture(ShaderProperty.MainTex).width);
+
+            var small = Part("hand", 128);
+            var big = Part("cape");
+            list = get.Invoke(null, new object[] { new List<Material> { small, big, Part("bare", 0) } });
+            var offset = list.GetType().GetMethod("GetTextureOffset");
+            Assert.Equal(new Vector4(0, 0.5f, 0.5f, 0.25f), offset.Invoke(list, new object[] { small }));
+            Assert.Equal(new Vector4(0, 0, 1, 0.5f), offset.Invoke(list, new object[] { big }));
         }
     }
 }

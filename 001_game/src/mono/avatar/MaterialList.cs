@@ -37,8 +37,8 @@ namespace game.mono.avatar
                     : RenderTextureFormat.ARGB32;
         
         /// <summary>
-        /// Shared scratch buffer indexed by material position, so one list can hold at most 15
-        /// materials; a 16th throws an index error in collect_info.
+        /// Shared scratch buffer of one area per material, whose id is the material's position, so
+        /// one list can hold at most 15 materials; a 16th throws an index error in collect_info.
         /// </summary>
         private static readonly TextureArea[] s_areas = new TextureArea[15];
         private const int START_SIZE = 512;
@@ -179,12 +179,13 @@ namespace game.mono.avatar
                 float stride_x = 1f / width, stride_y = 1f / height;
                 _slots = new mat_slot[size];
                 Rect rect = new Rect();
-                for (int m = 0; m < materials.Count; m++)
+                for (int i = 0; i < materials.Count; i++)
                 {
+                    // The sort before packing reordered the areas; each keeps its material's
+                    // index as id. A material with no main texture has a 0x0 area.
+                    TextureArea area = s_areas[i];
+                    int m = area.id;
                     Material material = materials[m];
-                    // Areas left Unknown after packing were not placed (for example, a material
-                    // with no main texture), so their slot stays default.
-                    TextureArea area = s_areas[m];
                     if (area.status != TextureArea.Status.Nothing)
                     {
                         rect = new Rect(area.x, area.y, area.width, area.height);
@@ -222,6 +223,7 @@ namespace game.mono.avatar
         /// </summary>
         private static void collect_info(int index, Material m, ICollection<int> properties)
         {
+            s_areas[index] = new TextureArea(0, 0, index);
             for (int t = 0; t < support_properties.Length; t++)
             {
                 int sp = support_properties[t];
