@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using game.ai.entity;
 using game.ai.firefx;
+using game.cam;
 using game.lua;
 using game.manager;
 using game.mono.fx;
 using game.mono.isometric;
 using game.mono.screen;
+using game.scene;
 using pure.assetdb;
 using pure.ticker;
 using pure.utils.fileTools;
@@ -102,6 +104,38 @@ namespace tests.game_rest
             {
                 BridgeCallEntity.Dispose(0x7711);
                 SceneCenter.mainCamera = main;
+            }
+        }
+
+        class CamSetting : IsoCameraSetting_Dll { }
+        class Queue : IsoRenderQueue_Dll { public void PreRender() => OnPreRender(); }
+
+        // isometric layers: the raw background keeps its layers off the main camera again when the
+        // quality level drops below it and rises back
+        [Fact]
+        public void IsoRawBackground_StripsItsLayersAgainAfterAQualityDip()
+        {
+            var level = SceneManager.qualityLevel;
+            try
+            {
+                var go = new GameObject("iso");
+                go.SetActive(false);
+                var cam = go.AddComponent<Camera>();
+                go.AddComponent<CamSetting>();
+                var queue = go.AddComponent<Queue>();
+                queue.method = RenderReplaceMethod.RawBackground;
+                go.SetActive(true);
+                queue.PreRender();
+                SceneManager.qualityLevel = 0;
+                queue.PreRender();
+                Assert.Equal(-1, cam.cullingMask);
+                SceneManager.qualityLevel = 3;
+                queue.PreRender();
+                Assert.Equal(~0x800, cam.cullingMask);
+            }
+            finally
+            {
+                SceneManager.qualityLevel = level;
             }
         }
 

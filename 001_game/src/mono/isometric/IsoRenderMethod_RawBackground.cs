@@ -75,9 +75,9 @@ namespace game.mono.isometric {
                 }
             }
 
+            // The main camera stops drawing the masked layers; clear_renderer restores them.
+            main.cullingMask = main.cullingMask & ~mask;
             if (!_rawCamera) {
-                // The main camera stops drawing the masked layers; clear_renderer restores them.
-                main.cullingMask = main.cullingMask & ~mask;
                 var go = new GameObject("__RAW_BACKGROUND_CAMERA__");
                 go.hideFlags = HideFlags.DontSaveInEditor | HideFlags.DontSaveInBuild;
                 _rawCamera = go.AddComponent<Camera>();
