@@ -50,6 +50,16 @@ namespace tests.game_rest
             for (var i = 0; i < n; i++) CoroutineTask.Update();
         }
 
+        /// Runs n player frames of 0.1 s, each with its coroutine tasks.
+        static void Play(int n)
+        {
+            for (var i = 0; i < n; i++)
+            {
+                Player.RunFrame(0.1f);
+                CoroutineTask.Update();
+            }
+        }
+
         /// A Base panel whose prefab (with a panel root) is in a bundle of the catalogue.
         static void WithPanel(string name, GameObject prefab, Action<GameMediator> body)
         {
@@ -461,19 +471,20 @@ namespace tests.game_rest
             }
         }
 
-        // A figure whose body still loads when a part is put on still shows the body
-        [Fact]
-        public void AvatarImage_PartPutOnWhileTheBodyLoads_ShowsTheBody()
+        /// A figure with one Complex part on a 3D canvas, whose looks are prefabs of a bundle that
+        /// opens three frames late, each under the guid of its slot.
+        static void WithFigure(string bundle, Action<global::mono.ui.AvatarImage3D> body,
+            params (game.ai.entity.RenderSlot slot, GameObject prefab)[] looks)
         {
-            var hat = new GameObject("hat");
-            hat.AddComponent<global::mono.fbx.AvatarInfo>();
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/hero.ab", new GameObject("hero"), hat);
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "hero.ab", storge = AssetStorge.Local });
-            var main = new game.ai.entity.RenderSlot { display = (int)game.ai.entity.RenderDisplay.DisplayMain, prefab = new global::pure.utils.mathTools.HashCode(1, 2, 3, 4) };
-            var aux = new game.ai.entity.RenderSlot { display = (int)game.ai.entity.RenderDisplay.DisplayAux, prefab = new global::pure.utils.mathTools.HashCode(5, 6, 7, 8), bone = 3 };
-            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/role/hero.prefab", bundleName = "hero.ab", guid = main.prefab });
-            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/role/hat.prefab", bundleName = "hero.ab", guid = aux.prefab });
+            db.Add(AssetType.Bundle, new Asset_Bundle { file = bundle, storge = AssetStorge.Local });
+            var assets = new UnityEngine.Object[looks.Length];
+            for (var i = 0; i < looks.Length; i++)
+            {
+                assets[i] = looks[i].prefab;
+                db.Add(AssetType.Prefab, new Asset_Prefab { file = $"Assets/role/{looks[i].prefab.name}.prefab", bundleName = bundle, guid = looks[i].slot.prefab });
+            }
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/" + bundle, assets);
             var old = AssetDB.instance;
             AssetDB.SetInstance(db);
             var runners = global::pure.net.Req_AssetBundle.runnerFactory;
@@ -490,21 +501,9 @@ namespace tests.game_rest
             figure.transform.SetParent(ui.transform, false);
             figure.parts = new[] { new AvatarImage3D_Dll.AvatarPart { name = "body", type = game.ai.entity.RendererType.Complex } };
             ui.SetActive(true);
-            void Frames(int n)
-            {
-                for (var i = 0; i < n; i++)
-                {
-                    Player.RunFrame(0.1f);
-                    CoroutineTask.Update();
-                }
-            }
             try
             {
-                figure.ChangeRenderer(new[] { main });
-                Frames(2);
-                figure.ChangeRenderer(new[] { main, aux });
-                Frames(20);
-                Assert.Equal(1, figure.rootTransform.childCount);
+                body(figure);
             }
             finally
             {
@@ -512,6 +511,43 @@ namespace tests.game_rest
                 AssetDB.SetInstance(old);
                 UnityEngine.Object.DestroyImmediate(ui);
             }
+        }
+
+        static game.ai.entity.RenderSlot Slot(game.ai.entity.RenderDisplay display, uint prefab, int bone = 0) =>
+            new game.ai.entity.RenderSlot { display = (int)display, prefab = new global::pure.utils.mathTools.HashCode(prefab, 0, 0, 0), bone = bone };
+
+        // A figure whose body still loads when a part is put on still shows the body
+        [Fact]
+        public void AvatarImage_PartPutOnWhileTheBodyLoads_ShowsTheBody()
+        {
+            var hat = new GameObject("hat");
+            hat.AddComponent<global::mono.fbx.AvatarInfo>();
+            var main = Slot(game.ai.entity.RenderDisplay.DisplayMain, 1);
+            var aux = Slot(game.ai.entity.RenderDisplay.DisplayAux, 2, 3);
+            WithFigure("hero.ab", figure =>
+            {
+                figure.ChangeRenderer(new[] { main });
+                Play(2);
+                figure.ChangeRenderer(new[] { main, aux });
+                Play(20);
+                Assert.Equal(1, figure.rootTransform.childCount);
+            }, (main, new GameObject("hero")), (aux, hat));
+        }
+
+        // A figure whose body is changed in the frame the old body's load ends shows the new body
+        [Fact]
+        public void AvatarImage_BodyChangedAsTheOldOneLoads_ShowsTheNewBody()
+        {
+            var hero = Slot(game.ai.entity.RenderDisplay.DisplayMain, 1);
+            var knight = Slot(game.ai.entity.RenderDisplay.DisplayMain, 2);
+            WithFigure("knight.ab", figure =>
+            {
+                figure.ChangeRenderer(new[] { hero });
+                Play(4);
+                figure.ChangeRenderer(new[] { knight });
+                Play(20);
+                Assert.Equal("knight(Clone)", figure.rootTransform.GetChild(0).name);
+            }, (hero, new GameObject("hero")), (knight, new GameObject("knight")));
         }
     }
 }

@@ -594,16 +594,16 @@ namespace game.ui
 
         internal override void Render()
         {
-            if (_process != null) {
-                if (!_process.MoveNext()) _process = null;
-            }
-
             // Any pending change restarts the build. A build still in progress is dropped rather
-            // than finished.
+            // than finished, before it takes a load of the old slots into the changed ones.
             if (_invalidate.Contains(InvalidateType.Size) || _invalidate.Contains(InvalidateType.Select)) {
                 _process = buildprocess();
             }
             
+            if (_process != null) {
+                if (!_process.MoveNext()) _process = null;
+            }
+
             if (_process == null) {
                 if (_animator) {
                     _ac.Update(_animator, image.anim.main);
