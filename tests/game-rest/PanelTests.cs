@@ -436,14 +436,17 @@ namespace tests.game_rest
             }
         }
 
-        // A nearby button hidden while its style still loads takes the style when shown again
-        [Fact]
-        public void NearByButton_HiddenWhileItsStyleLoads_TakesItWhenShown()
+        /// A nearby button over a look, whose styles are prefabs each in its own bundle that opens
+        /// three frames late.
+        static void WithNearByButton(Action<GameObject, IValueField<string>, Look> body, params GameObject[] styles)
         {
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/talk.ab", new GameObject("talk"));
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "talk.ab", storge = AssetStorge.Local });
-            db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/ui/talk.prefab", bundleName = "talk.ab" });
+            foreach (var style in styles)
+            {
+                Player.AddAssetBundle(FileTools.streamAssetAssetsPath + $"/{style.name}.ab", style);
+                db.Add(AssetType.Bundle, new Asset_Bundle { file = style.name + ".ab", storge = AssetStorge.Local });
+                db.Add(AssetType.Prefab, new Asset_Prefab { file = $"Assets/ui/{style.name}.prefab", bundleName = style.name + ".ab" });
+            }
             var old = AssetDB.instance;
             AssetDB.SetInstance(db);
             var runners = global::pure.net.Req_AssetBundle.runnerFactory;
@@ -453,15 +456,7 @@ namespace tests.game_rest
             var button = go.AddComponent<global::mono.ui.elements.EntityNeayByRetriever>();
             try
             {
-                ((IValueField<string>)button).SetValue("Assets/ui/talk.prefab");
-                go.SetActive(false);
-                go.SetActive(true);
-                for (var i = 0; i < 10; i++)
-                {
-                    Player.RunFrame(0.1f);
-                    CoroutineTask.Update();
-                }
-                Assert.Equal("talk", look.prefab ? look.prefab.name : null);
+                body(go, button, look);
             }
             finally
             {
@@ -469,6 +464,36 @@ namespace tests.game_rest
                 AssetDB.SetInstance(old);
                 UnityEngine.Object.DestroyImmediate(go);
             }
+        }
+
+        // A nearby button hidden while its style still loads takes the style when shown again
+        [Fact]
+        public void NearByButton_HiddenWhileItsStyleLoads_TakesItWhenShown()
+        {
+            WithNearByButton((go, button, look) =>
+            {
+                button.SetValue("Assets/ui/talk.prefab");
+                go.SetActive(false);
+                go.SetActive(true);
+                Play(10);
+                Assert.Equal("talk", look.prefab ? look.prefab.name : null);
+            }, new GameObject("talk"));
+        }
+
+        // A nearby button given a style whose bundle is open, while an earlier style still loads,
+        // keeps the later style
+        [Fact]
+        public void NearByButton_StyleChangedWhileTheOldOneLoads_KeepsTheNewOne()
+        {
+            WithNearByButton((go, button, look) =>
+            {
+                button.SetValue("Assets/ui/trade.prefab");
+                Play(10);
+                button.SetValue("Assets/ui/quest.prefab");
+                button.SetValue("Assets/ui/trade.prefab");
+                Play(10);
+                Assert.Equal("trade", look.prefab ? look.prefab.name : null);
+            }, new GameObject("trade"), new GameObject("quest"));
         }
 
         /// A figure with one Complex part on a 3D canvas, whose looks are prefabs of a bundle that

@@ -135,10 +135,11 @@ namespace game.ui
         private void start_load()
         {
             // Loads run only while enabled; a change made while disabled stays dirty and loads in
-            // OnEnable.
+            // OnEnable. A load still running for an older prefab is stopped, so it cannot apply last.
             if (isActiveAndEnabled && _isDirty)
             {
                 _isDirty = false;
+                StopAllCoroutines();
                 StartCoroutine(load_process());
             }
         }
