@@ -1,10 +1,12 @@
 using System.Text;
 using pure.assetdb;
 using pure.cpp;
+using pure.lua;
 using pure.native;
 using pure.utils.atlaspack;
 using pure.utils.fileTools;
 using pure.utils.json;
+using XLua;
 using Xunit;
 
 namespace tests.pure
@@ -58,6 +60,22 @@ namespace tests.pure
             NativeManager.OnReply(Json.Parse("{\"method\":\"pureTestEvent\",\"v\":5}"));
             Assert.Equal(5, (int)got["v"]);
             NativeManager.OnReply(Json.Parse("{\"method\":\"nobodyListens\"}"));
+        }
+
+        // A form from Lua is done after its one reply; a multi form stays open for more replies
+        [Fact]
+        public void NativeFormLua_SingleIsDoneAfterItsReply_MultiKeepsReceiving()
+        {
+            LuaManager.Init();
+            var env = LuaManager.luaState;
+            NativeManager.Start();
+            var call = env.DoString<LuaFunction>("return function(form, reply) end");
+            var single = new NativeForm_Lua(env.DoString<LuaTable>("return { method = 'pureEchoOne' }"), call);
+            var multi = new NativeForm_Lua(env.DoString<LuaTable>("return { method = 'pureEchoMany', multi = true }"), call);
+            NativeManager.Send(single);
+            NativeManager.Send(multi);
+            Assert.True(single.isDone);
+            Assert.False(multi.isDone);
         }
     }
 }

@@ -52,9 +52,8 @@ namespace pure.native
 
         public override void OnReply(JsonNode o)
         {
-            // Only multi forms set isDone here, on their first reply; single forms never set it in
-            // this method.
-            if (multi)
+            // A single form is done with its reply; a multi form keeps receiving until it is deleted.
+            if (!multi)
             {
                 isDone = true;
             }
