@@ -387,5 +387,19 @@ namespace tests.pure
             Assert.Equal(rt.rect.xMax, right, 3);
             Object.DestroyImmediate(canvas);
         }
+
+        // a pixel-disperse image made with no canvas above it awakes without an exception
+        [Fact]
+        public void PixelDisperImage_AwakesWithoutACanvas()
+        {
+            var thrown = new List<string>();
+            Application.LogCallback seen = (m, st, t) => { if (t == LogType.Exception && st.Contains("PixelDisperImage")) thrown.Add(m); };
+            Application.logMessageReceived += seen;
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.AddComponent<Disper>();
+            Application.logMessageReceived -= seen;
+            Assert.Empty(thrown);
+            Object.DestroyImmediate(go);
+        }
     }
 }
