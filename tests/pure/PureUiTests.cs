@@ -401,5 +401,20 @@ namespace tests.pure
             Assert.Empty(thrown);
             Object.DestroyImmediate(go);
         }
+
+        // a pixel-disperse image of a sprite packed in an atlas asks a layout for the sprite's size
+        [Fact]
+        public void PixelDisperImage_AtlasSpriteLaysOutAtItsOwnSize()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var img = go.AddComponent<Disper>();
+            img.sprite = Sprite.Create(new Texture2D(64, 32), new Rect(8, 8, 16, 8), Vector2.zero);
+            var rt = (RectTransform)go.transform;
+            Assert.Equal(16f, LayoutUtility.GetPreferredWidth(rt), 3);
+            Assert.Equal(8f, LayoutUtility.GetPreferredHeight(rt), 3);
+            Object.DestroyImmediate(canvas);
+        }
     }
 }

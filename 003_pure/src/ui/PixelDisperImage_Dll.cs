@@ -131,7 +131,7 @@ namespace pure.ui
                     return 0f;
                 }
 
-                return sprite.texture.width / pixelsPerUnit;
+                return sprite.rect.width / pixelsPerUnit;
             }
         }
 
@@ -148,7 +148,7 @@ namespace pure.ui
                     return 0f;
                 }
 
-                return sprite.texture.height / pixelsPerUnit;
+                return sprite.rect.height / pixelsPerUnit;
             }
         }
 
