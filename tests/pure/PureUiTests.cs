@@ -416,5 +416,21 @@ namespace tests.pure
             Assert.Equal(8f, LayoutUtility.GetPreferredHeight(rt), 3);
             Object.DestroyImmediate(canvas);
         }
+
+        // a color set on a built pixel-disperse image tints its material
+        [Fact]
+        public void PixelDisperImage_ColorTintsTheMaterial()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var img = go.AddComponent<Disper>();
+            img.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+            img.Rebuild(CanvasUpdate.PreRender);
+            img.color = Color.red;
+            img.Rebuild(CanvasUpdate.PreRender);
+            Assert.Equal(Color.red, img.material.GetColor("_Color"));
+            Object.DestroyImmediate(canvas);
+        }
     }
 }

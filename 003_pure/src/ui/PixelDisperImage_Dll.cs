@@ -187,11 +187,13 @@ namespace pure.ui
         private readonly List<int> _indices = new List<int>();
 
         /// <summary>
-        /// A resize or an edit that marks the vertices dirty also marks the grid for rebuilding.
+        /// A resize or an edit that marks the vertices dirty also marks the grid for rebuilding; a
+        /// color change, which marks only the vertices dirty, also reaches the material's tint.
         /// </summary>
         public override void SetVerticesDirty()
         {
             _dirty = true;
+            update_material();
             base.SetVerticesDirty();
         }
 
