@@ -402,6 +402,20 @@ namespace tests.pure
             Object.DestroyImmediate(go);
         }
 
+        // a pixel-disperse image adds its uv channels to a canvas and keeps the ones it had
+        [Fact]
+        public void PixelDisperImage_KeepsTheCanvasChannels()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.GetComponent<Canvas>().additionalShaderChannels = AdditionalCanvasShaderChannels.Normal;
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            go.AddComponent<Disper>();
+            Assert.Equal(AdditionalCanvasShaderChannels.Normal | AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2,
+                canvas.GetComponent<Canvas>().additionalShaderChannels);
+            Object.DestroyImmediate(canvas);
+        }
+
         // a pixel-disperse image of a sprite packed in an atlas asks a layout for the sprite's size
         [Fact]
         public void PixelDisperImage_AtlasSpriteLaysOutAtItsOwnSize()

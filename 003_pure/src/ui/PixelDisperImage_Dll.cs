@@ -171,11 +171,12 @@ namespace pure.ui
 
             _dirty = true;
             // The per-piece grid coordinates go in UV channel 1, which the canvas drops unless
-            // these extra channels are enabled; this replaces any channels the canvas already had.
+            // these extra channels are enabled; they are added to the channels other graphics on
+            // the canvas already asked for.
             // Awake with no canvas above (e.g. instantiated without a parent) sets nothing; the
             // canvas it is later put under must enable them itself.
             if (canvas)
-                canvas.additionalShaderChannels = AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2;
+                canvas.additionalShaderChannels |= AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2;
         }
 
         private readonly List<Vector3> _vertices = new List<Vector3>();
