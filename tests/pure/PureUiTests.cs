@@ -387,5 +387,64 @@ namespace tests.pure
             Assert.Equal(rt.rect.xMax, right, 3);
             Object.DestroyImmediate(canvas);
         }
+
+        // a pixel-disperse image made with no canvas above it awakes without an exception
+        [Fact]
+        public void PixelDisperImage_AwakesWithoutACanvas()
+        {
+            var thrown = new List<string>();
+            Application.LogCallback seen = (m, st, t) => { if (t == LogType.Exception && st.Contains("PixelDisperImage")) thrown.Add(m); };
+            Application.logMessageReceived += seen;
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.AddComponent<Disper>();
+            Application.logMessageReceived -= seen;
+            Assert.Empty(thrown);
+            Object.DestroyImmediate(go);
+        }
+
+        // a pixel-disperse image adds its uv channels to a canvas and keeps the ones it had
+        [Fact]
+        public void PixelDisperImage_KeepsTheCanvasChannels()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.GetComponent<Canvas>().additionalShaderChannels = AdditionalCanvasShaderChannels.Normal;
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            go.AddComponent<Disper>();
+            Assert.Equal(AdditionalCanvasShaderChannels.Normal | AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2,
+                canvas.GetComponent<Canvas>().additionalShaderChannels);
+            Object.DestroyImmediate(canvas);
+        }
+
+        // a pixel-disperse image of a sprite packed in an atlas asks a layout for the sprite's size
+        [Fact]
+        public void PixelDisperImage_AtlasSpriteLaysOutAtItsOwnSize()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var img = go.AddComponent<Disper>();
+            img.sprite = Sprite.Create(new Texture2D(64, 32), new Rect(8, 8, 16, 8), Vector2.zero);
+            var rt = (RectTransform)go.transform;
+            Assert.Equal(16f, LayoutUtility.GetPreferredWidth(rt), 3);
+            Assert.Equal(8f, LayoutUtility.GetPreferredHeight(rt), 3);
+            Object.DestroyImmediate(canvas);
+        }
+
+        // a color set on a built pixel-disperse image tints its material
+        [Fact]
+        public void PixelDisperImage_ColorTintsTheMaterial()
+        {
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var img = go.AddComponent<Disper>();
+            img.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+            img.Rebuild(CanvasUpdate.PreRender);
+            img.color = Color.red;
+            img.Rebuild(CanvasUpdate.PreRender);
+            Assert.Equal(Color.red, img.material.GetColor("_Color"));
+            Object.DestroyImmediate(canvas);
+        }
     }
 }
