@@ -59,9 +59,9 @@ namespace tests.game_ai
             }
         }
 
-        // A guide path drawn on the map is redrawn, gone, once the spot moves where no path leads
-        [Fact]
-        public void GuidePath_SpotOffTheNav_RedrawsWithoutThePath()
+        /// Runs body with the player at (0.5, 0, 0.5) on the walled grid, a map guide to a spot at
+        /// (4.5, 0, 0.5), and a guide path on a map drawn at 100 pixels a metre.
+        static void WithGuidePath(System.Action<GuidePath, Spot> body)
         {
             var nav = new GameObject("nav");
             nav.SetActive(false);
@@ -73,28 +73,69 @@ namespace tests.game_ai
             host.MoveTo(new Vector3(0.5f, 0, 0.5f));
             var follow = SceneCenter.followTarget;
             SceneCenter.followTarget = host;
+            var ctrl = SceneCenter.camCtrl;
+            var cam = new GameObject("cam").AddComponent<global::mono.persp.CameraSetting>();
+            cam.pixelPerUnit = 0.01f;
+            SceneCenter.camCtrl = cam;
             var spot = new Spot { at = new Vector3(4.5f, 0, 0.5f) };
             PathGuideManager.Add(spot);
-            var path = new GameObject("guide", typeof(RectTransform)).AddComponent<GuidePath>();
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.AddComponent<global::mono.ui.map.MapControl>();
+            var go = new GameObject("guide", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var path = go.AddComponent<GuidePath>();
             path.minDistance = 1;
-            var redraws = 0;
-            path.RegisterDirtyVerticesCallback(() => redraws++);
             try
             {
-                ((global::pure.ticker.ITicker)path).Tick(10);
-                Assert.Equal(1, redraws);
-                spot.at = new Vector3(20, 0, 20);
-                ((global::pure.ticker.ITicker)path).Tick(20);
-                Assert.Equal(2, redraws);
+                body(path, spot);
             }
             finally
             {
                 PathGuideManager.RemoveGuide(0x62);
                 SceneCenter.followTarget = follow;
-                Object.DestroyImmediate(path.gameObject);
+                SceneCenter.camCtrl = ctrl;
+                Object.DestroyImmediate(canvas);
+                Object.DestroyImmediate(cam.gameObject);
                 Object.DestroyImmediate(nav);
                 BridgeCallEntity.Dispose(0x7802);
             }
+        }
+
+        // A guide path drawn on the map is redrawn, gone, once the spot moves where no path leads
+        [Fact]
+        public void GuidePath_SpotOffTheNav_RedrawsWithoutThePath()
+        {
+            WithGuidePath((path, spot) =>
+            {
+                var redraws = 0;
+                path.RegisterDirtyVerticesCallback(() => redraws++);
+                ((global::pure.ticker.ITicker)path).Tick(10);
+                Assert.Equal(1, redraws);
+                spot.at = new Vector3(20, 0, 20);
+                ((global::pure.ticker.ITicker)path).Tick(20);
+                Assert.Equal(2, redraws);
+            });
+        }
+
+        // Shifted down 150, the path climbs from y -100 to 300 over the wall and back down; on a
+        // rect 100 high both climbs are cut at its bottom and top edges, so no quad leaves the rect
+        [Fact]
+        public void GuidePath_SegmentsCrossingTheRect_AreCutAtBothEdges()
+        {
+            WithGuidePath((path, spot) =>
+            {
+                path.rectTransform.pivot = Vector2.zero;
+                path.rectTransform.sizeDelta = new Vector2(1000, 100);
+                path.offset = new Vector2(0, 150);
+                path.thickness = 1;
+                path.shape = global::pure.ui.ImageShape.Rect;
+                path.sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+                ((global::pure.ticker.ITicker)path).Tick(10);
+                UnityEngine.StandIn.Player.RunFrame(0.1f);
+                var verts = path.canvasRenderer.mesh.vertices;
+                Assert.Equal(8, verts.Length);
+                Assert.All(verts, v => Assert.InRange(v.y, -1f, 101f));
+            });
         }
     }
 }

@@ -386,8 +386,8 @@ namespace game.ui
         }
 
         /// <summary>
-        /// Trims segment a-b at the first rect edge it crosses, replacing the outside end. Returns
-        /// false if no edge is crossed, for example when both ends lie outside on one side.
+        /// Trims segment a-b to the rect, replacing each outside end by the edge crossing nearest
+        /// it. Returns false if no edge is crossed, for example when both ends lie outside on one side.
         /// </summary>
         private static bool AddjustRectSegment(Rect rect, ref Vector2 a, ref Vector2 b)
         {
@@ -405,12 +405,35 @@ namespace game.ui
             {
                 if (ia)
                     b = res;
-                else
+                else if (ib)
                     a = res;
+                else
+                {
+                    // Both ends lie outside, so the segment enters and leaves: each end takes the
+                    // crossing nearest to it.
+                    var s = a;
+                    var e = b;
+                    a = b = res;
+                    Nearer(s, e, new Vector2(rect.x, rect.y), new Vector2(rect.x, rect.yMax), ref a, ref b);
+                    Nearer(s, e, new Vector2(rect.x, rect.yMax), new Vector2(rect.xMax, rect.yMax), ref a, ref b);
+                    Nearer(s, e, new Vector2(rect.xMax, rect.yMax), new Vector2(rect.xMax, rect.y), ref a, ref b);
+                    Nearer(s, e, new Vector2(rect.xMax, rect.y), new Vector2(rect.x, rect.y), ref a, ref b);
+                }
                 return true;
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Where s-e crosses edge c-d, the crossing replaces a when it lies nearer s, and b when
+        /// it lies nearer e.
+        /// </summary>
+        private static void Nearer(Vector2 s, Vector2 e, Vector2 c, Vector2 d, ref Vector2 a, ref Vector2 b)
+        {
+            if (!LineMath2F.SegmentsIntersect(s, e, c, d, out var p)) return;
+            if ((p - s).sqrMagnitude < (a - s).sqrMagnitude) a = p;
+            if ((p - e).sqrMagnitude < (b - e).sqrMagnitude) b = p;
         }
 
         public void CalculateLayoutInputHorizontal()
