@@ -24,10 +24,8 @@ namespace tests.game_bases
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
-        // Show lists a row per option from the template; a click on a row closes the list, shows
-        // the option and tells its index.
-        [Fact]
-        public void ClickOnARowChoosesItsOption()
+        /// A dropdown with a caption and a hidden template of one row.
+        static Drop Built()
         {
             var drop = new GameObject("drop", typeof(RectTransform)).AddComponent<Drop>();
             var template = Child<RectTransform>(drop.transform, "template");
@@ -36,6 +34,21 @@ namespace tests.game_bases
             drop.itemText = Child<Label>(item, "label");
             drop.captionText = Child<Label>(drop.transform, "caption");
             template.gameObject.SetActive(false);
+            return drop;
+        }
+
+        sealed class Weapon : ILabelData, IImageData
+        {
+            public string GetLabel() => "sword";
+            public string GetImage() => "icon_sword";
+        }
+
+        // Show lists a row per option from the template; a click on a row closes the list, shows
+        // the option and tells its index.
+        [Fact]
+        public void ClickOnARowChoosesItsOption()
+        {
+            var drop = Built();
             drop.options = new List<ProvideData> { new ProvideData("a"), new ProvideData("b") };
             var told = new List<int>();
             drop.onValueChanged.AddListener(told.Add);
@@ -50,6 +63,20 @@ namespace tests.game_bases
             Assert.False(drop.isShown);
             Assert.Equal(new[] { 1 }, told);
             Assert.Equal("b", drop.captionText.text);
+        }
+
+        // A combobox item with both a label and an image shows its label, not its image key
+        [Fact]
+        public void ComboboxItemWithAnImageShowsItsLabel()
+        {
+            var go = new GameObject("box", typeof(RectTransform));
+            go.SetActive(false);
+            var box = go.AddComponent<global::mono.ui.controls.UICombobox>();
+            box.prefab = Built().gameObject;
+            go.SetActive(true);
+            box.datas = new object[] { new Weapon() };
+            box.DrawNow();
+            Assert.Equal("sword", box.GetComponentInChildren<Drop>().options[0].text);
         }
     }
 }

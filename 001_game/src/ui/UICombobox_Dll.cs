@@ -193,11 +193,11 @@ namespace game.ui
 					provideData.text = (val as ILabelData).GetLabel();
 				}
 
-				// Image data writes into the same text slot, so an object that is both label and
-				// image shows its image key.
+				// Image data shows its image key only when it has no label; the key names no
+				// loaded sprite, so the option's image stays unset.
 				if ( val is IImageData )
 				{
-					provideData.text = (val as IImageData).GetImage();
+					provideData.text ??= (val as IImageData).GetImage();
 				}
 				list.Add(provideData);
 				
