@@ -79,27 +79,39 @@ namespace tests.game_ai
             foreach (var id in new long[] { 0x7905, 0x7906 }) BridgeCallEntity.Dispose(id);
         }
 
+        /// A scene act tree whose one node sets the mode to Attack.
+        static GameAiSceneTreeTests.ActData AttackModeTree(string name)
+        {
+            var data = new UnityEngine.GameObject(name).AddComponent<GameAiSceneTreeTests.ActData>();
+            data.SetData(Bytes(N(GameAiSceneTreeTests.ROOT, 1), N(GameAiSceneTreeTests.CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Attack))));
+            return data;
+        }
+
+        /// Updates act on npc a frame at a time, at most nine, while it runs; gives its last status.
+        static BehaviorStatus RunFrames(CpxAction act, IModelEntity npc)
+        {
+            var input = new CpxInput { workData = new BtWorkData(1), entity = npc };
+            var status = BehaviorStatus.Running;
+            for (var i = 1; i < 10 && status == BehaviorStatus.Running; i++)
+            {
+                GameAiWorld.Frame(input.now = i);
+                status = act.Update(input, new CpxOutput());
+            }
+            return status;
+        }
+
         // A message the think turns down plays the reject tree, and once that tree is done the
         // receiver goes idle
         [Fact]
         public void ReceiveMessage_GoesIdleAfterTheRejectTree()
         {
             var npc = GameAiWorld.CreateNpc(0x7907, UnityEngine.Vector3.zero, Relation.Ally);
-            var data = new UnityEngine.GameObject("reject").AddComponent<GameAiSceneTreeTests.ActData>();
-            data.SetData(Bytes(N(GameAiSceneTreeTests.ROOT, 1), N(GameAiSceneTreeTests.CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Attack))));
-            npc.actionCollection.Change(ActionType.ReceiveHelp, ActionPhase.Rejfect, data);
+            npc.actionCollection.Change(ActionType.ReceiveHelp, ActionPhase.Rejfect, AttackModeTree("reject"));
             WithTreeAsset("refuse", Bytes(N(-459799065)), () =>
             {
                 BridgeCallBuff.SetThink(0x7907, 3, 100, (int) ThinkPhase.ReceiveHelp, "ai/refuse.tree");
                 var act = new AIAct_ReceiveMessage { think = ThinkPhase.ReceiveHelp, action = ActionType.ReceiveHelp };
-                var input = new CpxInput { workData = new BtWorkData(1), entity = npc };
-                var status = BehaviorStatus.Running;
-                for (var i = 1; i < 10 && status == BehaviorStatus.Running; i++)
-                {
-                    GameAiWorld.Frame(input.now = i);
-                    status = act.Update(input, new CpxOutput());
-                }
-                Assert.Equal(BehaviorStatus.Success, status);
+                Assert.Equal(BehaviorStatus.Success, RunFrames(act, npc));
             });
             Assert.Equal(ActionMode.Idle, npc.mode);
             BridgeCallEntity.Dispose(0x7907);
@@ -114,23 +126,14 @@ namespace tests.game_ai
             SceneCenter.aoi = new AOI_QTree();
             var npc = GameAiWorld.CreateNpc(0x7908, UnityEngine.Vector3.zero, Relation.Ally,
                 n => n.rangeSetting = new[] { new Range_Npc { usage = NpcRangeUsage.CallHelp } });
-            var data = new UnityEngine.GameObject("callhelp").AddComponent<GameAiSceneTreeTests.ActData>();
-            data.SetData(Bytes(N(GameAiSceneTreeTests.ROOT, 1), N(GameAiSceneTreeTests.CHANGE_MODE, 0, f => f.WriteInt((int) ActionMode.Attack))));
-            npc.actionCollection.Change(ActionType.CallHelp, ActionPhase.Normal, data);
+            npc.actionCollection.Change(ActionType.CallHelp, ActionPhase.Normal, AttackModeTree("callhelp"));
             var tasks = typeof(NpcTask).Assembly;
             var investigate = (NpcTask) System.Activator.CreateInstance(tasks.GetType("game.ai.personality.task.NpcTask_Investigate"));
             var callHelp = (NpcTask) System.Activator.CreateInstance(tasks.GetType("game.ai.personality.task.NpcTask_CallHelp"));
             callHelp.GetType().GetField("source").SetValue(callHelp, investigate);
             ((Aux_Npc) npc.data).nextTask = callHelp;
             var act = new AIAct_CallHelp();
-            var input = new CpxInput { workData = new BtWorkData(1), entity = npc };
-            var status = BehaviorStatus.Running;
-            for (var i = 1; i < 10 && status == BehaviorStatus.Running; i++)
-            {
-                GameAiWorld.Frame(input.now = i);
-                status = act.Update(input, new CpxOutput());
-            }
-            Assert.Equal(BehaviorStatus.Success, status);
+            Assert.Equal(BehaviorStatus.Success, RunFrames(act, npc));
             Assert.Same(investigate, ((Aux_Npc) npc.data).nextTask);
             Assert.Equal(ActionMode.Investigate, npc.mode);
             BridgeCallEntity.Dispose(0x7908);

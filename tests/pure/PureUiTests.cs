@@ -368,16 +368,23 @@ namespace tests.pure
         {
         }
 
+        /// A pixel-disperse image in a new canvas whose extra channels are given.
+        static Disper UnderCanvas(out GameObject canvas, AdditionalCanvasShaderChannels channels = AdditionalCanvasShaderChannels.None)
+        {
+            canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.GetComponent<Canvas>().additionalShaderChannels = channels;
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            return go.AddComponent<Disper>();
+        }
+
         // a pixel-disperse image resized after its first build is built again at the new size
         [Fact]
         public void PixelDisperImage_ResizeRebuildsTheMesh()
         {
-            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
-            var go = new GameObject("disper", typeof(RectTransform));
-            go.transform.SetParent(canvas.transform, false);
-            var rt = (RectTransform)go.transform;
+            var img = UnderCanvas(out var canvas);
+            var rt = img.rectTransform;
             rt.sizeDelta = new Vector2(100, 100);
-            var img = go.AddComponent<Disper>();
             img.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
             img.Rebuild(CanvasUpdate.PreRender);
             rt.sizeDelta = new Vector2(200, 200);
@@ -388,9 +395,10 @@ namespace tests.pure
             Object.DestroyImmediate(canvas);
         }
 
-        // a pixel-disperse image made with no canvas above it awakes without an exception
+        // a pixel-disperse image made with no canvas above it awakes without an exception; under a
+        // canvas it adds its uv channels to the ones the canvas had
         [Fact]
-        public void PixelDisperImage_AwakesWithoutACanvas()
+        public void PixelDisperImage_AwakeSetsTheCanvasChannelsIfAny()
         {
             var thrown = new List<string>();
             Application.LogCallback seen = (m, st, t) => { if (t == LogType.Exception && st.Contains("PixelDisperImage")) thrown.Add(m); };
@@ -400,17 +408,7 @@ namespace tests.pure
             Application.logMessageReceived -= seen;
             Assert.Empty(thrown);
             Object.DestroyImmediate(go);
-        }
-
-        // a pixel-disperse image adds its uv channels to a canvas and keeps the ones it had
-        [Fact]
-        public void PixelDisperImage_KeepsTheCanvasChannels()
-        {
-            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
-            canvas.GetComponent<Canvas>().additionalShaderChannels = AdditionalCanvasShaderChannels.Normal;
-            var go = new GameObject("disper", typeof(RectTransform));
-            go.transform.SetParent(canvas.transform, false);
-            go.AddComponent<Disper>();
+            UnderCanvas(out var canvas, AdditionalCanvasShaderChannels.Normal);
             Assert.Equal(AdditionalCanvasShaderChannels.Normal | AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2,
                 canvas.GetComponent<Canvas>().additionalShaderChannels);
             Object.DestroyImmediate(canvas);
@@ -420,14 +418,10 @@ namespace tests.pure
         [Fact]
         public void PixelDisperImage_AtlasSpriteLaysOutAtItsOwnSize()
         {
-            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
-            var go = new GameObject("disper", typeof(RectTransform));
-            go.transform.SetParent(canvas.transform, false);
-            var img = go.AddComponent<Disper>();
+            var img = UnderCanvas(out var canvas);
             img.sprite = Sprite.Create(new Texture2D(64, 32), new Rect(8, 8, 16, 8), Vector2.zero);
-            var rt = (RectTransform)go.transform;
-            Assert.Equal(16f, LayoutUtility.GetPreferredWidth(rt), 3);
-            Assert.Equal(8f, LayoutUtility.GetPreferredHeight(rt), 3);
+            Assert.Equal(16f, LayoutUtility.GetPreferredWidth(img.rectTransform), 3);
+            Assert.Equal(8f, LayoutUtility.GetPreferredHeight(img.rectTransform), 3);
             Object.DestroyImmediate(canvas);
         }
 
@@ -435,10 +429,7 @@ namespace tests.pure
         [Fact]
         public void PixelDisperImage_ColorTintsTheMaterial()
         {
-            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
-            var go = new GameObject("disper", typeof(RectTransform));
-            go.transform.SetParent(canvas.transform, false);
-            var img = go.AddComponent<Disper>();
+            var img = UnderCanvas(out var canvas);
             img.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
             img.Rebuild(CanvasUpdate.PreRender);
             img.color = Color.red;
