@@ -30,9 +30,9 @@ namespace tests.game_ai
     [Collection("game-ai")]
     public class GameAiSceneTreeTests
     {
-        class ActData : SceneActData_Dll { }
+        internal class ActData : SceneActData_Dll { }
 
-        const int ROOT = 2046374672, CHANGE_MODE = -218152671;
+        internal const int ROOT = 2046374672, CHANGE_MODE = -218152671;
 
         /// The id a scene collection on the object's own game object gives it, as scene acts name it.
         static int SceneId(Component o) =>
@@ -208,6 +208,37 @@ namespace tests.game_ai
                 AssetDB.SetInstance(old);
             }
             BridgeCallEntity.Dispose(0x7307);
+        }
+
+        // A speak act whose panel cannot be opened fails instead of waiting on it for ever
+        [Fact]
+        public void SpeakPanel_FailsWhenThePanelDoesNotOpen()
+        {
+            var npc = GameAiWorld.CreateNpc(0x7308, Vector3.zero, Relation.Enemy);
+            var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+            Assert.Equal(BehaviorStatus.Failure, new SceneAct_SpeakPanel { panel = "nopanel" }.Update(input, new SceneOutput()));
+            BridgeCallEntity.Dispose(0x7308);
+        }
+
+        // An effect played with no preset target is aimed its distance away from the host, not
+        // from the world origin: an effect that looks at its aim keeps the host facing the shot
+        [Fact]
+        public void PlayFx_AimsFromTheHost()
+        {
+            const int FX_ROOT = -471336310, LOOK_AT = 2140558042;
+            var npc = GameAiWorld.CreateNpc(0x7309, new Vector3(10, 0, 0), Relation.Enemy);
+            WithTreeAsset("fx_aim", Bytes(N(FX_ROOT, 1), N(LOOK_AT, 0, f => f.WriteInt((int) game.ai.firefx.FxLookMode.TargetPos))), () =>
+            {
+                var act = new SceneAct_PlayFx { fx = "fx_aim", distanceRange = new Vector2(2, 2), orientRange = new Vector2(90, 90), loops = 1 };
+                var input = new SceneInput { host = npc, workData = new BtWorkData(1) };
+                for (var now = 0; now < 3; now++)
+                {
+                    input.now = now;
+                    act.Update(input, new SceneOutput());
+                }
+            });
+            Assert.Equal(90, npc.orientation, 1);
+            BridgeCallEntity.Dispose(0x7309);
         }
     }
 }

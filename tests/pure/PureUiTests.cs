@@ -368,16 +368,23 @@ namespace tests.pure
         {
         }
 
+        /// A pixel-disperse image in a new canvas whose extra channels are given.
+        static Disper UnderCanvas(out GameObject canvas, AdditionalCanvasShaderChannels channels = AdditionalCanvasShaderChannels.None)
+        {
+            canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.GetComponent<Canvas>().additionalShaderChannels = channels;
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            return go.AddComponent<Disper>();
+        }
+
         // a pixel-disperse image resized after its first build is built again at the new size
         [Fact]
         public void PixelDisperImage_ResizeRebuildsTheMesh()
         {
-            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
-            var go = new GameObject("disper", typeof(RectTransform));
-            go.transform.SetParent(canvas.transform, false);
-            var rt = (RectTransform)go.transform;
+            var img = UnderCanvas(out var canvas);
+            var rt = img.rectTransform;
             rt.sizeDelta = new Vector2(100, 100);
-            var img = go.AddComponent<Disper>();
             img.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
             img.Rebuild(CanvasUpdate.PreRender);
             rt.sizeDelta = new Vector2(200, 200);
@@ -385,6 +392,49 @@ namespace tests.pure
             var right = float.MinValue;
             foreach (var v in img.canvasRenderer.mesh.vertices) right = Mathf.Max(right, v.x);
             Assert.Equal(rt.rect.xMax, right, 3);
+            Object.DestroyImmediate(canvas);
+        }
+
+        // a pixel-disperse image made with no canvas above it awakes without an exception; under a
+        // canvas it adds its uv channels to the ones the canvas had
+        [Fact]
+        public void PixelDisperImage_AwakeSetsTheCanvasChannelsIfAny()
+        {
+            var thrown = new List<string>();
+            Application.LogCallback seen = (m, st, t) => { if (t == LogType.Exception && st.Contains("PixelDisperImage")) thrown.Add(m); };
+            Application.logMessageReceived += seen;
+            var go = new GameObject("disper", typeof(RectTransform));
+            go.AddComponent<Disper>();
+            Application.logMessageReceived -= seen;
+            Assert.Empty(thrown);
+            Object.DestroyImmediate(go);
+            UnderCanvas(out var canvas, AdditionalCanvasShaderChannels.Normal);
+            Assert.Equal(AdditionalCanvasShaderChannels.Normal | AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2,
+                canvas.GetComponent<Canvas>().additionalShaderChannels);
+            Object.DestroyImmediate(canvas);
+        }
+
+        // a pixel-disperse image of a sprite packed in an atlas asks a layout for the sprite's size
+        [Fact]
+        public void PixelDisperImage_AtlasSpriteLaysOutAtItsOwnSize()
+        {
+            var img = UnderCanvas(out var canvas);
+            img.sprite = Sprite.Create(new Texture2D(64, 32), new Rect(8, 8, 16, 8), Vector2.zero);
+            Assert.Equal(16f, LayoutUtility.GetPreferredWidth(img.rectTransform), 3);
+            Assert.Equal(8f, LayoutUtility.GetPreferredHeight(img.rectTransform), 3);
+            Object.DestroyImmediate(canvas);
+        }
+
+        // a color set on a built pixel-disperse image tints its material
+        [Fact]
+        public void PixelDisperImage_ColorTintsTheMaterial()
+        {
+            var img = UnderCanvas(out var canvas);
+            img.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+            img.Rebuild(CanvasUpdate.PreRender);
+            img.color = Color.red;
+            img.Rebuild(CanvasUpdate.PreRender);
+            Assert.Equal(Color.red, img.material.GetColor("_Color"));
             Object.DestroyImmediate(canvas);
         }
     }

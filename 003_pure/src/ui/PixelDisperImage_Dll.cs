@@ -131,7 +131,7 @@ namespace pure.ui
                     return 0f;
                 }
 
-                return sprite.texture.width / pixelsPerUnit;
+                return sprite.rect.width / pixelsPerUnit;
             }
         }
 
@@ -148,7 +148,7 @@ namespace pure.ui
                     return 0f;
                 }
 
-                return sprite.texture.height / pixelsPerUnit;
+                return sprite.rect.height / pixelsPerUnit;
             }
         }
 
@@ -171,8 +171,12 @@ namespace pure.ui
 
             _dirty = true;
             // The per-piece grid coordinates go in UV channel 1, which the canvas drops unless
-            // these extra channels are enabled; this replaces any channels the canvas already had.
-            canvas.additionalShaderChannels = AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2;
+            // these extra channels are enabled; they are added to the channels other graphics on
+            // the canvas already asked for.
+            // Awake with no canvas above (e.g. instantiated without a parent) sets nothing; the
+            // canvas it is later put under must enable them itself.
+            if (canvas)
+                canvas.additionalShaderChannels |= AdditionalCanvasShaderChannels.TexCoord1 | AdditionalCanvasShaderChannels.TexCoord2;
         }
 
         private readonly List<Vector3> _vertices = new List<Vector3>();
@@ -184,11 +188,13 @@ namespace pure.ui
         private readonly List<int> _indices = new List<int>();
 
         /// <summary>
-        /// A resize or an edit that marks the vertices dirty also marks the grid for rebuilding.
+        /// A resize or an edit that marks the vertices dirty also marks the grid for rebuilding; a
+        /// color change, which marks only the vertices dirty, also reaches the material's tint.
         /// </summary>
         public override void SetVerticesDirty()
         {
             _dirty = true;
+            update_material();
             base.SetVerticesDirty();
         }
 
