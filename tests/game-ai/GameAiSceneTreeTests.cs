@@ -175,16 +175,12 @@ namespace tests.game_ai
             tests.game_rest.PanelTests.Lay();
             var view = new GameObject("fxpanel", typeof(RectTransform));
             view.AddComponent<global::mono.ui.elements.Panel>();
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/fxpanel.ab", view);
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/flash.ab", new GameObject("flash"));
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "fxpanel.ab", storge = AssetStorge.Local });
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "flash.ab", storge = AssetStorge.Local });
+            tests.pure.PureAssetTests.AddBundle(db, "fxpanel.ab", view);
+            tests.pure.PureAssetTests.AddBundle(db, "flash.ab", new GameObject("flash"));
             db.Add(AssetType.Prefab, new Asset_Prefab { file = "ui/fxpanel.prefab", bundleName = "fxpanel.ab" });
             db.Add(AssetType.Prefab, new Asset_Prefab { file = "Assets/fx/flash.prefab", bundleName = "flash.ab" });
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
+            tests.pure.PureAssetTests.WithCatalogue(db, () =>
             {
                 PanelManager.ParseRoot(tests.game_rest.PanelTests.Root("fxpanel", "ui/fxpanel.prefab", MediatorType.Base));
                 var act = new SceneAct_UIEffect { prefab = "Assets/fx/flash.prefab", duration = 1, panel = "fxpanel" };
@@ -202,11 +198,7 @@ namespace tests.game_ai
                 Assert.Equal(BehaviorStatus.Failure, act.Update(input, output));
                 act.Stop(input, output);
                 Assert.False(med.active);
-            }
-            finally
-            {
-                AssetDB.SetInstance(old);
-            }
+            });
             BridgeCallEntity.Dispose(0x7307);
         }
 

@@ -108,13 +108,10 @@ namespace tests.game_ai
             var npc = GameAiWorld.CreateNpc(0x7704, Vector3.zero, Relation.Ally);
             var bone = new GameObject("hand").AddComponent<Bone>();
             npc.boneCollection.Update(new List<global::pure.scene.asset.FbxBone_Dll> { bone });
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/sword.ab", new GameObject("sword"));
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "sword.ab", storge = AssetStorge.Local });
+            tests.pure.PureAssetTests.AddBundle(db, "sword.ab", new GameObject("sword"));
             db.Add(AssetType.Prefab, new Asset_Prefab { file = "fx/sword.prefab", bundleName = "sword.ab" });
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
+            tests.pure.PureAssetTests.WithCatalogue(db, () =>
             {
                 var node = new FireFxAct_ChangeWeapon { bone = "hand", prefab = "fx/sword.prefab" };
                 var input = new FireFxInput { ctrl = new FxFireRunner(npc, new FireFxRoot()), workData = new BtWorkData(1) };
@@ -127,12 +124,8 @@ namespace tests.game_ai
                 }
                 Assert.Equal(BehaviorStatus.Failure, status);
                 Assert.Null(bone.prefab);
-            }
-            finally
-            {
-                AssetDB.SetInstance(old);
-                BridgeCallEntity.Dispose(0x7704);
-            }
+            });
+            BridgeCallEntity.Dispose(0x7704);
         }
 
         // A weapon change to a prefab the catalogue lacks fails at once instead of loading it

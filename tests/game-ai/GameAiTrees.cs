@@ -47,20 +47,20 @@ namespace tests.game_ai
                 FileTools.WriteFile($"{FileTools.persistentCachePath}/{f.asset.file}.{f.asset.hashCode}", f.file);
                 db.Add(f.type, f.asset);
             }
-            var old = AssetDB.instance;
             var mode = AssetDB.readMode;
-            AssetDB.SetInstance(db);
             AssetDB.readMode = AssetReadMode.AssetBundle;
             try
             {
-                foreach (var f in files)
-                    if (f.read) f.asset.Read();
-                body();
+                tests.pure.PureAssetTests.WithCatalogue(db, () =>
+                {
+                    foreach (var f in files)
+                        if (f.read) f.asset.Read();
+                    body();
+                });
             }
             finally
             {
                 AssetDB.readMode = mode;
-                AssetDB.SetInstance(old);
             }
         }
 

@@ -10,6 +10,7 @@ using tests.game_ai;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using tests.pure;
 using HashCode = pure.utils.mathTools.HashCode;
 
 namespace tests.game_rest
@@ -49,28 +50,27 @@ namespace tests.game_rest
         [Fact]
         public void AnimatorManager_GivesEachControllerItsClip()
         {
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/anim.ab", new AnimationClip { name = "run" });
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "anim.ab", storge = AssetStorge.Local });
+            PureAssetTests.AddBundle(db, "anim.ab", new AnimationClip { name = "run" });
             db.Add(AssetType.Animation, new Asset_Animation { file = "anim/run.anim", bundleName = "anim.ab" });
-            var old = AssetDB.instance;
             var method = AnimatorManager.loadMethod;
-            AssetDB.SetInstance(db);
             AnimatorManager.loadMethod = AssetLoadMethod.Direct;
             try
             {
-                var a = new GameObject("a").AddComponent<Animator>();
-                var b = new GameObject("b").AddComponent<Animator>();
-                a.runtimeAnimatorController = new AnimatorOverrideController { name = "hero" };
-                b.runtimeAnimatorController = new AnimatorOverrideController { name = "hero" };
-                AnimatorManager.Add(a, new Clip());
-                AnimatorManager.Add(b, new Clip());
-                Assert.Equal("run", ((AnimatorOverrideController) b.runtimeAnimatorController)["run"]?.name);
+                PureAssetTests.WithCatalogue(db, () =>
+                {
+                    var a = new GameObject("a").AddComponent<Animator>();
+                    var b = new GameObject("b").AddComponent<Animator>();
+                    a.runtimeAnimatorController = new AnimatorOverrideController { name = "hero" };
+                    b.runtimeAnimatorController = new AnimatorOverrideController { name = "hero" };
+                    AnimatorManager.Add(a, new Clip());
+                    AnimatorManager.Add(b, new Clip());
+                    Assert.Equal("run", ((AnimatorOverrideController) b.runtimeAnimatorController)["run"]?.name);
+                });
             }
             finally
             {
                 AnimatorManager.loadMethod = method;
-                AssetDB.SetInstance(old);
             }
         }
 

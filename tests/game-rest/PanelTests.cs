@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
+using tests.pure;
 
 namespace tests.game_rest
 {
@@ -65,21 +66,14 @@ namespace tests.game_rest
         {
             Lay();
             prefab.AddComponent<global::mono.ui.elements.Panel>();
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + $"/{name}.ab", prefab);
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = name + ".ab", storge = AssetStorge.Local });
+            PureAssetTests.AddBundle(db, name + ".ab", prefab);
             db.Add(AssetType.Prefab, new Asset_Prefab { file = $"ui/{name}.prefab", bundleName = name + ".ab" });
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
+            PureAssetTests.WithCatalogue(db, () =>
             {
                 PanelManager.ParseRoot(Root(name, $"ui/{name}.prefab", MediatorType.Base));
                 body(PanelManager.Open(name));
-            }
-            finally
-            {
-                AssetDB.SetInstance(old);
-            }
+            });
         }
 
         // The panel tree registers a panel; Open loads its prefab into its layer and Close
@@ -443,12 +437,9 @@ namespace tests.game_rest
             var db = new AssetDB();
             foreach (var style in styles)
             {
-                Player.AddAssetBundle(FileTools.streamAssetAssetsPath + $"/{style.name}.ab", style);
-                db.Add(AssetType.Bundle, new Asset_Bundle { file = style.name + ".ab", storge = AssetStorge.Local });
+                PureAssetTests.AddBundle(db, style.name + ".ab", style);
                 db.Add(AssetType.Prefab, new Asset_Prefab { file = $"Assets/ui/{style.name}.prefab", bundleName = style.name + ".ab" });
             }
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
             var runners = global::pure.net.Req_AssetBundle.runnerFactory;
             global::pure.net.Req_AssetBundle.runnerFactory = r => new SlowBundle { req = r };
             var go = new GameObject("button", typeof(RectTransform));
@@ -456,12 +447,11 @@ namespace tests.game_rest
             var button = go.AddComponent<global::mono.ui.elements.EntityNeayByRetriever>();
             try
             {
-                body(go, button, look);
+                PureAssetTests.WithCatalogue(db, () => body(go, button, look));
             }
             finally
             {
                 global::pure.net.Req_AssetBundle.runnerFactory = runners;
-                AssetDB.SetInstance(old);
                 UnityEngine.Object.DestroyImmediate(go);
             }
         }
@@ -502,16 +492,13 @@ namespace tests.game_rest
             params (game.ai.entity.RenderSlot slot, GameObject prefab)[] looks)
         {
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = bundle, storge = AssetStorge.Local });
             var assets = new UnityEngine.Object[looks.Length];
             for (var i = 0; i < looks.Length; i++)
             {
                 assets[i] = looks[i].prefab;
                 db.Add(AssetType.Prefab, new Asset_Prefab { file = $"Assets/role/{looks[i].prefab.name}.prefab", bundleName = bundle, guid = looks[i].slot.prefab });
             }
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/" + bundle, assets);
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
+            PureAssetTests.AddBundle(db, bundle, assets);
             var runners = global::pure.net.Req_AssetBundle.runnerFactory;
             global::pure.net.Req_AssetBundle.runnerFactory = r => new SlowBundle { req = r };
             var space = new GameObject("space");
@@ -528,12 +515,11 @@ namespace tests.game_rest
             ui.SetActive(true);
             try
             {
-                body(figure);
+                PureAssetTests.WithCatalogue(db, () => body(figure));
             }
             finally
             {
                 global::pure.net.Req_AssetBundle.runnerFactory = runners;
-                AssetDB.SetInstance(old);
                 UnityEngine.Object.DestroyImmediate(ui);
             }
         }

@@ -16,6 +16,7 @@ using tests.game_ai;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using tests.pure;
 
 namespace tests.game_rest
 {
@@ -147,13 +148,10 @@ namespace tests.game_rest
         public void IsoScroll_ShowsItsTexture()
         {
             var tex = new Texture2D(50, 50) { name = "strip" };
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/iso.ab", tex);
             var db = new AssetDB();
-            db.Add(AssetType.Bundle, new Asset_Bundle { file = "iso.ab", storge = AssetStorge.Local });
+            PureAssetTests.AddBundle(db, "iso.ab", tex);
             db.Add(AssetType.Texture, new Asset_Texture { file = "iso/strip.png", bundleName = "iso.ab" });
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
+            PureAssetTests.WithCatalogue(db, () =>
             {
                 var go = new GameObject("strip");
                 go.AddComponent<MeshFilter>();
@@ -165,11 +163,7 @@ namespace tests.game_rest
                 strip.texture.textures = new[] { "iso/strip.png" };
                 strip.Init();
                 Assert.Equal("strip", renderer.sharedMaterial.GetTexture(ShaderProperty.MainTex)?.name);
-            }
-            finally
-            {
-                AssetDB.SetInstance(old);
-            }
+            });
         }
     }
 }

@@ -13,20 +13,40 @@ namespace tests.pure
     [Collection("pure")]
     public class PureAssetTests
     {
+        /// Adds to db a local bundle `file` that the player opens with the objects given.
+        internal static Asset_Bundle AddBundle(AssetDB db, string file, params Object[] objects)
+        {
+            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/" + file, objects);
+            var bundle = new Asset_Bundle { file = file, storge = AssetStorge.Local };
+            db.Add(AssetType.Bundle, bundle);
+            return bundle;
+        }
+
+        /// Runs body with db as the program's catalogue, and puts the old one back after.
+        internal static void WithCatalogue(AssetDB db, System.Action body)
+        {
+            var old = AssetDB.instance;
+            AssetDB.SetInstance(db);
+            try
+            {
+                body();
+            }
+            finally
+            {
+                AssetDB.SetInstance(old);
+            }
+        }
+
         // An asset is read by its address out of its bundle; unused, it is unloaded
         [Fact]
         public void AssetUtils_ReadsPrefabFromItsBundleAndUnloadsIt()
         {
             var panel = new GameObject("panel");
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/ui.ab", panel);
             var db = new AssetDB();
-            var bundle = new Asset_Bundle { file = "ui.ab", storge = AssetStorge.Local };
+            AddBundle(db, "ui.ab", panel);
             var prefab = new Asset_Prefab { file = "ui/panel.prefab", bundleName = "ui.ab" };
-            db.Add(AssetType.Bundle, bundle);
             db.Add(AssetType.Prefab, prefab);
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
+            WithCatalogue(db, () =>
             {
                 var task = AssetUtils.Read<GameObject>("ui/panel.prefab");
                 for (var i = 0; i < 10 && !task.isDone; i++) CoroutineTask.Update();
@@ -43,25 +63,17 @@ namespace tests.pure
                 Assert.False(prefab.available);
 
                 Assert.ThrowsAny<System.Exception>(() => AssetUtils.Read<GameObject>("ui/none.prefab"));
-            }
-            finally
-            {
-                AssetDB.SetInstance(old);
-            }
+            });
         }
 
         // An asset freed on a scene switch, its bundle unloaded, reads again as a live object
         [Fact]
         public void AssetUtils_ReadsPrefabAgainAfterItsBundleWasUnloaded()
         {
-            Player.AddAssetBundle(FileTools.streamAssetAssetsPath + "/hud.ab", new GameObject("hud"));
             var db = new AssetDB();
-            var bundle = new Asset_Bundle { file = "hud.ab", storge = AssetStorge.Local };
-            db.Add(AssetType.Bundle, bundle);
+            var bundle = AddBundle(db, "hud.ab", new GameObject("hud"));
             db.Add(AssetType.Prefab, new Asset_Prefab { file = "ui/hud.prefab", bundleName = "hud.ab" });
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
+            WithCatalogue(db, () =>
             {
                 for (var n = 0; n < 2; n++)
                 {
@@ -72,11 +84,7 @@ namespace tests.pure
                     AssetDB.FreeMemory(AssetLife.SceneLife);
                     Assert.False(bundle.available);
                 }
-            }
-            finally
-            {
-                AssetDB.SetInstance(old);
-            }
+            });
         }
 
         // A sprite's address gives the sprite's guid, looked up in the sprite sheet
@@ -85,16 +93,7 @@ namespace tests.pure
         {
             var db = new AssetDB();
             db.Add(AssetType.Sprite, new Asset_Sprite { file = "ui/star.png", guid = new HashCode(1, 2, 3, 4) });
-            var old = AssetDB.instance;
-            AssetDB.SetInstance(db);
-            try
-            {
-                Assert.Equal(new HashCode(1, 2, 3, 4), AssetUtils.AddressToGUID<Sprite>("star"));
-            }
-            finally
-            {
-                AssetDB.SetInstance(old);
-            }
+            WithCatalogue(db, () => Assert.Equal(new HashCode(1, 2, 3, 4), AssetUtils.AddressToGUID<Sprite>("star")));
         }
 
         // A local bundle whose file is missing reports an error to its listeners, not a load
