@@ -76,7 +76,7 @@ namespace pure.net
 
         public void Load(){
             UnityEngine.Debug.Log("using oss");
-            // Concurrent runs in parallel; any other policy goes through RunClean.
+            // Pooling runs on the shared thread pool; any other policy goes through RunClean.
             if(_policy == LoadThreadPolicy.Pooling){
                 pure.utils.task.ThreadSystem.Run(begin);
             } else {
